@@ -1,0 +1,263 @@
+using System;
+using System.Net.Http;
+using Xamarin.Forms;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Xamarin.Forms.Maps;
+using Garsania.Data;
+using Garsania.Resources;
+using Garsania.LocalDB;
+using Garsania.Models.ResponseJSON;
+using Garsania.Views.Care_Worker.Home.Views_Shifts.Activities;
+using Xamarin.Forms.Xaml;
+using Garsania.Views.Care_Worker.Home.Views_Home;
+using Segment;
+
+namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ClockIn : ContentPage
+	{
+
+        async Task clockIn_Checked(string facID)
+        {
+            try
+            {
+
+            actIndicator2.IsVisible = true;
+
+            using (HttpClient httpClient = new HttpClient())
+            {
+
+
+                // Both list lookups use indexValue into the shared Shift_Summaries list. An index
+                // outside the list throws here and is caught by the outer handler.
+                var keyValues = new List<KeyValuePair<string, string>>
+             {
+               new KeyValuePair<string, string>("employeeId", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID),
+
+
+                   new KeyValuePair<string, string>("sessionId",Settings.SessionId),
+                   new KeyValuePair<string, string>("clientLocationId",Shift_Summaries.shiftDetails_List[indexValue].clientLocation),
+
+
+
+                   new KeyValuePair<string, string>("facilityId",facID),
+             };
+                var request = new FormUrlEncodedContent(keyValues);
+                var response = await httpClient.PostAsync(Constants.baseUrl + Constants.checkFacilityCheckedIn, request);
+                // A non-success HTTP status throws here, so the analytics call and the UI updates
+                // below run only for 2xx responses.
+                response.EnsureSuccessStatusCode();
+                var json = await response.Content.ReadAsStringAsync();
+                var jsonResult = JsonConvert.DeserializeObject<JsonResponseGetClockStatus>(json);
+
+                // The response code is compared as a string with Equals. A missing code leaves s
+                // null, so the comparison throws into the outer catch.
+                var s = jsonResult.ResponseCode;
+                Analytics.Client.Track(Settings.MobilePhone, "Response of WS " + Constants.checkFacilityCheckedIn, new Segment.Model.Properties { { "User Email", Settings.Email }, { "Response code", jsonResult.ResponseCode }, { "Response Message", jsonResult.ResponseMessage }, { "Response", json } });
+
+                // The button and its row are attached to the layout only after a successful
+                // response. If the request or parsing throws, the outer catch runs and nothing is
+                // added, so the page shows no clock-in button for this facility.
+                childStack.Children.Add(btnClockIn);
+                parent.Children.Add(childStack);
+
+
+                if (s.Equals("102"))
+                {
+
+                    // The tick and the removal of the tap handler are done only when md2 already
+                    // has children. This keeps the checkbox from being toggled again once the
+                    // server reports a clock-in.
+                    if (md2.Children.Count > 0)
+                    {
+                        clockIn_Check.IsChecked = true;
+                        md2.GestureRecognizers.Remove(checkBoxStack_Tap);
+
+                    }
+
+                    // A null checkOutTime means the visit has not been checked out. Any checkout
+                    // value, even an empty string, takes the "appointment complete" branch.
+                    if (jsonResult.checkOutTime == null)
+                    {
+                        btnClockIn.BackgroundColor = Color.White;
+                        btnClockIn.TextColor = Color.Black;
+                        btnClockIn.Text = AppResources.btn_ClockedIn;
+                        md2.IsEnabled = false;
+                        btnClockIn.IsEnabled = false;
+
+                        if (!string.IsNullOrWhiteSpace(jsonResult.checkInTime))
+                        {
+
+                            // The client list opens only when the server returned a non-blank
+                            // check-in time. The button is disabled either way, so the worker
+                            // cannot clock in a second time.
+                            await Navigation.PushAsync(new Facility_Clients(facID, indexValue));
+                        }
+
+
+
+                    }
+                    else
+                    {
+                        btnClockIn.BackgroundColor = Color.White;
+                        btnClockIn.TextColor = Color.Black;
+                        btnClockIn.Text = AppResources.btn_AppointmComplete;
+                        btnClockIn.FontAttributes = FontAttributes.Bold;
+
+                        btnClockIn.IsEnabled = false;
+
+                    }
+
+                }
+
+                else if (s.Equals("104"))
+                {
+                    try
+                    {
+                        if (jsonResult.checkOutTime == null)
+                        {
+
+                            // The "yyyy-MM-dd" format must match the format of
+                            // Calendar_Page.strValueOfDate. The dark disabled style is applied
+                            // only when the calendar's selected date is today. Any other day
+                            // leaves the button as it was.
+                            if (DateTime.Now.ToString("yyyy-MM-dd").Equals(Garsania.Views.Care_Worker.Home.Views_Home.Calendar_Page.strValueOfDate))
+                            {
+                                btnClockIn.BackgroundColor = Color.FromHex("#393f4d");
+                                btnClockIn.TextColor = Color.White;
+                                btnClockIn.IsEnabled = false;
+
+                            }
+                        }
+                        else
+                        {
+                            btnClockIn.BackgroundColor = Color.FromHex("#def7c5");
+                            btnClockIn.TextColor = Color.Black;
+                            btnClockIn.Text = AppResources.btn_AppointmComplete;
+                            btnClockIn.IsEnabled = false;
+                        }
+
+                    }
+                    catch (Exception e)
+                    {
+                        e.GetBaseException();
+                        Analytics.Client.Track(Settings.MobilePhone, "Exception in WS " + Constants.checkFacilityCheckedIn, new Segment.Model.Properties { { "User Email", Settings.Email }, { "Exception", e.StackTrace }, { "Exception Message", e.Message },{ "Line No","1469" } });
+                    }
+
+                }
+
+                // The indicator is hidden only on the normal path. Exceptions caught by the outer
+                // handler skip this line.
+                actIndicator2.IsVisible = false;
+
+            }
+            }
+            catch (Exception e)
+            {
+                // This records exceptions from the whole request, including network, HTTP status
+                // and JSON errors, so they do not escape to the caller.
+                Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties { { "Exception ", e.StackTrace }, { "Exception Message ", e.Message }, { "Exception Class ", "ClockIn" }, { "Line No", "1200" } });
+            }
+
+        }
+
+        async Task clockIn_Checked_Off_GPS1(string overGPS)
+        {
+            actIndicator.IsVisible = true;
+
+            try
+            {
+
+                HttpClient httpClient = new HttpClient();
+
+                var keyValues = new List<KeyValuePair<string, string>>
+             {
+               new KeyValuePair<string, string>("employeeId", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID),
+
+                   new KeyValuePair<string, string>("visitId",Shift_Summaries.shiftDetails_List[indexValue].visitId),
+
+                   new KeyValuePair<string, string>("checkInSessionId",Settings.SessionId),
+                   new KeyValuePair<string, string>("notes",Settings.CheckInNote),
+                   new KeyValuePair<string, string>("overridingNotes",Settings.OverrideNote),
+
+
+                   new KeyValuePair<string, string>("checkOutMileage",Constants.Mileage),
+                   new KeyValuePair<string, string>("jobCostTransferNumber",Constants.JCTNumber),
+
+
+
+             };
+                var request = new FormUrlEncodedContent(keyValues);
+                var response = await httpClient.PostAsync(Constants.baseUrl + Constants.checkVisitedCheckedIn, request);
+                response.EnsureSuccessStatusCode();
+                var json = await response.Content.ReadAsStringAsync();
+                var jsonResult = JsonConvert.DeserializeObject<JsonResponseGetClockStatus>(json);
+
+                var s = jsonResult.ResponseCode;
+                // AnalyticsResource is called before every Track in this method, on both the
+                // success path and the exception path.
+                AnalyticsResource();
+                Analytics.Client.Track(Settings.MobilePhone, "Response of WS Off GPS " + Constants.checkVisitedCheckedIn, new Segment.Model.Properties { { "User Email", Settings.Email }, { "Response Code", jsonResult.ResponseCode }, { "Response Message", jsonResult.ResponseMessage }, { "Response", json } });
+                // Any response code other than "102" leaves the button unchanged. Only the
+                // activity indicator is hidden.
+                if (s == "102")
+                {
+
+                    if(Settings.Mileage)
+                    {
+                        // The second call is awaited before the button is restyled. Its failures
+                        // surface in its own handling, and this method still goes on to set the
+                        // button state afterwards.
+                        await clockIn_Checked_Off_GPS2(overGPS);
+                    }
+
+
+                    // A blank check-in time in a "102" reply is treated as a finished appointment.
+                    // A present check-in time is shown as clocked in.
+                    if (string.IsNullOrWhiteSpace(jsonResult.checkInTime))
+                    {
+
+                        btnClockIn.BackgroundColor = Color.White;
+                        btnClockIn.TextColor = Color.Black;
+
+                        btnClockIn.Text = AppResources.btn_AppointmComplete;
+                        btnClockIn.FontAttributes = FontAttributes.Bold;
+
+                        btnClockIn.IsEnabled = false;
+
+                    }
+                    else
+                    {
+                        btnClockIn.BackgroundColor = Color.White;
+                        btnClockIn.TextColor = Color.Black;
+
+                        btnClockIn.Text = AppResources.btn_ClockedIn;
+                        md.IsEnabled = false;
+                        btnClockIn.IsEnabled = false;
+
+
+
+                    }
+
+                }
+
+
+
+
+
+                actIndicator.IsVisible = false;
+
+
+            }
+
+            catch (Exception e)
+            {
+                AnalyticsResource();
+                Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties { { "Exception ", e.StackTrace }, { "Exception Message ", e.Message }, { "Exception Class ", "ClockIn" }, { "Line No", "1318" } });
+            }
+        }
+	}
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Garsania.Views.Controls
+{
+    /// <summary>
+    /// Adds no members; it only gives a distinct type apart from Entry.
+    /// </summary>
+    public class BorderlessEntry : Entry
+    {
+    }
+}
