@@ -33,6 +33,21 @@ namespace Garsania.Models.ResponseJSON
         public Task_CategoryLevel[] CategoryLevel { get; set; }
     }
     /// <summary>
+    /// One saved answer: the yes/no answer, the days it is due and whether it is as needed.
+    /// </summary>
+    public class Task_Answers
+    {
+        public string Answer { get; set; }
+        public string Sunday { get; set; }
+        public string Monday { get; set; }
+        public string Tuesday { get; set; }
+        public string Wednesday { get; set; }
+        public string Thursday { get; set; }
+        public string Friday { get; set; }
+        public string Saturday { get; set; }
+        public string PRN { get; set; }
+    }
+    /// <summary>
     /// The counts and levels are strings. Any numeric use needs parsing.
     /// </summary>
     public class Task_CategoryLevel
