@@ -17,9 +17,27 @@ namespace Garsania.Data
 
         /// <summary>
         /// Second base address, with no trailing slash so that "/"-prefixed paths join cleanly.
-        /// Unlike baseUrl it is a const, so it cannot be switched at run time.
+        /// Like baseUrl it can be switched at run time.
         /// </summary>
-        public const string baseUrlYaaHr = "https://hrapi.careapp.example/WebServices-0.0.1-SNAPSHOT/api"; // New Prod
+        public static string baseUrlYaaHr = "https://hrapi.careapp.example/WebServices-0.0.1-SNAPSHOT/api"; // New Prod
+
+        // Hosts the code names as literal strings; callers append the rest of the address
+        public static string apiExampleHost = "https://api.example";
+        public static string trainingApiHost = "https://trainingapi.example";
+        public static string carePointsApiHost = "https://carepoints-api.example";
+        public static string certsApiHost = "https://certs-api.example";
+        public static string docsApiHost = "https://docs-api.example";
+        public static string jobsApiHost = "https://jobs-api.example";
+        public static string onboardingApiHost = "https://api.onboarding.example";
+        public static string identityToolkitHost = "https://www.googleapis.com";
+        public static string realtimeDbHost = "https://realtime-db.example";
+        public static string mobileApiHost = "https://mobileapi.example";
+
+        // Support chat bot answers
+        public static string chatBotAnswerUrl = "https://support-bot.example/api/GetAnswer";
+
+        // Mobile app address the offline store's client is created with (LocalDB.DBConnection)
+        public static string homecareApiUrl = "https://api.homecare.example/WebServices-0.0.1-SNAPSHOT/api";
 
         /// <summary>
         /// A JSON object with one array, "state_dataList". Each element has a full "name" and a
@@ -40,6 +58,9 @@ namespace Garsania.Data
         /// for a code.
         /// </summary>
         public static string verifyOtpToLogin = "/CgMobileVerification/verifyOTPForCg";
+
+        // Resend the login code
+        public static string getVerificationCodeAPI = "/CgMobileVerification/resendOTPForCg";
 
         // Get Profile detail
         public static string getSummaryProfile = "/CaregiverSummaryWS/getCaregiverSummary";
@@ -791,6 +812,21 @@ namespace Garsania.Data
         /// Sends the caregiver's app review to the AppVersion service.
         /// </summary>
         public static string AddAppReview = "/AppVersion/addCaregiverAppReview";
+
+        /// <summary>
+        /// The "ResponseCode" the web services send back on success.
+        /// </summary>
+        public static string responseCodeSuccess = "102";
+
+        /// <summary>
+        /// Navigation bar colour of the caregiver pages.
+        /// </summary>
+        public static Xamarin.Forms.Color barBackgroundColor = Xamarin.Forms.Color.FromHex("#393f4d");
+
+        // Alert captions (read through the AppConstants alias)
+        public static string alert_message = "Message";
+        public static string alert_messages = "Messages";
+        public static string alert_ok = "Ok";
     }
 
 }

@@ -12,6 +12,9 @@ namespace Garsania.Data
 		/// </summary>
 		public static string baseURL = "https://clientappapi.example/WebServicesCareCruiser/api/";
 		public static string blobImgURI = "https://mediastorage.example/media/";
+		// Hosts the care receiver pages name as literal strings; callers append the rest of the address
+		public static string paymentGatewayHost = "https://web.payments.example";
+		public static string trainingVideosHost = "https://videos.training.example";
 
 
 		//Authentication APIs ---------------------------------
@@ -21,6 +24,8 @@ namespace Garsania.Data
 		/// Second step of sign-in, used after requestOTP.
 		/// </summary>
 		public static string verifyOTP = "ClientMobileVerificationWS/verifyOTPForClient";
+		// Resend the sign-in code
+		public static string resendVerificationCodeAPI = "ClientMobileVerificationWS/resendOTPForClient";
 
 		
 
@@ -99,12 +104,57 @@ namespace Garsania.Data
 		public static string getClientsPainHistory = "ActivityPain/getActivityPainBetweenDates";
 		public static string getClientsActivityHistory = "WellnessWS/getWellnessPhysicalActivity";
 
+		//JSON key names of the message requests
+		public static string KEY_loginUUID = "loginUUID";
+		public static string KEY_CareClientUUID = "careClientUUID";
+		public static string KEY_BoxType = "boxType";
+		public static string KEY_ClientId = "clientId";
+		public static string KEY_ClientIdentifier = "clientIdentifier";
+		public static string KEY_PatientIdentifier = "patientIdentifier";
+		public static string KEY_MessageId = "messageId";
+
 		public static string showInboxOutboxMsgs = "messages/specificMessages";
 		public static string readMessage = "messages/messageMarkAsRead";
 		public static string composeMessagesWithAttachments = "messages/sendMessageWithAttachment";
 
 
 		public static string getCallAgencyList = "CareContactInformation/getClientConnectedAgencyContactNo";
+
+		//Connected agencies (MyCareCircle)
+		public static string getConnectedAgencies_ClientSide = "CareClientConnectionWS/getConnectedAgencies";
+		public static string getConnectedAgencyImage_ClientSide = "CareClientConnectionWS/getConnectedAgencyImage";
+
+		/// <summary>
+		/// Sends the device details with one connection's contactUUID and keeps the returned
+		/// imageUrl on the matching entries of MyCareCircle.agencyData.
+		/// </summary>
+		public static async System.Threading.Tasks.Task GetConnectedAgencyImage_ClientSide(string contactUUID, string language, string deviceIdiom, string deviceModel, string deviceId, string platform, string osVersion, string playerId, string manufacturer)
+		{
+			using (var client = new System.Net.Http.HttpClient())
+			{
+				var json = new Newtonsoft.Json.Linq.JObject();
+				json.Add("contactUUID", contactUUID);
+				json.Add("language", language);
+				json.Add("deviceIdiom", deviceIdiom);
+				json.Add("deviceModel", deviceModel);
+				json.Add("deviceId", deviceId);
+				json.Add("platform", platform);
+				json.Add("osVersion", osVersion);
+				json.Add("playerId", playerId);
+				json.Add("manufacturer", manufacturer);
+				client.DefaultRequestHeaders.Add("Authorization", LocalDB.Settings.SessionId);
+				var response = await client.PostAsync(baseURL + getConnectedAgencyImage_ClientSide, new System.Net.Http.StringContent(json.ToString(), System.Text.Encoding.UTF8, "application/json"));
+				if (response.IsSuccessStatusCode)
+				{
+					string imageUrl = (string)Newtonsoft.Json.Linq.JObject.Parse(await response.Content.ReadAsStringAsync())["imageUrl"];
+					foreach (var agency in Views.Care_Cruiser.Home.MenuItems.MyCareCircle.agencyData)
+					{
+						if (agency.contactUUID == contactUUID)
+							agency.imageUrl = imageUrl;
+					}
+				}
+			}
+		}
 
 		public static string sendFeedback = "FeedbackWS/addFeedbackCareHubApp";
 

@@ -85,7 +85,7 @@ namespace Garsania.LocalDB
         public DBConnection()
         {
 
-            this.client = new MobileServiceClient("https://api.homecare.example/WebServices-0.0.1-SNAPSHOT/api");
+            this.client = new MobileServiceClient(Data.Constants.homecareApiUrl);
             var store = new MobileServiceSQLiteStore(offlineDbPath);
             store.DefineTable<AppointmentInfo>();
             store.DefineTable<CheckedIn>();

@@ -407,6 +407,64 @@ namespace Garsania.LocalDB
         }
 
         /// <summary>
+        /// contactUUID (and, below, the name) of the agency last shown on MyCareCircle; null until
+        /// one is saved.
+        /// </summary>
+        public static string LastSelectedAgency
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault("LastSelectedAgency", null);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue("LastSelectedAgency", value);
+            }
+        }
+
+        public static string LastSelectedName
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault("LastSelectedName", null);
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue("LastSelectedName", value);
+            }
+        }
+
+        /// <summary>
+        /// Push player id of this device (ILatestVersion.GetPlayerId).
+        /// </summary>
+        public static string PlayerId
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault("PlayerId", "");
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue("PlayerId", value);
+            }
+        }
+
+        /// <summary>
+        /// Font family of the care hub labels; empty means the platform font.
+        /// </summary>
+        public static string amFontFamily
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault("amFontFamily", "");
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue("amFontFamily", value);
+            }
+        }
+
+        /// <summary>
         /// Because this defaults to false, a fresh install and a logged-out user look the same here
         /// until the flag is explicitly set.
         /// </summary>
@@ -467,6 +525,21 @@ namespace Garsania.LocalDB
             set
             {
                 AppSettings.AddOrUpdateValue("UserType", value);
+            }
+        }
+
+        /// <summary>
+        /// Country calling code shown on the login page, without the "+".
+        /// </summary>
+        public static string MobilityCountryCode
+        {
+            get
+            {
+                return AppSettings.GetValueOrDefault("MobilityCountryCode", "1");
+            }
+            set
+            {
+                AppSettings.AddOrUpdateValue("MobilityCountryCode", value);
             }
         }
 

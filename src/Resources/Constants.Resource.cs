@@ -567,6 +567,12 @@ namespace Garsania.Resources {
             }
         }
         
+        internal static string alert_home_api_load_failed {
+            get {
+                return ResourceManager.GetString("alert_home_api_load_failed", resourceCulture);
+            }
+        }
+        
         internal static string alert_home_noEmailVerified {
             get {
                 return ResourceManager.GetString("alert_home_noEmailVerified", resourceCulture);
@@ -4515,6 +4521,12 @@ namespace Garsania.Resources {
             }
         }
         
+        internal static string notification_title {
+            get {
+                return ResourceManager.GetString("notification_title", resourceCulture);
+            }
+        }
+        
         internal static string openshift_allergies {
             get {
                 return ResourceManager.GetString("openshift_allergies", resourceCulture);
@@ -4928,6 +4940,12 @@ namespace Garsania.Resources {
         internal static string shiftsummarries_tasks {
             get {
                 return ResourceManager.GetString("shiftsummarries_tasks", resourceCulture);
+            }
+        }
+        
+        internal static string signup_emptyMobileNumber {
+            get {
+                return ResourceManager.GetString("signup_emptyMobileNumber", resourceCulture);
             }
         }
         

@@ -313,11 +313,11 @@ namespace Garsania.ViewModels
 
                         var contentType = "application/json";
 
-                        var request = await client.PostAsync("https://support-bot.example/api/GetAnswer",
+                        var request = await client.PostAsync(Data.Constants.chatBotAnswerUrl,
                             new StringContent(json.ToString(), Encoding.UTF8, contentType));
 
 
-                        Segment_Analytics.Segment_Webservice("https://support-bot.example/api/GetAnswer", request.StatusCode.ToString(), "", reqJSON);
+                        Segment_Analytics.Segment_Webservice(Data.Constants.chatBotAnswerUrl, request.StatusCode.ToString(), "", reqJSON);
 
 
                         // On a server error, the just-added user message is removed before
@@ -335,7 +335,7 @@ namespace Garsania.ViewModels
 
                             var data = JsonConvert.DeserializeObject<ResChatBotQAModel>(result);
 
-                            Segment_Analytics.Segment_Webservice("https://support-bot.example/api/GetAnswer", data.responseCode, result, reqJSON);
+                            Segment_Analytics.Segment_Webservice(Data.Constants.chatBotAnswerUrl, data.responseCode, result, reqJSON);
 
                             // The pair is recorded before the reply is displayed, so a slow
                             // recording call delays the answer on screen.
@@ -448,7 +448,7 @@ namespace Garsania.ViewModels
                             { "Exception", ex.StackTrace },
                             { "Exception Message", ex.Message },
                             { "Question", InputValue },
-                            { "API", "https://support-bot.example/api/GetAnswer" }
+                            { "API", Data.Constants.chatBotAnswerUrl }
                         });
             }
             

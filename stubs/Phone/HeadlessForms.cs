@@ -57,6 +57,7 @@ namespace Garsania.Phone
                     // As Forms.Init does: finds [assembly: Dependency], ExportEffect and ExportFont attributes, and the CSS style properties.
                     Registrar.RegisterAll(Array.Empty<Type>());
                     PhoneDialogs.Subscribe();
+                    DeviceServices.Register();
                 });
                 _dispatcher.Idle += PageTracker.Sync;
                 PhoneNetwork.Watch(_dispatcher);

@@ -66,6 +66,28 @@ namespace Garsania.Phone
                 screen.Wait(seconds);
             }),
             ["show"] = new ScreenCommand("show", (screen, rest) => { }),
+            // Draws one zigzag stroke on the signature pad whose line is N (or shows the text).
+            ["sign"] = new ScreenCommand("sign N", (screen, rest) =>
+            {
+                ScreenItem item = screen.Item(rest, i => SignaturePadOf(i.Target) != null, "signature pad");
+                SignaturePad.Forms.SignaturePadView pad = SignaturePadOf(item.Target);
+                screen.Do(() => pad.AddStroke(new[] { new Point(10, 40), new Point(40, 10), new Point(70, 40), new Point(100, 10), new Point(130, 40) }));
+            }),
+            // What Xamarin.Essentials' Connectivity reports from now on: Internet (on) or None (off).
+            ["network"] = new ScreenCommand("network on|off", (screen, rest) =>
+            {
+                switch (rest.Trim().ToLowerInvariant())
+                {
+                    case "on":
+                        Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+                        break;
+                    case "off":
+                        Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+                        break;
+                    default:
+                        throw new ScreenException("network takes on or off, e.g. network off");
+                }
+            }),
         };
 
         // Runs one line. Writes the screen after a command that may change it, or what went wrong.
@@ -148,6 +170,19 @@ namespace Garsania.Phone
                 }
             }
             return (words[0], string.Join(" ", words.Skip(1)));
+        }
+
+        // The signature pad a screen line belongs to (its "[signature pad: …]" or "Clear" label), or null.
+        static SignaturePad.Forms.SignaturePadView SignaturePadOf(object target)
+        {
+            for (Element element = target as Element; element != null; element = element.Parent)
+            {
+                if (element is SignaturePad.Forms.SignaturePadView pad)
+                {
+                    return pad;
+                }
+            }
+            return null;
         }
 
         // "3 2024-05-01" → ("3", "2024-05-01"); the last word is the value, the words before it the target.

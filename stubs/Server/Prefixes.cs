@@ -23,6 +23,9 @@ namespace Garsania.Server
         /// <summary>The chat bot answer host (…/api/GetAnswer).</summary>
         public const string ChatBot = "/chatbot/api";
 
+        /// <summary>Hosts the app wrote as literal strings, each as /ext/&lt;host&gt; (e.g. /ext/api.example).</summary>
+        public const string Ext = "/ext";
+
         /// <summary>Each prefix with the service name that a GET on it answers.</summary>
         public static readonly IReadOnlyDictionary<string, string> Services = new Dictionary<string, string>
         {
@@ -32,6 +35,7 @@ namespace Garsania.Server
             { Blob, "storage" },
             { ClientBlob, "care receiver storage" },
             { ChatBot, "chat bot" },
+            { Ext, "other hosts" },
         };
     }
 }

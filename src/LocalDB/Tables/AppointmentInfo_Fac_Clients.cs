@@ -73,6 +73,10 @@ namespace Garsania.LocalDB.Tables
         private bool isAbsentVisible;
         private bool lastShiftTaskViewFlag;
         private bool nowCompFlag;
+        private Color signBtnBGColor;
+        private Color absenceTxtColor;
+        private Color markBGColor;
+        private Color frameBgColor;
 
         [JsonProperty(PropertyName = "lastShiftTaskViewFlag")]
         public bool LastShiftTaskViewFlag

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Garsania.Models.ResponseJSON;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.FacilityClients_Covid19;
+using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.FacilityClients_Covid19;
 using Newtonsoft.Json;
 
 namespace Garsania.LocalDB.Tables

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Covid_19;
+using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Covid_19;
 using Newtonsoft.Json;
 
 namespace Garsania.LocalDB.Tables

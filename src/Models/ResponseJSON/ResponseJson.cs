@@ -303,6 +303,9 @@ namespace Garsania.Models.ResponseJSON
     {
         public string Id { get; set; }
         public string Reason { get; set; }
+        // Colour of the reason button, white until it is picked; not part of the reply
+        [JsonIgnore]
+        public Xamarin.Forms.Color bgColor { get; set; }
     }
 
     /// <summary>
@@ -442,6 +445,9 @@ namespace Garsania.Models.ResponseJSON
         public string IsApprove { get; set; }
         public string StartDate { get; set; }
         public bool IsEnableDP { get; set; }
+        // Colours of the status badge, set by the certificates page from the approval state
+        public Xamarin.Forms.Color StatusBgColor { get; set; }
+        public Xamarin.Forms.Color StatusTxtColor { get; set; }
     }
     
     public class Cg_Cert_ApproveStatus
@@ -563,7 +569,7 @@ namespace Garsania.Models.ResponseJSON
         public string emailId { get; set; }
     }
 
-    public class Quiz_GetQLists
+    public class Quiz_GetQLists : System.ComponentModel.INotifyPropertyChanged
     {
         public string quizOptionOne { get; set; }
         public string quizOptionTwo { get; set; }
@@ -573,6 +579,22 @@ namespace Garsania.Models.ResponseJSON
         public string quizQuestion { get; set; }
         public string answer { get; set; }
         public string answerStatus { get; set; }
+
+        /// <summary>
+        /// Background colours of the four answer frames; a change repaints the bound frame.
+        /// </summary>
+        Xamarin.Forms.Color bgFrame1, bgFrame2, bgFrame3, bgFrame4;
+        public Xamarin.Forms.Color BgFrame1 { get { return bgFrame1; } set { bgFrame1 = value; Changed(nameof(BgFrame1)); } }
+        public Xamarin.Forms.Color BgFrame2 { get { return bgFrame2; } set { bgFrame2 = value; Changed(nameof(BgFrame2)); } }
+        public Xamarin.Forms.Color BgFrame3 { get { return bgFrame3; } set { bgFrame3 = value; Changed(nameof(BgFrame3)); } }
+        public Xamarin.Forms.Color BgFrame4 { get { return bgFrame4; } set { bgFrame4 = value; Changed(nameof(BgFrame4)); } }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        void Changed(string name)
+        {
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
+        }
     }
 
     /// <summary>
@@ -657,6 +679,17 @@ namespace Garsania.Models.ResponseJSON
         public string btn_SignText { get; set; }
         public bool IsAbsentVisible { get; set; }
         public bool IsSignatureVisible { get; set; }
+        // Colours of the facility client row and its buttons, set by the client list; not part of the reply
+        [JsonIgnore]
+        public Xamarin.Forms.Color FrameBgColor { get; set; }
+        [JsonIgnore]
+        public Xamarin.Forms.Color MarkBGColor { get; set; }
+        [JsonIgnore]
+        public Xamarin.Forms.Color AbsenceTxtColor { get; set; }
+        [JsonIgnore]
+        public Xamarin.Forms.Color SignBtnBGColor { get; set; }
+        [JsonIgnore]
+        public Xamarin.Forms.Color SignBtnTxtColor { get; set; }
 
         public string isEmployee { get; set; }
         public string employeeUUID { get; set; }
@@ -861,6 +894,11 @@ namespace Garsania.Models.ResponseJSON
         public string isView { get; set; }
         public string companyName { get; set; }
         public string bgColor { get; set; }
+        /// <summary>
+        /// Set by the message lists from isView; not part of the reply.
+        /// </summary>
+        [JsonIgnore]
+        public Xamarin.Forms.Color textColor { get; set; }
         public string patientIdentifier { get; set; }
         public string userType { get; set; }
         public string senderFName { get; set; }
@@ -905,5 +943,7 @@ namespace Garsania.Models.ResponseJSON
         public string agencyUUID { get; set; }
         public string EmployeeSign { get; set; }
         public string ApplicantSign { get; set; }
+        // Colour of the status badge, set by the sign documents page from Status
+        public Xamarin.Forms.Color StatusColor { get; set; }
     }
 }

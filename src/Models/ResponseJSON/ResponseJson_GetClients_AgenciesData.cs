@@ -40,5 +40,11 @@ namespace Garsania.Models.ResponseJSON
         public string patientCity { get; set; }
         public string patientState { get; set; }
         public string patientZip { get; set; }
+        public string address { get; set; }
+        public string addressLine { get; set; }
+        public string city { get; set; }
+        public string state { get; set; }
+        public string zip { get; set; }
+        public string description { get; set; }
     }
 }

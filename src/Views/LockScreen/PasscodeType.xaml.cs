@@ -1,6 +1,5 @@
 using Garsania.LocalDB;
 using Garsania.Resources;
-using Garsania.ViewModels.PatientRecords;
 using Segment;
 using Segment.Model;
 using Syncfusion.XForms.Buttons;

@@ -27,13 +27,14 @@ using Xamarin.Forms.Xaml;
 
 namespace Garsania.Views.LockScreen
 {
-    [XamlFilePath("Views/LockScreen/PinAuthPage.xaml")]
     public partial class PinAuthPage : ContentPage
     {
         private string passcode = "";
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(PinAuthPage), null, BindingMode.OneWay);
         private Stack<string> codes;
         public static bool isLocked;
+        // Colours of the keypad, set once in the static constructor
+        public static Color ColorPrimary, ColorTextAccent, ColorTextSecondary;
         private string typeOf = "";
 
         public ICommand Command

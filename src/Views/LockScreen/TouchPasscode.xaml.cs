@@ -1,5 +1,4 @@
 using Garsania;
-using Garsania.Controls;
 using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.Resources;

@@ -1,10 +1,5 @@
-using Garsania.APIServices;
-using Garsania.Controls;
 using Garsania.LocalDB;
-using Garsania.Localize;
 using Garsania.Resources;
-using Garsania.Service;
-using Garsania.Views.Admin;
 using Garsania.Views.Care_Worker.Home;
 using Garsania.Views.Login;
 using Garsania.Views.OnBoarding;

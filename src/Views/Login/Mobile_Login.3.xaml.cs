@@ -1,14 +1,11 @@
 namespace Garsania.Views.Login
 {
-    using Garsania.Client;
     using Garsania.Data;
     using Garsania.LocalDB;
-    using Garsania.Models.Mobile;
+    using Garsania.Models.RequestJSON;
     using Garsania.Models.ResponseJSON;
     using Garsania.Resources;
     using Garsania.Validation;
-    using Garsania.Views.Cruiser.Home;
-    using Garsania.Views.Home;
     using Garsania.Views.LockScreen;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
@@ -34,6 +31,7 @@ namespace Garsania.Views.Login
         public Mobile_Login()
         {
             InitializeComponent();
+            CheckAndRequestNotificationService();
             var tapGestureRecognizer = new TapGestureRecognizer();
             tapGestureRecognizer.Tapped += (s, e) => {
                 Labelcounter.IsVisible = false;

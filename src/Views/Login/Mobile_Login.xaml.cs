@@ -1,18 +1,15 @@
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using System.Net.Http;
 using Garsania.Utils;
-using Garsania.Api.Apis;
 using Garsania.Interfaces;
 using Segment.Model;
 using Segment;
-using DLToolkit.Forms.Controls;
-using Akavache;
 using Garsania.Views.Controls;
 using Xamarin.Essentials;
 using Device = Xamarin.Forms.Device;
 using Object = System.Object;
-using Garsania.Classes.API_Models.Response_Models.GetLovByLogin;
 
 
 namespace Garsania.Views.Login
@@ -21,15 +18,6 @@ namespace Garsania.Views.Login
     {
         bool isLogin;
         Entry otpEntry = new Entry();
-        /// <summary>
-        /// This constructor leaves isLogin false, which puts the page in registration mode.
-        /// </summary>
-        public Mobile_Login()
-        {
-            InitializeComponent();
-            CheckAndRequestNotificationService();
-
-        }
 
         public Mobile_Login(bool isLogin)
         {
@@ -84,45 +72,6 @@ namespace Garsania.Views.Login
 
 
 
-
-        async void RegisterBtn_Clicked(object sender, EventArgs e)
-        {
-
-
-            // The label text doubles as the language state: each click swaps the phone and
-            // subtitle labels between the English pair and the Arabic pair. Any other label text
-            // leaves both labels unchanged.
-            if (phoneLabel.Text == "Mobile Number")
-            {
-                phoneLabel.Text = "مقدم الرعاية";
-                subTitleLabel.Text = "أدخل رقم هاتفك المحمول للتسجيل";
-            }
-            else if (phoneLabel.Text == "مقدم الرعاية")
-            {
-                phoneLabel.Text = "Mobile Number";
-                subTitleLabel.Text = "Enter Your mobile number to register";
-            }
-
-        }
-
-        async void ConfirmBtn_Clicked(object sender, EventArgs e)
-        {
-
-            // This is the same toggle as in RegisterBtn_Clicked, here for the code label. The
-            // subtitle text is chosen to match whichever language is now shown.
-            if (otpLabel.Text == "OTP")
-            {
-                otpLabel.Text = "رمز";
-                subTitleLabel.Text = "حسابك جاهز";
-
-            }
-            else if (otpLabel.Text == "رمز")
-            {
-                otpLabel.Text = "OTP";
-                subTitleLabel.Text = "Your account is ready";
-
-            }
-        }
 
 
 
@@ -341,6 +290,16 @@ namespace Garsania.Views.Login
 
             }
 
+        }
+
+        // Keeps only the digits typed into a code box.
+        void NumericValidation_TextChanged(object sender, EventArgs e)
+        {
+            var entry = sender as Entry;
+            if (entry != null && !string.IsNullOrEmpty(entry.Text) && !entry.Text.All(char.IsDigit))
+            {
+                entry.Text = new string(entry.Text.Where(char.IsDigit).ToArray());
+            }
         }
 
 

@@ -139,7 +139,7 @@ namespace Garsania.Views.OnBoarding
                 {
                     using (var cl2 = new HttpClient())
                     {
-                        String URL = "https://trainingapi.example/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo";
+                        String URL = Data.Constants.trainingApiHost + "/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo";
                         JObject oJsonObject = new JObject();
                         oJsonObject.Add("jwtToken", Settings.SessionId);
                         oJsonObject.Add("mobilePhone", Settings.MobilePhone);
@@ -166,11 +166,11 @@ namespace Garsania.Views.OnBoarding
                             }
                             else
                             {
-                                await DisplayAlert(Resources.AppResources.alert_alert, "No resources found. Your agency is not connected with LormeTor", Resources.AppResources.alert_ok);
+                                await DisplayAlert(Garsania.Resources.AppResources.alert_alert, "No resources found. Your agency is not connected with LormeTor", Garsania.Resources.AppResources.alert_ok);
                             }
                         }
                         else
-                            await DisplayAlert(Resources.AppResources.alert_alert, "No resources found. Your agency is not connected with LormeTor", Resources.AppResources.alert_ok);
+                            await DisplayAlert(Garsania.Resources.AppResources.alert_alert, "No resources found. Your agency is not connected with LormeTor", Garsania.Resources.AppResources.alert_ok);
                     }
 
                 }
@@ -208,7 +208,7 @@ namespace Garsania.Views.OnBoarding
                     jObject.Add("clientLocationId", selectedAgency.ClientLocationId);
                     using (var cl = new HttpClient())
                     {
-                        var request = await cl.PostAsync("https://trainingapi.example/api/HomeScreenWS/getHomeScreenDetails", new StringContent(jObject.ToString(), Encoding.UTF8, "application/json"));
+                        var request = await cl.PostAsync(Data.Constants.trainingApiHost + "/api/HomeScreenWS/getHomeScreenDetails", new StringContent(jObject.ToString(), Encoding.UTF8, "application/json"));
                         var response = await request.Content.ReadAsStringAsync();
                         var strobj = JsonConvert.SerializeObject(jObject);
                         // The call is logged before EnsureSuccessStatusCode so failed responses

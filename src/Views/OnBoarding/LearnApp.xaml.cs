@@ -6,17 +6,12 @@ using Garsania.LocalDB;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;
-using Garsania.Views.Care_Worker.Error;
-using Garsania.Views.Care_Worker.Global_Medication;
-using Garsania.Views.Care_Worker.Outcome_Measures;
-using Garsania.Views.Care_Worker.SelfAssessment;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SignaturePad.Forms;
 using Syncfusion.XForms.ComboBox;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static Garsania.Models.ResponseJSON.JsonResponse_GetClients_ConnectedAgencies;
 using Segment.Model;
 
 namespace Garsania.Views.OnBoarding

@@ -137,7 +137,7 @@ namespace Garsania.Views.OnBoarding
                     queryString.Add("clientLocationId", selectedAgency.ClientLocationId);
                     using (var cl = new HttpClient())
                     {
-                        var request = await cl.PostAsync("https://api.example/WebServices-0.0.1-SNAPSHOT/api/HomeScreenWS/getHomeScreenDetails", new StringContent(queryString.ToString(), Encoding.UTF8, "application/json"));
+                        var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServices-0.0.1-SNAPSHOT/api/HomeScreenWS/getHomeScreenDetails", new StringContent(queryString.ToString(), Encoding.UTF8, "application/json"));
                         String contents = await request.Content.ReadAsStringAsync();
                         var inputValue=JsonConvert.SerializeObject(queryString);
                         // The call is logged before EnsureSuccessStatusCode, so failed status
@@ -219,7 +219,7 @@ namespace Garsania.Views.OnBoarding
                     queryString.Add("clientLocationId", selectedAgency.ClientLocationId);
                     using (var cl = new HttpClient())
                     {
-                        var request = await cl.PostAsync("https://api.example/WebServices-0.0.1-SNAPSHOT/api/LearningWS/getVideoList", new StringContent(queryString.ToString(), Encoding.UTF8, "application/json"));
+                        var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServices-0.0.1-SNAPSHOT/api/LearningWS/getVideoList", new StringContent(queryString.ToString(), Encoding.UTF8, "application/json"));
                         String contents = await request.Content.ReadAsStringAsync();
                         var inputValue=JsonConvert.SerializeObject(queryString);
                         Segment_Analytics.Segment_Webservice("/LearningWS/getVideoList", request.StatusCode.ToString() ?? "", contents, inputValue);
@@ -284,7 +284,7 @@ namespace Garsania.Views.OnBoarding
             }
         }
 
-        void videoPlayer_PlayError(object sender, Xam.Forms.VideoPlayer.VideoPlayer.PlayErrorEventArgs e)
+        void videoPlayer_PlayError(object sender, EventArgs e)
         {
         }
 
@@ -471,7 +471,7 @@ namespace Garsania.Views.OnBoarding
 
                     using (var cl = new HttpClient())
                     {
-                        var request = await cl.PostAsync("https://api.example/WebServices-0.0.1-SNAPSHOT/api/QuizWS/addQuizQuestionAnswer", content);
+                        var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServices-0.0.1-SNAPSHOT/api/QuizWS/addQuizQuestionAnswer", content);
                         String contents = await request.Content.ReadAsStringAsync();
                         Segment_Analytics.Segment_Webservice("/QuizWS/addQuizQuestionAnswer", request.StatusCode.ToString() ?? "", contents, "");
                         request.EnsureSuccessStatusCode();
@@ -512,7 +512,7 @@ namespace Garsania.Views.OnBoarding
                     HttpContent content = new FormUrlEncodedContent(postData);
                     using (var cl = new HttpClient())
                     {
-                        var request = await cl.PostAsync("https://api.example/WebServices-0.0.1-SNAPSHOT/api/QuizWS/getQuizQuestionByCategoryId", content);
+                        var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServices-0.0.1-SNAPSHOT/api/QuizWS/getQuizQuestionByCategoryId", content);
                         String contents = await request.Content.ReadAsStringAsync();
                         Segment_Analytics.Segment_Webservice("/QuizWS/getQuizQuestionByCategoryId", request.StatusCode.ToString() ?? "", contents, "");
                         request.EnsureSuccessStatusCode();
@@ -648,7 +648,7 @@ namespace Garsania.Views.OnBoarding
                     queryString.Add("quizQuestionId", selectedItem.quizQuestionId);
                     using (var cl = new HttpClient())
                     {
-                        var request = await cl.PostAsync("https://api.example/WebServices-0.0.1-SNAPSHOT/api/QuizWS/addQuizUserLogs", new StringContent(queryString.ToString(), Encoding.UTF8, "application/json"));
+                        var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServices-0.0.1-SNAPSHOT/api/QuizWS/addQuizUserLogs", new StringContent(queryString.ToString(), Encoding.UTF8, "application/json"));
                         String contents = await request.Content.ReadAsStringAsync();
                         var inputValue=JsonConvert.SerializeObject(queryString);
                         Segment_Analytics.Segment_Webservice("/QuizWS/addQuizUserLogs", request.StatusCode.ToString() ?? "", contents, inputValue);

@@ -1,7 +1,6 @@
 using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.Views.Care_Worker.Home;
-using Garsania.Views.Care_Worker.Payrol;
 using Garsania.Views.Login;
 using Segment;
 using Segment.Model;

@@ -114,7 +114,7 @@ namespace Garsania.Views.Care_Cruiser.Home
             // The shifts page gets today's date as "MM-dd-yyyy", for example "03-07-2024". It
             // replaces the main page with a fresh navigation stack, so this page's back history is
             // dropped.
-            var navPage = new NavigationPage(new Cruiser_Shifts(DateTime.Now.ToString("MM-dd-yyyy"),true));
+            var navPage = new NavigationPage(new CurrentShifts(DateTime.Now.ToString("MM-dd-yyyy"),true));
             navPage.BarBackgroundColor = Color.FromHex("#393f4d");
             navPage.BarTextColor = Color.White;
             currentApp.MainPage = navPage;

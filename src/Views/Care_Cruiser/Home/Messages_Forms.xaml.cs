@@ -11,7 +11,7 @@ namespace Garsania.Views.Care_Cruiser.Home
 {
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class Messages_Forms : TabbedPage
+    public partial class Messages_Forms : Xamarin.Forms.TabbedPage
     {
 
         public Messages_Forms()
@@ -155,7 +155,7 @@ namespace Garsania.Views.Care_Cruiser.Home
             try
             {
 
-                Application app = Application.Current;
+                Xamarin.Forms.Application app = Xamarin.Forms.Application.Current;
                 NavigationPage cruiser = new NavigationPage(new Cruiser_Home()) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
                 // Replacing MainPage discards the whole navigation stack, so back cannot return
                 // here. Exceptions are swallowed, so a failed switch leaves the current page in

@@ -7,12 +7,10 @@ using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
-using Garsania.Models.ViewModels;
 using Garsania.Resources;
 using Garsania.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Syncfusion.XForms.PopupLayout;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -9,11 +9,9 @@ using System.Diagnostics;
 using Garsania.Resources;
 using Garsania.Models.ResponseJSON;
 using Garsania.Utils;
-using Garsania.SessionData;
 using Garsania.Data;
 using Garsania;
 using Garsania.LocalDB;
-using Garsania.Models.NotificationJSON;
 
 namespace Garsania.Views.Care_Cruiser.Home
 {

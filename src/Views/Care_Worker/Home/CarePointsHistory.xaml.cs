@@ -62,7 +62,7 @@ namespace Garsania.Views.Care_Worker.Home
                         }
                         
                         reqJSON = JsonConvert.SerializeObject(request);
-                        var response = await cl.PostAsync("https://carepoints-api.example/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CarePointRedemptionWS/getApprovedCarePointRedemptionForApp", 
+                        var response = await cl.PostAsync(Data.Constants.carePointsApiHost + "/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CarePointRedemptionWS/getApprovedCarePointRedemptionForApp", 
                             new StringContent(request.ToString(), Encoding.UTF8, "application/json"));
                         string listjson = await response.Content.ReadAsStringAsync();
 

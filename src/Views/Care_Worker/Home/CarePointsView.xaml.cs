@@ -60,7 +60,7 @@ namespace Garsania.Views.Care_Worker.Home
                             { "mobilePhone",  Settings.MobilePhone }
                         };
                         StringContent stringContent = new StringContent(jsonUploadImage.ToString(), Encoding.UTF8, "application/json");
-                        var request = await cl.PostAsync("https://api.example/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo", stringContent);
+                        var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo", stringContent);
                         // The logged request text is built only after the POST returns, so if
                         // PostAsync throws, the exception report carries an empty request body.
                         reqJSON = WithoutToken(jsonUploadImage);
@@ -250,7 +250,7 @@ namespace Garsania.Views.Care_Worker.Home
                                     jsonRedeem.Add("caregiverUUID", agencyList[agencySelectedIndex].ExternalCgUUID);
                                 }
                                 StringContent stringContent = new StringContent(jsonRedeem.ToString(), Encoding.UTF8, "application/json");
-                                var request = await cl.PostAsync("https://api.example/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CarePointRedemptionWS/requestCarePointRedemption", stringContent);
+                                var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CarePointRedemptionWS/requestCarePointRedemption", stringContent);
                                 request.EnsureSuccessStatusCode();
                                 var getResponse = await request.Content.ReadAsStringAsync();
                                 // The request text is built only after a successful status, so a
@@ -427,7 +427,7 @@ namespace Garsania.Views.Care_Worker.Home
 
                         var reqJSON = WithoutToken(jsonUploadImage);
                         StringContent stringContent = new StringContent(jsonUploadImage.ToString(), Encoding.UTF8, "application/json");
-                        var request = await cl.PostAsync("https://api.example/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CarePointLogicWS/getUserRank", stringContent);
+                        var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CarePointLogicWS/getUserRank", stringContent);
 
                         // This call is made before the body is read and passes the status together
                         // with the request text as its second argument; the call after the success
@@ -556,7 +556,7 @@ namespace Garsania.Views.Care_Worker.Home
                         }
                         var reqJSON = WithoutToken(jsonUploadImage);
                         StringContent stringContent = new StringContent(jsonUploadImage.ToString(), Encoding.UTF8, "application/json");
-                        var request = await cl.PostAsync("https://api.example/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CarePointLogicWS/getCarePointHistory", stringContent);
+                        var request = await cl.PostAsync(Data.Constants.apiExampleHost + "/WebServicesLormeTor-0.0.1-SNAPSHOT/api/CarePointLogicWS/getCarePointHistory", stringContent);
                         var response = await request.Content.ReadAsStringAsync();
 
                         Segment_Analytics.Segment_Webservice("/CarePointLogicWS/getCarePointHistory", request.StatusCode.ToString() ?? "", reqJSON, response);

@@ -1,9 +1,4 @@
-using Garsania.Helper_Functions;
 using Garsania.LocalDB;
-using Garsania.Servies;
-using Garsania.Views.Care_Worker.Pre_Defined_Task;
-using Garsania.Views.Care_Worker.SER;
-using Garsania.Views.Information;
 using System;
 using Xamarin.Forms;
 

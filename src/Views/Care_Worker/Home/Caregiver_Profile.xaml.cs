@@ -16,8 +16,6 @@ using Garsania.Data;
 using Garsania.Interfaces;
 using Xamarin.Essentials;
 using Garsania.Models.RequestJSON;
-using Garsania.Models.Common;
-using Garsania.Common;
 using Garsania.Resources;
 using Segment;
 
@@ -545,7 +543,7 @@ namespace Garsania.Views.Care_Worker.Home
                 {
                     if (listCg[agencyPicker.SelectedIndex].HrStatus.Equals("yes"))
                     {
-                        await Navigation.PushAsync(new Views_Profile.YaaHrCertificates());
+                        await Navigation.PushAsync(new Views_Profile.LormeTorCertificates());
                     }
                     else
                     {
@@ -581,7 +579,7 @@ namespace Garsania.Views.Care_Worker.Home
         {
             try
             {
-                await Navigation.PushAsync(new Views_Profile.YaaHrSignDocuments());
+                await Navigation.PushAsync(new Views_Profile.LormeTorSignDocuments());
             }
             catch (Exception ex)
             {

@@ -9,6 +9,12 @@ namespace Garsania.Views.Care_Worker.Home
 {
     public partial class Home_Page : ContentPage
     {
+        Image profile_Image;
+        Label cg_Name, cg_Email, cg_Mobile, lbl_today;
+        Label notification_counter, openshift_counter, message_counter, reminder_counter;
+        Frame notification_counterframe, openshift_counterframe, message_counterFrame, reminders_counterFrame;
+        ContentView indicatorLayout;
+
         /// <summary>
         /// Builds the screen in code; the tab bar takes 9% height and the overlay covers it when
         /// shown.

@@ -29,6 +29,20 @@ namespace Garsania.Views.Care_Worker.Home
 {
     public partial class Home_Page : ContentPage
     {
+        /// <summary>
+        /// Set again on sign-out and by the profile pages; the lock screens read it.
+        /// </summary>
+        public static bool firstTime;
+
+        /// <summary>
+        /// Reply of the email and account services (addCgEmailAddress, deleteAccount).
+        /// </summary>
+        public class JsonAddEmailAddress_Res
+        {
+            public string responseCode { get; set; }
+            public string responseMessage { get; set; }
+            public string oldMobileNo { get; set; }
+        }
        
         INotificationManager notificationManager;
         int notificationNumber;

@@ -4,50 +4,7 @@ using System;
 using System.Linq;
 
 namespace Garsania.Views.Care_Worker.Home {
-	[global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/Care_Worker/Home/InviteContacts.xaml")]
 	public partial class InviteContacts : global::Xamarin.Forms.ContentPage {
-		
-		#pragma warning disable 0169, 0414
-		#line 1 "Views/Care_Worker/Home/InviteContacts.xaml"
-		private global::Xamarin.Forms.Grid contactsView;
-		#line default
-		#pragma warning restore 0169, 0414
-		
-		#pragma warning disable 0169, 0414
-		#line 1 "Views/Care_Worker/Home/InviteContacts.xaml"
-		private global::Xamarin.Forms.ContentView overlay;
-		#line default
-		#pragma warning restore 0169, 0414
-		
-		#pragma warning disable 0169, 0414
-		#line 1 "Views/Care_Worker/Home/InviteContacts.xaml"
-		private global::Xamarin.Forms.Label nameLabel;
-		#line default
-		#pragma warning restore 0169, 0414
-		
-		#pragma warning disable 0169, 0414
-		#line 1 "Views/Care_Worker/Home/InviteContacts.xaml"
-		private global::Xamarin.Forms.Grid gridContacts;
-		#line default
-		#pragma warning restore 0169, 0414
-		
-		#pragma warning disable 0169, 0414
-		#line 1 "Views/Care_Worker/Home/InviteContacts.xaml"
-		private global::Xamarin.Forms.Button btnCancelInvite;
-		#line default
-		#pragma warning restore 0169, 0414
-		
-		#pragma warning disable 0169, 0414
-		#line 1 "Views/Care_Worker/Home/InviteContacts.xaml"
-		private global::Xamarin.Forms.Button btnSendInvite;
-		#line default
-		#pragma warning restore 0169, 0414
-		
-		#pragma warning disable 0169, 0414
-		#line 1 "Views/Care_Worker/Home/InviteContacts.xaml"
-		private global::Xamarin.Forms.Frame loadingInvite;
-		#line default
-		#pragma warning restore 0169, 0414
 
 		/// <summary>
 		/// Static, so the chosen number outlives this page instance and is read by

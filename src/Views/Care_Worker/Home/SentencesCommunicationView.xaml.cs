@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using Garsania.Controllers.Care_Worker.Home;
 using Garsania.Models;
+using Garsania.Resources;
+using Garsania.Views.Care_Worker.Home.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using static Garsania.Controllers.Care_Worker.Home.CommunicationController;
@@ -10,6 +12,69 @@ namespace Garsania.Views.Care_Worker.Home
 {
     public partial class SentencesCommunicationView : ContentPage
     {
+        SentenceCommunicationVModel communicationVModel = new SentenceCommunicationVModel();
+        // The four words of the sentence, one per slot.
+        string firstSentence = "", secondSentence = "", thirdSentence = "", forthSentence = "";
+        // Set when the numbers view is skipped, so a fruit goes into slot 3.
+        bool isSkipPress;
+
+        public SentencesCommunicationView()
+        {
+            InitializeComponent();
+            BindingContext = communicationVModel;
+            LoadLocales();
+        }
+
+        /// <summary>
+        /// Fills the language picker with the device's speech locales. Index 0 is the "no choice"
+        /// entry that ImageButton_Clicked skips.
+        /// </summary>
+        private async void LoadLocales()
+        {
+            pickLanguage.Items.Add(AppResources.appsettings_selectLanguage);
+            try
+            {
+                communicationVModel.LocalesList = await TextToSpeech.GetLocalesAsync();
+                foreach (var locale in communicationVModel.LocalesList)
+                {
+                    pickLanguage.Items.Add(locale.Name);
+                }
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(LocalDB.Settings.MobilePhone, "Exception", new Segment.Model.Properties
+                {
+                    { "Exception Class", "SentencesCommunicationView/LoadLocales" },
+                    { "Exception Message", ex.Message },
+                    { "Exception", ex.StackTrace }
+                });
+            }
+        }
+
+        /// <summary>
+        /// A card drag carries the card's Image under "Layout"; the drop handlers read it there.
+        /// </summary>
+        private void OnDragStarting(object sender, DragStartingEventArgs e)
+        {
+            e.Data.Properties["Layout"] = (sender as Element).Parent as Image;
+        }
+
+        /// <summary>
+        /// A new first word starts the sentence again, so every sentence column and its slot take
+        /// drops again.
+        /// </summary>
+        private void EnableChildrenFrame()
+        {
+            fmColumn1.IsEnabled = true;
+            fmColumn2.IsEnabled = true;
+            fmColumn3.IsEnabled = true;
+            fmColumn4.IsEnabled = true;
+            imgDown1.IsEnabled = true;
+            imgDown2.IsEnabled = true;
+            imgDown3.IsEnabled = true;
+            imgDown4.IsEnabled = true;
+        }
+
         /// <summary>
         /// Handles a card dropped on the first sentence slot. The sender is the slot's Image, and
         /// its grandparent Frame is the slot that takes the card's colour. Dropping a new card here

@@ -2,9 +2,7 @@ using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Garsania.Models;
 using Garsania.Models.ResponseJSON;
-using Garsania.Network;
 using Garsania.Resources;
-using Garsania.Services;
 
 using Microsoft.WindowsAzure.Storage.Table;
 
@@ -34,7 +32,7 @@ namespace Garsania.Views.Care_Worker.Home
         public static bool isDrivingStarted = false;
 
         /*loads todays shift by default*/
-        protected async override void OnAppearing()
+        public async System.Threading.Tasks.Task CallServiceOfflineData()
         {
             try
             {

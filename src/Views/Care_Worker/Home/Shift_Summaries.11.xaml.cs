@@ -1,5 +1,4 @@
 using Garsania.Resources;
-using Garsania.Service;
 using Garsania.Utils;
 using Newtonsoft.Json;
 using Plugin.LatestVersion.Abstractions;
@@ -20,7 +19,6 @@ using Color = Xamarin.Forms.Color;
 using Page = Xamarin.Forms.Page;
 using Garsania.LocalDB;
 using Segment;
-using Garsania.Models.Response;
 using Garsania.Models.RequestJSON;
 using Garsania.Data;
 using Garsania.Models.ResponseJSON;

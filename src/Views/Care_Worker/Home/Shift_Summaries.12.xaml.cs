@@ -10,7 +10,6 @@ using Syncfusion.SfSchedule.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Garsania.LocalDB.DBHelper;
 using Device = Xamarin.Forms.Device;
 using View = Xamarin.Forms.View;
 
@@ -64,7 +63,7 @@ namespace Garsania.Views.Care_Worker.Home
                     await Call_SaveMilesExpenses(id, false);
                     await Call_SaveSignatures(id, false);
                     await AddClockOutReason(id, false);
-                    await Call_SaveClockOutData(id, false, shiftIndex);
+                    await SyncClockOutData(id, false, shiftIndex);
                 }
                 else if (btn.StyleId.Equals("Facility"))
                 {
@@ -82,7 +81,7 @@ namespace Garsania.Views.Care_Worker.Home
                     await Call_SaveMilesExpenses(id, true);
                     await Call_SaveSignatures(id, true);
                     await AddClockOutReason(id, true);
-                    await Call_SaveClockOutData(id, true, shiftIndex);
+                    await SyncClockOutData(id, true, shiftIndex);
                 }
 
                 // This is reached only if no step threw. After a failure the button stays visible

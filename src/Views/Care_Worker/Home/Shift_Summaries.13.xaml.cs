@@ -15,7 +15,6 @@ using Garsania.Resources;
 using Segment;
 using Segment.Model;
 using SignaturePad.Forms;
-using Syncfusion.SfProgressBar.XForms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +30,6 @@ using LocalData = Garsania.LocalDB;
 
 namespace Garsania.Views.Care_Worker.Home
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Shift_Summaries : ContentPage
     {
         public async Task GetAppointments()
@@ -527,7 +525,7 @@ namespace Garsania.Views.Care_Worker.Home
                                     ClassId = obj.appointmentId,
                                     Margin = new Thickness(15, 0, 15, 0),
                                 };
-                                btnSync.Clicked += ClickedOfflineSync;
+                                btnSync.Clicked += (syncSender, syncArgs) => OT_In_Clocked(syncSender);
                                 if (obj.isFacility != null)
                                 {
                                     // The "Facility" StyleId marks the sync button so its handler

@@ -17,11 +17,7 @@ using Newtonsoft.Json.Linq;
 using Segment;
 using Garsania.Interfaces;
 using System.Linq.Expressions;
-using Garsania.Server;
-using Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.Facilities;
-using Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareClients;
 using Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareClientShifts;
-using Garsania.Services;
 using Xamarin.Essentials;
 
 namespace Garsania.Views.Care_Worker.Home
@@ -353,39 +349,6 @@ namespace Garsania.Views.Care_Worker.Home
                     { "Function", "OnDriveTappedAsync" }
                 });
             }
-        }
-
-        /// <summary>
-        /// Pushes offline data for every shift in turn. Shift appointments go to
-        /// Update_OfflineData_Shift and all others to the facility variant.
-        /// </summary>
-        public async Task CallServiceOfflineData()
-        {
-            try
-            {
-                foreach (var item in shiftDetails_List)
-                {
-                    // Yields briefly between items. The update calls themselves are not awaited
-                    // here, so they may still be running when this returns.
-                    await Task.Delay(1);
-
-                    if (item.isShiftAppointment)
-                    {
-                        Update_OfflineData_Shift(item.uuid);
-                    }
-                    else
-                    {
-                        Update_OfflineData_Shift_Facility(item.uuid);
-                    }
-
-                }
-
-
-            }
-            catch (Exception)
-            {
-            }
-
         }
 
 

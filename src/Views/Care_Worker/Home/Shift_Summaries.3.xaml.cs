@@ -8,7 +8,6 @@ using Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareClien
 using Garsania.Views.Care_Worker.Home.Views_Shifts;
 using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions;
 using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details;
-using Garsania.Views.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -16,7 +16,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Garsania.Data;
 using System.Text;
-using Syncfusion.SfChat.XForms;
 using System.Collections.ObjectModel;
 
 namespace Garsania.Views.Care_Worker.Home

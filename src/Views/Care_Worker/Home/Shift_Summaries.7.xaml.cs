@@ -8,7 +8,7 @@ namespace Garsania.Views.Care_Worker.Home
     using Garsania.Models.ResponseJSON;
     using Garsania.Utils;
     using Garsania.Views.Care_Worker.Home.Views_Shifts;
-    using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Covid_19;
+    using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Covid_19;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Segment.Model;

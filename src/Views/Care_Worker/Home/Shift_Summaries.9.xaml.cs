@@ -1,6 +1,3 @@
-using Garsania.Classes;
-using Garsania.Classes.LocalDataStore;
-using Garsania.DataModels;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -8,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Garsania.Views.Care_Worker.Home
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Shift_Summaries : ContentPage
     {
         private ContentView content;
@@ -17,15 +13,6 @@ namespace Garsania.Views.Care_Worker.Home
         private ContentView tab_layout;
         private Label lbl_today;
         private ContentView indicatorLayout;
-
-        public Shift_Summaries()
-        {
-            InitializeComponent();
-            // Runs the Home tab logic once at construction, so the overlay and connection check
-            // start before the page first appears. It needs InitializeComponent to have built
-            // indicatorLayout and tab_layout first.
-            Tap_Home(this, null);
-        }
 
         /// <summary>
         /// Proportional bounds split the page: content fills the top 91% and the tab bar the bottom
@@ -224,127 +211,6 @@ namespace Garsania.Views.Care_Worker.Home
             notificationsItem.Clicked += ClickNotifications;
             ToolbarItems.Add(notificationsItem);
         }
-
-
-        async void Tap_Home(object sender, EventArgs e)
-        {
-            try
-            {
-                indicatorLayout.IsVisible = true;
-                tab_layout.BackgroundColor = Color.FromHex("#F7F7F7");
-
-                bool results = NetworkConnectionManager.CheckConnectionCS();
-
-                if (results == false)
-                {
-                    indicatorLayout.IsVisible = false;
-
-                    DependencyService.Get<InterfaceAlert>().ShowAlert("GARSANIA", Garsania.Resources.AppResources.net_try_again, "OK");
-                    // With no connection, this page removes itself from the modal stack, which
-                    // assumes it was pushed modally.
-                    await Navigation.PopModalAsync();
-
-                }
-                else
-                {
-                    // LoadNextShift changes views, so it is marshalled back onto the main thread.
-                    // Task.Run only defers it.
-                    await Task.Run(() =>
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            LoadNextShift();
-
-                        });
-                    });
-
-                }
-            }
-            catch (Exception ex)
-            {
-                DependencyService.Get<InterfaceAlert>().ShowAlert("GARSANIA", Garsania.Resources.AppResources.net_try_again, "OK");
-                indicatorLayout.IsVisible = false;
-                await Navigation.PopModalAsync();
-            }
-        }
-
-        /// <summary>
-        /// Uses the same overlay and connection check as Tap_Home, but opens the profile page
-        /// modally instead of loading shifts.
-        /// </summary>
-        async void Tap_Profile(object sender, EventArgs e)
-        {
-            try
-            {
-                indicatorLayout.IsVisible = true;
-                tab_layout.BackgroundColor = Color.FromHex("#F7F7F7");
-
-                bool results = NetworkConnectionManager.CheckConnectionCS();
-
-                if (results == false)
-                {
-                    indicatorLayout.IsVisible = false;
-
-                    DependencyService.Get<InterfaceAlert>().ShowAlert("GARSANIA", Garsania.Resources.AppResources.net_try_again, "OK");
-                    await Navigation.PopModalAsync();
-
-                }
-                else
-                {
-                    await Task.Run(() =>
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            Navigation.PushModalAsync(new Profiles_NavigationPage(new Profiles_HomePage()));
-                        });
-                    });
-
-                }
-            }
-            catch (Exception ex)
-            {
-                DependencyService.Get<InterfaceAlert>().ShowAlert("GARSANIA", Garsania.Resources.AppResources.net_try_again, "OK");
-                indicatorLayout.IsVisible = false;
-                await Navigation.PopModalAsync();
-            }
-        }
-
-
-        /// <summary>
-        /// Ends the loading state by showing the content and hiding the overlay.
-        /// </summary>
-        void LoadNextShift()
-        {
-
-            content.IsVisible = true;
-            indicatorLayout.IsVisible = false;
-        }
-
-        async void ClickNotifications(object sender, EventArgs e)
-        {
-            await Navigation.PushModalAsync(new Notifications_NavigationPage(new Notifications_MainPage()));
-        }
-
-
-        protected override void OnAppearing()
-        {
-            try
-            {
-                // This is fire-and-forget, so the catch below only covers starting the task.
-                // Exceptions thrown inside the task stay on the task.
-                Task _myTask2 = Task.Run(async () =>
-                {
-                    // Waits 300 ms after appearing before checking for updates, off the UI thread.
-                    await Task.Delay(300);
-                    AppHelper.CheckAppUpdate();
-                });
-            }
-            catch (Exception ex)
-            {
-                System.Diagnostics.Debug.WriteLine(ex);
-            }
-        }
-
     }
 
 

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Garsania.LocalDB;
 using Garsania.Models.ResponseJSON;
-using Garsania.Views.HomePage;
 using HtmlAgilityPack;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -12,9 +11,6 @@ using Syncfusion.XForms.ProgressBar;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Garsania.Domain.Constants;
-using static Garsania.Utils.Methods;
-using Status = Garsania.Domain.Constants.Status;
 using static Garsania.Utils.Segment_Analytics;
 using Garsania.Data;
 using Garsania.Interfaces;
@@ -47,6 +43,12 @@ namespace Garsania.Views.Care_Worker.Home
             try
             {
                 indicatorLayout.IsVisible = true;
+                // Offline, the day is rebuilt from the shifts stored on the device.
+                if (Connectivity.NetworkAccess != NetworkAccess.Internet)
+                {
+                    await CallServiceOfflineData();
+                    return;
+                }
                 // This runs every time the page appears. It starts a chain: link check, then
                 // appointments download, then device token registration. Each step runs only if
                 // the one before it succeeded.
@@ -57,7 +59,7 @@ namespace Garsania.Views.Care_Worker.Home
                 indicatorLayout.IsVisible = false;
                 await DisplayAlert(AppResources.alert_message, AppResources.alert_home_api_load_failed,
                     AppResources.alert_ok);
-                Segment_Exception(exp.Message, exp.StackTrace, "OnAppearing()", API + SummaryClocks);
+                Segment_Exception(exp.Message, exp.StackTrace, "OnAppearing()", "Shift_Summaries");
             }
         }
 
@@ -149,7 +151,7 @@ namespace Garsania.Views.Care_Worker.Home
                     json1.Add("deviceRegistrationId", Settings.DeviceToken);
                     json1.Add("deviceType", Device.RuntimePlatform);
                     reqJson = JsonConvert.SerializeObject(json1);
-                    var response = await client.PostAsync("https://api.example/WebServices-0.0.1-SNAPSHOT/api/CaregiverMobileVerificationWS/addCaregiverDeviceId", new StringContent(reqJson, System.Text.Encoding.UTF8, cnttype));
+                    var response = await client.PostAsync(Garsania.Data.Constants.apiExampleHost + "/WebServices-0.0.1-SNAPSHOT/api/CaregiverMobileVerificationWS/addCaregiverDeviceId", new StringContent(reqJson, System.Text.Encoding.UTF8, cnttype));
                     string responseResult = await response.Content.ReadAsStringAsync();
 
                     // Analytics events are keyed by the worker's mobile phone number.
@@ -469,68 +471,5 @@ namespace Garsania.Views.Care_Worker.Home
             }
         }
 
-        /// <summary>
-        /// Downloads the worker's appointments and stores them offline, then registers the device
-        /// token. All exceptions are caught here and logged, and are not rethrown to
-        /// CheckMobileConnection.
-        /// </summary>
-        public async Task GetAppointments()
-        {
-            Segment_Events("GetAppoinment Start", "Get All Appoinment function Start");
-            string reqJSON = "";
-            string baseUrl = Garsania.Data.Constants.baseUrl;
-            string apiName = webApi_GetAppointments;
-            try
-            {
-                using (var client = new HttpClient())
-                {
-                    string cnttype = "application/json";
-                    JObject json1 = new JObject();
-
-                    json1.Add("mobilePhone", Settings.MobilePhone);
-                    json1.Add("email", Settings.Email);
-                    json1.Add("loginApiKey", Constants.LoginAPIKey);
-                    json1.Add("loginUUID", Settings.EmployeUUID);
-
-                    // The API key is removed from a deep copy, not from json1. The request still
-                    // carries the key while the logged JSON does not. Removing it from json1
-                    // itself would drop it from the request.
-                    var logJson = (JObject)json1.DeepClone();
-                    logJson.Remove("loginApiKey");
-                    reqJSON = JsonConvert.SerializeObject(logJson);
-
-                    var response = await client.PostAsync(Garsania.Data.Constants.baseUrl + apiName, new StringContent(json1.ToString(), System.Text.Encoding.UTF8, cnttype));
-                    // A non-2xx status throws here. Nothing is saved to the local database and the
-                    // token registration is skipped.
-                    response.EnsureSuccessStatusCode();
-
-                    string responseResult = await response.Content.ReadAsStringAsync();
-
-                    // Saving happens before the analytics call. If the save throws, that call and
-                    // the token registration are skipped, and the catch hides the spinner.
-                    Save_AppointmentInToDataBase(responseResult);
-                    // The response code is always logged as "1" here, since only successful
-                    // responses reach this line.
-                    Segment_Webservice(apiName, "1", responseResult, reqJSON);
-                    if (response.IsSuccessStatusCode)
-                    {
-                        // The push token is registered only after appointments have been fetched
-                        // and saved.
-                        await AddDeviceTokenForLormeTor();
-                    }
-                    else
-                    {
-                        indicatorLayout.IsVisible = false;
-                    }
-                    Segment_Events("GetAppoinment End", "Get All Appoinment function End");
-                }
-            }
-            catch (Exception exp)
-            {
-                indicatorLayout.IsVisible = false;
-                Segment_Exception(exp.Message, exp.StackTrace, "GetAppointments() Req: " + reqJSON,
-                    "GetAppointments API: " + apiName);
-            }
-        }
     }
 }

@@ -5,14 +5,13 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Garsania.Utils;
 using Garsania.Interfaces;
-using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Garsania.LocalDB;
 
 namespace Garsania.Views.Care_Cruiser.Home.Documents
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class PlanOfCare : TabbedPage
+    public partial class PlanOfCare : Xamarin.Forms.TabbedPage
     {
         public PlanOfCare(string type)
         {
@@ -20,7 +19,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             InitializeComponent();
             // Android allows the tab bar placement to change only before any children are added,
             // so this has to stay ahead of the Children.Add calls.
-            this.On<Android>().SetToolbarPlacement(ToolbarPlacement.Bottom);
+            this.On<Xamarin.Forms.PlatformConfiguration.Android>().SetToolbarPlacement(ToolbarPlacement.Bottom);
             // Device.OnPlatform takes the iOS action first, so this badge is set only on iOS, once
             // at construction.
             Device.OnPlatform(() =>
@@ -43,7 +42,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
         }
         void OnClick(object sender, EventArgs e)
         {
-            var app = Application.Current;
+            var app = Xamarin.Forms.Application.Current;
             // Replacing MainPage drops the whole navigation stack, so Back cannot return to this
             // page.
             app.MainPage = new NavigationPage(new Cruiser_Home()) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };

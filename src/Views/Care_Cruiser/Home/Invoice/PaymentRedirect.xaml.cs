@@ -74,7 +74,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Invoice
                 HeightRequest = 700,
                 WidthRequest = 1000,
 
-                Source = "https://web.payments.example/apps/view/payment/Payment.php?accountType=moto" + URL
+                Source = Data.Cruiser_Constants.paymentGatewayHost + "/apps/view/payment/Payment.php?accountType=moto" + URL
             };
             browser.Navigating += Browser_Navigating; ;
             browser.Navigated += Browser_Navigated;

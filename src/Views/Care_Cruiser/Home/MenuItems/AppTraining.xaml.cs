@@ -188,7 +188,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                 var categoryFrame = (Frame)sender;
                 // The player link is built from the client id and the tapped tile's StyleId; both
                 // are appended without URL encoding.
-                var url = "https://videos.training.example/apps/view/video/dynamic-player?uuid=" + LocalDB.Settings.CareClientId + "&videoId=" + categoryFrame.StyleId;
+                var url = Cruiser_Constants.trainingVideosHost + "/apps/view/video/dynamic-player?uuid=" + LocalDB.Settings.CareClientId + "&videoId=" + categoryFrame.StyleId;
                 var options = new BrowserLaunchOptions
                 {
                     LaunchMode = BrowserLaunchMode.SystemPreferred,

@@ -2,7 +2,6 @@ using System;
 using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.Resources;
-using Garsania.ViewModels.ConnectionViewModels;
 using Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

@@ -19,9 +19,11 @@ using Segment.Model;
 
 namespace Garsania.Views.Care_Cruiser.Home.MenuItems
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyCareCircle : ContentPage
     {
+        // True when the agency list is loaded to switch the shown agency.
+        bool switchAgency;
+
         /// <summary>
         /// Fetches the user's linked agencies and, depending on switchAgency, either stores the
         /// chosen client and opens the home page, or builds the agency list and fills in the

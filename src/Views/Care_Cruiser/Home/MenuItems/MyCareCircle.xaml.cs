@@ -366,7 +366,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                                             // The player id is read again for every agency and
                                             // stored in Settings before each request.
                                             Settings.PlayerId = playerID;
-                                            await Cruiser_Constants.GetConnectedAgencyImage_ClientSide(agencyData[i].contactUUID, Settings.Language, strDevIdiom, strDevModel, strDevId, Device.RuntimePlatform, strDevVersion, playerID, strManufacturer);
+                                            await Cruiser_Constants.GetConnectedAgencyImage_ClientSide(agencyData[i].contactUUID, Settings.SelectedLanguage, strDevIdiom, strDevModel, strDevId, Device.RuntimePlatform, strDevVersion, playerID, strManufacturer);
                                         }
                                         catch (Exception ex)
                                         {

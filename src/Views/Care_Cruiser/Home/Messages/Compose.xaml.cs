@@ -13,8 +13,6 @@ using Microsoft.WindowsAzure.Storage;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
-using Garsania.Views.Popups;
-using Garsania.Views.Employee.ProfileManagment;
 using Garsania.Views.Login;
 using System.Net;
 using System.Net.Http;

@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using Garsania.Utils;
-using Garsania.UserDialogs;
+using AppConstants = Garsania.Data.Constants;
 using Garsania.Models.ResponseJSON;
 using Garsania.Data;
 using Garsania.Resources;

@@ -4,7 +4,6 @@ using System.Net.Http;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Garsania.Resources;
-using Microsoft.AppCenter.Crashes;
 using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
 using Garsania.LocalDB;

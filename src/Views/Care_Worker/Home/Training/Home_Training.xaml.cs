@@ -1,5 +1,4 @@
 using System;
-using Garsania.Views.General;
 using Garsania.Views.OnBoarding;
 using Segment;
 using Segment.Model;

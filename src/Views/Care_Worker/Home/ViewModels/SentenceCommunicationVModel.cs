@@ -1,9 +1,7 @@
-using Garsania.Views.Care_Worker.Home.Models;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Garsania.Data;
-using Garsania.Messages;
 using Xamarin.Essentials;
 
 namespace Garsania.Views.Care_Worker.Home.ViewModels

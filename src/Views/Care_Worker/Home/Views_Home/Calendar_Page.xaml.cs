@@ -4,10 +4,8 @@ using Garsania.LocalDB.Tables;
 using Garsania.Models.OtherModels;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
-using Garsania.Views.Caregiver.LogIn;
 using Garsania.Views.Care_Worker.Home.Views_Home.Views_Calendar;
 
-using Microsoft.AppCenter.Crashes;
 
 using Newtonsoft.Json;
 

@@ -9,20 +9,11 @@ using Garsania.LocalDB;
 using Garsania.Data;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
-using Garsania.GetWorkers.ModelHelper;
 using Xamarin.Forms.Xaml;
-using Garsania.Helper;
 using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
-using Garsania.Models.OfflineJSON;
-using static Garsania.APIHandler.HTTPInvoker;
 using System.Text;
-using Garsania.APIHandler;
-using Garsania.CustomPopups;
 using Garsania.Helpers;
-using Garsania.CustomPopups.Custom_Signup;
-using Garsania.CustomPopups.Custom_home;
-using Garsania.CustomPopups.Custom_Timeline;
 using Segment;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Home

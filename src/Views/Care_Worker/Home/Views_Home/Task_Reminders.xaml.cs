@@ -5,8 +5,6 @@ using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;
 using Garsania.Views.Care_Cruiser.Home;
-using Garsania.Views.Care_Worker.Home.TimeSheet.ClockInApp;
-using Garsania.Views.Main;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;

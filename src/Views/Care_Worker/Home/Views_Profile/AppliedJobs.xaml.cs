@@ -7,7 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Garsania.LocalDB;
 using Garsania.Models.ResponseJSON;
-using Garsania.View_Controllers;
+using Garsania.Resources;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
@@ -84,7 +84,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     using (var cl = new HttpClient())
                     {
                         indicatorLayout.IsVisible = true;
-                        string url = "https://jobs-api.example/WebServicesLormeTor-0.0.1-SNAPSHOT/api/JobPost/getJobPostByCaregiver";
+                        string url = Data.Constants.jobsApiHost + "/WebServicesLormeTor-0.0.1-SNAPSHOT/api/JobPost/getJobPostByCaregiver";
 
                         var ctype = "application/json";
 
@@ -121,7 +121,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         else
                         {
                             indicatorLayout.IsVisible = false;
-                            await DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.jobs_noJobs, Resources.AppResources.alert_ok);
+                            await DisplayAlert(AppResources.alert_alert, AppResources.jobs_noJobs, AppResources.alert_ok);
 
                             await Navigation.PopAsync();
                         }
@@ -176,17 +176,17 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         jobList.Add(jobPosts[i].jobPostId);
                         if (!string.IsNullOrWhiteSpace(list_10[i].entrylevel))
                         {
-                            var txtEntryLvl = new Label() { Text = Resources.AppResources.jobs_entryLevel };
+                            var txtEntryLvl = new Label() { Text = AppResources.jobs_entryLevel };
                             txtEntryLvl.TextColor = Color.Black;
                             // Entry level "0" means no; any other non-blank value, for example
                             // "1", is shown as yes.
                             if (list_10[i].entrylevel.Equals("0"))
                             {
-                                list_10[i].TextEntryLevel = Resources.AppResources.jobs_entryLevel + Resources.AppResources.alert_no;
+                                list_10[i].TextEntryLevel = AppResources.jobs_entryLevel + AppResources.alert_no;
                             }
                             else
                             {
-                                list_10[i].TextEntryLevel = Resources.AppResources.jobs_entryLevel + Resources.AppResources.alert_yes;
+                                list_10[i].TextEntryLevel = AppResources.jobs_entryLevel + AppResources.alert_yes;
                             }
                             list_10[i].viewEntryLevel = true;
                         }
@@ -333,7 +333,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                 }
                 else
                 {
-                    await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.jobs_noJobs, Resources.AppResources.alert_ok);
+                    await DisplayAlert(AppResources.alert_message, AppResources.jobs_noJobs, AppResources.alert_ok);
                     await Navigation.PopAsync();
 
                 }
@@ -435,7 +435,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                    uuid = item2.uuid;
                     // PushAsync is not awaited, so a navigation failure after this point is not
                     // caught by this handler.
-                    Navigation.PushAsync(new LormeTorJobMessages(item2));
+                    Navigation.PushAsync(new YaaHrJobMessages(item2));
                 }
             }
             catch (Exception ex)
@@ -456,7 +456,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                 if (list.BindingContext is AllJobPostsModel item2)
                 {
                    uuid = item2.uuid;
-                   Navigation.PushAsync(new LormeTorJobMessages(item2));
+                   Navigation.PushAsync(new YaaHrJobMessages(item2));
                 }
             }
             catch (Exception ex)

@@ -9,7 +9,6 @@ using Garsania.Data;
 using Garsania.Models;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
-using Garsania.Resources.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;

@@ -135,19 +135,19 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                 // hold "", which passes on to the next checks.
                 if (Entry_OldPassword.Text == null)
                 {
-                    DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_settings_oldPass, Resources.AppResources.alert_ok);
+                    DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_settings_oldPass, Garsania.Resources.AppResources.alert_ok);
                 }
                 else if (Entry_NewPassword.Text == null)
                 {
-                    DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_settings_newPass, Resources.AppResources.alert_ok);
+                    DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_settings_newPass, Garsania.Resources.AppResources.alert_ok);
                 }
                 else if (Entry_ConfmPassword.Text == null)
                 {
-                    DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_settings_newPassConfirm, Resources.AppResources.alert_ok);
+                    DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_settings_newPassConfirm, Garsania.Resources.AppResources.alert_ok);
                 }
                 else if (!Entry_OldPassword.Text.Equals(LocalDB.Settings.LockPassword))
                 {
-                    DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_settings_wrongPass, Resources.AppResources.alert_ok);
+                    DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_settings_wrongPass, Garsania.Resources.AppResources.alert_ok);
                 }
                 else if (Entry_NewPassword.Text != null && Entry_ConfmPassword.Text != null)
                 {
@@ -155,7 +155,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     // strings.
                     if (Entry_NewPassword.Text != Entry_ConfmPassword.Text)
                     {
-                        DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_settings_matchPass, Resources.AppResources.alert_ok);
+                        DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_settings_matchPass, Garsania.Resources.AppResources.alert_ok);
                     }
                     else
                     {
@@ -164,7 +164,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                             // The passcode is saved before navigation, so the change persists even
                             // though this page is discarded right after.
                             LocalDB.Settings.LockPassword = Entry_ConfmPassword.Text.ToString();
-                            DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_settings_successPass, Resources.AppResources.alert_ok);
+                            DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_settings_successPass, Garsania.Resources.AppResources.alert_ok);
                             // MainPage is replaced with a fresh navigation stack rather than
                             // popped, so Back cannot return to this page.
                             var mainPage = Application.Current;
@@ -177,7 +177,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                 }
                 else
                 {
-                    DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_settings_enterPass, Resources.AppResources.alert_ok);
+                    DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_settings_enterPass, Garsania.Resources.AppResources.alert_ok);
                 }
             }
             catch (Exception exm)

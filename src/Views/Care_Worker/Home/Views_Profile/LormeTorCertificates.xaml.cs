@@ -62,7 +62,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         oJsonObject.Add("jwtToken", Settings.SessionId);                
                         oJsonObject.Add("mobilePhone", Settings.MobilePhone);
                 
-                        var uri = "https://certs-api.example/WebServices-0.0.1-SNAPSHOT/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo";
+                        var uri = Constants.certsApiHost + "/WebServices-0.0.1-SNAPSHOT/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo";
                        
                         HttpResponseMessage strLoginResponse = await httpClient.PostAsync(uri, new StringContent(oJsonObject.ToString(), Encoding.UTF8, contentType));
                         // The logged request copy holds only the phone number, so the session
@@ -142,7 +142,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
             catch (Exception ex)
             {
 
-                Xamarin.Forms.DependencyService.Get<ISegmentCloud>().Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
+                Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
                 {
                     { "Exception ",ex.StackTrace },
                     { "Exception Message ",ex.Message },
@@ -211,7 +211,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         oJsonObject.Add("uuid", selectedAgency.cgConnectUUID);
                         
 
-                        var uri = "https://certs-api.example/WebServices-0.0.1-SNAPSHOT/api" + Constants.getcgAllCertificates;
+                        var uri = Constants.certsApiHost + "/WebServices-0.0.1-SNAPSHOT/api" + Constants.getcgAllCertificates;
                        
                         HttpResponseMessage response = await httpClient.PostAsync(uri, new StringContent(oJsonObject.ToString(), Encoding.UTF8, contentType));
                         response.EnsureSuccessStatusCode();
@@ -646,7 +646,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                             using (HttpClient wb = new HttpClient())
                             {
                                 var contentType = "application/json";
-                                var uri = "https://certs-api.example/WebServices-0.0.1-SNAPSHOT/api" + Constants.addcgAllCertificates;
+                                var uri = Constants.certsApiHost + "/WebServices-0.0.1-SNAPSHOT/api" + Constants.addcgAllCertificates;
                                 string reqJson = JsonConvert.SerializeObject(reqModel);
                                 // The logged copy omits jwtToken, so the session token is not sent
                                 // to analytics with the request body.

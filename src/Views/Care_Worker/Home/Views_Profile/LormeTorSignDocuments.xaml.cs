@@ -151,7 +151,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
 
                     using (HttpClient client = new HttpClient())
                     {
-                        HttpResponseMessage httpResponse = await client.PostAsync("https://docs-api.example/WebServices-0.0.1-SNAPSHOT/api/OnboardingDocumentsTemplateWS/returnOnboardingDocumentsByApplicntUUID", new StringContent(oJsonObject.ToString(), Encoding.UTF8, "application/json"));
+                        HttpResponseMessage httpResponse = await client.PostAsync(Data.Constants.docsApiHost + "/WebServices-0.0.1-SNAPSHOT/api/OnboardingDocumentsTemplateWS/returnOnboardingDocumentsByApplicntUUID", new StringContent(oJsonObject.ToString(), Encoding.UTF8, "application/json"));
                         string strResponse = await httpResponse.Content.ReadAsStringAsync();
                         logJsonReq = JsonConvert.SerializeObject(oJsonObject);
                         Segment_Analytics.Segment_Webservice("/OnboardingDocumentsTemplateWS/returnOnboardingDocumentsByApplicntUUID", httpResponse.StatusCode.ToString() ?? "", strResponse, logJsonReq);
@@ -277,7 +277,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     
                     using (HttpClient client = new HttpClient())
                     {
-                        HttpResponseMessage request = await client.PostAsync("https://docs-api.example/WebServices-0.0.1-SNAPSHOT/api/OnboardingDocumentsTemplateWS/viewOnboardingDocumentsByApplicant", new StringContent(oJsonObject.ToString(), Encoding.UTF8, "application/json"));
+                        HttpResponseMessage request = await client.PostAsync(Data.Constants.docsApiHost + "/WebServices-0.0.1-SNAPSHOT/api/OnboardingDocumentsTemplateWS/viewOnboardingDocumentsByApplicant", new StringContent(oJsonObject.ToString(), Encoding.UTF8, "application/json"));
                         string strResponse = await request.Content.ReadAsStringAsync();
                         logJsonReq = JsonConvert.SerializeObject(oJsonObject);
                         Segment_Analytics.Segment_Webservice("/OnboardingDocumentsTemplateWS/viewOnboardingDocumentsByApplicant", request.StatusCode.ToString() ?? "", strResponse, logJsonReq);
@@ -337,7 +337,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         JObject oJsonObject = new JObject();
                         oJsonObject.Add("jwtToken", Settings.SessionId);
                         oJsonObject.Add("mobilePhone", Settings.MobilePhone);
-                        System.Net.Http.HttpResponseMessage s = await client.PostAsync("https://docs-api.example/WebServices-0.0.1-SNAPSHOT/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo", new System.Net.Http.StringContent(oJsonObject.ToString(), System.Text.Encoding.UTF8, mediaType));
+                        System.Net.Http.HttpResponseMessage s = await client.PostAsync(Data.Constants.docsApiHost + "/WebServices-0.0.1-SNAPSHOT/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo", new System.Net.Http.StringContent(oJsonObject.ToString(), System.Text.Encoding.UTF8, mediaType));
 
                         // The log copy drops jwtToken so the session token is not sent to
                         // analytics; the request itself still carries it.

@@ -54,7 +54,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     json.Add("id", documentsData.OnboardingDocumentsId);
                     using (var client = new HttpClient())
                     {
-                        var response = await client.PostAsync("https://api.onboarding.example/WebServices/api/OnboardingDocumentsTemplateWS/getOnboardingDocumentsTemplateDataById", new StringContent(json.ToString(), Encoding.UTF8, "application/json"));
+                        var response = await client.PostAsync(Constants.onboardingApiHost + "/WebServices/api/OnboardingDocumentsTemplateWS/getOnboardingDocumentsTemplateDataById", new StringContent(json.ToString(), Encoding.UTF8, "application/json"));
                         var contents = await response.Content.ReadAsStringAsync();
                         // The request body is serialized again only for the analytics log.
                         var PostBody = JsonConvert.SerializeObject(json);
@@ -292,7 +292,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     json.Add("signatureUrl", sign);
                     using (var client = new HttpClient())
                     {
-                        var response = await client.PostAsync("https://api.onboarding.example/WebServices/api/OnboardingDocumentsTemplateWS/addSignatureAssignOnboardingDocuments", new StringContent(json.ToString(), Encoding.UTF8, "application/json"));
+                        var response = await client.PostAsync(Constants.onboardingApiHost + "/WebServices/api/OnboardingDocumentsTemplateWS/addSignatureAssignOnboardingDocuments", new StringContent(json.ToString(), Encoding.UTF8, "application/json"));
                         var contents = await response.Content.ReadAsStringAsync();
                         var PostBody = JsonConvert.SerializeObject(json);
                         Segment_Analytics.Segment_Webservice("/OnboardingDocumentsTemplateWS/addSignatureAssignOnboardingDocuments", response.StatusCode.ToString() ?? "", contents, PostBody);

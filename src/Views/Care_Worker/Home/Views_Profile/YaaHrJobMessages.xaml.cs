@@ -14,11 +14,8 @@ using Garsania.Interfaces;
 using Garsania.Resources;
 using Garsania.Utils;
 using Garsania.Views.Controls;
-using YaaHr;
 using Garsania.Models;
 using Garsania.Models.ResponseJSON;
-
-using Garsania.Views.Care_Worker.Jobs;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Profile
 {
@@ -194,7 +191,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                 // pushing, so Back cannot return to this chat.
                 app.MainPage = new NavigationPage(new Home_Page())
                 {
-                    BarBackgroundColor = Color.FromHex(ColorUtils.GetThemeColor()),
+                    BarBackgroundColor = Color.FromHex("#393f4d"),
                     BarTextColor = Color.White
                 };
             }

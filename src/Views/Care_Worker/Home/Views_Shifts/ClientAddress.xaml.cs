@@ -1,13 +1,10 @@
 using Garsania.Data;
-using Garsania.Flurry;
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;
 using Garsania.Views.Care_Worker.Home.Views_Home;
-using Garsania.Views.Garsania_Pay;
-using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

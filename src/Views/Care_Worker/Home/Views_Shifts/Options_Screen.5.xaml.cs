@@ -6,6 +6,35 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
 {
     public partial class Options_Screen : ContentPage
     {
+        Frame drive_frame;
+        TapGestureRecognizer ClickReadyDrive;
+        Image imgReadyDrive;
+        Label drive_Label;
+        Frame direction_frame;
+        TapGestureRecognizer tap_direction;
+        Image img_direction;
+        Label lbl_direction;
+        Frame sync_frame;
+        Image sync_Image;
+        Label sync_Label;
+        Frame careplan_frame;
+        TapGestureRecognizer CarePlan_Tapped;
+        Frame clockin_frame;
+        TapGestureRecognizer clockin_Tap;
+        Image clockin_Img;
+        Label clockin_Lbl;
+        Frame clockOut_Frame;
+        Image clockOut_Btn;
+        Label clockOut_Label;
+        Frame details_Frame;
+        Image shiftBtn;
+        Label details_Label;
+        Frame ClientAddressView;
+        ContentView overlay;
+        StackLayout stackFrame;
+        ActivityIndicator indicator;
+        Label loadingLabel;
+
         /// <summary>
         /// Builds the tile grid, hidden overlay and toolbar in code, registering names.
         /// </summary>

@@ -1,7 +1,5 @@
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
-using Garsania.ServicesLogics;
-using Garsania.Views.Common;
 using Newtonsoft.Json;
 using System;
 using System.Diagnostics;
@@ -15,10 +13,7 @@ using System.Collections.Generic;
 using Garsania.Models.ResponseJSON;
 using Garsania.Data;
 using Newtonsoft.Json.Serialization;
-using Garsania.Views.Care_Worker.Home.Views_Task.Climate_Icons_Task;
-using Garsania.Views.Care_Worker.Home.Views_Task.Emotional_Icons_Task;
 using Garsania.Utils;
-using Garsania.Views.Care_Worker.Home.Views_Client_History;
 using Garsania.Resources;
 using Segment;
 
@@ -94,10 +89,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
             public string notes { get; set; }
         }
         #endregion
-        public Options_Screen()
-        {
-            InitializeComponent();           
-        }
 
         #region Normal Methods
         /// <summary>

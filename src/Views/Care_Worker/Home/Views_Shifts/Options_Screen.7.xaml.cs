@@ -11,7 +11,6 @@ using Garsania.Data;
 using Garsania.Resources;
 using Garsania.LocalDB.Tables;
 using Newtonsoft.Json.Linq;
-using Garsania.Services;
 using Garsania.Models.ResponseJSON;
 using Garsania.Utils;
 using Syncfusion.XForms.Buttons;

@@ -29,7 +29,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle
         {
             Segment_Analytics.Segment_Screen("Pending Invites");
 
-            loadingLabel.Text = Resources.AppResources.alert_loading;
+            loadingLabel.Text = Garsania.Resources.AppResources.alert_loading;
 
             GetSentRequests();
         }
@@ -112,7 +112,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle
                             // After the alert the session is ended and the user is logged out, so
                             // nothing on this page runs further.
                             await DisplayAlert("Messages",
-                                 Resources.AppResources.alert_expirySession, "Ok");
+                                 Garsania.Resources.AppResources.alert_expirySession, "Ok");
 
                             Cruiser_Constants.SessionInvalidLogout();
                         }
@@ -166,7 +166,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle
                         else if (request.StatusCode.Equals(HttpStatusCode.Unauthorized))
                         {
                             await DisplayAlert("Messages",
-                                 Resources.AppResources.alert_expirySession, "Ok");
+                                 Garsania.Resources.AppResources.alert_expirySession, "Ok");
 
                             Cruiser_Constants.SessionInvalidLogout();
                         }

@@ -16,7 +16,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Garsania.Data.Cruiser_Constants;
-using static Garsania.Data.RestParameters;
 using static Garsania.Data.Constants;
 
 namespace Garsania.Views.Care_Cruiser.Home.MenuItems.Feedbacks
@@ -271,24 +270,24 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.Feedbacks
                                 // Replies may come as HTML, so they are turned into plain text
                                 // before going into a Span, which cannot render markup.
                                 item.FeedbackResponse = HtmlToPlainText(item.FeedbackResponse);
-                                Label response = new Label()
+                                Label responseLabel = new Label()
                                 {
                                     FontSize = 12,
                                     TextColor = (Color)Application.Current.Resources["darkBlueColor"]
                                 };
-                                response.FormattedText = new FormattedString();
-                                response.FormattedText.Spans.Add(new Span
+                                responseLabel.FormattedText = new FormattedString();
+                                responseLabel.FormattedText.Spans.Add(new Span
                                 {
                                     Text = "Response - ",
                                     FontAttributes = FontAttributes.Bold,
                                     FontSize = 16
                                 });
-                                response.FormattedText.Spans.Add(new Span
+                                responseLabel.FormattedText.Spans.Add(new Span
                                 {
                                     Text = item.FeedbackResponse,
                                     FontSize = 16
                                 });
-                                feedFrameDetail.Children.Add(response);
+                                feedFrameDetail.Children.Add(responseLabel);
                             }
                             if (!string.IsNullOrWhiteSpace(item.attachments))
                             {

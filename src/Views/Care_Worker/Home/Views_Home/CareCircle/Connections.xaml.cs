@@ -1,12 +1,8 @@
 using Garsania.CustomViews;
-using Garsania.Handlers;
 using Garsania.LocalDB;
-using Garsania.Services.RestClient;
 using Garsania.Utils;
-using Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Application_Self;
 using Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection;
 using SignaturePad.Forms;
-using Syncfusion.SfComboBox.XForms;
 using Syncfusion.XForms.Buttons;
 using System;
 using System.Collections.Generic;
@@ -254,7 +250,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
 
         private async void Invite_Clicked(object sender, EventArgs e)
         {
-            await Navigation.PushAsync(new Connection.Invite_Form());
+            await Navigation.PushAsync(new Invite_Form());
         }
 
         void Handle_SKIP_Clicked(object sender, EventArgs e)

@@ -193,7 +193,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Feedbacks
 				if (string.IsNullOrWhiteSpace(issues.Text) &&
 					string.IsNullOrWhiteSpace(features.Text))
 				{
-					await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_feedback_validation, Resources.AppResources.alert_ok);
+					await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_feedback_validation, Garsania.Resources.AppResources.alert_ok);
 				}
 				else
 				{
@@ -252,7 +252,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Feedbacks
 					// alert and keeps the typed text on screen.
 					if (result.ResponseCode.Equals("102"))
 					{
-						await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_feedback_success, Resources.AppResources.alert_ok);
+						await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_feedback_success, Garsania.Resources.AppResources.alert_ok);
 						var x = App.Current;
 						x.MainPage = new NavigationPage(new Home_Page())
 						{
@@ -262,7 +262,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Feedbacks
 					}
 					else
 					{
-						await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_feedback_error, Resources.AppResources.alert_ok);
+						await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_feedback_error, Garsania.Resources.AppResources.alert_ok);
 					}
 				}
 			}
@@ -274,7 +274,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Feedbacks
 				    { "Exception Message ", e.Message },
 				    { "Exception Class ", "Feedback" }
 				});
-				await DisplayAlert(Resources.AppResources.alert_error, Resources.AppResources.alert_feedback_error, Resources.AppResources.alert_ok);
+				await DisplayAlert(Garsania.Resources.AppResources.alert_error, Garsania.Resources.AppResources.alert_feedback_error, Garsania.Resources.AppResources.alert_ok);
 			}
 			// Reached both after success and after a caught exception, so the loading overlay is
 			// always hidden when this returns.

@@ -11,7 +11,6 @@ using Garsania.Models.ResponseJSON;
 using Garsania.Data;
 using Garsania.Resources;
 using Garsania.LocalDB;
-using Garsania.ShowMessage.View;
 using Newtonsoft.Json.Linq;
 
 

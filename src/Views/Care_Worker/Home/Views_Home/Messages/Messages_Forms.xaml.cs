@@ -1,8 +1,6 @@
 using Segment;
 using System;
 using Garsania.LocalDB;
-using Garsania.ViewModels.Cared_User;
-using Garsania.Views.Care_Worker.Abusement;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms;
@@ -148,7 +146,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
             {
                 // The task is not awaited, so the catch sees only exceptions thrown before
                 // PushAsync returns.
-                Navigation.PushAsync(new Views.Care_Worker.Notification_Form());
+                Navigation.PushAsync(new Notification_Form());
             }
             catch (Exception ex)
             {

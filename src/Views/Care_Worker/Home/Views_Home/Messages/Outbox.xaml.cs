@@ -373,7 +373,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                 // Guards against the tool being triggered with nothing marked.
                 if (delete_msgId.Count <= 0)
                 {
-                    await DisplayAlert(Resources.AppResources.alert_message, AppResources.alert_inbox_deleteValidation, AppResources.alert_ok);
+                    await DisplayAlert(Garsania.Resources.AppResources.alert_message, AppResources.alert_inbox_deleteValidation, AppResources.alert_ok);
                 }
                 else
                 {
@@ -406,7 +406,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                         // reloaded below.
                         if (Root.ResponseCode.Equals("102"))
                         {
-                            await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_inbox_deleteSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_inbox_deleteSuccess, Garsania.Resources.AppResources.alert_ok);
                             ToolbarItems.Remove(delete_Tool);
                         }
 

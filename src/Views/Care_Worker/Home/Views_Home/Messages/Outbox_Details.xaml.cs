@@ -11,10 +11,7 @@ using Garsania.Models.ResponseJSON;
 using Garsania.Data;
 using Garsania.LocalDB;
 using Garsania.Utils;
-using Plugin.InputKit.Shared.Helpers;
-using Plugin.InputKit.Shared.Configuration;
 using Plugin.InputKit.Shared.Controls;
-using Xam.Forms.VideoPlayer;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
 {

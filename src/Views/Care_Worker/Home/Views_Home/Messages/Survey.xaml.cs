@@ -71,7 +71,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
 
                         string strJSON = oJsonObject.ToString();
 
-                        var resource = await client.PostAsync("https://mobileapi.example/WebServices-0.0.1-SNAPSHOT/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo", new StringContent(strJSON, System.Text.Encoding.UTF8, _contenttype));
+                        var resource = await client.PostAsync(Garsania.Data.Constants.mobileApiHost + "/WebServices-0.0.1-SNAPSHOT/api/CaregiverContactInformation/getConnectedAgencyListByMobileNo", new StringContent(strJSON, System.Text.Encoding.UTF8, _contenttype));
 
                         // Kept outside the using block so the exception report below can include
                         // the request body.
@@ -173,7 +173,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
 
                         string reqJSON = JsonConvert.SerializeObject(oJsonObject);
 
-                        var request = await client.PostAsync("https://mobileapi.example/WebServices-0.0.1-SNAPSHOT/api/IndividualPollingWS/getIndividualPollingQuestionForApp", new StringContent(reqJSON, System.Text.Encoding.UTF8, _contenttype));
+                        var request = await client.PostAsync(Garsania.Data.Constants.mobileApiHost + "/WebServices-0.0.1-SNAPSHOT/api/IndividualPollingWS/getIndividualPollingQuestionForApp", new StringContent(reqJSON, System.Text.Encoding.UTF8, _contenttype));
 
                         var resContent = await request.Content.ReadAsStringAsync();
 
@@ -430,7 +430,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
 
                             string reqJSON = JsonConvert.SerializeObject(oJsonObject);
 
-                            var request = await client.PostAsync("https://mobileapi.example/WebServices-0.0.1-SNAPSHOT/api/IndividualPollingWS/addIndividualPollAnswerByMember", new StringContent(reqJSON, System.Text.Encoding.UTF8, _contenttype));
+                            var request = await client.PostAsync(Garsania.Data.Constants.mobileApiHost + "/WebServices-0.0.1-SNAPSHOT/api/IndividualPollingWS/addIndividualPollAnswerByMember", new StringContent(reqJSON, System.Text.Encoding.UTF8, _contenttype));
 
                             var resContent = await request.Content.ReadAsStringAsync();
 

@@ -16,7 +16,6 @@ using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;
 
-using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment.Model;

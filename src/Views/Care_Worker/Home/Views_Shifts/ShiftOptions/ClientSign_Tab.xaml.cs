@@ -18,8 +18,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
            
             // Tab order sets what opens first: the signature tab is added first and shows on open,
             // voice second.
-            Children.Add(new Client_Signature(indexValue) { Title = Resources.AppResources.title_Signature, IconImageSource = "client_sign.png" });
-            Children.Add(new Client_VoiceRecord(indexValue) { Title = Resources.AppResources.tab_voicesign, IconImageSource = "voice_mic.png" });
+            Children.Add(new Client_Signature(indexValue) { Title = Garsania.Resources.AppResources.title_Signature, IconImageSource = "client_sign.png" });
+            Children.Add(new Client_VoiceRecord(indexValue) { Title = Garsania.Resources.AppResources.tab_voicesign, IconImageSource = "voice_mic.png" });
         }
         /// <summary>
         /// Facility-shift page: the same two tabs, each also given the facility shift id.
@@ -29,8 +29,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             InitializeComponent();
             this.indexValue = indexValue;
             this.facShiftId = facShiftId;
-            Children.Add(new Client_Signature(facShiftId, indexValue) { Title = Resources.AppResources.title_Signature, IconImageSource = "client_sign.png" });
-            Children.Add(new Client_VoiceRecord(facShiftId, indexValue) { Title = Resources.AppResources.tab_voicesign, IconImageSource = "voice_mic.png" });
+            Children.Add(new Client_Signature(facShiftId, indexValue) { Title = Garsania.Resources.AppResources.title_Signature, IconImageSource = "client_sign.png" });
+            Children.Add(new Client_VoiceRecord(facShiftId, indexValue) { Title = Garsania.Resources.AppResources.tab_voicesign, IconImageSource = "voice_mic.png" });
         }
     }
 }

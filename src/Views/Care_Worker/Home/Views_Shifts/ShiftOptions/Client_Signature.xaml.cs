@@ -101,10 +101,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 StackLayout s = new StackLayout { Margin = new Thickness(15, 5, 20, 0) };
 
-                Label l = addElements.addLabels(Resources.AppResources.lbl_ClientESign, "47b2e8", 25);
+                Label l = addElements.addLabels(Garsania.Resources.AppResources.lbl_ClientESign, "47b2e8", 25);
                 l.FontAttributes = FontAttributes.Bold;
                 s.Children.Add(l);
-                Label l2 = addElements.addLabels(Resources.AppResources.lbl_CGDeviceHand, "#808080", 15);
+                Label l2 = addElements.addLabels(Garsania.Resources.AppResources.lbl_CGDeviceHand, "#808080", 15);
                 l2.FontAttributes = FontAttributes.None;
                 s.Children.Add(l2);
                 var checkReviewSign = new StackLayout() { Orientation = StackOrientation.Horizontal, Spacing = 0 };
@@ -115,7 +115,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 };
                 checkReviewSign.Children.Add(checkReview);
                 checkReview.CheckedChanged += CheckReview_CheckedChanged;
-                Label lblReview = addElements.addLabels(Resources.AppResources.lbl_ClientReview, "#808080", 15);
+                Label lblReview = addElements.addLabels(Garsania.Resources.AppResources.lbl_ClientReview, "#808080", 15);
                 lblReview.FontAttributes = FontAttributes.None;
                 checkReviewSign.Children.Add(lblReview);
                 lblReview.VerticalTextAlignment = TextAlignment.Center;
@@ -123,10 +123,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 lblReview.GestureRecognizers.Add(checkedReviewTapped);
                 s.Children.Add(checkReviewSign);
-                lblConfirm = addElements.addLabels(Resources.AppResources.lbl_CGConform, "#808080", 15);
+                lblConfirm = addElements.addLabels(Garsania.Resources.AppResources.lbl_CGConform, "#808080", 15);
                 lblConfirm.FontAttributes = FontAttributes.None;
                 lblConfirm.IsVisible = false;
-                buttonClear = addElements.addButtons(Resources.AppResources.btn_SignClear, "#ffffff", 20);
+                buttonClear = addElements.addButtons(Garsania.Resources.AppResources.btn_SignClear, "#ffffff", 20);
                 buttonClear.BackgroundColor = Color.Gray;
                 buttonClear.FontAttributes = FontAttributes.Bold;
                 buttonClear.Margin = new Thickness(0, 5, 0, 0);
@@ -134,7 +134,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 buttonClear.HeightRequest = 50;
                 buttonClear.IsVisible = false;
 
-                buttonNotAble = addElements.addButtons(Resources.AppResources.lbl_NotAbleSign, "#ffffff", 20);
+                buttonNotAble = addElements.addButtons(Garsania.Resources.AppResources.lbl_NotAbleSign, "#ffffff", 20);
                 buttonNotAble.BackgroundColor = Color.Red;
                 buttonNotAble.FontAttributes = FontAttributes.Bold;
                 buttonNotAble.Margin = new Thickness(0, 5, 0, 0);
@@ -147,18 +147,18 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 //button at bottom
                 StackLayout prevnextbutton = new StackLayout() { VerticalOptions = LayoutOptions.EndAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, };
-                Label prebutton = addElements.addLabels(Resources.AppResources.lbl_Back, "#000000", 20);
+                Label prebutton = addElements.addLabels(Garsania.Resources.AppResources.lbl_Back, "#000000", 20);
                 prebutton.HorizontalOptions = LayoutOptions.Start;
                 prebutton.Margin = new Thickness(25, 0, 0, 10);
                 prebutton.VerticalTextAlignment = TextAlignment.Center;
                 prebutton.GestureRecognizers.Add(backTapped);
-                Label nextbutton = addElements.addLabels(Resources.AppResources.lbl_NEXT, "#000000", 20);
+                Label nextbutton = addElements.addLabels(Garsania.Resources.AppResources.lbl_NEXT, "#000000", 20);
                 nextbutton.HorizontalOptions = LayoutOptions.EndAndExpand;
                 nextbutton.VerticalTextAlignment = TextAlignment.Center;
                 nextbutton.Margin = new Thickness(0, 0, 25, 10);
                 nextbutton.GestureRecognizers.Add(nextTapped);
 
-                buttonAccept = addElements.addButtons(Resources.AppResources.btn_Save, "#ffffff", 20);
+                buttonAccept = addElements.addButtons(Garsania.Resources.AppResources.btn_Save, "#ffffff", 20);
                 buttonAccept.BackgroundColor = Color.FromHex("#393f4d");
                 buttonAccept.FontAttributes = FontAttributes.Bold;
                 buttonAccept.Margin = new Thickness(0, 5, 0, 0);
@@ -297,10 +297,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 StackLayout s = new StackLayout { Margin = new Thickness(15, 5, 20, 0) };
 
-                Label l = addElements.addLabels(Resources.AppResources.lbl_FacilityMSign, "47b2e8", 25);
+                Label l = addElements.addLabels(Garsania.Resources.AppResources.lbl_FacilityMSign, "47b2e8", 25);
                 l.FontAttributes = FontAttributes.Bold;
                 s.Children.Add(l);
-                Label l2 = addElements.addLabels(Resources.AppResources.lbl_FacilityCareSign, "#808080", 15);
+                Label l2 = addElements.addLabels(Garsania.Resources.AppResources.lbl_FacilityCareSign, "#808080", 15);
                 l2.FontAttributes = FontAttributes.None;
                 s.Children.Add(l2);
                 var checkReviewSign = new StackLayout() { Orientation = StackOrientation.Horizontal, Spacing = 0 };
@@ -311,7 +311,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 };
                 checkReviewSign.Children.Add(checkReview);
                 checkReview.CheckedChanged += CheckReview_CheckedChanged;
-                Label lblReview = addElements.addLabels(Resources.AppResources.lbl_ClientReview, "#808080", 15);
+                Label lblReview = addElements.addLabels(Garsania.Resources.AppResources.lbl_ClientReview, "#808080", 15);
                 lblReview.FontAttributes = FontAttributes.None;
                 checkReviewSign.Children.Add(lblReview);
                 lblReview.VerticalTextAlignment = TextAlignment.Center;
@@ -319,10 +319,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 lblReview.GestureRecognizers.Add(checkedReviewTapped);
                 s.Children.Add(checkReviewSign);
-                lblConfirm = addElements.addLabels(Resources.AppResources.lbl_CGConform, "#808080", 15);
+                lblConfirm = addElements.addLabels(Garsania.Resources.AppResources.lbl_CGConform, "#808080", 15);
                 lblConfirm.FontAttributes = FontAttributes.None;
                 lblConfirm.IsVisible = false;
-                buttonClear = addElements.addButtons(Resources.AppResources.btn_SignClear, "#ffffff", 20);
+                buttonClear = addElements.addButtons(Garsania.Resources.AppResources.btn_SignClear, "#ffffff", 20);
                 buttonClear.BackgroundColor = Color.Gray;
                 buttonClear.FontAttributes = FontAttributes.Bold;
                 buttonClear.Margin = new Thickness(0, 5, 0, 0);
@@ -330,7 +330,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 buttonClear.HeightRequest = 50;
                 buttonClear.IsVisible = false;
 
-                buttonNotAble = addElements.addButtons(Resources.AppResources.lbl_NotAbleSign, "#ffffff", 20);
+                buttonNotAble = addElements.addButtons(Garsania.Resources.AppResources.lbl_NotAbleSign, "#ffffff", 20);
                 buttonNotAble.BackgroundColor = Color.Red;
                 buttonNotAble.FontAttributes = FontAttributes.Bold;
                 buttonNotAble.Margin = new Thickness(0, 5, 0, 0);
@@ -343,18 +343,18 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 //button at bottom
                 StackLayout prevnextbutton = new StackLayout() { VerticalOptions = LayoutOptions.EndAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, };
-                Label prebutton = addElements.addLabels(Resources.AppResources.lbl_Back, "#000000", 20);
+                Label prebutton = addElements.addLabels(Garsania.Resources.AppResources.lbl_Back, "#000000", 20);
                 prebutton.HorizontalOptions = LayoutOptions.Start;
                 prebutton.Margin = new Thickness(25, 0, 0, 10);
                 prebutton.VerticalTextAlignment = TextAlignment.Center;
                 prebutton.GestureRecognizers.Add(backTapped);
-                Label nextbutton = addElements.addLabels(Resources.AppResources.lbl_NEXT, "#000000", 20);
+                Label nextbutton = addElements.addLabels(Garsania.Resources.AppResources.lbl_NEXT, "#000000", 20);
                 nextbutton.HorizontalOptions = LayoutOptions.EndAndExpand;
                 nextbutton.VerticalTextAlignment = TextAlignment.Center;
                 nextbutton.Margin = new Thickness(0, 0, 25, 10);
                 nextbutton.GestureRecognizers.Add(nextTapped);
 
-                buttonAccept = addElements.addButtons(Resources.AppResources.btn_Save, "#ffffff", 20);
+                buttonAccept = addElements.addButtons(Garsania.Resources.AppResources.btn_Save, "#ffffff", 20);
                 buttonAccept.BackgroundColor = Color.FromHex("#393f4d");
                 buttonAccept.FontAttributes = FontAttributes.Bold;
                 buttonAccept.Margin = new Thickness(0, 5, 0, 0);
@@ -432,7 +432,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             {
                 Settings.ClientSign = "No Sign";
                 Settings.Cl_Sign_Id = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
-                await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_clientsignature_notAble, Resources.AppResources.alert_ok);
+                await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_clientsignature_notAble, Garsania.Resources.AppResources.alert_ok);
                 await Navigation.PopAsync();
             }
             catch (Exception ex)
@@ -581,7 +581,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     // branch pass.
                     if (image == null || Settings.ClientSign.Equals(""))
                     {
-                        await DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_clientsignature_facSignWarn, Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_clientsignature_facSignWarn, Garsania.Resources.AppResources.alert_ok);
                         actIndicator2.IsRunning = false;
                         actIndicator2.IsVisible = false;
                         content.Content = SuperLayout;
@@ -598,11 +598,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         // which constructor built this page.
                         if (Options_Screen.isFacilityShift == true)
                         {
-                            await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_clientsignature_facSignSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_clientsignature_facSignSuccess, Garsania.Resources.AppResources.alert_ok);
                         }
                         else
                         {
-                            await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_clientsignature_clSignSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_clientsignature_clSignSuccess, Garsania.Resources.AppResources.alert_ok);
                         }
                         await Navigation.PopAsync();
                     }

@@ -1,5 +1,4 @@
 using Garsania.ViewModels;
-using Garsania.ViewModels.Care_Worker.Home;
 using Newtonsoft.Json;
 using System;
 using Xamarin.Forms;

@@ -1,11 +1,8 @@
 using Garsania.Data;
-using Garsania.Models.Offline_Sync_Shift;
 using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.Others;
-using Garsania.Views.Care_Worker.Home.Views_Wellness_Manager;
 using Newtonsoft.Json;
 using Plugin.Fingerprint;
 using Plugin.Settings;
@@ -23,7 +20,6 @@ using Analytics = Segment.Analytics;
 using Client = Segment.Client;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Garsania.Views.Care_Worker.Home.Views_Home.Clients;
 using Garsania.LocalDB;
 using Xamarin.Essentials;
 
@@ -281,8 +277,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         {
                             var m = ex.GetBaseException();
                             Client analyticsClient = Analytics.Client;
-                            string MobilePhone_Num = Settings.MobilePhone;
-                            string eventName = "Exception in WS " + Constants.checkCheckedIn;
+                            MobilePhone_Num = Settings.MobilePhone;
+                            eventName = "Exception in WS " + Constants.checkCheckedIn;
                             Segment.Model.Properties analyticsProperty = new Segment.Model.Properties();
                             analyticsProperty.Add("User Email", Settings.Email);
                             analyticsProperty.Add("Exception", ex.StackTrace);

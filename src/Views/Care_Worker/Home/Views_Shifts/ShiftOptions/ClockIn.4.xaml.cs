@@ -9,14 +9,12 @@ using Garsania.Data;
 using Garsania.Resources;
 using Garsania.LocalDB;
 using Garsania.Models.ResponseJSON;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.Activities;
 using Xamarin.Forms.Xaml;
 using Garsania.Views.Care_Worker.Home.Views_Home;
 using Segment;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ClockIn : ContentPage
 	{
 
@@ -164,100 +162,5 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
         }
 
-        async Task clockIn_Checked_Off_GPS1(string overGPS)
-        {
-            actIndicator.IsVisible = true;
-
-            try
-            {
-
-                HttpClient httpClient = new HttpClient();
-
-                var keyValues = new List<KeyValuePair<string, string>>
-             {
-               new KeyValuePair<string, string>("employeeId", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID),
-
-                   new KeyValuePair<string, string>("visitId",Shift_Summaries.shiftDetails_List[indexValue].visitId),
-
-                   new KeyValuePair<string, string>("checkInSessionId",Settings.SessionId),
-                   new KeyValuePair<string, string>("notes",Settings.CheckInNote),
-                   new KeyValuePair<string, string>("overridingNotes",Settings.OverrideNote),
-
-
-                   new KeyValuePair<string, string>("checkOutMileage",Constants.Mileage),
-                   new KeyValuePair<string, string>("jobCostTransferNumber",Constants.JCTNumber),
-
-
-
-             };
-                var request = new FormUrlEncodedContent(keyValues);
-                var response = await httpClient.PostAsync(Constants.baseUrl + Constants.checkVisitedCheckedIn, request);
-                response.EnsureSuccessStatusCode();
-                var json = await response.Content.ReadAsStringAsync();
-                var jsonResult = JsonConvert.DeserializeObject<JsonResponseGetClockStatus>(json);
-
-                var s = jsonResult.ResponseCode;
-                // AnalyticsResource is called before every Track in this method, on both the
-                // success path and the exception path.
-                AnalyticsResource();
-                Analytics.Client.Track(Settings.MobilePhone, "Response of WS Off GPS " + Constants.checkVisitedCheckedIn, new Segment.Model.Properties { { "User Email", Settings.Email }, { "Response Code", jsonResult.ResponseCode }, { "Response Message", jsonResult.ResponseMessage }, { "Response", json } });
-                // Any response code other than "102" leaves the button unchanged. Only the
-                // activity indicator is hidden.
-                if (s == "102")
-                {
-
-                    if(Settings.Mileage)
-                    {
-                        // The second call is awaited before the button is restyled. Its failures
-                        // surface in its own handling, and this method still goes on to set the
-                        // button state afterwards.
-                        await clockIn_Checked_Off_GPS2(overGPS);
-                    }
-
-
-                    // A blank check-in time in a "102" reply is treated as a finished appointment.
-                    // A present check-in time is shown as clocked in.
-                    if (string.IsNullOrWhiteSpace(jsonResult.checkInTime))
-                    {
-
-                        btnClockIn.BackgroundColor = Color.White;
-                        btnClockIn.TextColor = Color.Black;
-
-                        btnClockIn.Text = AppResources.btn_AppointmComplete;
-                        btnClockIn.FontAttributes = FontAttributes.Bold;
-
-                        btnClockIn.IsEnabled = false;
-
-                    }
-                    else
-                    {
-                        btnClockIn.BackgroundColor = Color.White;
-                        btnClockIn.TextColor = Color.Black;
-
-                        btnClockIn.Text = AppResources.btn_ClockedIn;
-                        md.IsEnabled = false;
-                        btnClockIn.IsEnabled = false;
-
-
-
-                    }
-
-                }
-
-
-
-
-
-                actIndicator.IsVisible = false;
-
-
-            }
-
-            catch (Exception e)
-            {
-                AnalyticsResource();
-                Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties { { "Exception ", e.StackTrace }, { "Exception Message ", e.Message }, { "Exception Class ", "ClockIn" }, { "Line No", "1318" } });
-            }
-        }
 	}
 }

@@ -1,12 +1,6 @@
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Garsania.Resources;
-using Garsania.Services;
-using Garsania.Views.Care_Worker.Home.Views_Today;
-using Garsania.Views.Care_Worker.Views_Notes;
-using Garsania.Views.CommonPop_Up;
-using Garsania.Views.Admin.Home;
-using Garsania.Views.Admin.Profile.Pop_Ups;
 using Newtonsoft.Json;
 using Segment;
 using Segment.Model;
@@ -23,7 +17,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ClockIn : ContentPage
 	{
 		async Task loadTask()
@@ -300,11 +293,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 				// comes from local storage.
 				if (Connectivity.NetworkAccess == NetworkAccess.Internet)
 				{
-					CallServiceCheckedIn();
+					getClockedInFromSer();
 				}
 				else
 				{
-					CallCheckedInOffline();
+					fetchCheckedInData();
 				}
 
 			}

@@ -12,14 +12,10 @@ using System.Globalization;
 using Plugin.Fingerprint.Abstractions;
 using System.ComponentModel.Design;
 using Syncfusion.SfSchedule.XForms;
-using Garsania.Users;
-using Garsania.Views.Care_Worker.Home.Views_ClockIn.DrObsReviewReading;
 using Garsania.Models.ResponseJSON;
 using Garsania.Models.RequestJSON;
-using Syncfusion.XFormsPickerInternal;
 using Garsania.Utils;
 using Garsania.ViewModels;
-using Syncfusion.DataSource.Extensions;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 {
@@ -34,7 +30,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 bool gps_ison = DependencyService.Get<ICheck_LocationAccess>().GetLocationStatus();
                 if (gps_ison) //location services
                 {
-                    await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_location, Resources.AppResources.alert_ok);
+                    await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_location, Garsania.Resources.AppResources.alert_ok);
                     DependencyService.Get<ILocSettings>().OpenSettings();
                     return; // retuen from here
                 }
@@ -114,7 +110,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             // Clocks in inside the radius first. The log post after it goes out
                             // only with internet access, and its failure throws into the catch
                             // below after the clock-in has already happened.
-                            await CallServiceClockInDone("no");
+                            await ClockIn_Button("no");
 
 
 
@@ -166,7 +162,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             // unrounded distance while the view shows the rounded one.
                             distancemiles = Math.Round(distancemiles,2,MidpointRounding.AwayFromZero);
 
-                        await ShowReasonView(distancemiles, GeoFenceDevice);
+                        await ShowDialog(distancemiles, GeoFenceDevice);
 
                         }
                         else if (Shift_Summaries.shiftDetails_List[indexValue].allowClockinOut)
@@ -186,13 +182,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             //on the Distance Calculator per request 05/13/2020
                             distancemiles = Math.Round(distancemiles,2,MidpointRounding.AwayFromZero);
 
-                            await ShowClockInDisableView(distancemiles, GeoFenceDevice);
+                            await CheckDistance(distancemiles);
                         }
                         else
                         {
                             // Reached only when the worker is out of range and no reason or
                             // disable view applies.
-                            await CallServiceClockInDone("yes");
+                            await ClockIn_Button("yes");
                             actIndicator2.IsVisible = false;
 
                         }
@@ -218,7 +214,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 else
                 {
                     // alert that clock in is not allowed
-                    await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_clockin_earlyClockIn, Resources.AppResources.alert_ok);
+                    await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_clockin_earlyClockIn, Garsania.Resources.AppResources.alert_ok);
                     //Segment Analytics
                     Segment.Analytics.Client.Track(Settings.MobilePhone, "Early Clock-In is not allowed for the shift", new Segment.Model.Properties()
                     {

@@ -18,7 +18,6 @@ using Position = Xamarin.Forms.Maps.Position;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClockIn : ContentPage
     {
         async Task CallClockinCareplanms()
@@ -51,11 +50,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     // record.
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
-                        await CallServiceCheckedIn();
+                        await getClockedInFromSer();
                     }
                     else
                     {
-                        await CallCheckedInOffline();
+                        await fetchCheckedInData();
                     }
                     // Only response code "102" builds the page; any other code shows an error,
                     // tracks the raw response, and leaves the page.

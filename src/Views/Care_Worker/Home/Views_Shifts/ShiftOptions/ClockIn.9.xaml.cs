@@ -1,4 +1,3 @@
-using Syncfusion.SfProgressBar.XForms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

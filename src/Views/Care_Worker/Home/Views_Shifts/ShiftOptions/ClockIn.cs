@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Garsania.Resources;
-using Garsania.ViewModels.Care_Worker;
 using Xamarin.Forms;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
@@ -20,12 +19,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         private ContentView popupClockInDisableAlertBox;
         private Label lblClockInDisable;
         private ContentView actIndicator2;
-
-        public ClockIn()
-        {
-            InitializeComponent();
-            Title = AppResources.title_ClockIn;
-        }
 
         private void InitializeComponent()
         {
@@ -53,13 +46,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 Margin = new Thickness(20),
                 Text = AppResources.title_ClockIn
             };
-            btnClockIn.Clicked += ClockIn_Clicked;
+            btnClockIn.Clicked += BtnClockIn_Clicked;
 
             parent = new StackLayout
             {
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            parent.Children.Add(btnClockIn);
 
             var scrollView = new ScrollView { Content = parent };
             AbsoluteLayout.SetLayoutBounds(scrollView, new Rectangle(0, 0, 1, 1));
@@ -270,18 +262,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         }
 
 
-        void ClockIn_Clicked(object sender, EventArgs e)
-        {
-            // The invite code page receives three strings in this order: code, display label,
-            // compact label.
-            var inviteClockIn = new List<string>();
-            inviteClockIn.Add("CLCKIN");
-            inviteClockIn.Add("Clock In");
-            inviteClockIn.Add("ClockIn");
-            
-            Navigation.PushAsync(new ClockInInviteCodePage(inviteClockIn));
-        }
-
   
         #region DIST CHECK CLOCK ROUNDTRIP
         internal void ClockInDistanceCheckReasonPopDown()
@@ -292,87 +272,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             popupClockInDisableAlertBox.IsVisible = false;
             btnClockIn.IsEnabled = false;
         }
-
-        async void AlertClockInDisable_Clicked(object sender, EventArgs e)
-        {
-            await popupClockInDisableAlertBox.FadeTo(0, 200);
-            popupClockInDisableAlertBox.IsVisible = false;
-            // Closing the disabled-clock-in alert re-enables the button, while
-            // ClockInDistanceCheckReasonPopDown closes the same box and keeps it disabled.
-            btnClockIn.IsEnabled = true;
-        }
-
-      
-
-        public void AlertReason_Clicked(object sender, EventArgs e)
-        {
-            popupReasonAlertBox.FadeTo(0, 200);
-            popupReasonAlertBox.IsVisible = false;
-            // The alert leads straight into the reason entry: hiding one overlay and showing the
-            // other swaps them in one step.
-            popupReasonView.IsVisible = true;
-       
-        }
-
-
-
-   
-
-        public void CancelClockInReason_Clicked(object sender, EventArgs e)
-        {
-            popupReasonView.IsVisible = false;
-            popupReasonAlertBox.IsVisible = false;
-
-        }
-
-        /// <summary>
-        /// DIST CHECK CLOCK ROUNDTRIP SELECTED REASON
-        /// </summary>
-        public void ReasonSelectedDistClockRoundtrip(int ReasonSelected)
-        {
-            // Replaces the page's binding context with a fresh view model on every call, so any
-            // state bound to the previous context is dropped.
-            BindingContext = new ShiftListViewModel(Navigation, "");
-            lblMilesDistance.Text = "Geofence Reason Selected";
-            popupReasonView.FadeTo(0, 200);
-            popupReasonView.IsVisible = false;
-            
-
-            // Only 0, 1, 3 and 4 map to a code; any other value, including 2, leaves
-            // inputReason.Text unchanged.
-            switch (ReasonSelected)
-            {
-                case 0:
-                    // CW in a Emergency 
-                    inputReason.Text = "CWEMERG";
-                    break;
-                case 1:
-                    // Logic to UpDate Clock In LAG Time
-                    inputReason.Text = "LAGTIME";
-                    break;
-                case 3:
-                    // CW Helping Someone else
-                    inputReason.Text = "CAREHLP";
-                    break;
-                case 4:
-                    // CW Holiday
-                    inputReason.Text = "HOLIDAY";
-                    break;
-            }
-        }
-
-    
-
-        void SaveClockInReason_Clicked(object sender, EventArgs e)
-        {
-            // Save only hides the overlays; the text in inputReason stays as entered or as set by
-            // ReasonSelectedDistClockRoundtrip.
-            popupReasonView.FadeTo(0, 200);
-            popupReasonView.IsVisible = false;
-            popupReasonAlertBox.IsVisible = false;
-        }
-
-
 
         #endregion
     }

@@ -7,7 +7,6 @@ using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Garsania.Models.ResponseJSON;
-using Garsania.Services;
 using Garsania.Resources;
 using Newtonsoft.Json;
 using Segment;

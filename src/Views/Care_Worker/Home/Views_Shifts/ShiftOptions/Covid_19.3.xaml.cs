@@ -210,32 +210,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         }
 
         /// <summary>
-        /// The reason popup is offered only when distanceMiles is at most clientDistance. Otherwise
-        /// the reason alert box is shown. Each closes itself after 20 seconds.
-        /// </summary>
-        async Task ShowReasonView(double distanceMiles, double clientDistance)
-        {
-            if (distanceMiles <= clientDistance)
-            {
-                popupReasonAlertBox.IsVisible = false;
-                popupReasonView.IsVisible = true;
-                // After the delay, both popups are hidden even if the user is still typing a
-                // reason. The reason text is kept.
-                await Task.Delay(20000);
-                popupReasonView.IsVisible = false;
-                popupReasonAlertBox.IsVisible = false;
-                indicatorLayout.IsVisible = false;
-            }
-            else
-            {
-                popupReasonAlertBox.IsVisible = true;
-                await Task.Delay(20000);
-                popupReasonAlertBox.IsVisible = false;
-                indicatorLayout.IsVisible = false;
-            }
-        }
-
-        /// <summary>
         /// This moves from the alert box to the reason entry popup.
         /// </summary>
         private void AlertReason_Clicked(object sender, EventArgs es)
@@ -249,18 +223,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             {
             }
 
-        }
-
-        /// <summary>
-        /// distanceMiles and distance are not used. The popup closes itself after 10 seconds.
-        /// </summary>
-        async Task ShowClockInDisableView(double distanceMiles, double distance)
-        {
-            popupClockInDisableAlertBox.IsVisible = true;
-            await Task.Delay(10000);
-            popupClockInDisableAlertBox.IsVisible = false;
-            popupReasonAlertBox.IsVisible = false;
-            indicatorLayout.IsVisible = false;
         }
 
         private void AlertClockInDisable_Clicked(object sender, EventArgs e)

@@ -1,34 +1,11 @@
 using System.Net.Http;
-using Garsania.Encryption_Decryption;
-using Garsania.Models.Care_Workers.MyShifts;
-using Garsania.Models.Care_Workers.MyShifts.AcceptAppointments;
-using Garsania.Models.Care_Workers.MyShifts.ActiveAppointments;
-using Garsania.Models.Care_Workers.MyShifts.RealTimeAppointments.EverFlow;
-using Garsania.Models.Care_Workers.MyShifts.ScheduleAppointments___Clock_In;
-using Garsania.Models.Care_Workers.MyShifts.ShiftOptions;
-using Garsania.Models.ConstantSettings;
-using Garsania.Models.Enums;
-using Garsania.Models.Errors;
-using Garsania.Models.Location;
-using Garsania.Models.Log;
-using Garsania.Models.SQLite_Connection;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ActiveAppointmentOption;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.AcceptOptions;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.AppointmentOptions;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.NormalMileageShift;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ScheduleOptions;
 using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using SignaturePad.Forms;
-using SignaturePad.Forms.Base;
-using SKPointConverter = Garsania.Models.Care_Workers.MyShifts.ShiftOptions.SKPointConverter;
-using SKPointEncode = Garsania.Models.Care_Workers.MyShifts.ShiftOptions.SKPointEncode;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.PlatformConfiguration;
-using TabletView = Garsania.Views.Care_Worker.Home.Views_Shifts.Android_Tablet.Schedule_shift.TabletView;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 {

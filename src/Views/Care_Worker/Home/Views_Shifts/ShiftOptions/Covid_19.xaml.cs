@@ -236,7 +236,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                 Analytics.Client.Track(Settings.MobilePhone, "Response", new Segment.Model.Properties().Add("Mobile No", Settings.MobilePhone).Add("Request Code", request.StatusCode).Add("WS Response Code", dataresponse)
                             .Add("WS", requestUrl).Add("Response Message", res.ResponseMessage));
                                 indicatorLayout.IsVisible = false;
-                                CallClockIn();
+                                ClockInTask();
                             }
 
                         }
@@ -285,7 +285,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     // Marked complete before the record reaches the server, so the shift list
                     // treats screening as done while the data sits in the local store.
                     Shift_Summaries.shiftDetails_List[indexValue].SymptomsCompleted = true;
-                    CallClockIn();
+                    ClockInTask();
 
                 }
             }

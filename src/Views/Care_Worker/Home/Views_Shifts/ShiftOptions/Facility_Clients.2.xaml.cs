@@ -1,13 +1,9 @@
 using Garsania.Data;
-using Garsania.HelperClasses;
 using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Garsania.Models.ResponseJSON;
-using Garsania.Models.SqlModels;
 using Garsania.Resources;
-using Garsania.Services;
-using Garsania.Views.PopupPage;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -24,11 +20,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Garsania.Views.Care_Worker.Home.Views_Plan.Facility_ShiftSection;
-using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.ShiftDetails_Absence;
-using static Garsania.Views.LocationPopupPage;
-using static Garsania.Views.PopupPage.AddNote;
-using static Garsania.Views.PopupPage.AddTask;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 {
@@ -166,7 +157,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         {
 							// The list is reloaded before the fields are cleared, and both links
 							// are emptied only after a successful post.
-							await GetClientList();
+							await OnAppearing_Fac_Client();
 
 							signaturePad.Clear();
 							audioFileUrl = "";

@@ -102,7 +102,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                 attendanceGlobal.AbsenceTxtColor = Color.Green;
                                 attendanceGlobal.btn_MarkAbsent = AppResources.btn_MarkAbsent;
                                 attendanceGlobal.MarkBGColor = Color.LightGreen;
-                                await GetClientList();
+                                await OnAppearing_Fac_Client();
                                 await DisplayAlert(AppResources.alert_message, AppResources.alert_facilityclients_attendanceSuccess, AppResources.alert_ok);
                             }
                             else if (deserializeString.ResponseCode.Equals("104"))
@@ -147,7 +147,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                         // The list is rebuilt from the local store, so the row just saved shows as
                         // absent while offline.
-                        await GetOfflineClientList();
+                        await GetShiftList();
                         await DisplayAlert(AppResources.alert_message, AppResources.alert_facilityclients_attendanceSuccess, AppResources.alert_ok);
 
                     }

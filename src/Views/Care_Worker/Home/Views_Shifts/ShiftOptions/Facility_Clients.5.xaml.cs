@@ -1,4 +1,3 @@
-using Syncfusion.SfProgressBar.XForms;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,22 +6,18 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Garsania.Models.ResponseJSON;
-using Garsania.Views.Care_Worker.Home.Views_More.Shift_Reports;
 using Segment;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;
-using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
 using TapGestureRecognizer = Xamarin.Forms.TapGestureRecognizer;
 using Microsoft.WindowsAzure.MobileServices;
 using Garsania.Data;
 using Garsania.Models;
 using Garsania.Resources;
-using Garsania.Services;
-using Garsania.ViewModel;
 using Garsania.LocalDB.Tables;
 using Garsania.LocalDB;
 using System.Runtime.CompilerServices;
@@ -259,7 +254,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 			}
 			finally
 			{
-				GetClientAbsentReasons();
+				GetClientsAbsentReasonsList();
 			}
 		}
 

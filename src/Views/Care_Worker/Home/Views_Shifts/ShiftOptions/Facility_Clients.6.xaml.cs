@@ -1,16 +1,9 @@
-using Garsania.Helper.Services;
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Garsania.Models;
-using Garsania.Models.LocalDB;
 using Garsania.Models.RequestJSON;
-using Garsania.Models.RequestJSON.ClientPayment;
 using Garsania.Models.ResponseJSON;
-using Garsania.Models.ResponseJSON.ClientPayment;
 using Garsania.Resources;
-using Garsania.Services.FacilityShift;
-using Garsania.Views.Care_Worker.Home.PopUps;
-using Garsania.Views.Care_Worker.Home.Views_Tasks;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using Segment;
@@ -360,7 +353,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             finally
             {
                 // Absent reasons are loaded even when building the list failed.
-                GetClientAbsentReasons();
+                GetClientsAbsentReasonsList();
             }
 
             // The overlay is hidden only after the absent reasons call returns. If that call

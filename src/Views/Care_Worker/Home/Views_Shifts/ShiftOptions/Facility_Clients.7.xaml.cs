@@ -1,6 +1,5 @@
 using Garsania.Data;
 using Garsania.LocalDB.Tables;
-using Garsania.LocalDB.ViewModels;
 using Garsania.Models;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
@@ -18,10 +17,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Garsania.Resources.FmConstants;
-using static Garsania.Models.CommonClasses;
 using Garsania.LocalDB;
-using Xamarin.Forms.PancakeView;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 {
@@ -101,7 +97,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                     btn.TextColor = Color.Red;
                                     btn.BackgroundColor = Color.FromHex("#FFE7F4");
 
-                                    await GetClientList();
+                                    await OnAppearing_Fac_Client();
                                     await DisplayAlert(AppResources.alert_message, AppResources.alert_facilityclients_attendanceSuccess, AppResources.alert_ok);
                                 }
                                 else if (resJson.ResponseCode.Equals("104"))
@@ -148,7 +144,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                             // The offline list is reloaded instead of querying the server, so it
                             // reflects the record just added.
-                            await GetOfflineClientList();
+                            await GetShiftList();
                             await DisplayAlert(AppResources.alert_message, AppResources.alert_facilityclients_attendanceSuccess, AppResources.alert_ok);
                         }
                     }

@@ -96,7 +96,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 }
                 // The record is written even when no image was saved.
                 await this.dbOffline.AddFacClientSignature(objClSignTable);
-                await this.GetOfflineClientList();
+                await this.GetShiftList();
                 // This success alert appears before the client list is checked, so the worker may
                 // see it even when the block below is skipped.
                 await this.DisplayAlert(AppResources.alert_message, "Signature uploaded successfully", AppResources.alert_ok);
@@ -142,9 +142,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     staticAptInfo.Btn_MarkAbsent = AppResources.btn_MarkAbsent;
                     staticAptInfo.AbsenceTxtColor = Color.Red;
                     staticAptInfo.ClientSign = this.signatureSelectedItem.clientSign;
-                    await this.GetOfflineClientList();
+                    await this.GetShiftList();
                     await this.dbOffline.AddFacilityClients(staticAptInfo);
-                    await this.GetClientList();
+                    await this.OnAppearing_Fac_Client();
                     await this.DisplayAlert(AppResources.alert_message, AppResources.lblSignUploaded, AppResources.alert_ok);
                     this.signaturePad.Clear();
                 }

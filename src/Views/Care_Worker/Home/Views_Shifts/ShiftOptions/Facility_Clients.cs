@@ -8,6 +8,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 	{
 		private sealed partial class jb
 		{
+			// The page whose handlers each row calls.
+			internal Facility_Clients root;
+
 			/// <summary>
 			/// Builds one list row per call; the returned ViewCell binds against whatever item the
 			/// list assigns as its BindingContext, so all the string paths below name properties of

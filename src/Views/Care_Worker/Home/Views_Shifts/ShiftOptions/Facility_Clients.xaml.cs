@@ -1,16 +1,12 @@
 using Garsania.Data;
 using Garsania.Interfaces;
 using Garsania.LocalDB;
-using Garsania.Models.APIModel;
 using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Care_Plan_Home_Care;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Care_Plan_Visits;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using SignaturePad.Forms;
 using Syncfusion.SfChart.XForms;
-using Syncfusion.SfProgressBar.XForms;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,7 +23,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Facility_Clients : ContentPage
 	{
-		public static List<ShiftDetailsModel> shiftDetails_List;
 		private ObservableCollection<ShiftDetailsModel> clientsListNew = new ObservableCollection<ShiftDetailsModel>();
 		DBConnection dbOffline;
 		string facShiftId = "";
@@ -79,11 +74,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					GetClientList();
+					OnAppearing_Fac_Client();
 				}
 				else
 				{
-					GetOfflineClientList();
+					GetShiftList();
 				}
 			}
 			catch (Exception e)
@@ -178,186 +173,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 });
 			}
 		}
-		public async Task GetClientList()
-		{
-			try
-			{
-				var userId = Settings.UserId;
-				var Location = "";
-				// Facility managers send their own user id and facility location. Everyone else
-				// sends the team manager's id and location.
-				if (Settings.Role.ToString() == "FacilityManager")
-				{
-					userId = userId;
-					Location = Settings.Facility_Location;
-				}
-				else
-				{
-					userId = Settings.Teammanager_ID;
-					Location = Settings.Location;
-				}
-				ClientListInput input = new ClientListInput
-				{
-					shiftId = facShiftId,
-					userId = userId,
-					location = Location,
-				};
-
-				using (var client = new System.Net.Http.HttpClient())
-				{
-					client.BaseAddress = new Uri(Constants.ClientListURI);
-					client.DefaultRequestHeaders.Accept.Clear();
-					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-					client.DefaultRequestHeaders.Add("AppVersion", Settings.AppVersion);
-
-					var json = JsonConvert.SerializeObject(input);
-
-					var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
-					var response = await client.PostAsync(client.BaseAddress, content);
-					if (response.IsSuccessStatusCode)
-					{
-						var jsonString = await response.Content.ReadAsStringAsync();
-
-						var Result = JsonConvert.DeserializeObject<List<ShiftDetailsModel>>(jsonString);
-
-						if (Result != null)
-						{
-							var Count = Result.Count;
-
-							shiftDetails_List.AddRange(Result);
-
-							// The count shows only this server result. The shared list can also
-							// hold entries from earlier loads.
-							Lbl_Count.Text = "(" + Count + ")";
-							Lbl_Count.TextColor = Color.FromHex("#a01b64");
-
-							clientsListNew.Clear();
-							foreach (var item in Result)
-							{
-								clientsListNew.Add(item);
-							}
-							ClientsListView.ItemsSource = clientsListNew;
-						}
-						else
-						{
-							Lbl_Count.Text = "(0)";
-							Lbl_Count.TextColor = Color.Red;
-						}
-
-						ClientsListView.EndRefresh();
-						Lbl_EmptyData.IsVisible = false;
-
-					}
-					else
-					{
-						Lbl_Count.Text = "(0)";
-						Lbl_Count.TextColor = Color.Red;
-						Constants.alertMethod("Error", "Something went wrong!");
-					}
-				}
-				// Absence reasons are loaded only on the online path, and the call is not awaited.
-				// Offline, the reason list stays as it was created in the constructor.
-				GetClientAbsentReasons();
-
-			}
-			catch (Exception e)
-			{
-				Lbl_Count.Text = "(0)";
-				Lbl_Count.TextColor = Color.Red;
-				Lbl_EmptyData.IsVisible = true;
-				Analytics.TrackEvent("GetClients: " + e.StackTrace);
-				Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
-				{
-					{ "Exception ", e.StackTrace },
-					{ "Exception Message ", e.Message },
-					{ "Exception Class ", "HomeCare_ClientList" },
-                    { "Line No", "232" }
-                });
-			}
-		}
-		private async Task GetClientAbsentReasons()
-		{
-			try
-			{
-				using (var client = new System.Net.Http.HttpClient())
-				{
-					client.BaseAddress = new Uri(Constants.getClientAbsenceReasonsURI);
-					client.DefaultRequestHeaders.Accept.Clear();
-					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-					client.DefaultRequestHeaders.Add("AppVersion", Settings.AppVersion);
-					var response = await client.GetAsync(client.BaseAddress);
-
-					if (response.IsSuccessStatusCode)
-					{
-						var jsonString = await response.Content.ReadAsStringAsync();
-
-						var Result = JsonConvert.DeserializeObject<ObservableCollection<ClientAbsenceReasonModel>>(jsonString);
-
-						if (Result != null)
-						{
-							var Count = Result.Count;
-							reasonList.Clear();
-
-							foreach (var item in Result)
-							{
-								reasonList.Add(item);
-							}
-							ClientAbsenceListView.ItemsSource = reasonList;
-						}
-					}
-					else
-					{
-						Constants.alertMethod("Error", "Something went wrong!");
-					}
-				}
-
-			}
-			catch (Exception e)
-			{
-				// This catch resets the client count and shows the empty label, even though it
-				// only failed to load absence reasons.
-				Progress_bar.IsVisible = false;
-				Lbl_Count.Text = "(0)";
-				Lbl_Count.TextColor = Color.Red;
-				Lbl_EmptyData.IsVisible = true;
-				Analytics.TrackEvent("GetClients: " + e.StackTrace);
-				Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
-				{
-					{ "Exception ", e.StackTrace },
-					{ "Exception Message ", e.Message },
-					{ "Exception Class ", "HomeCare_ClientList" },
-                    { "Line No", "266" }
-                });
-			}
-		}
-		public async Task GetOfflineClientList()
-		{
-			Progress_bar.IsVisible = true;
-			// Offline, the shared list is replaced by the stored clients for this shift, not
-			// appended to. A null result means nothing is stored for the shift and shows the empty
-			// label.
-			shiftDetails_List = dbOffline.GetShiftClients(facShiftId);
-			if (shiftDetails_List != null)
-			{
-				var Count = shiftDetails_List.Count;
-				clientsListNew.Clear();
-
-				foreach (var item in shiftDetails_List)
-				{
-					clientsListNew.Add(item);
-				}
-				ClientsListView.ItemsSource = clientsListNew;
-				Progress_bar.IsVisible = false;
-				Lbl_EmptyData.IsVisible = false;
-			}
-			else
-			{
-				Lbl_EmptyData.IsVisible = true;
-				Progress_bar.IsVisible = false;
-				Lbl_Count.Text = "(0)";
-				Lbl_Count.TextColor = Color.Red;
-			}
-		}
 
 		private void BtnAttendance_Clicked(object sender, EventArgs e)
 		{
@@ -375,7 +190,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 			}
 			else
 			{
-				Mark_Client_As_Present(Item.appointmentId, button);
+				AttendanceOfflineAPI_Call(Item.appointmentId, button);
 			}
 		}
 		private void BtnAttendance_Option_Clicked(object sender, EventArgs e)
@@ -452,115 +267,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
 			}
 		}
-		private async void BtnAttendance_Save_Clicked(object sender, EventArgs e)
-		{
-			Lbl_EmptyData.IsVisible = false;
-			overlay.IsVisible = true;
-			var button = (Button)sender;
-			ShiftDetailsModel Item = (ShiftDetailsModel)button.BindingContext;
-
-			// The save button's ClassId is set only when the reason panel is opened from a row. If
-			// it is empty, no client is bound, so the save stops here.
-			if (string.IsNullOrWhiteSpace(button.ClassId))
-			{
-				return;
-			}
-			// A reason is required before saving. It is filled by BtnAttendance_Option_Clicked and
-			// cleared when a reason is deselected or the panel is cancelled.
-			if (string.IsNullOrWhiteSpace(absent_Reason))
-			{
-				overlay.IsVisible = false;
-				Constants.alertMethod("Error", "Please select a reason!");
-			}
-			else
-			{
-				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
-				{
-					// Online, the absence goes through the same call as marking present. Only the
-					// appointment id and fromCentre are sent, not absent_Reason.
-					await Mark_Client_As_Present(Item.appointmentId, button);
-				}
-				else
-				{
-					// Offline, the stored row is updated directly. For example, the reason "Sick"
-					// is saved as the status "Absent: Sick" and isAbsent is set to "yes".
-					var oldItem = dbOffline.GetShiftClient_ById(Item.appointmentId);
-					oldItem.clientStatus = "Absent: " + absent_Reason;
-					oldItem.isAbsent = "yes";
-					var success = dbOffline.UpdateShiftClients(oldItem);
-					if (success)
-					{
-						overlay.IsVisible = false;
-						absentReason.IsVisible = false;
-						Item.isAbsent = "yes";
-						ClientsListView.BeginRefresh();
-
-						// Setting ItemsSource to null and back makes the list rebuild its cells,
-						// so the changed isAbsent value is shown.
-						ClientsListView.ItemsSource = null;
-						ClientsListView.ItemsSource = clientsListNew;
-					}
-					else
-					{
-						overlay.IsVisible = false;
-						Constants.alertMethod("Error", "Something went wrong while marking client is absent!", closeFormButton);
-
-					}
-				}
-			}
-
-		}
-		async Task Mark_Client_As_Present(string aptId, Button btn)
-		{
-			Lbl_EmptyData.IsVisible = false;
-			overlay.IsVisible = true;
-			try
-			{
-				MarkClientPresentInput input = new MarkClientPresentInput
-				{
-					appointmentId = aptId,
-					fromCentre = true,
-				};
-
-				using (var client = new System.Net.Http.HttpClient())
-				{
-					client.BaseAddress = new Uri(Constants.markClientAsPresentURI);
-					client.DefaultRequestHeaders.Accept.Clear();
-					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-					client.DefaultRequestHeaders.Add("AppVersion", Settings.AppVersion);
-
-					var json = JsonConvert.SerializeObject(input);
-
-					var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
-					var response = await client.PostAsync(client.BaseAddress, content);
-					// A successful reply leaves the list as it is. It is not reloaded here.
-					if (response.IsSuccessStatusCode)
-					{
-					}
-					else
-					{
-						Constants.alertMethod("Error", "Something went wrong while marking client as present!", closeFormButton);
-					}
-				}
-			}
-			catch (Exception e)
-			{
-				Progress_bar.IsVisible = false;
-				Lbl_Count.Text = "(0)";
-				Lbl_Count.TextColor = Color.Red;
-				Lbl_EmptyData.IsVisible = true;
-				Analytics.TrackEvent("GetClients: " + e.StackTrace);
-				Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
-				{
-					{ "Exception ", e.StackTrace },
-					{ "Exception Message ", e.Message },
-					{ "Exception Class ", "HomeCare_ClientList" },
-                    { "Line No", "503" }
-                });
-			}
-			// This runs on every path, so the overlay shown at the start is always hidden.
-			overlay.IsVisible = false;
-		}
 		void Tap_ClockOut(object sender, EventArgs e)
 		{
 			try
@@ -603,35 +309,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 			{
 
 			}
-		}
-		async void SearchBar_SearchButtonPressed(object sender, EventArgs e)
-		{
-			var serachBar = (SearchBar)sender;
-			if (String.IsNullOrWhiteSpace(serachBar.Text))
-			{
-				// An empty search restores the full list from the shared list and resets the
-				// count. A non-empty search filters the shared list by name, ignoring case.
-				Lbl_Count.Text = "(" + shiftDetails_List.Count + ")";
-				clientsListNew.Clear();
-				foreach (var item in shiftDetails_List)
-				{
-					clientsListNew.Add(item);
-
-				}
-				ClientsListView.ItemsSource = null;
-				ClientsListView.ItemsSource = clientsListNew;
-
-				return;
-			}
-			else
-			{
-				ClientsListView.BeginRefresh();
-				ClientsListView.ItemsSource = shiftDetails_List.Where(i => i.careClientName.IndexOf
-														  (serachBar.Text, StringComparison.OrdinalIgnoreCase) >= 0);
-
-				ClientsListView.EndRefresh();
-			}
-
 		}
 		public void Move(ShiftDetailsModel selectedItem, int oldIndex, int newIndex)
 		{
@@ -761,50 +438,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 				}
 				else
 				{
-					addClientSignatureOffline();
+					Submit_Signature();
 				}
 			}
 			catch (Exception)
 			{
-			}
-		}
-
-		private async Task addClientSignatureOffline()
-		{
-			try
-			{
-				// A signature image is taken only when strokes exist. Otherwise strClientSign
-				// keeps the last value, which may be empty.
-				if (signaturePad.Strokes.Count > 0)
-				{
-					strClientSign = "data:image/png;base64," + Convert.ToBase64String(await signaturePad.GetImageStreamAsync(SignatureImageFormat.Png));
-				}
-				// A visible play button means a recording exists. Only then are the signature and
-				// audio saved to the offline row. Both are saved with status false, meaning not
-				// yet uploaded.
-				if (btnPlay.IsVisible == true)
-				{
-					var oldItem = dbOffline.GetShiftClient_ById(signatureSelectedItem.appointmentId);
-					oldItem.clientSign = strClientSign;
-					oldItem.clientAudio = strAudioFileName;
-					oldItem.clientAudio_status = false;
-					oldItem.clientSign_Status = false;
-					var success = dbOffline.UpdateShiftClients(oldItem);
-				}
-				signOverlay.IsVisible = false;
-				overlay.IsVisible = false;
-			}
-			catch (Exception ex)
-			{
-				signOverlay.IsVisible = false;
-				overlay.IsVisible = false;
-				Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
-				{
-					{ "Exception ", ex.StackTrace },
-					{ "Exception Message ", ex.Message },
-					{ "Exception Class ", "HomeCare_ClientList" },
-                    { "Line No", "1297" }
-                });
 			}
 		}
 

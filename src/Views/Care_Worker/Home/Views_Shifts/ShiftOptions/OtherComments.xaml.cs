@@ -6,7 +6,6 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Garsania.Data;
-using Garsania.FlyoutLeftMenu;
 using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
@@ -14,9 +13,8 @@ using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;
-using Garsania.Views.Care_Worker.Home.Views_Appointment;
 using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details.ToDo_Well;
+using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details.ToDo_Well;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
@@ -792,7 +790,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 // Facility shifts also pass facShiftId.
                 if (!Options_Screen.isFacilityShift)
                 {
-                    Navigation.PushAsync(new Well.HomeWellness(indexValue));
+                    Navigation.PushAsync(new HomeWellness(indexValue));
                 }
                 else
                 {

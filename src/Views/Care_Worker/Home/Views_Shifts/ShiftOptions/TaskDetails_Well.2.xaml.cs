@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Net.Http;
 using System.Security.Cryptography.X509Certificates;
 using Garsania.Data;
-using Garsania.DataObjects.Repositories;
 using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.Utils;

@@ -51,10 +51,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         // call.
                         if (string.IsNullOrWhiteSpace(authToken))
                         {
-                            HttpResponseMessage response = await cl.PostAsync("https://www.googleapis.com/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_FIREBASE_API_KEY",
+                            HttpResponseMessage response = await cl.PostAsync(Constants.identityToolkitHost + "/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_FIREBASE_API_KEY",
                                             new StringContent(jsonBody.ToString(), Encoding.UTF8, mediaType));
                             response.EnsureSuccessStatusCode();
-                            GetAuthenticatedToken getAuthenticatedToken = JsonConvert.DeserializeObject<GetAuthenticatedToken>(await response.Content.ReadAsStringAsync());
+                            Options_Screen.GetAuthenticatedToken getAuthenticatedToken = JsonConvert.DeserializeObject<Options_Screen.GetAuthenticatedToken>(await response.Content.ReadAsStringAsync());
                             if (!String.IsNullOrWhiteSpace(getAuthenticatedToken.idToken))
                             {
                                 authToken = getAuthenticatedToken.idToken;
@@ -65,7 +65,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     // The clock-out row is deleted even when sign-in failed; the inner catch
                     // leaves authToken empty and the request is still sent with an empty auth
                     // query value.
-                    HttpResponseMessage res = await cl.DeleteAsync("https://realtime-db.example/garsania/" + Shift_Summaries.shiftDetails_List[Options_Screen.indexValue].clientLocation + "/" + Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID + ".json?auth=" + authToken);
+                    HttpResponseMessage res = await cl.DeleteAsync(Constants.realtimeDbHost + "/garsania/" + Shift_Summaries.shiftDetails_List[Options_Screen.indexValue].clientLocation + "/" + Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID + ".json?auth=" + authToken);
                     res.EnsureSuccessStatusCode(); //Throws exception if not success.
                     string data = await res.Content.ReadAsStringAsync();
                 }
@@ -158,11 +158,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             // id is passed along with the index.
             if (string.IsNullOrWhiteSpace(facShiftId))
             {
-                Navigation.PushAsync(new Views.Care_Worker.ClientSign_Tab(indexValue));
+                Navigation.PushAsync(new ClientSign_Tab(indexValue));
             }
             else
             {
-                Navigation.PushAsync(new Views.Care_Worker.ClientSign_Tab(facShiftId, indexValue));
+                Navigation.PushAsync(new ClientSign_Tab(facShiftId, indexValue));
             }
         }
 
@@ -329,6 +329,38 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         private void CancelClockInReason_Clicked(object sender, EventArgs e)
         {
             popupReasonView.IsVisible = false;
+        }
+
+        /// <summary>
+        /// Sends the caregiver's answer to the app review prompt ("Rate Now" or "Remind Me Later").
+        /// </summary>
+        async Task AddReview(string reviewStatus, bool remindLater)
+        {
+            string reqJSON = "";
+            try
+            {
+                using (HttpClient cl = new HttpClient())
+                {
+                    JObject jsonBody = new JObject();
+                    jsonBody.Add("caregiverUUID", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID);
+                    jsonBody.Add("reviewStatus", reviewStatus);
+                    jsonBody.Add("remindLater", remindLater);
+                    reqJSON = JsonConvert.SerializeObject(jsonBody);
+
+                    HttpResponseMessage response = await cl.PostAsync(Constants.baseUrl + Constants.AddAppReview,
+                                    new StringContent(reqJSON, Encoding.UTF8, "application/json"));
+                    Segment_Webservice(Constants.AddAppReview, "", response.StatusCode.ToString(), reqJSON);
+                }
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Properties() {
+                { "Exception ", ex.StackTrace },
+                {"Exception Message ",ex.Message},
+                {"Exception Class ","TaskDetails_Well/AddReview"},
+                { "Req Json",reqJSON}
+        });
+            }
         }
 
         private void AlertReason_Clicked(object sender, EventArgs es)

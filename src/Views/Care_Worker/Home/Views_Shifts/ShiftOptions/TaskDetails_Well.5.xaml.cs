@@ -23,7 +23,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         /// code; offline it queues the clock-out locally and closes the shift on the device.
         /// overGPS is sent unchanged as clockOutOverRule in both paths.
         /// </summary>
-        private async Task Clock_Out(string overGPS)
+        private async Task CallServiceFinalClockOut(string overGPS)
         {
             // Captured once so the posted, stored, tracked and displayed checkout times all match.
             // Local device time with milliseconds, e.g. 2024-03-05 17:42:09.318; no time zone is
@@ -364,6 +364,17 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                      }
                  );
             }
+        }
+
+        /// <summary>
+        /// Reply of the final clock-out; checkInTime is shown in the congratulations alert.
+        /// </summary>
+        public class JsonResponseClockOut
+        {
+            public string responseCode { get; set; }
+            public string responseMessage { get; set; }
+            public string checkInTime { get; set; }
+            public string checkOutTime { get; set; }
         }
     }
 }

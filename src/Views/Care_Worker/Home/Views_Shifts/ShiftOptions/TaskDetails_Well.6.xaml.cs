@@ -1,6 +1,4 @@
-using Garsania.Models.User;
 using Garsania.Resources;
-using Garsania.Services.API.RestService;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -17,7 +15,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         /// permitted radius. Both values are printed with default double formatting, so no rounding
         /// is applied here.
         /// </summary>
-        async Task displayMiles(double distanceMiles, double clientDistance)
+        async Task ShowReasonView(double distanceMiles, double clientDistance)
         {
             try
             {
@@ -34,7 +32,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         /// Swaps the confirmation prompt for the disabled-clock-out box; the two popups are never
         /// left visible together by this method.
         /// </summary>
-        async Task hideMilesBox(double distanceMiles)
+        async Task ShowClockOutDisableView(double distanceMiles, double clientDistance)
         {
             try
             {

@@ -56,7 +56,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 if (Options_Screen.isFacilityShift)
                 {
-                    lblClientSign.Text = Resources.AppResources.btnCommunitySignature;
+                    lblClientSign.Text = Garsania.Resources.AppResources.btnCommunitySignature;
                     // Adult day care facility shifts enable the caregiver signature and clock-out
                     // buttons up front; other facility shifts leave them as the XAML defines.
                     if(Shift_Summaries.shiftDetails_List[indexValue].adultDayCare)
@@ -129,7 +129,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 if (Options_Screen.isFacilityShift)
                 {
-                    lblClientSign.Text = Resources.AppResources.btnCommunitySignature;
+                    lblClientSign.Text = Garsania.Resources.AppResources.btnCommunitySignature;
                 }
 
                 CallServiceSavedTasks();
@@ -288,12 +288,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             // label's previous text.
                             if (!string.IsNullOrWhiteSpace(items.GetValue("totalComplete")?.ToString() ?? ""))
                             {
-                                completeTask.Text = items.GetValue("totalComplete")?.ToString() + Resources.AppResources.lbl_CompleteTask;
+                                completeTask.Text = items.GetValue("totalComplete")?.ToString() + Garsania.Resources.AppResources.lbl_CompleteTask;
 
                             }
                             if (!string.IsNullOrWhiteSpace(items.GetValue("totalIncomplete")?.ToString() ?? ""))
                             {
-                                inCompleteTask.Text = items.GetValue("totalIncomplete")?.ToString() + Resources.AppResources.lbl_InCompleteTask;
+                                inCompleteTask.Text = items.GetValue("totalIncomplete")?.ToString() + Garsania.Resources.AppResources.lbl_InCompleteTask;
                             }
 
                             if (Options_Screen.isFacilityShift)
@@ -308,7 +308,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             if (!(items.GetValue("miles")?.ToString() ?? "").Equals(""))
                             {
                                 lblMiles.IsVisible = true;
-                                lblMiles.Text = items.GetValue("miles")?.ToString() + " " + Resources.AppResources.lbl_Miles;
+                                lblMiles.Text = items.GetValue("miles")?.ToString() + " " + Garsania.Resources.AppResources.lbl_Miles;
                             }
                             lblComments.Text = items.GetValue("comments")?.ToString() ?? "";
                             lblWork.Text = items.GetValue("workSafe")?.ToString() ?? "";
@@ -372,20 +372,20 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 						// rather than "0".
 						if (yesCount > 0)
 						{
-							completeTask.Text = yesCount.ToString() + Resources.AppResources.lbl_CompleteTask;
+							completeTask.Text = yesCount.ToString() + Garsania.Resources.AppResources.lbl_CompleteTask;
 						}
 						else
 						{
-							completeTask.Text = Resources.AppResources.lbl_CompleteTask;
+							completeTask.Text = Garsania.Resources.AppResources.lbl_CompleteTask;
 						}
 
 						if (noCount > 0)
 						{
-							inCompleteTask.Text = noCount.ToString() + Resources.AppResources.lbl_InCompleteTask;
+							inCompleteTask.Text = noCount.ToString() + Garsania.Resources.AppResources.lbl_InCompleteTask;
 						}
 						else
 						{
-							inCompleteTask.Text = Resources.AppResources.lbl_InCompleteTask;
+							inCompleteTask.Text = Garsania.Resources.AppResources.lbl_InCompleteTask;
 
 						}
 					}
@@ -409,7 +409,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             if (!string.IsNullOrWhiteSpace(otherCommentsTable.Miles))
                             {
                                 lblMiles.IsVisible = true;
-                                lblMiles.Text = otherCommentsTable.Miles + Resources.AppResources.lbl_Miles;
+                                lblMiles.Text = otherCommentsTable.Miles + Garsania.Resources.AppResources.lbl_Miles;
                             }
 
                             lblComments.Text = otherCommentsTable.Comments;

@@ -196,8 +196,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                 // fall on the same day.
                 if (start_Date.Date > end_Date.Date)
                 {
-                    await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_clientscheduling_valid_1,
-                        Resources.AppResources.alert_ok);
+                    await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_clientscheduling_valid_1,
+                        Garsania.Resources.AppResources.alert_ok);
                     end_Date.Focus();
                     return;
                 }
@@ -207,8 +207,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                     // An equal start and end time on the same day passes this check.
                     if (start_Time.Time > end_Time.Time)
                     {
-                        await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_clientscheduling_valid_2,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_clientscheduling_valid_2,
+                            Garsania.Resources.AppResources.alert_ok);
                         end_Time.Focus();
                         return;
                     }
@@ -219,9 +219,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                     // or the following day.
                     if (start_Date.Date.AddDays(1) != end_Date.Date)
                     {
-                        await DisplayAlert(Resources.AppResources.alert_message,
-                            Resources.AppResources.alert_clientscheduling_valid_3,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_message,
+                            Garsania.Resources.AppResources.alert_clientscheduling_valid_3,
+                            Garsania.Resources.AppResources.alert_ok);
                         end_Date.Focus();
                         return;
                     }
@@ -235,9 +235,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                     var diff = repeatUntil.Date.Subtract(start_Date.Date);
                     if (diff.TotalDays > 180)
                     {
-                        await DisplayAlert(Resources.AppResources.alert_message,
-                            Resources.AppResources.alert_clientscheduling_valid_4,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_message,
+                            Garsania.Resources.AppResources.alert_clientscheduling_valid_4,
+                            Garsania.Resources.AppResources.alert_ok);
                         repeatUntil.Focus();
                         return;
                     }
@@ -344,9 +344,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                         if (request.StatusCode == HttpStatusCode.OK)
                         {
                         
-                            await DisplayAlert(Resources.AppResources.alert_message,
-                                Resources.AppResources.alert_clientscheduling_addSuccess,
-                                Resources.AppResources.alert_ok);
+                            await DisplayAlert(Garsania.Resources.AppResources.alert_message,
+                                Garsania.Resources.AppResources.alert_clientscheduling_addSuccess,
+                                Garsania.Resources.AppResources.alert_ok);
 
                         }
                         else
@@ -357,10 +357,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                             );
 
 
-                            await DisplayAlert(Resources.AppResources.alert_error
-                                               , Resources.AppResources.alert_clientscheduling_busy_1 + " " + shiftTimes 
-                                               + " " +Resources.AppResources.alert_clientscheduling_busy_2,
-                                               Resources.AppResources.alert_ok);
+                            await DisplayAlert(Garsania.Resources.AppResources.alert_error
+                                               , Garsania.Resources.AppResources.alert_clientscheduling_busy_1 + " " + shiftTimes 
+                                               + " " +Garsania.Resources.AppResources.alert_clientscheduling_busy_2,
+                                               Garsania.Resources.AppResources.alert_ok);
                         }
 
                         // After either success branch, the current month reloads and both overlays
@@ -384,51 +384,51 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                              HttpStatusCode.InternalServerError)
                     {
                         overlay.IsVisible = false;
-                        await DisplayAlert(Resources.AppResources.alert_error,
-                            Resources.AppResources.alert_invite_sentFail,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_error,
+                            Garsania.Resources.AppResources.alert_invite_sentFail,
+                            Garsania.Resources.AppResources.alert_ok);
                     }
                     else if (request.StatusCode == HttpStatusCode.Conflict)
                     {
                         overlay.IsVisible = false;
-                        await DisplayAlert(Resources.AppResources.alert_alert,
-                            Resources.AppResources.alert_clientscheduling_busy,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_alert,
+                            Garsania.Resources.AppResources.alert_clientscheduling_busy,
+                            Garsania.Resources.AppResources.alert_ok);
                     }
                     else if (request.StatusCode == HttpStatusCode.BadRequest)
                     {
                         overlay.IsVisible = false;
-                        await DisplayAlert(Resources.AppResources.alert_error,
-                            Resources.AppResources.alert_invite_sentFail,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_error,
+                            Garsania.Resources.AppResources.alert_invite_sentFail,
+                            Garsania.Resources.AppResources.alert_ok);
                     }
                     else if (request.StatusCode == HttpStatusCode.Forbidden)
                     {
                         overlay.IsVisible = false;
-                        await DisplayAlert(Resources.AppResources.alert_error,
-                            Resources.AppResources.alert_shiftoptions_noTaskError,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_error,
+                            Garsania.Resources.AppResources.alert_shiftoptions_noTaskError,
+                            Garsania.Resources.AppResources.alert_ok);
                     }
                     else if (request.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         overlay.IsVisible = false;
-                        await DisplayAlert(Resources.AppResources.alert_error,
-                            Resources.AppResources.alert_shiftoptions_TaskApproveError,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_error,
+                            Garsania.Resources.AppResources.alert_shiftoptions_TaskApproveError,
+                            Garsania.Resources.AppResources.alert_ok);
                     }
                     else if (request.StatusCode == HttpStatusCode.NotFound)
                     {
                         overlay.IsVisible = false;
-                        await DisplayAlert(Resources.AppResources.alert_error,
-                            Resources.AppResources.alert_invite_sentFail,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_error,
+                            Garsania.Resources.AppResources.alert_invite_sentFail,
+                            Garsania.Resources.AppResources.alert_ok);
                     }
                     else
                     {
                         overlay.IsVisible = false;
-                        await DisplayAlert(Resources.AppResources.alert_error,
-                            Resources.AppResources.alert_invite_sentFail,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_error,
+                            Garsania.Resources.AppResources.alert_invite_sentFail,
+                            Garsania.Resources.AppResources.alert_ok);
                     }
                 }
             }
@@ -569,9 +569,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                     {
                         // The failure message names the month shown in Month_Button.Text. This
                         // text is set before the fetch during navigation.
-                        await DisplayAlert(Resources.AppResources.alert_message,
-                            Resources.AppResources.alert_clientscheduling_notfound1+" "+ Month_Button.Text,
-                            Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_message,
+                            Garsania.Resources.AppResources.alert_clientscheduling_notfound1+" "+ Month_Button.Text,
+                            Garsania.Resources.AppResources.alert_ok);
                     }
                 }
             }

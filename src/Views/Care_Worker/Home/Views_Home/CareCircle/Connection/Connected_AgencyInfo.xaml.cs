@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Garsania.Data;
-using Garsania.Details;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;

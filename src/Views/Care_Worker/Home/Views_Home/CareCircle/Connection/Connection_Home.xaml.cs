@@ -1,5 +1,4 @@
 using Garsania.Utils;
-using Garsania.ViewModels.Care_Worker.Home.ViewModels_Home.CareCircle.Connection;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;

@@ -4,7 +4,6 @@ using Garsania.LocalDB.Tables;
 using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
-using Garsania.Views.Care_Worker.Home.Views_Connect;
 using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details;
 using Newtonsoft.Json;
 using Segment;

@@ -1,13 +1,11 @@
 using Garsania.LocalDB;
 using Garsania.Models;
 using Garsania.Resources;
-using Garsania.Services.API.RestService;
 using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details.ShiftAlerts;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Segment;
-using Garsania.Views.CustomViews.BarCodeScanner;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details
 {

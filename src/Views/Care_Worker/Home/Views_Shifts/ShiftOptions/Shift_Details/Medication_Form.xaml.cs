@@ -11,8 +11,6 @@ using Garsania.LocalDB.Tables;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;
-using Garsania.Views.Care_Worker.Others;
-using Garsania.Views.Concierge;
 using Segment;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -18,7 +18,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details
 {
-    [XamlFilePath("Views/Care_Worker/Home/Views_Shifts/ShiftOptions/Shift_Details/NowCompShiftNotes.xaml")]
     public partial class NowCompShiftNotes : ContentPage
     {
         private int indexValue;

@@ -4,7 +4,6 @@ using Garsania.LocalDB.Tables;
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
 using Garsania.Utils;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.To_Do_Every_Well;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;
@@ -18,10 +17,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.To_Do_Every_Well.OtherComments;
-using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.To_Do_Every_Well.ToDo_Well;
-using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.To_Do_Every_Well.YesNoTask_View;
-using static Garsania.Views.Care_Worker.Home.Views_Shifts.Shift_Summaries.Shift_Details_Load;
+using static Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details.ToDo_Well;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details
 {

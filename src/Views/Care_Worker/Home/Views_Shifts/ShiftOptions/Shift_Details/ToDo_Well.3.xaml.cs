@@ -1,10 +1,6 @@
 using System;
-using System.Threading.Tasks;
-using Garsania.CustomViews;
 using Garsania.Models;
 using Garsania.Resources;
-using Garsania.Services;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.Xaml;
@@ -13,14 +9,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 {
     public partial class ToDo_Well : ContentPage
     {
-        #region Local variables 
-		int taskIndex;
-        ShiftData selectedShiftData = new ShiftData();
-        TaskC selectedTaskShiftData = new TaskC();
-		string taskMethod = "";
-        ClientTaskModal selectedClientTask = new ClientTaskModal();
-        #endregion
-
         #region Layout
         StackLayout parentRoot;
         Grid clientDetails;
@@ -38,30 +26,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         ActivityIndicator actIndicator2;
         Label loadingLabel;
         #endregion
-
-        public ToDo_Well()
-        {
-            InitializeComponent ();
-            var _dEvice = Xamarin.Forms.Device.RuntimePlatform;
-			// Android hides the navigation bar and sizes the content by idiom; other platforms
-			// keep the bar and the default layout.
-			if (_dEvice == Device.Android)
-			{
-				NavigationPage.SetHasNavigationBar(this, false);
-				if (Xamarin.Forms.Device.Idiom == TargetIdiom.Tablet)
-				{
-					OnTablet();
-				}
-				else
-				{
-					OnPhone();
-				}
-			}
-			else
-			{
-				NavigationPage.SetHasNavigationBar(this, true);
-			}
-        }
 
         private void InitializeComponent()
         {
@@ -345,196 +309,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         {
             parentRoot.HorizontalOptions = LayoutOptions.Center;
         }
-#region 
-        private void OnCancelButtonClicked(object sender, EventArgs e)
-        {
-            ToC.WorkTime = null;
-            HideOverlayTaskYes();
-        }
-        private void OnOKButtonClicked(object sender, EventArgs e)
-        {
-            // Save is refused unless the entry has text and ToC.WorkTime parses as a whole number
-            // above zero; for example "0", "-5" or "abc" all bring up the work-time message.
-            if (string.IsNullOrEmpty(unitTime.Text) || (string.IsNullOrEmpty(ToC.WorkTime) || !Int32.TryParse(ToC.WorkTime, out int workTime) || workTime <= 0))
-            {        
-                MessagingCenter.Send(this, "MessageWorkTime", "What time did you actually spent on this task? If you complete this task in less time, you'll still get full allocated time. ");
-                return;
-            }
-        }
-        #endregion
-        private void OnNotificationCLick(object sender, EventArgs e)
-        {
-            this.Navigation.PushAsync(new NotificationsPage());
-        }
-
-        private void ClockoutClicked(object sender, EventArgs e)
-        {
-            UserDialogs.Confirm(AppResources.lbl_clockoutt, async () =>
-            {
-                bool IsOffline = false;
-                // With no connection a toast is shown and nothing is sent; the loader flashes and
-                // is hidden again.
-                if (CrossConnectivity.Current.IsConnected == true)
-                {
-                    IsOffline = false;
-                }
-                else
-                {
-                    UserDialogs.Toast(AppResources.lbl_erroInternet);
-                    IsOffline = true;
-                }
-        
-                ShowLoader();
-                if (IsOffline == false)
-                {
-                    // Round-trips the stored shift JSON through a parse so the body sent is
-                    // re-serialized rather than the raw stored string.
-                    string Json = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(Settings.shiftData));
-                    var ClockoutTime = await Utils.GarsaniaWebservice.ClockoutShift(Json);
-                    if (ClockoutTime != null)
-                    {
-                        try
-                        {
-                            // Only a JSON array response is walked item by item; any other shape,
-                            // or a failure while reading one, falls to the catch, which reads
-                            // ClockoutTime as a single object.
-                            if (ClockoutTime.GetType().ToString() == "Newtonsoft.Json.Linq.JContainer+JValueList")
-                            {
-                                foreach (var item in ClockoutTime)
-                                {
-                                    HideLoader();
-                                    UserDialogs.Alert(item["ClockoutTime"].Value);
-                                }
-                            }
-                        }
-                        catch
-                        {
-                            UserDialogs.Alert(ClockoutTime["ClockoutTime"].Value);
-                            HideLoader();
-                        }
-                    }
-                    else
-                    {
-                        UserDialogs.Alert(ClockoutTime);
-                        HideLoader();
-                    }
-                    // The loader stays up for three seconds after the result alert, then the page
-                    // moves to a new HomePage whatever the outcome.
-                    await Task.Delay(3000);
-                    HideLoader();
-                    await this.Navigation.PushAsync(new HomePage());
-                }
-                else
-                {
-                    HideLoader();
-                }
-            });
-        }
-
-        void ShowLoader()
-        {
-            indicatorLayout.IsVisible = true;
-            actIndicator2.IsRunning = true;
-            loadingLabel.Text = AppResources.lbl_loading;
-        }
-        void HideLoader()
-        {
-            indicatorLayout.IsVisible = false;
-            actIndicator2.IsRunning = false;
-        }
-        #region 
-        public void ShowTaskYesNo(ShiftData _selectedShiftData, TaskC s)
-        {
-            selectedShiftData = _selectedShiftData;
-            selectedTaskShiftData = s;
-            // The task's position in TaskList picks its name from the comma-separated
-            // Settings.shiftTasks, so both lists must stay in the same order; a task not in the
-            // list gives -1 and the lookup throws.
-            taskIndex = selectedShiftData.TaskList.IndexOf(s);
-            lbl_taskName.Text = Settings.shiftTasks.Split(',')[taskIndex];
-            // Old buttons are removed so reopening the overlay for another task does not stack
-            // extra choices.
-            stackRadioNew.Children.Clear();
-           
-            RadioButton rb1 = new RadioButton
-            {
-                BackgroundColor = Color.White,
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center,
-                Content = new Label
-                {
-                    Text = AppResources.lbl_completed,
-                    TextColor = Color.Black,
-                    FontAttributes = FontAttributes.Bold,
-                    FontSize = 12,
-                    HorizontalOptions = LayoutOptions.Fill,
-                    HorizontalTextAlignment = TextAlignment.Center,
-                    VerticalTextAlignment = TextAlignment.Center,
-                }
-            };
-            stackRadioNew.Children.Add(rb1);
-
-            RadioButton rb2 = new RadioButton
-            {
-                BackgroundColor = Color.White,
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center,
-                Content = new Label
-                {
-                    Text = AppResources.lbl_notcompleted,
-                    FontAttributes = FontAttributes.Bold,
-                    TextColor = Color.Black,
-                    FontSize = 12,
-                    HorizontalOptions = LayoutOptions.Fill,
-                    HorizontalTextAlignment = TextAlignment.Center,
-                    VerticalTextAlignment = TextAlignment.Center,
-                }
-            };
-            stackRadioNew.Children.Add(rb2);
-            // Both radio buttons share one group so checking one clears the other.
-            RadioButtonGroup.SetGroupName(stackRadioNew, "taskRadio");
-           
-            // CompleteStatus is checked against false and true separately, so if it holds neither
-            // value no button starts checked.
-            if (s.CompleteStatus == false)
-            {
-                rb2.IsChecked = true;
-            }
-            if (s.CompleteStatus == true)
-            {
-                rb1.IsChecked = true;
-            }
-
-            // Both overlays are shown together: the status choice and the time entry sit on top of
-            // the main content.
-            overlay.IsVisible = true;
-            overlay_taskYes.IsVisible = true;
-            overlay_taskYes.BackgroundColor = Color.Transparent;
-            unitTime.BackgroundColor = Color.White;
-            // The entry starts with the task's stored work time so an earlier value can be edited.
-            unitTime.Text = s.WorkTime;
-          
-        }
-
-        public void OnCancelTimeRecordClick(System.Object sender, System.EventArgs e) 
-        
-        {
-            overlay.IsVisible = false;
-            overlay_taskYes.IsVisible = false;
-            // The time overlay is also disabled here, and nothing in this page enables it again.
-            overlay_taskYes.IsEnabled = false;
-            // Cancelling here leaves the work time as "0", which the save check treats as not
-            // entered.
-            ToC.WorkTime = "0";
-        }
-
-        public void OnSaveTimeRecordClick(System.Object sender, System.EventArgs e)
-        {
-            HideOverlayTaskYes();
-            
-            UserDialogs.Alert(AppResources.lbl_Thankyousupporthelp);
-        }
-        #endregion
     }
 
 }

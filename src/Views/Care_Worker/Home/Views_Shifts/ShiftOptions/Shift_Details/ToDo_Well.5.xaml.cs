@@ -267,7 +267,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             {
                                 // Any non-blank PRN value marks an as-needed task. These are held
                                 // back and shown together in one frame below the planned tasks,
-                                // not through createLayout.
+                                // not through createYesNoTask.
                                 if (!string.IsNullOrWhiteSpace(clockin_Loc.servicesListBOList[i].PRN))
                                 {
                                     PRN_Tasks.Add(clockin_Loc.servicesListBOList[i].questions);
@@ -275,10 +275,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                     continue;
                                 }
                                 // IndexOf returns -1 when the subcategory has not been seen yet.
-                                // createLayout receives that value, so the order of the items in
+                                // createYesNoTask receives that value, so the order of the items in
                                 // servicesListBOList decides which entry starts each subcategory.
                                 var index_subCat = existingSub.IndexOf(clockin_Loc.servicesListBOList[i].subCatId);
-                                await createLayout(clockin_Loc.servicesListBOList[i], index_subCat);
+                                await createYesNoTask(clockin_Loc.servicesListBOList[i], index_subCat);
                             }
                         }
                         if (PRN_Tasks.Count > 0)
@@ -348,7 +348,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 yesStackLayout.Children.Add(btnYes);
                                 radioStackLayout.Children.Add(yesStackLayout);
                                 // The stack is collected in taskStack, next to the layouts
-                                // createLayout may add, so other code can read every task's
+                                // createYesNoTask may add, so other code can read every task's
                                 // controls later.
                                 taskStack.Add(stackHolder);
                             }
@@ -356,11 +356,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             parentTaskStack.Children.Add(magicstack);
                         }
                         // The task list and the save button are added after the header and
-                        // clock-out, so they always appear below them. CallGetSelectedTask runs
+                        // clock-out, so they always appear below them. clockInNow runs
                         // last, after every control it may update exists.
                         parentRoot.Children.Add(parentTaskStack);
                         parentRoot.Children.Add(btnSaveTask);
-                        await CallGetSelectedTask();
+                        clockInNow();
                     }
                     // This is reached on both the "102" path and the other-code path, but not when
                     // an exception is thrown. After a failure the indicator stays on screen.

@@ -5,13 +5,9 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Garsania.Models.ResponseJSON;
-using Garsania.Services.Repositories.Origin;
 using Garsania.Models.RequestJSON;
 using Garsania.LocalDB.Tables;
-using Garsania.Services.Repositories_OberverPattern;
 using Garsania.Resources;
-using Garsania.Code;
-using Network = Garsania.Services.Network;
 using Segment;
 using Segment.Model;
 
@@ -120,7 +116,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     {
                         // Only the caregiver of the shift at indexValue may change a task they
                         // created themselves; the comparison is ordinal and case-sensitive.
-                        if (taskData.createdBy.Equals(Shift_Details.Shift_Summaries.shiftDetails_List[this.indexValue].caregiverUUID))
+                        if (taskData.createdBy.Equals(Shift_Summaries.shiftDetails_List[this.indexValue].caregiverUUID))
                         {
                             if (btn.Text.Equals(AppResources.btn_Yes))
                             {

@@ -24,7 +24,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 // falls through to the local store.
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                 {
-                    CallServiceGetData();
+                    getClockStatusMethod();
 
                 }
                 else
@@ -32,9 +32,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     CallTaskOffline();
                 }
 
-                // Check runs right after the fetch starts, not after it finishes, because the data
-                // loaders are async void and cannot be awaited here.
-                Check();
             }
             catch (Exception e)
             {
@@ -215,10 +212,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             else
                             {
                                 // IndexOf gives -1 for a sub-category not seen yet, which tells
-                                // createLayoutOffline whether to start a new section or add to an
+                                // bindTodoYesNoTask whether to start a new section or add to an
                                 // existing one.
                                 int existIndex = existingSub.IndexOf(item.SubCatId);
-                                await createLayoutOffline(item, existIndex);
+                                await bindTodoYesNoTask(item, existIndex);
                             }
                         }
 
@@ -279,7 +276,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     parentRoot.Children.Add(btnSaveTask);
                     // Earlier saved answers are loaded only after the buttons exist, so they have
                     // controls to mark.
-                    await CallGetSelectedTask();
+                    clockInNow();
                 }
                 catch (Exception)
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Garsania.Helpers;
-using Garsania.Managers;
 
 using Garsania.Models.ResponseJSON;
 using Garsania.Resources;
@@ -56,14 +55,14 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 strStatus = "nochoice";
                                 // The colors are reset only after the call returns. If the call
                                 // throws, the catch runs and the button stays shown as selected.
-                                await CallServiceYesNo(((Button)sender).ClassId, ((Button)sender));
+                                await ToDo_Well_DoTask(((Button)sender), ((Button)sender).ClassId);
                                 ((Button)sender).BackgroundColor = Color.FromHex("#def7c5");
                                 ((Button)sender).TextColor = Color.FromHex("#468705");
                             }
                             else
                             {
                                 strStatus = "yes";
-                                await CallServiceYesNo(((Button)sender).ClassId, ((Button)sender));
+                                await ToDo_Well_DoTask(((Button)sender), ((Button)sender).ClassId);
                             }
                             // isSaved is set after the await, so it is not set if the service call
                             // throws.
@@ -84,7 +83,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         {
                             isSaved = true;
                             strStatus = "yes";
-                            await CallServiceYesNo(((Button)sender).ClassId, ((Button)sender));
+                            await ToDo_Well_DoTask(((Button)sender), ((Button)sender).ClassId);
 
                         }
                     }
@@ -92,7 +91,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     {
                         isSaved = true;
                         strStatus = "yes";
-                        await CallServiceYesNo(((Button)sender).ClassId, ((Button)sender));
+                        await ToDo_Well_DoTask(((Button)sender), ((Button)sender).ClassId);
 
                     }
 

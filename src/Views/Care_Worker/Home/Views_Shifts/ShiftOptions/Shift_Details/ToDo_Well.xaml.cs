@@ -1,18 +1,12 @@
 using Garsania.Interfaces;
 using Garsania.LocalDB;
-using Garsania.Models.Other_Models.AddShift_ModelsList;
 using Garsania.Models.OtherModels;
-using Garsania.Models.ProgressNotes;
 using Garsania.Models.RequestJSON;
-using Garsania.Models.ResponseJson;
-using Garsania.Models.ShiftDocumentationModels;
 using Garsania.Resources;
-using Garsania.Services;
 using Garsania.Views.Care_Worker.Home;
 using Garsania.Views.Care_Worker.Home.Views_Shifts;
 using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions;
 using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftSummaryInfo;
 using Newtonsoft.Json;
 using Segment;
 using Segment.Model;
@@ -22,7 +16,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Garsania.Models.ResponseJson.GetActivityTaskListModel;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details
 {
@@ -219,42 +212,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         StackLayout parentTaskStack = new StackLayout { Padding = 10 };
         Button btnSaveTask = new Button { Text = AppResources.btn_Save, VerticalOptions = LayoutOptions.EndAndExpand, Padding = 10, Margin = 10, BackgroundColor = Color.FromHex("#393f4d"), TextColor = Color.White };
 
-        protected async override void OnAppearing()
-        {
-            try
-            {
-                // On Android, appearing only runs a pending action once and does not reload. On
-                // other platforms each appearance reloads the progress notes and the task list.
-                if (Device.RuntimePlatform== Device.Android)
-                {
-                    // The action is cleared after one run, so returning to the page again does not
-                    // repeat it.
-                    action?.Invoke();
-                    action = null;
-                }
-                else
-                {
-                    base.OnAppearing();
-                    NavigationPage.SetBackButtonTitle(this, "Back");
-                    CallProgressNoteListApi();
-                    CallGetActivityTaskService();
-                }
-               
-            }
-            catch (Exception e)
-            {
-                Segment.Client client = Analytics.Client;
-                string id = Settings.MobilePhone;
-                string text = "Exception";
-                Segment.Model.Properties properties = new Segment.Model.Properties();
-                properties.Add("Exception ", e.StackTrace);
-                properties.Add("Exception Message ", e.Message);
-                properties.Add("Exception Class ", "ToDo_Well");
-                client.Track(id, text, properties);
-
-            }
-        }
-
         /// <summary>
         /// This remembers which task's "No" button opened the overlay. Its ClassId is the task key
         /// that is saved once a reason is confirmed.
@@ -421,32 +378,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         }
 
 
-        async void OnCancel(object sender, EventArgs e)
-        {
-            indicatorLayout.IsVisible = true;
-            if (Device.RuntimePlatform == Device.Android || Device.RuntimePlatform == Device.iOS)
-            {
-                actIndicator2.IsRunning = true;
-                loadingLabel.IsVisible = true;
-            }
-
-            // The task screen call is marshalled to the main thread because it touches the UI.
-            Action a1 = new Action(() =>
-            {
-                Device.BeginInvokeOnMainThread(() => ToDo_Well_Task_3());
-            });
-            // The short delay gives the loading indicator time to render before the work starts.
-            await Task.Delay(500);
-            if (Device.RuntimePlatform == Device.Android)
-            {
-                this.RunOnUIThread(a1);
-            }
-            else
-            {
-                a1();
-            }
-        }
-
         async void OnOKButtonClicked(object sender, EventArgs args)
         {
             try
@@ -473,7 +404,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 }
                 // The save is awaited before the overlay closes and the options are reset. If it
                 // throws, the overlay and the current choice stay as they were.
-                await CallServiceYesNo(noClicked, btnNoClicked);
+                await ToDo_Well_DoTask(btnNoClicked, noClicked);
                 overlay.IsVisible = false;
                 isSaved = true;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Net.Http;
-using Garsania.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

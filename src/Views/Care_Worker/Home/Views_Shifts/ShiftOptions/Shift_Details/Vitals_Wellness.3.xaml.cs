@@ -64,7 +64,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         // "102" is the only response code treated as a successful save; any other
                         // code shows the not-saved alert.
                         if (jResponse1.ResponseCode.Equals ("102")) {
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
 
                             Segment.Analytics.Client.Track (Settings.MobilePhone, "Data Saved", new Segment.Model.Properties () {
                                 { "User Email", Settings.Email },
@@ -72,7 +72,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 { "Response Code", jResponse1.ResponseCode }
                             });
                         } else {
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.Alert_DataNotSaved, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.Alert_DataNotSaved, Garsania.Resources.AppResources.alert_ok);
                         }
                     }
                     // This is reached only when no exception was thrown, so on a network or parse
@@ -100,7 +100,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     // The open dialog is identified by comparing its title with the localized
                     // label, so each branch depends on addTitle being set from the same resource
                     // string.
-                    if (addTitle.Text.Equals (Resources.AppResources.lbl_AddWeight)) {
+                    if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddWeight)) {
                         // A typed value takes priority over a refusal. With both empty, nothing is
                         // stored and no alert is shown, yet the matching task below is still
                         // ticked.
@@ -117,7 +117,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             // The label shows the raw entry with a fixed unit, e.g. "150 lb". The
                             // text is stored as typed and never parsed.
                             weightLBL.Text = EnteredRecord.Text + " lb";
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             VitalsWeight_Table wTable = new VitalsWeight_Table () {
@@ -130,7 +130,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsWeight (wTable);
 
                             weightLBL.Text = strRefused;
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         }
 
@@ -143,7 +143,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             list.activityStatus = "yes";
                             selectedTaskList.Add (list);
                         }
-                    } else if (addTitle.Text.Equals (Resources.AppResources.lbl_AddBP)) {
+                    } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddBP)) {
                         // Both fields are required. EnteredRecord is the high (systolic) value and
                         // EnteredRecord2 the low one, as written to the table and shown as
                         // "high/low", e.g. "120/80 mmHg".
@@ -159,7 +159,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsBP (wTable);
 
                             bloodLBL.Text = EnteredRecord.Text + "/" + EnteredRecord2.Text + " mmHg";
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             // A refusal fills both the low and high columns with the same refusal
@@ -175,7 +175,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsBP (wTable);
 
                             bloodLBL.Text = strRefused;
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         }
 
@@ -185,7 +185,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             list.activityStatus = "yes";
                             selectedTaskList.Add (list);
                         }
-                    } else if (addTitle.Text.Equals (Resources.AppResources.lbl_AddGlucose)) {
+                    } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddGlucose)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             BloodGlucose_Table gTable = new BloodGlucose_Table () {
                                 AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
@@ -197,7 +197,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsGlucose (gTable);
 
                             glucoseLBL.Text = EnteredRecord.Text + " mg/dl";
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             BloodGlucose_Table wTable = new BloodGlucose_Table () {
@@ -210,7 +210,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsGlucose (wTable);
 
                             glucoseLBL.Text = strRefused;
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         }
 
@@ -220,7 +220,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             list.activityStatus = "yes";
                             selectedTaskList.Add (list);
                         }
-                    } else if (addTitle.Text.Equals (Resources.AppResources.lbl_AddRespiration)) {
+                    } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddRespiration)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             Respiration_Table rTable = new Respiration_Table () {
                                 AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
@@ -232,7 +232,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsRespiration (rTable);
 
                             respirationLBL.Text = EnteredRecord.Text + " RR";
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             Respiration_Table rTable = new Respiration_Table () {
@@ -245,7 +245,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsRespiration (rTable);
 
                             respirationLBL.Text = strRefused;
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         }
 
@@ -255,7 +255,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             list.activityStatus = "yes";
                             selectedTaskList.Add (list);
                         }
-                    } else if (addTitle.Text.Equals (Resources.AppResources.lbl_AddPulse)) {
+                    } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddPulse)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             Vitals_Table vTable = new Vitals_Table () {
                                 AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
@@ -267,7 +267,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsPulse (vTable);
 
                             pulseLBL.Text = EnteredRecord.Text + " bpm";
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             Vitals_Table vTable = new Vitals_Table () {
@@ -280,7 +280,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             dbOffline.AddVitalsPulse (vTable);
 
                             pulseLBL.Text = strRefused;
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         }
 
@@ -290,7 +290,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             list.activityStatus = "yes";
                             selectedTaskList.Add (list);
                         }
-                    } else if (addTitle.Text.Equals (Resources.AppResources.lbl_AddTemperature)) {
+                    } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddTemperature)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             Temperature_Table tTable = new Temperature_Table () {
                                 AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
@@ -305,7 +305,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             await dbOffline.AddVitalsTemp (tTable);
 
                             temperatureLBL.Text = EnteredRecord.Text + " f";
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             Temperature_Table tTable = new Temperature_Table () {
@@ -318,7 +318,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             await dbOffline.AddVitalsTemp (tTable);
 
                             temperatureLBL.Text = strRefused;
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         }
 
@@ -328,7 +328,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             list.activityStatus = "yes";
                             selectedTaskList.Add (list);
                         }
-                    } else if (addTitle.Text.Equals (Resources.AppResources.lbl_AddO2Sats)) {
+                    } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddO2Sats)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             O2Sats_Table tTable = new O2Sats_Table () {
                                 AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
@@ -340,7 +340,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             await dbOffline.AddVitalsO2Sats (tTable);
 
                             o2Sat.Text = EnteredRecord.Text + " %";
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             O2Sats_Table tTable = new O2Sats_Table () {
@@ -353,7 +353,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             await dbOffline.AddVitalsO2Sats (tTable);
 
                             o2Sat.Text = strRefused;
-                            await DisplayAlert (Resources.AppResources.alert_message, Resources.AppResources.alert_vitalswellness_saveSuccess, Resources.AppResources.alert_ok);
+                            await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_vitalswellness_saveSuccess, Garsania.Resources.AppResources.alert_ok);
                             overlay.IsVisible = false;
                         }
 

@@ -6,24 +6,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 	using global::System.IO;
 	using global::System.Collections.Generic;
 	using global::System.Threading.Tasks;
-	using global::Garsania.Data.Base;
-	using global::Garsania.Data.Helper;
-	using global::Garsania.Data.Profile;
-	using global::Garsania.Data.Request;
 	using global::Garsania.Interfaces;
-	using global::Garsania.Localizer;
 	using global::Garsania.LocalDB;
 	using global::Garsania.Models.OtherModels;
 	using global::Garsania.Models.RequestJSON;
-	using global::Garsania.Models.ResponseJSON.ShiftResponse;
 	using global::Garsania.Resources;
-	using global::Garsania.Services.Analytics;
 	using global::Garsania.Views.Care_Worker.Home;
-	using global::Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Employee_Timesheet;
-	using global::Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Expenses_View;
-	using global::Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.General_Task;
 	using global::Newtonsoft.Json;
-	using global::Garsania.Views.Care_Worker.Home.Homes;
 	using global::Xamarin.Essentials;
 	using global::Xamarin.Forms;
 	using global::Xamarin.Forms.Xaml;
@@ -53,6 +42,27 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 		string taskId = "";
 		List<GetActivityTaskList> selectedTaskList = new List<GetActivityTaskList>();
 		DBConnection dbOffline;
+
+		/// <summary>
+		/// Reply of the vitals services: the save reply reads only the code and message, the get
+		/// reply reads the first dataList entry.
+		/// </summary>
+		public class JsonResponse {
+			public string ResponseCode { get; set; }
+			public string ResponseMessage { get; set; }
+			public VitalsData[] dataList { get; set; }
+		}
+
+		public class VitalsData {
+			public string weight { get; set; }
+			public string highBloodPressure { get; set; }
+			public string lowBloodPressure { get; set; }
+			public string bloodGlucose { get; set; }
+			public string respirations { get; set; }
+			public string pulse { get; set; }
+			public string temperature { get; set; }
+			public string o2sats { get; set; }
+		}
 
 		/// <summary>
 		/// Parameterless form only builds the XAML: no appointment, caregiver or endpoints beyond
@@ -214,7 +224,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 			try {
 				Application.Current.MainPage = new NavigationPage(new Home_Page()) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
 			}
-			catch (General_Utility_Functions.APIException ex) {
+			catch (Exception ex) {
 				Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Vitals_Wellness" } });
 			}
 		}

@@ -6,6 +6,14 @@ using Xamarin.Forms;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details {
     public partial class Vitals_Wellness : ContentPage {
+        // The named controls of the page, created in InitializeComponent below.
+        private StackLayout top_layout, stackClockOut, stackRefused, MyLayout1, MyLayout2, MyLayout3, MyLayout4, MyLayout5, MyLayout6, MyLayout7;
+        private Grid clientDetails;
+        private Image bg_Image;
+        private Label weightLBL, bloodLBL, glucoseLBL, respirationLBL, pulseLBL, temperatureLBL, o2Sat, addTitle;
+        private ContentView overlay;
+        private Entry EnteredRecord, EnteredRecord2;
+
         private void InitializeComponent() {
             Color titleColor = Color.FromHex("#393F4D");
             Color valueColor = Color.FromHex("#21184C");

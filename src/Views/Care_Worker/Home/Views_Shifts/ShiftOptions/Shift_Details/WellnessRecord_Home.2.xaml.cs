@@ -4,6 +4,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 {
     public partial class WellnessRecord_Home : ContentPage
     {
+        // The named controls of the page, created in InitializeComponent below.
+        private StackLayout stackParentClck, stackClockOut, indicatorLayout, MyLayout3, MyLayout4, MyLayout5, MyLayout6, MyLayout7, MyLayout8, MyLayout9, MyLayout10, MyLayout11;
+        private Grid clientDetails;
+        private Image bg_Image;
+        private Frame fmSkin, fmGoals, fmBehaviours;
+        private ContentView overlay;
+        private Label addTitle, lblLoad, LblPain, LblActivity, LblFeeding, LblHydration;
+        private Entry EnteredRecord, EnteredRecord2;
+        private ActivityIndicator actIndicator2;
+
         /// <summary>
         /// Builds the page in code; the hidden overlay and indicator are stacked over the scroll
         /// view.

@@ -1,8 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Garsania.LocalDB;
-using Garsania.Models.ApiCalls;
-using Garsania.Models.AzureModels;
 using Garsania.Models.OtherModels;
 using Segment.Model;
 

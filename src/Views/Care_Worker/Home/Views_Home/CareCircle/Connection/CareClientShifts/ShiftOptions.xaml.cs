@@ -1,5 +1,4 @@
 using Garsania.Data;
-using Garsania.Helper;
 using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.Models.ResponseJSON;

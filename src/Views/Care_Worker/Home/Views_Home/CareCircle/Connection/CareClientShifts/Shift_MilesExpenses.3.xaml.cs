@@ -1,11 +1,6 @@
 using Garsania.Data;
-using Garsania.Services;
 using Garsania.Utils;
-using Garsania.Validations;
-using Garsania.ViewModels.Dashboard;
 using SignaturePad.Forms;
-using Syncfusion.SfChat.XForms;
-using Syncfusion.XForms.ProgressBar;
 using System;
 using System.Linq;
 using Xamarin.Essentials;
@@ -46,13 +41,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                     // is shown and the caregiver area stays locked.
                     if (image == null || LocalDB.Settings.ClientSign.Equals(""))
                     {
-                        await DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_clientsignature_facSignWarn, Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_clientsignature_facSignWarn, Garsania.Resources.AppResources.alert_ok);
                     }
                     else
                     {
                         image.Dispose();
 
-                        await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_clientsignature_clSignSuccess, Resources.AppResources.alert_ok);
+                        await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.alert_clientsignature_clSignSuccess, Garsania.Resources.AppResources.alert_ok);
                         // On success, hide the client signature overlay, restore the navigation
                         // bar and unlock the caregiver signature area.
                         this.overlay_clSign.IsVisible = false;

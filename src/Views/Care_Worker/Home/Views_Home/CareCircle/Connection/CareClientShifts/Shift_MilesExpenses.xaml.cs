@@ -331,7 +331,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                         if (String.IsNullOrWhiteSpace(authToken))
                         {
 
-                            var response2 = await cl.PostAsync("https://www.googleapis.com/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_API_KEY", new StringContent(
+                            var response2 = await cl.PostAsync(Constants.identityToolkitHost + "/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_API_KEY", new StringContent(
                                jsonObj.ToString() ?? "", Encoding.UTF8, contentType));
 
                             response2.EnsureSuccessStatusCode();
@@ -349,7 +349,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                     {
                     }
 
-                    var response = await cl.DeleteAsync("https://realtime-db.example/garsania/independentCg/" + Settings.EmployeUUID +
+                    var response = await cl.DeleteAsync(Constants.realtimeDbHost + "/garsania/independentCg/" + Settings.EmployeUUID +
                                 ".json?auth=" + authToken);
 
 

@@ -4,6 +4,35 @@ using Xamarin.Forms;
 namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareClientShifts {
     public partial class Shift_MilesExpenses : global::Xamarin.Forms.ContentPage {
         
+        private global::Xamarin.Forms.Entry miles;
+        private global::Xamarin.Forms.Entry expenses;
+        private global::Xamarin.Forms.Image yes_image;
+        private global::Xamarin.Forms.Image no_image;
+        private global::Xamarin.Forms.Editor unsafeShiftReason;
+        private global::Xamarin.Forms.Editor generalComments;
+        private global::Xamarin.Forms.StackLayout clockOutLayout;
+        private global::Xamarin.Forms.Frame cl_frame;
+        private global::Xamarin.Forms.Image cl_sign;
+        private global::Xamarin.Forms.Frame cg_frame;
+        private global::Xamarin.Forms.StackLayout cg_stack;
+        private global::Xamarin.Forms.Label lbl_cgSign;
+        private global::Xamarin.Forms.Image cg_sign;
+        private global::Xamarin.Forms.Frame clockOut_frame;
+        private global::Xamarin.Forms.StackLayout clockOut_stack;
+        private global::Xamarin.Forms.Label lbl_clockOut;
+        private global::Xamarin.Forms.ContentView overlay_clSign;
+        private global::Xamarin.Forms.CheckBox reviewCheckBox;
+        private global::Xamarin.Forms.Frame frame_sign;
+        private global::SignaturePad.Forms.SignaturePadView signaturePadView;
+        private global::Xamarin.Forms.ContentView overlay_cgSign;
+        private global::Xamarin.Forms.Frame frame_cgsign;
+        private global::SignaturePad.Forms.SignaturePadView signature_CGPadView;
+        private global::Xamarin.Forms.ContentView overlay;
+        private global::Xamarin.Forms.Frame overlay_Content;
+        private global::Xamarin.Forms.StackLayout stackFrame;
+        private global::Xamarin.Forms.ActivityIndicator indicator;
+        private global::Xamarin.Forms.Label loadingLabel;
+        
         private void InitializeComponent() {
             global::Xamarin.Forms.RowDefinition row0 = new global::Xamarin.Forms.RowDefinition();
             global::Xamarin.Forms.RowDefinition row1 = new global::Xamarin.Forms.RowDefinition();
@@ -333,7 +362,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
             buttonNotAble.SetValue(global::Xamarin.Forms.VisualElement.BackgroundColorProperty, global::Xamarin.Forms.Color.Red);
             buttonNotAble.SetValue(global::Xamarin.Forms.Button.TextProperty, global::Garsania.Resources.AppResources.lbl_NotAbleSign);
             buttonNotAble.SetValue(global::Xamarin.Forms.Button.FontSizeProperty, new global::Xamarin.Forms.FontSizeConverter().ConvertFromInvariantString("20"));
-            buttonNotAble.Clicked += new global::System.EventHandler(this.ButtonNotAble_Clicked);
+            buttonNotAble.Clicked += new global::System.EventHandler(this.Clear_sign);
             stackLayout1.Children.Add(buttonNotAble);
             save_Button.SetValue(global::Xamarin.Forms.Button.FontAttributesProperty, new global::Xamarin.Forms.FontAttributesConverter().ConvertFromInvariantString("Bold"));
             save_Button.SetValue(global::Xamarin.Forms.Button.TextProperty, global::Garsania.Resources.AppResources.btn_Save);

@@ -13,13 +13,11 @@ using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
 
 using Garsania.Data;
-using Garsania.Fonts;
 using Garsania.Interfaces;
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Garsania.Resources;
 using Garsania.Utils;
-using static Garsania.Utils.User_Alerts;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details.ShiftAlerts
 {

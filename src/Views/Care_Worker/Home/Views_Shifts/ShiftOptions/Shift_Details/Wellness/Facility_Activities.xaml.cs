@@ -8,7 +8,6 @@ using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Newtonsoft.Json;
 using Garsania.Utils;
-using Garsania.Utils.Common;
 using Newtonsoft.Json.Linq;
 using System.Net.Http;
 using Garsania.Data;

@@ -10,8 +10,6 @@ using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
 using Garsania.Models.RequestJSON;
 using Garsania.Resources;
-using Garsania.Views.About;
-using Plugin.InputKit.Shared.Builders;
 using Plugin.Media;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -101,7 +99,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             {
                
                 dbOffline = DBConnection.DefaultManager;
-                 act_label_name.Text = AppResources.lbl_What + Home.Views_Shifts.Shift_Summaries.shiftDetails_List[indexValue].careClientName + " did today ?";
+                 act_label_name.Text = AppResources.lbl_What + Home.Shift_Summaries.shiftDetails_List[indexValue].careClientName + " did today ?";
                 // The call is not awaited, so the constructor returns while loading continues.
                 // Failures there are caught and tracked inside CallServiceGetData and do not reach
                 // the catch below.
@@ -166,7 +164,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         {
                             var details = new FormUrlEncodedContent(new[]
                             {
-                            new KeyValuePair<string, string>("appointmentId", Home.Views_Shifts.Shift_Summaries.shiftDetails_List[indexValue].appointmentId),
+                            new KeyValuePair<string, string>("appointmentId", Home.Shift_Summaries.shiftDetails_List[indexValue].appointmentId),
                             new KeyValuePair<string, string>("tabName", "mood"),
                             new KeyValuePair<string, string>("jwtToken", Settings.SessionId)
 
@@ -297,7 +295,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 else
                 {
                     // Offline path. Only the first locally stored row for the appointment is used.
-                    var GetWellnessActivityTable = (await dbOffline.GetWellnessActivity(Home.Views_Shifts.Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList();
+                    var GetWellnessActivityTable = (await dbOffline.GetWellnessActivity(Home.Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList();
                     if (GetWellnessActivityTable.Count > 0)
                     {
                         String sleepQuality = GetWellnessActivityTable[0].SleepQuality;
@@ -410,10 +408,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         {
                             var details = new FormUrlEncodedContent(new[]
                             {
-                            new KeyValuePair<string, string>("appointmentId", Home.Views_Shifts.Shift_Summaries.shiftDetails_List[indexValue].appointmentId),
+                            new KeyValuePair<string, string>("appointmentId", Home.Shift_Summaries.shiftDetails_List[indexValue].appointmentId),
                             new KeyValuePair<string, string>("caregiverUUID", Settings.EmployeUUID),
                             new KeyValuePair<string, string>("jwtToken", Settings.SessionId),
-                            new KeyValuePair<string, string>("careClientUUID", Home.Views_Shifts.Shift_Summaries.shiftDetails_List[indexValue].uuid),
+                            new KeyValuePair<string, string>("careClientUUID", Home.Shift_Summaries.shiftDetails_List[indexValue].uuid),
                             new KeyValuePair<string, string>("activity", strActivity),
                             new KeyValuePair<string, string>("activityStatus", strActivityStatus),
                             new KeyValuePair<string, string>("sleepQuality", ""),
@@ -469,16 +467,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         // filled in from this page's state.
                         var addWellnessActivity = new Wellness_Activity_Table
                         {
-                            AppointmentId = Home.Views_Shifts.Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                            AppointmentId = Home.Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
                             Activity = strActivity,
                             ActivityStatus = strActivityStatus,
-                            CareClientUUID = Home.Views_Shifts.Shift_Summaries.shiftDetails_List[indexValue].uuid,
+                            CareClientUUID = Home.Shift_Summaries.shiftDetails_List[indexValue].uuid,
                             JwtToken = Settings.SessionId,
                             SleepQuality = "",
                             OverAllMood = "",
                             CaregiverUUID = Settings.EmployeUUID
                         };
-                        var GetWellnessActivityTable = (await dbOffline.GetWellnessActivity(Home.Views_Shifts.Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList();
+                        var GetWellnessActivityTable = (await dbOffline.GetWellnessActivity(Home.Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList();
                         // Copies sleep quality and mood from an existing local row for the
                         // appointment so this save does not blank them. With no earlier row they
                         // stay "".
@@ -551,7 +549,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             try
             {
 
-                Navigation.PushAsync(new About.Notification_Form());
+                Navigation.PushAsync(new Notification_Form());
 
             }
             catch (Exception ex)

@@ -13,9 +13,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Garsania.Utils.Segment_Analytics;
-using static Garsania.LocalDB.Tables;
+using Garsania.LocalDB.Tables;
 using static Garsania.Data.Constants;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.Shift_Start_Summary.Documentation;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 {

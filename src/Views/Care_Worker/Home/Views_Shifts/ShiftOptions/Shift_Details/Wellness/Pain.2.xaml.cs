@@ -1,5 +1,4 @@
 using Garsania.LocalDB;
-using Garsania.Models.Care_Worker_Model.Home.Shifts.Shift_Details;
 using Newtonsoft.Json;
 using System;
 using Xamarin.Forms;

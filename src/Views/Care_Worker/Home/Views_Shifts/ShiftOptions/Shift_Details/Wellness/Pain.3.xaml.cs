@@ -1,5 +1,3 @@
-using Garsania.CommonClasses;
-using Garsania.CommonClasses.BatchFunctions;
 using Garsania.Resources;
 using Segment;
 using System;

@@ -4,7 +4,6 @@ using Garsania.LocalDB.Tables;
 using Garsania.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Syncfusion.XForms.Border;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,12 +1,8 @@
 using System;
 using Garsania.Interfaces;
-using Garsania.Views.Client.Home;
 using Garsania.LocalDB;
-using Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details.Task.SupportTask;
-using Garsania.Model;
 using Newtonsoft.Json.Linq;
 using System.Net.Http;
-using Garsania.Services;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
 using Garsania.Resources;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Garsania.Data;
 using Garsania.LocalDB;
 using Garsania.LocalDB.Tables;
-using Garsania.Models.Request;
 using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
 using Garsania.Utils;

@@ -3,6 +3,10 @@ using Garsania.LocalDB.Tables;
 using Garsania.Models.RequestJSON;
 using Garsania.Models.ResponseJSON;
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -13,12 +17,65 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Garsania.Resources.AppResources;
-using static Garsania.Shift_Summaries;
+using static Garsania.Views.Care_Worker.Home.Shift_Summaries;
 
 namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 {
     public partial class SkinIntegrityForm : ContentPage
     {
+        int indexValue;
+        DBConnection dbOffline;
+        /// <summary>
+        /// The rows of one save: the fourteen body areas first, then the 23 check boxes that
+        /// addDataRequest appends.
+        /// </summary>
+        List<ListSkinIssues> skinIssuesList = new List<ListSkinIssues>();
+        /// <summary>
+        /// The body areas the combo box offers, and the ones a loaded record had ticked.
+        /// </summary>
+        ObservableCollection<BodyPainModelForSkin> PainList = new ObservableCollection<BodyPainModelForSkin>();
+        ObservableCollection<BodyPainModelForSkin> SelectedPainList = new ObservableCollection<BodyPainModelForSkin>();
+        bool FirstTime;
+
+        public SkinIntegrityForm(int indexValue)
+        {
+            InitializeComponent();
+            this.indexValue = indexValue;
+            dbOffline = DBConnection.DefaultManager;
+            // The body areas in the order and spelling the loaders compare against.
+            foreach (var area in new[] { "1. Shoulder Right", "2. Shoulder Left", "3. Elbow Right", "4. Elbow Left", "5. Chest", "6. Hand Right", "7. Hand Left", "8. Knee Right", "9. Knee Left", "10. Foot Right", "11. Foot Left", "12. Back", "13. Hips Right", "14. Hips Left" })
+            {
+                PainList.Add(new BodyPainModelForSkin { keys = area, values = false, other = string.Empty });
+            }
+            comboBox.DataSource = PainList;
+            getDataResponse();
+        }
+
+        void OnOthersDescribeChanged(object sender, CheckedChangedEventArgs e)
+        {
+            fmOtherDesc.IsVisible = e.Value;
+        }
+
+        void OnSizeOtherChanged(object sender, CheckedChangedEventArgs e)
+        {
+            fmOtherSize.IsVisible = e.Value;
+        }
+
+        /// <summary>
+        /// Starts each save with a fresh list holding the body areas, ticked when the combo box
+        /// has them selected, and lets addDataRequest add the check boxes and send or store it.
+        /// </summary>
+        async void OnSaveClicked(object sender, EventArgs e)
+        {
+            var selected = (comboBox.SelectedItem as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+            skinIssuesList = new List<ListSkinIssues>();
+            foreach (var area in PainList)
+            {
+                skinIssuesList.Add(new ListSkinIssues { keys = area.keys, values = selected.Contains(area), other = string.Empty });
+            }
+            await addDataRequest();
+        }
+
         /// <summary>
         /// Builds the skin record from the form and sends it to the server when the device has
         /// internet, or stores it on the device when it has none. Every checkbox yields exactly one
