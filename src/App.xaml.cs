@@ -23,11 +23,6 @@ namespace Garsania
             Xamarin.Forms.PlatformConfiguration.AndroidSpecific.Application.SetWindowSoftInputModeAdjust(this, Xamarin.Forms.PlatformConfiguration.AndroidSpecific.WindowSoftInputModeAdjust.Resize);
             // These flags must be set before any CarouselView or IndicatorView is created.
             Xamarin.Forms.Device.SetFlags(new[] { "CarouselView_Experimental", "IndicatorView_Experimental" });
-            // A stored language longer than two characters falls back to "en-US" before being
-            // parsed as a culture.
-            if (LocalDB.Settings.SelectedLanguage.Length > 2)
-                LocalDB.Settings.SelectedLanguage = "en-US";
-
             // Culture is set before the splash page is built so its resource strings load in the
             // chosen language.
             System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo(LocalDB.Settings.SelectedLanguage);

@@ -44,21 +44,19 @@ namespace Garsania.ViewModels
 
 
         /// <summary>
-        /// The pages are listed in display order. BtnSkip_Visibility is false on all three.
+        /// The pages are listed in display order. The last one shows the start button (BtnSkip_Visibility).
         /// </summary>
         public OnBoardViewModel()
         {
             source = new List<OnBoardModel>();
             source.Add(new OnBoardModel() { ViewTitle = "CONNECTIONS", ImageUrl = "on_calender.png", ViewDescription = "View Calendar to see and manage your schedule.", BtnSkip_Visibility = false });
             source.Add(new OnBoardModel() { ViewTitle = "OPEN SHIFTS", ImageUrl = "on_openshifts.png", ViewDescription = "View and apply on Open Shifts", BtnSkip_Visibility = false });
-            source.Add(new OnBoardModel() { ViewTitle = "MESSAGES", ImageUrl = "on_messages.png", ViewDescription = "Communicate with your agency for any query.", BtnSkip_Visibility = false });
+            source.Add(new OnBoardModel() { ViewTitle = "MESSAGES", ImageUrl = "on_messages.png", ViewDescription = "Communicate with your agency for any query.", BtnSkip_Visibility = true });
             OnBoardViewModels = new ObservableCollection<OnBoardModel>(source);
-		    // With exactly three pages, Skip(3) passes over all of them, so CurrentItem starts out
-		    // null.
-		    CurrentItem = OnBoardViewModels.Skip(3).FirstOrDefault();
+		    // The tour starts at the first page.
+		    CurrentItem = OnBoardViewModels.FirstOrDefault();
             OnPropertyChanged(nameof(CurrentItem));
-            // Position 3 is one past the last index (0 to 2) of the three pages.
-            Position = 3;
+            Position = 0;
             OnPropertyChanged(nameof(Position));
 
         }

@@ -48,6 +48,8 @@ namespace Garsania.Phone
             set
             {
                 _dataFolder = string.IsNullOrWhiteSpace(value) ? null : Path.GetFullPath(value);
+                // Read at once, so the package stand-ins (settings above all) use it from now on.
+                _ = DataFolder;
             }
         }
 

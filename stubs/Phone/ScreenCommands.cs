@@ -73,6 +73,21 @@ namespace Garsania.Phone
                 SignaturePad.Forms.SignaturePadView pad = SignaturePadOf(item.Target);
                 screen.Do(() => pad.AddStroke(new[] { new Point(10, 40), new Point(40, 10), new Point(70, 40), new Point(100, 10), new Point(130, 40) }));
             }),
+            // The phone's home button: the app goes to the background (Application.OnSleep).
+            ["background"] = new ScreenCommand("background", (screen, rest) => screen.Do(() => Application.Current.SendSleep())),
+            // Swipes the carousel of line N to its next (left) or previous (right) item, as its renderer would.
+            ["swipe"] = new ScreenCommand("swipe N left|right", (screen, rest) =>
+            {
+                (string target, string way) = SplitLast(rest);
+                var carousel = (CarouselView)screen.Item(target, i => i.Target is CarouselView, "carousel").Target;
+                screen.Do(() =>
+                {
+                    var members = carousel.ItemsSource.Cast<object>().ToList();
+                    int position = Math.Max(0, Math.Min(members.Count - 1, carousel.Position + (way.Equals("left", StringComparison.OrdinalIgnoreCase) ? 1 : -1)));
+                    carousel.Position = position;
+                    carousel.CurrentItem = members[position];
+                });
+            }),
             // What Xamarin.Essentials' Connectivity reports from now on: Internet (on) or None (off).
             ["network"] = new ScreenCommand("network on|off", (screen, rest) =>
             {

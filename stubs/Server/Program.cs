@@ -58,6 +58,14 @@ namespace Garsania.Server
             app.MapServiceEndpoints();
             app.MapBlobEndpoints(store);
             // Each part adds its endpoints here in its own file, e.g. app.MapStartEndpoints(store);
+            app.MapCalendarMessagesEndpoints(store);
+            app.MapStartEndpoints(store);
+            app.MapClockInEndpoints(store);
+            app.MapCareReceiverEndpoints(store);
+            app.MapCareReceiverInvoicesEndpoints(store);
+            app.MapHomeEndpoints(store);
+            app.MapVitalsWellnessEndpoints(store);
+            app.MapShiftListEndpoints(store);
 
             return app;
         }

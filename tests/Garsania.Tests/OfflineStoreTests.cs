@@ -13,8 +13,8 @@ namespace Garsania.Tests
         public async Task AddingAnAppointmentAgainUpdatesItsRow()
         {
             var store = DBConnection.DefaultManager;
-            await store.AddNewAppointment(new AppointmentInfo { AppointmentId = "apt-501", FromDate = "2026-12-13", Status = "Scheduled" });
-            await store.AddNewAppointment(new AppointmentInfo { AppointmentId = "apt-501", FromDate = "2026-12-13", Status = "Completed" });
+            await store.AddNewAppointment(new AppointmentInfo { AppointmentId = "apt-501", FromDate = "2026-12-13", ToDate = "2026-12-13", StartTime = "09:00:00", EndTime = "10:00:00", Status = "Scheduled" });
+            await store.AddNewAppointment(new AppointmentInfo { AppointmentId = "apt-501", FromDate = "2026-12-13", ToDate = "2026-12-13", StartTime = "09:00:00", EndTime = "10:00:00", Status = "Completed" });
 
             var rows = (await store.GetOfflineAppointment("2026-12-13")).Where(row => row.AppointmentId == "apt-501").ToList();
 

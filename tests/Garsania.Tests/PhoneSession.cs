@@ -27,6 +27,37 @@ namespace Garsania.Tests
             Screen.Start(() => new App());
         }
 
+        // prepare: the settings the seed's caregiver (Maria Lopez, 5550100001) has after logging in by SMS code
+        // and choosing the app PIN 1234; her session token is in the seed's startSessions, EmployeUUID is her id.
+        public static void SavedCaregiver()
+        {
+            LocalDB.Settings.UserType = "Caregiver";
+            LocalDB.Settings.MobilePhone = "5550100001";
+            LocalDB.Settings.SessionId = "session-caregiver-11";
+            LocalDB.Settings.EmployeUUID = "11";
+            LocalDB.Settings.Name = "Maria Lopez";
+            LocalDB.Settings.Email = "maria.lopez@example.com";
+            LocalDB.Settings.isEmailVerified = true;
+            LocalDB.Settings.isAgencyConnected = true;
+            LocalDB.Settings.hasEnteredAgency = true;
+            LocalDB.Settings.PasscodeType = "OwnPasscode";
+            LocalDB.Settings.LockPassword = "1234";
+        }
+
+        // prepare: the settings the seed's care receiver (Robert Chen, 5550100002) has after logging in by SMS
+        // code and choosing the app PIN 1234; CareClientId is his id.
+        public static void SavedCareReceiver()
+        {
+            LocalDB.Settings.UserType = "Client";
+            LocalDB.Settings.MobilePhone = "5550100002";
+            LocalDB.Settings.SessionId = "session-carereceiver-21";
+            LocalDB.Settings.CareClientId = "21";
+            LocalDB.Settings.Name = "Robert Chen";
+            LocalDB.Settings.Email = "robert.chen@example.com";
+            LocalDB.Settings.PasscodeType = "OwnPasscode";
+            LocalDB.Settings.LockPassword = "1234";
+        }
+
         // The page on top of the navigation stack that MainPage shows.
         public Page CurrentPage => Screen.OnUi(() =>
         {

@@ -609,10 +609,8 @@ namespace Garsania.Views.Login
                         await DisplayAlert(AppResources.alert_message, AppResources.signup_emptyMobileNumber, AppResources.alert_ok);
                     }
                 }
-                // This is a separate if, not an else. A UserType that is neither "Caregiver" nor
-                // "Cruiser" makes the resend do nothing, even though the verify button treats
-                // every non-Caregiver as Cruiser.
-                if (Settings.UserType.Equals("Cruiser"))
+                // This is a separate if, not an else. A care receiver is stored as "Client".
+                if (Settings.UserType.Equals("Client"))
                 {
                     // The query key is added to the Cruiser URL only. The Caregiver call passes
                     // just the API path to AuthenticationEndpoints.
@@ -670,7 +668,7 @@ namespace Garsania.Views.Login
                             await DisplayAlert(AppResources.alert_message, AppResources.signup_emptyMobileNumber, AppResources.alert_ok);
                         }
                     }
-                    if (Settings.UserType.Equals("Cruiser"))
+                    if (Settings.UserType.Equals("Client"))
                     {
                         var url = Cruiser_Constants.baseURL + Cruiser_Constants.resendVerificationCodeAPI + "?code=YOUR_FUNCTION_KEY";
                         var mobilePhone = new Regex().VerifyPhoneNumber(phoneEntry.Text.ToString().Trim(), "Mobile Number");

@@ -51,14 +51,13 @@ namespace Garsania.Views.OnBoarding
             {
                 if (Settings.UserType.Equals("Caregiver"))
                 {
-                    // Only the Caregiver branch clears IsFirstVisit, so other user types keep it
-                    // set.
                     Settings.IsFirstVisit = false;
                     Application.Current.MainPage = new NavigationPage(new Profile_Complete())
                     { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
                 }
                 else
                 {
+                    Settings.IsFirstVisit = false;
                     Application.Current.MainPage = new NavigationPage(new Cruiser_Home())
                     { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
                 }

@@ -529,6 +529,7 @@ namespace Garsania.Views.Care_Cruiser.Home
                 var downloadButton = (Button)sender;
                 // The ClassId parsed here is the position in invoiceList, not an invoice id.
                 int indexOfInvoice = int.Parse(downloadButton.ClassId);
+                activityList.Clear();
 
                 overlay.IsVisible = true;
 
@@ -556,9 +557,6 @@ namespace Garsania.Views.Care_Cruiser.Home
                     Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsCareLog, data.responseCode, respons, reqJSON);
                     if (response.IsSuccessStatusCode)
                     {
-                        // activityList is a page field and is only ever added to, never cleared,
-                        // so activities from every earlier PDF request on this page stay in the
-                        // list and are passed to the printer again.
                         foreach (var i in data.careLogList)
                         {
 

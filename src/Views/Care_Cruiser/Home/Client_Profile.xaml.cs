@@ -79,11 +79,8 @@ namespace Garsania.Views.Care_Cruiser.Home
                 //to change the badgecount
                 if (Device.RuntimePlatform == Device.iOS)
                 {
-                    // This checks that at least one item exists but then reads index 1. With the
-                    // single notifications item declared in XAML, that index is out of range, and
-                    // the catch below swallows the exception.
                     if (ToolbarItems.Count > 0)
-                        DependencyService.Get<IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[1], Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
+                        DependencyService.Get<IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[0], Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
                 }
             }
             catch (Exception e)

@@ -81,8 +81,49 @@ namespace Garsania.Views.Care_Cruiser.Home
             ResponseJson_AgencySpecificData selected = agencyData[Settings.indexOfClient];
             lblClientName.Text = (selected.clientLastName + " " + selected.clientFirstName).Trim();
             lblAgencyName.Text = selected.companyName;
+            imgClient.Source = !string.IsNullOrWhiteSpace(selected.clientImageUrl) && selected.clientImageUrl.Contains("https") ? selected.clientImageUrl : "sample_pic.png";
             // The caregiver's task plan is for independent caregivers only.
             btnCaregiverTasks.IsVisible = !string.IsNullOrWhiteSpace(selected.userType) && selected.userType.Equals("caregiver");
+            CallGetHomeCounter(selected.careClientUUID);
+        }
+
+        /// <summary>
+        /// Puts the selected client's unread message count on the Messages tile. The path starts
+        /// with "/", so it is joined to the base without the base's trailing slash.
+        /// </summary>
+        async void CallGetHomeCounter(string careClientUUID)
+        {
+            try
+            {
+                using (var cl = new HttpClient())
+                {
+                    JObject jo = new JObject();
+                    jo.Add("loginUUID", Settings.CareClientId);
+                    jo.Add("careClientUUID", careClientUUID);
+                    cl.DefaultRequestHeaders.Add("Authorization", Settings.SessionId);
+                    var response = await cl.PostAsync(Cruiser_Constants.baseURL.TrimEnd('/') + Cruiser_Constants.getCruiserHomeData, new StringContent(jo.ToString(), Encoding.UTF8, "application/json"));
+                    var content = await response.Content.ReadAsStringAsync();
+                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getCruiserHomeData, response.StatusCode.ToString() ?? "", content, jo.ToString());
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var data = JObject.Parse(content);
+                        if (((string)data["responseCode"]).Equals("102"))
+                        {
+                            Settings.messageBadge = Convert.ToInt32((string)data["unreadMessageCount"]);
+                            btnMessages.Text = Garsania.Resources.AppResources.home_tab_messages + (Settings.messageBadge > 0 ? " (" + Settings.messageBadge + ")" : "");
+                        }
+                    }
+                    else if (response.StatusCode.Equals(HttpStatusCode.Unauthorized))
+                    {
+                        await DisplayAlert("Messages", Garsania.Resources.AppResources.alert_expirySession, "Ok");
+                        Cruiser_Constants.SessionInvalidLogout();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Segment_Analytics.Segment_Exception(ex.Message, ex.StackTrace, "CallGetHomeCounter()", "Cruiser_Home");
+            }
         }
 
         public async Task CallGetClients_ConnectedAgencies()

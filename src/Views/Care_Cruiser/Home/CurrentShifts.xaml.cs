@@ -66,11 +66,8 @@ namespace Garsania.Views.Care_Cruiser.Home
                 {
                    if(this.ToolbarItems.Count > 0)
                     {
-                        // On iOS the badge goes on ToolbarItems[1], but the check only requires a
-                        // count above 0. With the single toolbar item declared in the XAML, the
-                        // index is out of range and the catch swallows the error.
                         DependencyService.Get<Interfaces.IToolbarItemBadgeService>()
-                                        .SetBadge(this, this.ToolbarItems[1], LocalDB.Settings.badgeCount.ToString(), Color.Red, Color.White);
+                                        .SetBadge(this, this.ToolbarItems[0], LocalDB.Settings.badgeCount.ToString(), Color.Red, Color.White);
                     }
                 }
                 
@@ -185,8 +182,7 @@ namespace Garsania.Views.Care_Cruiser.Home
                         var getAppointments = JsonConvert.DeserializeObject<Models.ResponseJSON.ResponseJson_GetAppointmentByDate>(httpResponse);
 
                         // "102" is the response code this branch treats as a loaded list. Any
-                        // other code sends the user back to Cruiser_Home, and shows the no-shifts
-                        // alert first only when the tab bar is hidden.
+                        // other code shows the no-shifts alert and sends the user back to Cruiser_Home.
                         if (getAppointments.responseCode.Equals("102"))
                         {
 
@@ -372,18 +368,8 @@ namespace Garsania.Views.Care_Cruiser.Home
                         }
                         else
                         {
-                            // tab_layout.IsVisible is never changed on this page, so with the XAML
-                            // default of true, the alert branch in the else is not reached.
-                            if (tab_layout.IsVisible)
-                            {
-                                Application.Current.MainPage = new NavigationPage(new Cruiser_Home()) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
-                            }
-                            else
-                            {
-                                await DisplayAlert(AppResources.alert_message, AppResources.alert_calendarpage_noShifts, AppResources.alert_ok);
-
-                                Application.Current.MainPage = new NavigationPage(new Cruiser_Home()) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
-                            }
+                            await DisplayAlert(AppResources.alert_message, AppResources.alert_calendarpage_noShifts, AppResources.alert_ok);
+                            Application.Current.MainPage = new NavigationPage(new Cruiser_Home()) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
 
                         }
                         indicatorLayout.IsVisible = false;

@@ -180,7 +180,7 @@ namespace Garsania.Views.Care_Cruiser.Home
                 {
                     Console.WriteLine(ex);
                     try { stackPosi = ((Label)sender).ClassId; }
-                    catch (Exception) { stackPosi = ((StackLayout)sender).ClassId; }
+                    catch (Exception) { stackPosi = ((Grid)sender).ClassId; }
                 }
                 // ClassId holds the row's position, so doc_url must be filled in the same order as
                 // the rows are built; a tap on a row whose ClassId is not a number is caught below
@@ -222,13 +222,13 @@ namespace Garsania.Views.Care_Cruiser.Home
                         {
                             Grid mygrid = new Grid
                             {
-                                Margin = new Thickness(20, 10, 20, 10)
+                                Margin = new Thickness(20, 10, 20, 10),
+                                ClassId = pos.ToString()
                             };
                             mygrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(60) });
                             mygrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                             // The Grid also gets the recognizer so taps on the date label or
-                            // spacing still resolve through the Grid's ClassId; but the Grid
-                            // itself is never given a ClassId, so such taps fail the index lookup.
+                            // spacing still resolve through the Grid's ClassId.
                             mygrid.GestureRecognizers.Add(grid_ChildTap);
 
                             Image img = new Image
@@ -277,7 +277,7 @@ namespace Garsania.Views.Care_Cruiser.Home
                                     {
                                         FontSize = 16,
                                         FontAttributes = FontAttributes.Bold,
-                                        Text = DateTime.Parse(doc.createdOn).ToString("MMM dd, yyyy HH:mm tt") ?? "",
+                                        Text = DateTime.Parse(doc.createdOn).ToString("MMM dd, yyyy hh:mm tt") ?? "",
                                         TextColor = Color.Gray,
                                         ClassId = pos.ToString() ?? ""
                                     };

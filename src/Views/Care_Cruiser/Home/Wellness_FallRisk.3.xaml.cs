@@ -98,10 +98,10 @@ namespace Garsania.Views.Care_Cruiser.Home
                                 try
                                 {
                                     obj.Data = Convert.ToInt32(obj.hydration);
-                                    // createdBy is parsed as a date; entries whose value does not
+                                    // createOn is parsed as a date; entries whose value does not
                                     // parse are dropped by the inner catch, as are hydration
                                     // values that are not whole numbers, such as "2.5".
-                                    obj.Date = DateTime.Parse(obj.createdBy).ToString("MMM dd");
+                                    obj.Date = DateTime.Parse(obj.createOn).ToString("MMM dd");
 
                                     newList.Add(obj);
                                 }
@@ -230,9 +230,9 @@ namespace Garsania.Views.Care_Cruiser.Home
                                 {
                                     obj.Data = Convert.ToInt32(obj.meal);
                                     // As with hydration, entries whose meal value is not a whole
-                                    // number or whose createdBy does not parse as a date are
+                                    // number or whose createOn does not parse as a date are
                                     // skipped.
-                                    obj.Date = DateTime.Parse(obj.createdBy).ToString("MMM dd");
+                                    obj.Date = DateTime.Parse(obj.createOn).ToString("MMM dd");
 
                                     newList.Add(obj);
                                 }

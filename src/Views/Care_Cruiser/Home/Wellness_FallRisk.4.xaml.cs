@@ -87,10 +87,10 @@ namespace Garsania.Views.Care_Cruiser.Home
                                 fallGrid.Children.Add(stk1, 0, 0);
                                 fallGrid.Children.Add(stk2, 1, 0);
                                 Label fallRiskRecordDate = new Label();
-                                // createdBy is parsed as a date, so "2021-03-05" shows as "Mar
+                                // createOn is parsed as a date, so "2021-03-05" shows as "Mar
                                 // 05". A value that cannot be parsed throws and stops the rest of
                                 // the list.
-                                fallRiskRecordDate.Text = DateTime.Parse(info.createdBy).ToString("MMM dd");
+                                fallRiskRecordDate.Text = DateTime.Parse(info.createOn).ToString("MMM dd");
                                 fallRiskRecordDate.FontSize = 14;
                                 fallRiskRecordDate.TextColor = (Color)Application.Current.Resources["darkBlueColor"];
                                 fallRiskRecordDate.HorizontalTextAlignment = TextAlignment.Center;

@@ -114,7 +114,7 @@ namespace Garsania.Views.Care_Cruiser.Home
                                 Label txtDate = new Label();
                                 // Parsed with the device culture; a value that cannot be parsed
                                 // throws and aborts the remaining rows.
-                                DateTime dt = DateTime.Parse(item.createdBy);
+                                DateTime dt = DateTime.Parse(item.createOn);
                                 txtDate.Text = dt.ToString("MMM dd");
                                 txtDate.FontSize = 14;
                                 txtDate.TextColor = (Color)Application.Current.Resources["darkBlueColor"];

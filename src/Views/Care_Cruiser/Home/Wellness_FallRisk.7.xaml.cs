@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -219,9 +220,6 @@ namespace Garsania.Views.Care_Cruiser.Home
 						Respiration.Title.BorderColor = Color.Transparent;
 						Respiration.Title.TextColor = (Color)App.Current.Resources["darkBlueColor"];
 
-						// These point lists are declared outside the dataList loop. Readings from
-						// all entries keep accumulating in them, and each entry's chart blocks
-						// check the running counts.
 						List<Weight_ChartModel> Wmodel = new List<Weight_ChartModel>();
 						List<BP_ChartModel> BPModel = new List<BP_ChartModel>();
 						// Systolic and diastolic readings go into separate lists of the same model
@@ -232,11 +230,10 @@ namespace Garsania.Views.Care_Cruiser.Home
 						List<Pulse_ChartModel> PulseModel = new List<Pulse_ChartModel>();
 						List<Glucose_ChartModel> GluModel = new List<Glucose_ChartModel>();
 						List<Resp_ChartModel> RespModel = new List<Resp_ChartModel>();
-						foreach (var data in obj.dataList)
+						// The readings of all entries are charted once, under the first entry's alert thresholds.
+						if (obj.dataList.Length > 0) obj.dataList[0].shiftVitals = obj.dataList.SelectMany(x => x.shiftVitals ?? new Res_ShiftVitals[0]).ToArray();
+						foreach (var data in obj.dataList.Take(1))
 						{
-							// An entry with null shiftVitals adds no points, but it still reaches
-							// the chart blocks below. Those blocks run again if the lists were
-							// already filled by earlier entries.
 							if (data.shiftVitals != null)
 							{
 								foreach (var item in data.shiftVitals)
@@ -351,8 +348,8 @@ namespace Garsania.Views.Care_Cruiser.Home
 								};
 								//set secondary axis with weight alert values
 								double weightStart = 0, weightEnd = 0;
-								// The alert thresholds are read from the current dataList entry,
-								// not the first one. The note text keeps the raw threshold strings
+								// The alert thresholds are read from the first dataList entry.
+								// The note text keeps the raw threshold strings
 								// exactly as received.
 								var weightAlertLabel = "";
 								if (!string.IsNullOrWhiteSpace(data.CreateAlertAtWeightLessThan) || !string.IsNullOrWhiteSpace(data.CreateAlertAtWeightGreaterThan))

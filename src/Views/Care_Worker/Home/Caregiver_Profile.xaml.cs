@@ -196,9 +196,8 @@ namespace Garsania.Views.Care_Worker.Home
                     // minus 3) to Saturday (today plus 3).
                     var sundayIndex = days.IndexOf(dayOfWeek);
 
-                    // On a Sunday the index is 0, so this branch is skipped, no request is sent
-                    // and the picker stays empty for the whole day.
-                    if (sundayIndex > 0)
+                    // On a Sunday the index is 0 and the week starts today.
+                    if (sundayIndex >= 0)
                     {
                         DateTime prevSun = DateTime.Now.AddDays(-sundayIndex);
                         // Despite the name this is the Saturday that ends the week, 6 minus the
@@ -275,8 +274,8 @@ namespace Garsania.Views.Care_Worker.Home
                 });
             }
 
-            // Runs after the catch too, so the spinner is hidden whether the call succeeded,
-            // failed or was skipped on a Sunday.
+            // Runs after the catch too, so the spinner is hidden whether the call succeeded or
+            // failed.
             loading.IsVisible = false;
         }
 
@@ -447,6 +446,11 @@ namespace Garsania.Views.Care_Worker.Home
         private void Tap_Tour(object sender, EventArgs e)
         {
             Navigation.PushAsync(new Views_Profile.Take_A_Tour());
+        }
+
+        private void Tap_Passcode(object sender, EventArgs e)
+        {
+            Navigation.PushAsync(new Views_Profile.ChangePasscode());
         }
 
         private void Tap_Training(object sender, EventArgs e)

@@ -281,12 +281,32 @@ namespace Garsania.Views.Care_Worker.Home
             thirdRowGrid.Children.Add(agencyDocsTile);
             thirdRowGrid.Children.Add(appTrainingTile);
 
+            // Fourth row: feedback, call agency, certifications, tour
+            var fourthRowGrid = new Grid { HorizontalOptions = LayoutOptions.CenterAndExpand };
+            Grid.SetRow(fourthRowGrid, 3);
+            var fourthRow = new (string Icon, string Text, EventHandler Handler)[]
+            {
+                ("tab_home_feedback.png", AppResources.home_tab_feedback, Tap_Feedback),
+                ("tab_home_callagency.png", AppResources.home_tab_callagency, Tap_CallAgency),
+                ("tab_home_certificates.png", AppResources.home_tab_certificates, Tap_Certificates),
+                ("tab_you_tour.png", AppResources.cgprofile_appTour, Tap_Tour),
+            };
+            for (int i = 0; i < fourthRow.Length; i++)
+            {
+                var tile = new StackLayout();
+                Grid.SetColumn(tile, i);
+                AddTap(tile, fourthRow[i].Handler);
+                tile.Children.Add(new Image { Source = fourthRow[i].Icon, WidthRequest = 70, HeightRequest = 70 });
+                tile.Children.Add(CreateTileLabel(fourthRow[i].Text));
+                fourthRowGrid.Children.Add(tile);
+            }
+
             // Help chat
             var chatBotLayout = new StackLayout
             {
                 VerticalOptions = LayoutOptions.Center
             };
-            Grid.SetRow(chatBotLayout, 3);
+            Grid.SetRow(chatBotLayout, 4);
             AddTap(chatBotLayout, Tap_OpenChatBot);
             chatBotLayout.Children.Add(new Image { Source = "helpbot.png", WidthRequest = 60, HeightRequest = 60 });
             chatBotLayout.Children.Add(CreateTileLabel(AppResources.lbl_Chat));
@@ -299,9 +319,11 @@ namespace Garsania.Views.Care_Worker.Home
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             mainGrid.Children.Add(headerLayout);
             mainGrid.Children.Add(secondRowGrid);
             mainGrid.Children.Add(thirdRowGrid);
+            mainGrid.Children.Add(fourthRowGrid);
             mainGrid.Children.Add(chatBotLayout);
 
             var mainContent = new ContentView

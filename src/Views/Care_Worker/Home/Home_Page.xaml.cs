@@ -295,7 +295,7 @@ namespace Garsania.Views.Care_Worker.Home
 
                     Segment_Analytics.Segment_Webservice(checkMobileConnected, responseAgencyData.ResponseCode, response, reqJSON);
 
-                    if (request.IsSuccessStatusCode)
+                    if (responseCode == "102")
                     {
                         Garsania.LocalDB.Settings.IsMobileConnected = true;
                         await CallGetSummary();

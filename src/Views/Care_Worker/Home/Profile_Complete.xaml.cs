@@ -238,7 +238,6 @@ namespace Garsania.Views.Care_Worker.Home
                             }
                             Settings.PostalCode = entry_postal.Text;
                             Settings.Email = entry_email.Text;
-                            Settings.ProfileImage = img_url;
                             Settings.CGWorkFor = strWorkFor;
                             // Rebuilds the stored name as "first last", which is the same format
                             // the constructor splits on a single space.

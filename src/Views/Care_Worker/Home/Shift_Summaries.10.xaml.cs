@@ -46,8 +46,9 @@ namespace Garsania.Views.Care_Worker.Home
                 // The flag is fixed here, so the branch below always runs.
                 var flags = "102";
                 // Cleared before the rebuild so that returning to the page does not append a
-                // second copy of every shift.
+                // second copy of every shift or card.
                 shiftDetails_List.Clear();
+                layout.Children.Clear();
                 try
                 {
                     if (flags.Equals("102"))

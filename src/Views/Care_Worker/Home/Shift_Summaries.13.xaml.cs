@@ -64,6 +64,7 @@ namespace Garsania.Views.Care_Worker.Home
                         if (_oObjJsonResponseGetShiftDetails.ResponseCode.Equals("102"))
                         {
                             shiftDetails_List.Clear();
+                            layout.Children.Clear();
                             UnavailabilityResponseModel _oUnavailableResponseModel = new UnavailabilityResponseModel();
                             // orderedShifts and the reordered list hold the same shift objects, so
                             // changes made in the loop below (such as appointmentId being swapped

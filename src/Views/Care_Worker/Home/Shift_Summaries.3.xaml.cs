@@ -537,15 +537,13 @@ namespace Garsania.Views.Care_Worker.Home
             }
         }
         /// <summary>
-        /// Uploads locally stored progress notes for the shift at Options_Screen.indexValue. That
-        /// static index must point into shiftDetails_List, or the lookup throws and is tracked.
+        /// Uploads locally stored progress notes for the synced shift (aptId).
         /// </summary>
         async System.Threading.Tasks.Task AddProgressNotes(string aptId,bool v)
         {
             try
             {
-                // The notes are looked up by the appointmentId of the shift at that index.
-                List<LocalDB.Tables.ProgressNotesTable> progresslist = (await dbOffline.GetProgressNotes(shiftDetails_List[Options_Screen.indexValue].appointmentId)).ToList();
+                List<LocalDB.Tables.ProgressNotesTable> progresslist = (await dbOffline.GetProgressNotes(aptId)).ToList();
                 // An empty result means nothing is stored locally, and no request is made.
                 if (progresslist.Count>0)
                 {

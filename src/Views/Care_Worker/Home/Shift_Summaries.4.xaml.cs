@@ -581,7 +581,7 @@ namespace Garsania.Views.Care_Worker.Home
                                             new KeyValuePair<string, string>("miles", Miles),
                                             new KeyValuePair<string, string>("reason", reason),
                                             new KeyValuePair<string, string>("caregiverShiftExperience", strHows_Shift),
-                                            new KeyValuePair<string, string>("caregiverUUID", shiftDetails_List[Options_Screen.indexValue].caregiverUUID)
+                                            new KeyValuePair<string, string>("caregiverUUID", shiftDetails_List.First(x => x.appointmentId == aptId).caregiverUUID)
                                         });
                                     }
 

@@ -60,8 +60,7 @@ namespace Garsania.Views.Care_Worker.Home
                         {
                             // For facilities this form replaces the one built above. AppointmentId
                             // is sent as facilityId, careClientUUID is left out, and the caregiver
-                            // UUID is read from shiftDetails_List at Options_Screen.indexValue, so
-                            // that index must still point at a valid entry when this runs.
+                            // UUID is read from the synced shift in shiftDetails_List.
                             formContent = new FormUrlEncodedContent(new[]
                             {
 
@@ -75,7 +74,7 @@ namespace Garsania.Views.Care_Worker.Home
                                 new KeyValuePair<string, string>("checkedBy",list[0].CheckedBy),
                                 new KeyValuePair<string, string>("agencyUUID",list[0].AgencyUUID),
                                 new KeyValuePair<string, string>("clockInOverRule", list[0].ClockInOverRule),
-                                new KeyValuePair<string, string>("clockInOverRule", shiftDetails_List[Views_Shifts.Options_Screen.indexValue].caregiverUUID)
+                                new KeyValuePair<string, string>("caregiverUUID", shiftDetails_List.First(x => x.appointmentId == aptId).caregiverUUID)
                             });
                             clockinURL = Constants.checkInFacilityCompleted;
 
@@ -289,13 +288,8 @@ namespace Garsania.Views.Care_Worker.Home
 
                             joResp_upBP.Add("lowBloodPressure", listBP[0].LowBloodPressure);
                             joResp_upBP.Add("highBloodPressure", listBP[0].HighBloodPressure);
-                            // The appointment id and token in this request come from the first
-                            // weight row, not the blood pressure row. This block therefore needs
-                            // weightList to hold at least one row. If it is empty, indexing
-                            // throws, the outer catch records the exception, and every later vital
-                            // is skipped.
-                            joResp_upBP.Add("appointmentId", weightList[0].AppointmentId);
-                            joResp_upBP.Add("jwtToken", weightList[0].JwtToken);
+                            joResp_upBP.Add("appointmentId", listBP[0].AppointmentId);
+                            joResp_upBP.Add("jwtToken", listBP[0].JwtToken);
                             joResp_upBP.Add("actionType", actionType);
 
                             var response = await cl.PostAsync(Constants.baseUrl + Constants.addShiftVitals,
@@ -330,10 +324,8 @@ namespace Garsania.Views.Care_Worker.Home
                         {
                             var request_up_Glucose = "application/json";
                             joResp_up.Add("bloodGlucose", listGlucose[0].BloodGlucose);
-                            // As with blood pressure, the id and token come from weightList[0], so
-                            // an empty weight list stops the sync here.
-                            joResp_up.Add("appointmentId", weightList[0].AppointmentId);
-                            joResp_up.Add("jwtToken", weightList[0].JwtToken);
+                            joResp_up.Add("appointmentId", listGlucose[0].AppointmentId);
+                            joResp_up.Add("jwtToken", listGlucose[0].JwtToken);
                             joResp_up.Add("actionType", actionType);
 
                             var response = await cl.PostAsync(Constants.baseUrl + Constants.addShiftVitals,
@@ -371,10 +363,8 @@ namespace Garsania.Views.Care_Worker.Home
                             var request_up_Respiration = "application/json";
 
                             joResp_up.Add("respirations", listRespiration[0].Respirations);
-                            // The id and token come from weightList[0], so respiration is only
-                            // sent when a weight row exists.
-                            joResp_up.Add("appointmentId", weightList[0].AppointmentId);
-                            joResp_up.Add("jwtToken", weightList[0].JwtToken);
+                            joResp_up.Add("appointmentId", listRespiration[0].AppointmentId);
+                            joResp_up.Add("jwtToken", listRespiration[0].JwtToken);
                             joResp_up.Add("actionType", actionType);
 
                             var response = await cl.PostAsync(Constants.baseUrl + Constants.addShiftVitals,
@@ -409,10 +399,8 @@ namespace Garsania.Views.Care_Worker.Home
                         {
                             var request_up_Pulse = "application/json";
 
-                            // The id and token come from weightList[0], so pulse is only sent when
-                            // a weight row exists.
-                            joResp_up.Add("appointmentId", weightList[0].AppointmentId);
-                            joResp_up.Add("jwtToken", weightList[0].JwtToken);
+                            joResp_up.Add("appointmentId", listPulse[0].AppointmentId);
+                            joResp_up.Add("jwtToken", listPulse[0].JwtToken);
                             joResp_up.Add("actionType", actionType);
                             joResp_up.Add("pulse", listPulse[0].Pulse);
 
@@ -445,10 +433,8 @@ namespace Garsania.Views.Care_Worker.Home
                         {
                             var request_up_Temperature = "application/json";
 
-                            // The id and token come from weightList[0], so temperature is only
-                            // sent when a weight row exists.
-                            joResp_up.Add("appointmentId", weightList[0].AppointmentId);
-                            joResp_up.Add("jwtToken", weightList[0].JwtToken);
+                            joResp_up.Add("appointmentId", listTemperature[0].AppointmentId);
+                            joResp_up.Add("jwtToken", listTemperature[0].JwtToken);
                             joResp_up.Add("actionType", actionType);
                             joResp_up.Add("temperature", listTemperature[0].Temperature);
 
@@ -482,12 +468,10 @@ namespace Garsania.Views.Care_Worker.Home
                         {
                             var request_up_O2State = "application/json";
 
-                            // Unlike the other vitals, this block takes the appointment id and
-                            // token from its own row, so it does not depend on weightList.
                             joResp_up.Add("appointmentId", listsats[0].AppointmentId);
                             joResp_up.Add("jwtToken", listsats[0].JwtToken);
                             joResp_up.Add("actionType", actionType);
-                            joResp_up.Add("temperature", listsats[0].O2Sats);
+                            joResp_up.Add("o2sats", listsats[0].O2Sats);
 
                             var response = await cl.PostAsync(Constants.baseUrl + Constants.addShiftVitals,
                                 new StringContent(joResp_up.ToString(), Encoding.UTF8, request_up_O2State));

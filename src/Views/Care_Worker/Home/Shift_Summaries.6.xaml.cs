@@ -88,10 +88,7 @@ namespace Garsania.Views.Care_Worker.Home
                         var v2 = await cl.PostAsync(Constants.baseUrl + Constants.addClockOutCoffee,
                             new StringContent(jsonObject2.ToString(), System.Text.Encoding.UTF8, sContentType));
                         v2.EnsureSuccessStatusCode();
-                        // The body read here is from the meal response v1, not v2, so res3
-                        // reflects the meal call; v2 is only checked through
-                        // EnsureSuccessStatusCode above.
-                        var responseString2 = await v1.Content.ReadAsStringAsync();
+                        var responseString2 = await v2.Content.ReadAsStringAsync();
                         Json_GeneralResponse res3 = JsonConvert.DeserializeObject<Json_GeneralResponse>(responseString2);
 
 
@@ -103,9 +100,7 @@ namespace Garsania.Views.Care_Worker.Home
                         var v3 = await cl.PostAsync(Constants.baseUrl + Constants.addClockOutTea,
                             new StringContent(jsonObject3.ToString(), System.Text.Encoding.UTF8, sContentType));
                         v3.EnsureSuccessStatusCode();
-                        // As with coffee, this reads the meal response v1; the tea response v3 is
-                        // only checked for a success status.
-                        var responseString3 = await v1.Content.ReadAsStringAsync();
+                        var responseString3 = await v3.Content.ReadAsStringAsync();
                         Json_GeneralResponse res4 = JsonConvert.DeserializeObject<Json_GeneralResponse>(responseString3);
 
                         JObject jsonObject4 = new JObject();
@@ -116,9 +111,7 @@ namespace Garsania.Views.Care_Worker.Home
                         var v4 = await cl.PostAsync(Constants.baseUrl + Constants.addClockOutJuice,
                             new StringContent(jsonObject4.ToString(), System.Text.Encoding.UTF8, sContentType));
                         v4.EnsureSuccessStatusCode();
-                        // As with coffee and tea, this reads the meal response v1; the juice
-                        // response v4 is only checked for a success status.
-                        var responseString4 = await v1.Content.ReadAsStringAsync();
+                        var responseString4 = await v4.Content.ReadAsStringAsync();
                         Json_GeneralResponse res5 = JsonConvert.DeserializeObject<Json_GeneralResponse>(responseString4);
 
                         return;

@@ -123,9 +123,7 @@ namespace Garsania.Views.Care_Worker.Home
                             var reqJSON = JsonConvert.SerializeObject(req);
                             string requestUrl = "";
                             requestUrl = AppConstants.addCovidSymptoms;
-                            // The endpoint is picked from Options_Screen.isFacilityShift, not from
-                            // the isFacility parameter.
-                            if (Options_Screen.isFacilityShift)
+                            if (isFacility)
                             {
                                 requestUrl = AppConstants.addFacilityCovidSymptoms;
                             }
@@ -259,9 +257,7 @@ namespace Garsania.Views.Care_Worker.Home
                             var contentType = "application/json";
                             var reqJSON = JsonConvert.SerializeObject(req);
                             string requestUrl = "";
-                            // This method always posts to addCovidSymptoms, whatever isFacility
-                            // holds.
-                            requestUrl = AppConstants.addCovidSymptoms;
+                            requestUrl = isFacility ? AppConstants.addFacilityCovidSymptoms : AppConstants.addCovidSymptoms;
 
 
                             HttpResponseMessage request = await client.PostAsync(AppConstants.baseUrl + requestUrl, new StringContent(reqJSON, Encoding.UTF8, contentType));
@@ -532,9 +528,7 @@ namespace Garsania.Views.Care_Worker.Home
         {
             try
             {
-                // The reasons are looked up by the appointment of the currently selected shift,
-                // not by the aptId argument.
-                ObservableCollection<ClockInReasonTable> clockinResons = await dbOffline.GetClockInReasonData(shiftDetails_List[Options_Screen.indexValue].appointmentId);
+                ObservableCollection<ClockInReasonTable> clockinResons = await dbOffline.GetClockInReasonData(aptId);
                 List<ClockInReasonTable> reasonInfo = clockinResons.ToList<ClockInReasonTable>();
                 if (reasonInfo.Count > 0)
                 {
@@ -583,9 +577,7 @@ namespace Garsania.Views.Care_Worker.Home
         {
             try
             {
-                // As with clock-in, the shift is chosen by Options_Screen.indexValue and aptId is
-                // not used.
-                ObservableCollection<ClockOutReasonTable> clockinResons = await dbOffline.GetClockOutReasonData(shiftDetails_List[Options_Screen.indexValue].appointmentId);
+                ObservableCollection<ClockOutReasonTable> clockinResons = await dbOffline.GetClockOutReasonData(aptId);
                 List<ClockOutReasonTable> reasonInfo = clockinResons.ToList<ClockOutReasonTable>();
                 // The post needs at least one row and a non-blank reason on the first row. Any
                 // rows after the first are not sent.

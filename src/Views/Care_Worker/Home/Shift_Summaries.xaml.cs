@@ -98,7 +98,7 @@ namespace Garsania.Views.Care_Worker.Home
                     // The raw request and response are sent to analytics together with the
                     // server's ResponseCode.
                     Segment_Webservice(apiName, result.ResponseCode, responseResult, reqJSON);
-                    if (response.IsSuccessStatusCode)
+                    if (result.ResponseCode == "102")
                     {
                         Settings.IsMobileConnected = true;
                         // GetAppointments catches its own exceptions. A failed download therefore

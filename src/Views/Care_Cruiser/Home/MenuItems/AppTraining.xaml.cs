@@ -72,7 +72,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     logObject.Remove("jwtToken");
                     var jsonString = JsonConvert.SerializeObject(logObject);
 
-                    HttpResponseMessage Responsehttp = await httpClient.PostAsync(Cruiser_Constants.baseURL + Constants.GetVideoCategories,
+                    HttpResponseMessage Responsehttp = await httpClient.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.GetVideoCategories,
                         new StringContent(jObject.ToString(), Encoding.UTF8, contentType));
                     Segment_Analytics.Segment_Webservice(Constants.GetVideoCategories, Responsehttp.StatusCode.ToString(), "", jsonString);
 

@@ -191,6 +191,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     Type = PinType.Place,
                     Position = center
                 };
+                locate_map.Pins.Clear();
                 locate_map.Pins.Add(addressPin);
             }
             catch (Exception ex)
@@ -276,9 +277,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                 {
                     await DisplayAlert("Message", "Please verify your addres on map", "Ok");
                     overlayMap.IsVisible = true;
-                    // This query builds the state part from the selected item's ToString, not from
-                    // its value field as Verify does.
-                    var addresses = await geoCoder.GetPositionsForAddressAsync(entry_address_1.Text + " " + entry_address_2.Text + " " + entry_City.Text + " " + picker_state.SelectedItem?.ToString() + " " + entry_zipCode.Text);
+                    var addresses = await geoCoder.GetPositionsForAddressAsync(entry_address_1.Text + " " + entry_address_2.Text + " " + entry_City.Text + " " + states[picker_state.SelectedIndex].value + " " + entry_zipCode.Text);
                     Position center = addresses.FirstOrDefault();
                     MapSpan targetLocation = new MapSpan(center, .01, .01);
                     locate_map.MoveToRegion(targetLocation);
@@ -290,6 +289,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                         Type = PinType.Place,
                         Position = center
                     };
+                    locate_map.Pins.Clear();
                     locate_map.Pins.Add(addressPin);
                 }
                 else
@@ -452,9 +452,6 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                         var response = await request.Content.ReadAsStringAsync();
                         var clientsData = JsonConvert.DeserializeObject<ResponseJson_GetClients_AgenciesData>(response);
                         string responseCode = clientsData.responseCode;
-                        // The children of the form's own stack are removed here, which leaves the
-                        // profile form empty.
-                        stack_Agency.Children.Clear();
                         if (responseCode.Equals("102"))
                         {
                             try

@@ -22,7 +22,6 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
     public partial class Inbox : ContentPage
     {
         StackLayout entity;
-        DateTime createdDate;
         public Inbox()
         {
             NavigationPage.SetBackButtonTitle(this, "Back");
@@ -144,8 +143,8 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                     obj.Add(Garsania.Data.Cruiser_Constants.KEY_CareClientUUID, Cruiser_Home.agencyData[Settings.indexOfClient].careClientUUID);
                     obj.Add(Cruiser_Constants.KEY_BoxType, "Inbox");
                     obj.Add(Garsania.Data.Cruiser_Constants.KEY_ClientId, Cruiser_Home.agencyData[Settings.indexOfClient].clientId);
-                    obj.Add(Garsania.Data.Cruiser_Constants.KEY_ClientIdentifier, Cruiser_Home.agencyData[Settings.indexOfClient].clientIdentifier);
-                    obj.Add(Garsania.Data.Cruiser_Constants.KEY_PatientIdentifier, Cruiser_Home.agencyData[Settings.indexOfClient].patientIdentifier);
+                    obj.Add(Garsania.Data.Cruiser_Constants.KEY_ClientIdentifier, Cruiser_Home.agencyData[Settings.indexOfClient].patientIdentifier);
+                    obj.Add(Garsania.Data.Cruiser_Constants.KEY_PatientIdentifier, Cruiser_Home.agencyData[Settings.indexOfClient].clientIdentifier);
 
                     client.DefaultRequestHeaders.Add("Authorization", Settings.SessionId);
                     string reqJSON = JsonConvert.SerializeObject(obj);
@@ -165,13 +164,12 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                         {
                             messageID_List.Add(responseMsg.messageList[a].messageId);
                             isViewList.Add(responseMsg.messageList[a].isView);
+                            // The date is shown as a three-letter month, a two-digit day and a
+                            // four-digit year, each separated as in "MMM dd, yyyy"; a blank one stays blank.
                             if (!string.IsNullOrWhiteSpace(responseMsg.messageList[a].createdOn))
                             {
-                                createdDate = DateTime.Parse(responseMsg.messageList[a].createdOn);
+                                responseMsg.messageList[a].createdOn = DateTime.Parse(responseMsg.messageList[a].createdOn).ToString("MMM dd, yyyy");
                             }
-                            // The date is shown as a three-letter month, a two-digit day and a
-                            // four-digit year, each separated as in "MMM dd, yyyy".
-                            responseMsg.messageList[a].createdOn = createdDate.ToString("MMM dd, yyyy");
                             // Every message is shown with the currently selected agency's logo and
                             // company name.
                             responseMsg.messageList[a].logoImage = Cruiser_Home.agencyData[Settings.indexOfClient].imageUrl;
@@ -406,8 +404,10 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
 
                     using (HttpClient cl = new HttpClient())
                     {
-
+                        cl.DefaultRequestHeaders.Add("Authorization", Settings.SessionId);
+                        await cl.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.deleteMessages, new StringContent(reqJSON, Encoding.UTF8, "application/json"));
                     }
+                    await CallServiceAsync();
                 }
             }
             catch (Exception ex)

@@ -175,7 +175,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                 // attachment can yield several labels. A value that is not a JSON array throws,
                 // which lands in the catch below and shows the service-down alert even though no
                 // web call is made.
-                foreach (var item in selected_message.messageAttachment)
+                foreach (var item in selected_message.messageAttachment ?? new JsonAttachment[0])
                 {
                     JArray jsonArray = JArray.Parse(item.url);
                     var i = 0;

@@ -21,7 +21,6 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
     public partial class Outbox : ContentPage
     {
         StackLayout entity;
-        DateTime createdDate;
 
         //use to maintain a record of which Message is read/updated
         public List<string> isViewList = new List<string>();
@@ -112,15 +111,11 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                             messageID_List.Add(data1.messageList[i].messageId);
                             isViewList.Add(data1.messageList[i].isView);
 
+                            // A blank createdOn stays blank.
                             if (!String.IsNullOrWhiteSpace(data1.messageList[i].createdOn))
                             {
-                                createdDate = DateTime.Parse(data1.messageList[i].createdOn);
+                                data1.messageList[i].createdOn = DateTime.Parse(data1.messageList[i].createdOn).ToString("MMM dd, yyyy");
                             }
-
-                            // When createdOn is blank, createdDate still holds the previous
-                            // message's date, so that date is shown again. If the first message is
-                            // blank, the default DateTime shows as "Jan 01, 0001".
-                            data1.messageList[i].createdOn = createdDate.ToString("MMM dd, yyyy");
 
                             // Every row shows the currently selected agency's logo and name, not
                             // per-message values.
@@ -298,7 +293,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
 
                     var data = new Inbox.Json_Delete_Model()
                     {
-                        type = "inbox",
+                        type = "outbox",
                         jwtToken = Settings.SessionId,
                         messageIdList = list_delete_msg.ToArray(),
                     };
@@ -306,7 +301,10 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
 
                     using (HttpClient client = new HttpClient())
                     {
+                        client.DefaultRequestHeaders.Add("Authorization", Settings.SessionId);
+                        await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.deleteMessages, new StringContent(json, Encoding.UTF8, "application/json"));
                     }
+                    await CallServiceAsync();
 
 
                 }

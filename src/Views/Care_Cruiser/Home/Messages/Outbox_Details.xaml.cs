@@ -170,7 +170,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
         }
         private void OnClick(object sender, EventArgs e)
         {
-            Xamarin.Forms.Application.Current.MainPage = new Cruiser_Home();
+            Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new Cruiser_Home()) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
         }
 
         private void ClickNotifications(object sender, EventArgs e)

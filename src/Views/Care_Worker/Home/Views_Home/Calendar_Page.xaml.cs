@@ -905,7 +905,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                             new KeyValuePair<string, string>("emailId", Settings.Email),
                             new KeyValuePair<string, string>("jwtToken", Settings.SessionId),
                             new KeyValuePair<string, string>("fromDate", strValueOfDate),
-                            new KeyValuePair<string, string>("endDate", strValueOfDate)
+                            new KeyValuePair<string, string>("toDate", strValueOfDate)
                         });
 
                         HttpResponseMessage resp = await client.PostAsync($"{Constants.baseUrl}{Constants.getUnAvailabilityData}", content);

@@ -44,8 +44,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     JObject json = new JObject();
                     json.Add("caregiverNote", inputNotes.Text);
                     json.Add("loginUUID", LocalDB.Settings.EmployeUUID);
-                    json.Add("firstName", LocalDB.Settings.Name);
-                    json.Add("lastName", LocalDB.Settings.LastName);
+                    // Name holds "first last" for a caregiver.
+                    json.Add("firstName", LocalDB.Settings.Name.Split(' ')[0]);
+                    json.Add("lastName", LocalDB.Settings.Name.Contains(" ") ? LocalDB.Settings.Name.Substring(LocalDB.Settings.Name.IndexOf(' ') + 1) : "");
                     // The same employee UUID is sent as both loginUUID and uuid.
                     json.Add("uuid", LocalDB.Settings.EmployeUUID);
 

@@ -174,7 +174,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         // outcome leaves the stored profile as it was.
                         if (responseData.responseCode.Equals("102"))
                         {
-                            Settings.ProfileImage = img_url;
                             Settings.Address = entry_address1.Text;
                             Settings.AddressLine = entry_address2.Text;
                             Settings.City = entry_city.Text;

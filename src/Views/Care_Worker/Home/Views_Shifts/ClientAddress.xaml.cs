@@ -578,8 +578,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                         UUID = offlineData.UUID,
                         RelationShip = offlineData.RelationShip
                     };
-                    // The row is stored with IsSelectedAddress set to true, so the next offline
-                    // load shows it checked.
+                    // The previous choice is cleared and the row is stored with IsSelectedAddress
+                    // set to true, so the next offline load shows only it checked.
+                    foreach (var old in (await dbOffline.Get_ClientAddress(OfFlineAddress.AppointmentId)).Where(x => x.IsSelectedAddress))
+                    {
+                        old.IsSelectedAddress = false;
+                        await dbOffline.AddClient_Address(old);
+                    }
                     await dbOffline.AddClient_Address(OfFlineAddress);
                     await DisplayAlert(AppResources.alert_message, AppResources.alertUpdateClientAddress, AppResources.alert_ok);
                     await Navigation.PopAsync();

@@ -107,7 +107,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle
                         await DisplayAlert("Message", "An invitation has been send to " + entry_firstName.Text +" "+ entry_lastName.Text +" through email/sms. Meanwhile you can see status of your invitation in pending requests." , "Ok");
                         entry_firstName.Text = "";
                         entry_lastName.Text = "";
-                        entry_mobile.Text = "+1";
+                        entry_mobile.Text = "";
                         entry_email.Text = "";
 
 

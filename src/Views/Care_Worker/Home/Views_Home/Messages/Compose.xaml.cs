@@ -179,12 +179,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                     }
                 }
 
-                // Runs after the list is filled, because SelectedItem only takes effect when the
-                // name is already among the picker items. A reply locks the picker to the original
-                // sender's agency.
+                // Runs after the list is filled: the items show firstName, so the agency is found by
+                // companyName in the list. A reply locks the picker to the original sender's agency.
                 if (!string.IsNullOrWhiteSpace(value))
                 {
-                    thePicker.SelectedItem = value;
+                    thePicker.SelectedIndex = agencylists.FindIndex(agency => agency.companyName == value);
                     thePicker.IsEnabled = false;
                 }
             }

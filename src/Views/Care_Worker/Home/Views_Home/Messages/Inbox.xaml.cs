@@ -401,6 +401,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                         msg_img.Source = inbox_msg_lists[index].logoImage;
                         msg_img.HeightRequest = 60;
                         msg_img.WidthRequest = 60;
+                        // The sender id at the same position goes with it, so the two lists stay paired.
+                        delete_msgfromIdentifier.RemoveAt(delete_msgId.IndexOf(msgID));
                         delete_msgId.Remove(msgID);
                         // The Delete toolbar item is shown only while at least one message is
                         // selected.
@@ -408,8 +410,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                         {
                             ToolbarItems.Remove(delete_Tool);
                         }
-
-                        delete_msgfromIdentifier.Remove(inbox_msg_lists[index].patientIdentifier);
 
                     }
                     else

@@ -114,8 +114,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
             }
             catch (Exception ex)
             {
-                actIndicator.IsRunning = true;
-                indicatorLayout.IsVisible = true;
+                actIndicator.IsRunning = false;
+                indicatorLayout.IsVisible = false;
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Properties {
                                             {"Exception ", ex.StackTrace }, {"Exception Message ", ex.Message }, {"Exception Class ", "Survey/getAgencies" }, {"Req Json", reqJSON.ToString() }
                                         });
@@ -359,15 +359,15 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                 }
                 else
                 {
-                    actIndicator.IsRunning = true;
-                    indicatorLayout.IsVisible = true;
+                    actIndicator.IsRunning = false;
+                    indicatorLayout.IsVisible = false;
                     DisplayAlert(AppResources.alert_alert, AppResources.no_internet, AppResources.alert_ok);
                 }
             }
             catch (Exception ex)
             {
-                actIndicator.IsRunning = true;
-                indicatorLayout.IsVisible = true;
+                actIndicator.IsRunning = false;
+                indicatorLayout.IsVisible = false;
                 Segment_Analytics.Segment_Exception(ex.Message, ex.StackTrace, "GetPollData", "Poll ");
             }
         }
@@ -393,8 +393,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
             }
             catch (Exception)
             {
-                actIndicator.IsRunning = true;
-                indicatorLayout.IsVisible = true;
+                actIndicator.IsRunning = false;
+                indicatorLayout.IsVisible = false;
             }
         }
 

@@ -395,7 +395,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             coronaSymptomsList.Remove(listFilter[0]);
                         }
 
-                        strAnswer = "No";
+                        strAnswer = coronaSymptomsList.Count > 0 ? "Yes" : "No";
 
                         if (lblText.Text.Equals(AppResources.lbl_Fever))
                         {
@@ -458,7 +458,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 {
                     checkBox.IsChecked = false;
                     checkBox.Color = Color.Black;
-                    strAnswer = "No";
                     flagSymptoms = true;
                 }
                 else
@@ -526,7 +525,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         new KeyValuePair<string, string>("checkedBy", checkedBy),
                         new KeyValuePair<string, string>("agencyUUID", Shift_Summaries.shiftDetails_List[indexValue].loginUUID),
                         new KeyValuePair<string, string>("clockInOverRule", overGPS),
-                        new KeyValuePair<string, string>("clockInOverRule", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID),
+                        new KeyValuePair<string, string>("caregiverUUID", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID),
                         });
                         }
 

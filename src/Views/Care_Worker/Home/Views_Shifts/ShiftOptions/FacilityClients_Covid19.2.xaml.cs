@@ -59,7 +59,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         {
                             coronaSymptomsList.Remove(lstToRemove[0]);
                         }
-                        strAnswer = "No";
+                        strAnswer = coronaSymptomsList.Count > 0 ? "Yes" : "No";
                         {
                             if (lblText.Text.Equals(AppResources.lbl_Fever))
                             {
@@ -104,11 +104,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 CheckBox checkBox = (CheckBox)stackLayout.Children[0];
                 if (checkBox.IsChecked)
                 {
-                    // Unchecking raises CheckBox_CheckedChanged first, which already sets "No";
-                    // the lines below repeat it.
+                    // Unchecking raises CheckBox_CheckedChanged first, which sets the answer from
+                    // the symptoms still ticked.
                     checkBox.IsChecked = false;
                     checkBox.Color = Color.Black;
-                    strAnswer = "No";
                     flagSymptoms = true;
                 }
                 else

@@ -616,7 +616,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     {
                         flagSymptoms = true;
                     }
-                    else if (checkBLoss.IsChecked)
+                    else if (checkBLoss.IsChecked || checkBThroat.IsChecked)
                     {
                         flagSymptoms = true;
                     }

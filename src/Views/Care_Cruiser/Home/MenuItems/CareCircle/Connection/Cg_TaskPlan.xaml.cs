@@ -48,7 +48,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle.Connection
                 using (var cl = new HttpClient())
                 {
                     var obj = new JObject();
-                    obj.Add("careClientUUID", Settings.CareClientId);
+                    obj.Add("careClientUUID", Connections.agencyData[Settings.indexOfClient].careClientUUID);
                     obj.Add("caregiverUUID", uuid);
                     cl.DefaultRequestHeaders.Add("Authorization", Settings.SessionId);
 
@@ -111,14 +111,12 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle.Connection
                 using (var cl = new HttpClient())
                 {
                     var obj = new JObject();
-                    // The client here comes from Connections.agencyData at Settings.indexOfClient,
-                    // not from Settings.CareClientId as in Get_ClientTasks. Both must point to the
-                    // same client, or the approval targets another client's task.
+                    // The client comes from Connections.agencyData at Settings.indexOfClient, as in
+                    // Get_ClientTasks.
                     obj.Add("careClientUUID", Connections.agencyData[Settings.indexOfClient].careClientUUID);
-                    // ClassId holds the bound task Id as text. short.Parse throws on an empty or
-                    // non-numeric Id or on values outside -32768..32767, and that exception ends
-                    // up in the catch without any alert.
-                    obj.Add("taskId", short.Parse(frame.ClassId));
+                    // ClassId holds the bound task Id as text. long.Parse throws on an empty or
+                    // non-numeric Id, and that exception ends up in the catch without any alert.
+                    obj.Add("taskId", long.Parse(frame.ClassId));
                     obj.Add("isApprove", "Approved");
                     cl.DefaultRequestHeaders.Add("Authorization", Settings.SessionId);
 
@@ -170,7 +168,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle.Connection
                 {
                     var obj = new JObject();
                     obj.Add("careClientUUID", Connections.agencyData[Settings.indexOfClient].careClientUUID);
-                    obj.Add("taskId", short.Parse(frame.ClassId));
+                    obj.Add("taskId", long.Parse(frame.ClassId));
                     obj.Add("isApprove", "Rejected");
                     cl.DefaultRequestHeaders.Add("Authorization", Settings.SessionId);
 

@@ -774,7 +774,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     for (int i = 0; i < stackGoalsList.Children.Count; i++)
                     {
                         var stackGoalsQuestion = (StackLayout)stackGoalsList.Children[i];
-                        // The online collection never reads this value; the objective id comes
+                        // The heading's goal gives each entry its goalId; the objective id comes
                         // from each group's ClassId.
                         var stackGoalsHeadings = ((Frame)stackGoalsQuestion.Children[0]).BindingContext;
                         var stackObjective = (StackLayout)stackGoalsQuestion.Children[1];
@@ -873,6 +873,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             if (Intervention.Count > 0)
                             {
                                 reqGoalsObj.id = rbttngrpGoalMet.ClassId;
+                                reqGoalsObj.goalId = (stackGoalsHeadings as GoalDataList)?.goalId;
                                 if (rbttngrpGoalMet.SelectedIndex != -1)
                                 {
                                     switch (rbttngrpGoalMet.SelectedIndex)

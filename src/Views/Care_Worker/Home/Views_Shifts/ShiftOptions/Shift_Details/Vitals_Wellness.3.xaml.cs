@@ -82,7 +82,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     // Offline branch: the reading goes to the local database, and the tasks
                     // already ticked for this appointment are loaded first so that new ticks
                     // append to them instead of replacing them.
-                    ObservableCollection<SelectedTask> offlineTasks = await dbOffline.GetSelectedTasks (Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                    ObservableCollection<SelectedTask> offlineTasks = await dbOffline.GetSelectedTasks (appointmentId);
                     // With no stored selection, selectedTaskList keeps whatever the page already
                     // holds. Only the first stored SelectedTask row's list is reused.
                     if (offlineTasks.ToList ().Count > 0) {
@@ -92,7 +92,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
                     // These are the yes/no tasks defined for the appointment. A vital's task is
                     // ticked only when its activity id appears here.
-                    ObservableCollection<YesNoTask> Task = await dbOffline.GetYesNoTasks (Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                    ObservableCollection<YesNoTask> Task = await dbOffline.GetYesNoTasks (appointmentId);
                     List<YesNoTask> listOffline = Task.ToList ();
 
                     #region ADDVITALS
@@ -102,11 +102,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     // string.
                     if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddWeight)) {
                         // A typed value takes priority over a refusal. With both empty, nothing is
-                        // stored and no alert is shown, yet the matching task below is still
-                        // ticked.
+                        // stored, the overlay stays open and no task below is ticked.
                         if (!EnteredRecord.Text.Equals ("")) {
                             VitalsWeight_Table wTable = new VitalsWeight_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "weight",
                                 Weight = EnteredRecord.Text.ToString (),
@@ -121,7 +120,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             VitalsWeight_Table wTable = new VitalsWeight_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "weight",
                                 Weight = strRefused
@@ -137,7 +136,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         // The task is added to selectedTaskList each time a weight is saved
                         // offline, so repeated saves append duplicate "yes" entries for the same
                         // activity.
-                        if (listOffline.Where (arg => arg.QueId.Equals ("2590")).ToList ().Count > 0) {
+                        if (!overlay.IsVisible && listOffline.Where (arg => arg.QueId.Equals ("2590")).ToList ().Count > 0) {
                             GetActivityTaskList list = new GetActivityTaskList ();
                             list.activityId = "2590"; //2590 Weight ID
                             list.activityStatus = "yes";
@@ -149,7 +148,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         // "high/low", e.g. "120/80 mmHg".
                         if (!EnteredRecord.Text.Equals ("") && !EnteredRecord2.Text.Equals ("")) {
                             VitalsBP_Table wTable = new VitalsBP_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "bloodpressure",
                                 LowBloodPressure = EnteredRecord2.Text.ToString (),
@@ -165,7 +164,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             // A refusal fills both the low and high columns with the same refusal
                             // text.
                             VitalsBP_Table wTable = new VitalsBP_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "bloodpressure",
                                 LowBloodPressure = strRefused,
@@ -179,7 +178,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         }
 
-                        if (listOffline.Where (arg => arg.QueId.Equals ("2499")).ToList ().Count > 0) {
+                        if (!overlay.IsVisible && listOffline.Where (arg => arg.QueId.Equals ("2499")).ToList ().Count > 0) {
                             GetActivityTaskList list = new GetActivityTaskList ();
                             list.activityId = "2499"; //2499 BP ID
                             list.activityStatus = "yes";
@@ -188,7 +187,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddGlucose)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             BloodGlucose_Table gTable = new BloodGlucose_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "bloodglucose",
                                 BloodGlucose = EnteredRecord.Text.ToString (),
@@ -201,7 +200,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             BloodGlucose_Table wTable = new BloodGlucose_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "bloodglucose",
                                 BloodGlucose = strRefused
@@ -214,7 +213,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         }
 
-                        if (listOffline.Where (arg => arg.QueId.Equals ("2635")).ToList ().Count > 0) {
+                        if (!overlay.IsVisible && listOffline.Where (arg => arg.QueId.Equals ("2635")).ToList ().Count > 0) {
                             GetActivityTaskList list = new GetActivityTaskList ();
                             list.activityId = "2635";
                             list.activityStatus = "yes";
@@ -223,7 +222,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddRespiration)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             Respiration_Table rTable = new Respiration_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "respirations",
                                 Respirations = EnteredRecord.Text.ToString (),
@@ -236,7 +235,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             Respiration_Table rTable = new Respiration_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "respirations",
                                 Respirations = strRefused
@@ -249,7 +248,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         }
 
-                        if (listOffline.Where (arg => arg.QueId.Equals ("2592")).ToList ().Count > 0) {
+                        if (!overlay.IsVisible && listOffline.Where (arg => arg.QueId.Equals ("2592")).ToList ().Count > 0) {
                             GetActivityTaskList list = new GetActivityTaskList ();
                             list.activityId = "2592"; //2592 Respiration ID
                             list.activityStatus = "yes";
@@ -258,7 +257,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddPulse)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             Vitals_Table vTable = new Vitals_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "pulse",
                                 Pulse = EnteredRecord.Text.ToString (),
@@ -271,7 +270,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             Vitals_Table vTable = new Vitals_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "pulse",
                                 Pulse = strRefused
@@ -284,7 +283,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         }
 
-                        if (listOffline.Where (arg => arg.QueId.Equals ("2591")).ToList ().Count > 0) {
+                        if (!overlay.IsVisible && listOffline.Where (arg => arg.QueId.Equals ("2591")).ToList ().Count > 0) {
                             GetActivityTaskList list = new GetActivityTaskList ();
                             list.activityId = "2591"; //2591 Pulse ID
                             list.activityStatus = "yes";
@@ -293,7 +292,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddTemperature)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             Temperature_Table tTable = new Temperature_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "temperature",
                                 Temperature = EnteredRecord.Text.ToString (),
@@ -309,7 +308,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             Temperature_Table tTable = new Temperature_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "temperature",
                                 Temperature = strRefused,
@@ -322,7 +321,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         }
 
-                        if (listOffline.Where (arg => arg.QueId.Equals ("2593")).ToList ().Count > 0) {
+                        if (!overlay.IsVisible && listOffline.Where (arg => arg.QueId.Equals ("2593")).ToList ().Count > 0) {
                             GetActivityTaskList list = new GetActivityTaskList ();
                             list.activityId = "2593"; //2593 Temperature ID
                             list.activityStatus = "yes";
@@ -331,7 +330,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     } else if (addTitle.Text.Equals (Garsania.Resources.AppResources.lbl_AddO2Sats)) {
                         if (!EnteredRecord.Text.Equals ("")) {
                             O2Sats_Table tTable = new O2Sats_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "o2sats",
                                 O2Sats = EnteredRecord.Text.ToString (),
@@ -344,7 +343,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         } else if (!string.IsNullOrWhiteSpace (strRefused)) {
                             O2Sats_Table tTable = new O2Sats_Table () {
-                                AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                                AppointmentId = appointmentId,
                                 JwtToken = Settings.SessionId,
                                 ActionType = "o2sats",
                                 O2Sats = strRefused,
@@ -357,11 +356,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             overlay.IsVisible = false;
                         }
 
-                        // The id checked and added here is the same one the temperature branch
-                        // uses.
-                        if (listOffline.Where (arg => arg.QueId.Equals ("2593")).ToList ().Count > 0) {
+                        if (!overlay.IsVisible && listOffline.Where (arg => arg.QueId.Equals ("2594")).ToList ().Count > 0) {
                             GetActivityTaskList list = new GetActivityTaskList ();
-                            list.activityId = "2593";
+                            list.activityId = "2594"; //2594 O2 Sats ID
                             list.activityStatus = "yes";
                             selectedTaskList.Add (list);
                         }
@@ -377,7 +374,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         // This list is the same instance as selectedTaskList, so the stored row
                         // holds every earlier tick plus the new one.
                         taskYesNo.activityList = selectedTaskList; // Yes / NO / Geo / Participate
-                        taskYesNo.appointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId; // appointment Id
+                        taskYesNo.appointmentId = appointmentId; // appointment Id
                         taskYesNo.clientLocationId = Shift_Summaries.shiftDetails_List[indexValue].clientLocation;
                         taskYesNo.employeeId = Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID;
                         // ClientIdentifier is sent empty both here and in the stored row.
@@ -386,7 +383,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         taskYesNo.jwtToken = Settings.SessionId;
 
                         SelectedTask table = new SelectedTask () {
-                            AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId,
+                            AppointmentId = appointmentId,
                             EmployeeId = Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID,
                             SessionId = Settings.SessionId,
                             ClientLocationId = Shift_Summaries.shiftDetails_List[indexValue].clientLocation,

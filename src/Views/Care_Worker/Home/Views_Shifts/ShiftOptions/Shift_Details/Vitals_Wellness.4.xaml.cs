@@ -211,10 +211,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     try
                     {
 
-                        // The appointment is looked up through the shared shift list at indexValue
-                        // rather than through the appointmentId used online, so both must refer to
-                        // the same shift.
-                        var getWeight = await dbOffline.GetVitalsWeight(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                        var getWeight = await dbOffline.GetVitalsWeight(appointmentId);
                         var weight_List = getWeight.ToList();
 
                         // Unlike the other vitals, every weight row is applied in order, so the
@@ -244,7 +241,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
                     try
                     {
-                        var getBloodPressure = await dbOffline.GetVitalsBP(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                        var getBloodPressure = await dbOffline.GetVitalsBP(appointmentId);
                         var bloodPressure_List = getBloodPressure.ToList();
 
                         // The remaining vitals read only the first row; an empty result throws, is
@@ -271,7 +268,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
                 try
                     {
-                        var getBloodGlucose = await dbOffline.GetVitalsGlucose(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                        var getBloodGlucose = await dbOffline.GetVitalsGlucose(appointmentId);
                         var glucose_List = getBloodGlucose.ToList();
 
                         if (glucose_List[0].BloodGlucose != null)
@@ -296,7 +293,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
                 try
                     {
-                        var getRespiration = await dbOffline.GetVitalsRespiration(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                        var getRespiration = await dbOffline.GetVitalsRespiration(appointmentId);
                         var respiration_List = getRespiration.ToList();
 
                         if (respiration_List[0].Respirations != null)
@@ -312,9 +309,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         }
                         else
                         {
-                            // Offline, a missing respiration value shows the pulse unit
-                            // placeholder, whereas the online path shows "-- RR".
-                            respirationLBL.Text = AppResources.lbl_BMP;
+                            // A missing respiration value shows "-- RR", as online.
+                            respirationLBL.Text = "-- RR";
                         }
                     }
                     catch (Exception)
@@ -323,7 +319,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
                     try
                     {
-                        var getPulse = await dbOffline.GetVitalsPulse(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                        var getPulse = await dbOffline.GetVitalsPulse(appointmentId);
                         var pulse_List = getPulse.ToList();
 
                         if (pulse_List[0].Pulse != null)
@@ -348,7 +344,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
                     try
                     {
-                        var getTemperature = await dbOffline.GetVitalsTemp(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                        var getTemperature = await dbOffline.GetVitalsTemp(appointmentId);
                         var temperature_List = getTemperature.ToList();
 
                         if (temperature_List[0].Temperature != null)
@@ -373,7 +369,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
                     try
                     {
-                        var getO2Saturation = await dbOffline.GetVitalsO2Sats(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                        var getO2Saturation = await dbOffline.GetVitalsO2Sats(appointmentId);
                         var o2Sats_List = getO2Saturation.ToList();
 
                         if (o2Sats_List[0].O2Sats != null)

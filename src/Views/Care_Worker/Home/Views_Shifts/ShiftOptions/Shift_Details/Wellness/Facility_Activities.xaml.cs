@@ -27,10 +27,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         private DBConnection dbOffline;
 
         /// <summary>
-        /// The list is built on each appearance, so returning to this page runs the load again.
+        /// The list is built again on each appearance, from empty rows and selections.
         /// </summary>
         protected override void OnAppearing()
         {
+            fa_layout.Children.Clear();
+            selectedId.Clear();
+            selectedAnswers.Clear();
             Get_Client_Fac_Activities();
             base.OnAppearing();
         }

@@ -177,14 +177,17 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     wellness.AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
                     wellness.JwtToken = Settings.SessionId;
 
-                    // The stored water value is read first and copied onto the new row so that
-                    // saving the meal count does not lose it; when several rows exist, the last
-                    // one's value wins.
+                    // The stored drinks are read first and copied onto the new row so that
+                    // saving the meal count does not lose them; when several rows exist, the last
+                    // one's values win.
                     var wellnessData = await this.dbOffline.GetWellness(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
 
                     foreach (var wellnessValue in wellnessData)
                     {
                         wellness.WaterValue = (wellnessValue.WaterValue);
+                        wellness.Coffee = wellnessValue.Coffee;
+                        wellness.Tea = wellnessValue.Tea;
+                        wellness.Juice = wellnessValue.Juice;
                     }
 
                     try
@@ -193,8 +196,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     }
                     catch (Exception)
                     {
-                        // Falls back to an empty meal so the row is still saved with its water
-                        // value.
+                        // Falls back to an empty meal so the row is still saved with its drinks.
                         wellness.Meal = "";
                     }
 

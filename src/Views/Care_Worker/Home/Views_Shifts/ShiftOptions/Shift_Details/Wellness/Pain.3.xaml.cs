@@ -392,7 +392,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 ((Image)icon_good_mood10).Source = "good_first.png";
                 ((Image)icon_meh_mood10).Source = "meh_first.png";
                 ((Image)icon_awful_mood10).Source = "awful_first.png";
-                strFootRight = "Bad";
+                strFootRight = AppResources.lbl_Bad;
             }
             catch (Exception ex)
             {

@@ -94,28 +94,28 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 {
                                     // A missing or null key becomes "", which matches none of the
                                     // five ratings, so no icon for this area changes. The match is
-                                    // ordinal and case-sensitive: "rad" or "good " lights nothing.
+                                    // against the labels the faces save, ordinal and case-sensitive.
                                     strShoulderRight = j2.GetValue("shoulderR")?.ToString() ?? "";
-                                    if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood1.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood1.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood1.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         // This asset name starts with a capital B, unlike the
                                         // other four. On case-sensitive file systems the file must
                                         // be named exactly this way.
                                         icon_bad_mood1.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("shoulderR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood1.Source = "awful.png";
                                     }
@@ -127,23 +127,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strShoulderLeft = j2.GetValue("shoulderL")?.ToString() ?? "";
-                                    if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood2.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood2.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood2.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood2.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("shoulderL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood2.Source = "awful.png";
                                     }
@@ -153,23 +153,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strElbowRight = j2.GetValue("elbowR")?.ToString() ?? "";
-                                    if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood3.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood3.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood3.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood3.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("elbowR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood3.Source = "awful.png";
                                     }
@@ -179,23 +179,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strElbowLeft = j2.GetValue("elbowL")?.ToString() ?? "";
-                                    if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood4.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood4.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood4.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood4.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("elbowL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood4.Source = "awful.png";
                                     }
@@ -207,23 +207,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strChest = j2.GetValue("chest")?.ToString() ?? "";
-                                    if ((j2.GetValue("chest")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("chest")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood5.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("chest")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("chest")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood5.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("chest")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("chest")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood5.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("chest")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("chest")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood5.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("chest")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("chest")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood5.Source = "awful.png";
                                     }
@@ -233,23 +233,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strHandRight = j2.GetValue("handR")?.ToString() ?? "";
-                                    if ((j2.GetValue("handR")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("handR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood6.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("handR")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("handR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood6.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("handR")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("handR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood6.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("handR")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("handR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood6.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("handR")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("handR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood6.Source = "awful.png";
                                     }
@@ -259,23 +259,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strHandLeft = j2.GetValue("handL")?.ToString() ?? "";
-                                    if ((j2.GetValue("handL")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("handL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood7.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("handL")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("handL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood7.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("handL")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("handL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood7.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("handL")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("handL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood7.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("handL")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("handL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood7.Source = "awful.png";
                                     }
@@ -285,23 +285,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strKneeRight = j2.GetValue("kneeR")?.ToString() ?? "";
-                                    if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood8.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood8.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood8.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood8.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("kneeR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood8.Source = "awful.png";
                                     }
@@ -311,23 +311,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strKneeLeft = j2.GetValue("kneeL")?.ToString() ?? "";
-                                    if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood9.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood9.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood9.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood9.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("kneeL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood9.Source = "awful.png";
                                     }
@@ -337,23 +337,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strFootRight = j2.GetValue("footR")?.ToString() ?? "";
-                                    if ((j2.GetValue("footR")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("footR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood10.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("footR")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("footR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood10.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("footR")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("footR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood10.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("footR")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("footR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood10.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("footR")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("footR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood10.Source = "awful.png";
                                     }
@@ -363,23 +363,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strFootLeft = j2.GetValue("footL")?.ToString() ?? "";
-                                    if ((j2.GetValue("footL")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("footL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood11.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("footL")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("footL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood11.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("footL")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("footL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood11.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("footL")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("footL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood11.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("footL")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("footL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood11.Source = "awful.png";
                                     }
@@ -391,23 +391,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strBack = j2.GetValue("back")?.ToString() ?? "";
-                                    if ((j2.GetValue("back")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("back")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood12.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("back")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("back")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood12.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("back")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("back")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood12.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("back")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("back")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood12.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("back")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("back")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood12.Source = "awful.png";
                                     }
@@ -417,23 +417,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strHipsRight = j2.GetValue("hipR")?.ToString() ?? "";
-                                    if ((j2.GetValue("hipR")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("hipR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood13.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("hipR")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("hipR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood13.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("hipR")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("hipR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood13.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("hipR")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("hipR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood13.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("hipR")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("hipR")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood13.Source = "awful.png";
                                     }
@@ -443,23 +443,23 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 try
                                 {
                                     strHipsLeft = j2.GetValue("hipL")?.ToString() ?? "";
-                                    if ((j2.GetValue("hipL")?.ToString() ?? "").Equals("Rad"))
+                                    if ((j2.GetValue("hipL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Rad))
                                     {
                                         icon_smile_mood14.Source = "smile.png";
                                     }
-                                    else if ((j2.GetValue("hipL")?.ToString() ?? "").Equals("Good"))
+                                    else if ((j2.GetValue("hipL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Good))
                                     {
                                         icon_good_mood14.Source = "good.png";
                                     }
-                                    else if ((j2.GetValue("hipL")?.ToString() ?? "").Equals("Meh"))
+                                    else if ((j2.GetValue("hipL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Meh))
                                     {
                                         icon_meh_mood14.Source = "meh.png";
                                     }
-                                    else if ((j2.GetValue("hipL")?.ToString() ?? "").Equals("Bad"))
+                                    else if ((j2.GetValue("hipL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Bad))
                                     {
                                         icon_bad_mood14.Source = "Bad.png";
                                     }
-                                    else if ((j2.GetValue("hipL")?.ToString() ?? "").Equals("Awful"))
+                                    else if ((j2.GetValue("hipL")?.ToString() ?? "").Equals(Garsania.Resources.AppResources.lbl_Awful))
                                     {
                                         icon_awful_mood14.Source = "awful.png";
                                     }
@@ -498,269 +498,269 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         // Local columns use PascalCase (ShoulderR), while the server uses
                         // camelCase (shoulderR). The icon numbering is the same as on the online
                         // path.
-                        if (data[0].ShoulderR.Equals("Rad"))
+                        if (data[0].ShoulderR.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood1.Source = "smile.png";
                         }
-                        else if (data[0].ShoulderR.Equals("Good"))
+                        else if (data[0].ShoulderR.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood1.Source = "good.png";
                         }
-                        else if (data[0].ShoulderR.Equals("Meh"))
+                        else if (data[0].ShoulderR.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood1.Source = "meh.png";
                         }
-                        else if (data[0].ShoulderR.Equals("Bad"))
+                        else if (data[0].ShoulderR.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             // Same capitalised "Bad.png" asset as on the online path; both paths
                             // must agree on the file name.
                             icon_bad_mood1.Source = "Bad.png";
                         }
-                        else if (data[0].ShoulderR.Equals("Awful"))
+                        else if (data[0].ShoulderR.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood1.Source = "awful.png";
                         }
 
                         strShoulderLeft = data[0].ShoulderL;
-                        if (data[0].ShoulderL.Equals("Rad"))
+                        if (data[0].ShoulderL.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood2.Source = "smile.png";
                         }
-                        else if (data[0].ShoulderL.Equals("Good"))
+                        else if (data[0].ShoulderL.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood2.Source = "good.png";
                         }
-                        else if (data[0].ShoulderL.Equals("Meh"))
+                        else if (data[0].ShoulderL.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood2.Source = "meh.png";
                         }
-                        else if (data[0].ShoulderL.Equals("Bad"))
+                        else if (data[0].ShoulderL.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood2.Source = "Bad.png";
                         }
-                        else if (data[0].ShoulderL.Equals("Awful"))
+                        else if (data[0].ShoulderL.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood2.Source = "awful.png";
                         }
 
                         strElbowRight = data[0].ElbowR;
-                        if (data[0].ElbowR.Equals("Rad"))
+                        if (data[0].ElbowR.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood3.Source = "smile.png";
                         }
-                        else if (data[0].ElbowR.Equals("Good"))
+                        else if (data[0].ElbowR.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood3.Source = "good.png";
                         }
-                        else if (data[0].ElbowR.Equals("Meh"))
+                        else if (data[0].ElbowR.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood3.Source = "meh.png";
                         }
-                        else if (data[0].ElbowR.Equals("Bad"))
+                        else if (data[0].ElbowR.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood3.Source = "Bad.png";
                         }
-                        else if (data[0].ElbowR.Equals("Awful"))
+                        else if (data[0].ElbowR.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood3.Source = "awful.png";
                         }
 
                         strElbowLeft = data[0].ElbowL;
-                        if (data[0].ElbowL.Equals("Rad"))
+                        if (data[0].ElbowL.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood4.Source = "smile.png";
                         }
-                        else if (data[0].ElbowL.Equals("Good"))
+                        else if (data[0].ElbowL.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood4.Source = "good.png";
                         }
-                        else if (data[0].ElbowL.Equals("Meh"))
+                        else if (data[0].ElbowL.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood4.Source = "meh.png";
                         }
-                        else if (data[0].ElbowL.Equals("Bad"))
+                        else if (data[0].ElbowL.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood4.Source = "Bad.png";
                         }
-                        else if (data[0].ElbowL.Equals("Awful"))
+                        else if (data[0].ElbowL.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood4.Source = "awful.png";
                         }
 
                         // Chest maps to icon set 5 on both paths.
                         strChest = data[0].Chest;
-                        if (data[0].Chest.Equals("Rad"))
+                        if (data[0].Chest.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood5.Source = "smile.png";
                         }
-                        else if (data[0].Chest.Equals("Good"))
+                        else if (data[0].Chest.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood5.Source = "good.png";
                         }
-                        else if (data[0].Chest.Equals("Meh"))
+                        else if (data[0].Chest.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood5.Source = "meh.png";
                         }
-                        else if (data[0].Chest.Equals("Bad"))
+                        else if (data[0].Chest.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood5.Source = "Bad.png";
                         }
-                        else if (data[0].Chest.Equals("Awful"))
+                        else if (data[0].Chest.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood5.Source = "awful.png";
                         }
 
                         strHandRight = data[0].HandR;
-                        if (data[0].HandR.Equals("Rad"))
+                        if (data[0].HandR.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood6.Source = "smile.png";
                         }
-                        else if (data[0].HandR.Equals("Good"))
+                        else if (data[0].HandR.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood6.Source = "good.png";
                         }
-                        else if (data[0].HandR.Equals("Meh"))
+                        else if (data[0].HandR.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood6.Source = "meh.png";
                         }
-                        else if (data[0].HandR.Equals("Bad"))
+                        else if (data[0].HandR.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood6.Source = "Bad.png";
                         }
-                        else if (data[0].HandR.Equals("Awful"))
+                        else if (data[0].HandR.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood6.Source = "awful.png";
                         }
 
                         strHandLeft = data[0].HandL;
-                        if (data[0].HandL.Equals("Rad"))
+                        if (data[0].HandL.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood7.Source = "smile.png";
                         }
-                        else if (data[0].HandL.Equals("Good"))
+                        else if (data[0].HandL.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood7.Source = "good.png";
                         }
-                        else if (data[0].HandL.Equals("Meh"))
+                        else if (data[0].HandL.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood7.Source = "meh.png";
                         }
-                        else if (data[0].HandL.Equals("Bad"))
+                        else if (data[0].HandL.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood7.Source = "Bad.png";
                         }
-                        else if (data[0].HandL.Equals("Awful"))
+                        else if (data[0].HandL.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood7.Source = "awful.png";
                         }
 
                         strKneeRight = data[0].KneeR;
-                        if (data[0].KneeR.Equals("Rad"))
+                        if (data[0].KneeR.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood8.Source = "smile.png";
                         }
-                        else if (data[0].KneeR.Equals("Good"))
+                        else if (data[0].KneeR.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood8.Source = "good.png";
                         }
-                        else if (data[0].KneeR.Equals("Meh"))
+                        else if (data[0].KneeR.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood8.Source = "meh.png";
                         }
-                        else if (data[0].KneeR.Equals("Bad"))
+                        else if (data[0].KneeR.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood8.Source = "Bad.png";
                         }
-                        else if (data[0].KneeR.Equals("Awful"))
+                        else if (data[0].KneeR.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood8.Source = "awful.png";
                         }
 
                         strKneeLeft = data[0].KneeL;
-                        if (data[0].KneeL.Equals("Rad"))
+                        if (data[0].KneeL.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood9.Source = "smile.png";
                         }
-                        else if (data[0].KneeL.Equals("Good"))
+                        else if (data[0].KneeL.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood9.Source = "good.png";
                         }
-                        else if (data[0].KneeL.Equals("Meh"))
+                        else if (data[0].KneeL.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood9.Source = "meh.png";
                         }
-                        else if (data[0].KneeL.Equals("Bad"))
+                        else if (data[0].KneeL.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood9.Source = "Bad.png";
                         }
-                        else if (data[0].KneeL.Equals("Awful"))
+                        else if (data[0].KneeL.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood9.Source = "awful.png";
                         }
 
                         strFootRight = data[0].FootR;
-                        if (data[0].FootR.Equals("Rad"))
+                        if (data[0].FootR.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood10.Source = "smile.png";
                         }
-                        else if (data[0].FootR.Equals("Good"))
+                        else if (data[0].FootR.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood10.Source = "good.png";
                         }
-                        else if (data[0].FootR.Equals("Meh"))
+                        else if (data[0].FootR.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood10.Source = "meh.png";
                         }
-                        else if (data[0].FootR.Equals("Bad"))
+                        else if (data[0].FootR.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood10.Source = "Bad.png";
                         }
-                        else if (data[0].FootR.Equals("Awful"))
+                        else if (data[0].FootR.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood10.Source = "awful.png";
                         }
 
                         strFootLeft = data[0].FootL;
-                        if (data[0].FootL.Equals("Rad"))
+                        if (data[0].FootL.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood11.Source = "smile.png";
                         }
-                        else if (data[0].FootL.Equals("Good"))
+                        else if (data[0].FootL.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood11.Source = "good.png";
                         }
-                        else if (data[0].FootL.Equals("Meh"))
+                        else if (data[0].FootL.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood11.Source = "meh.png";
                         }
-                        else if (data[0].FootL.Equals("Bad"))
+                        else if (data[0].FootL.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood11.Source = "Bad.png";
                         }
-                        else if (data[0].FootL.Equals("Awful"))
+                        else if (data[0].FootL.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood11.Source = "awful.png";
                         }
 
                         // Back maps to icon set 12 on both paths.
                         strBack = data[0].Back;
-                        if (data[0].Back.Equals("Rad"))
+                        if (data[0].Back.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood12.Source = "smile.png";
                         }
-                        else if (data[0].Back.Equals("Good"))
+                        else if (data[0].Back.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood12.Source = "good.png";
                         }
-                        else if (data[0].Back.Equals("Meh"))
+                        else if (data[0].Back.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood12.Source = "meh.png";
                         }
-                        else if (data[0].Back.Equals("Bad"))
+                        else if (data[0].Back.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood12.Source = "Bad.png";
                         }
-                        else if (data[0].Back.Equals("Awful"))
+                        else if (data[0].Back.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood12.Source = "awful.png";
                         }
@@ -768,45 +768,45 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         // HipR/HipL map to icon sets 13 and 14, stored in
                         // strHipsRight/strHipsLeft.
                         strHipsRight = data[0].HipR;
-                        if (data[0].HipR.Equals("Rad"))
+                        if (data[0].HipR.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood13.Source = "smile.png";
                         }
-                        else if (data[0].HipR.Equals("Good"))
+                        else if (data[0].HipR.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood13.Source = "good.png";
                         }
-                        else if (data[0].HipR.Equals("Meh"))
+                        else if (data[0].HipR.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood13.Source = "meh.png";
                         }
-                        else if (data[0].HipR.Equals("Bad"))
+                        else if (data[0].HipR.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood13.Source = "Bad.png";
                         }
-                        else if (data[0].HipR.Equals("Awful"))
+                        else if (data[0].HipR.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood13.Source = "awful.png";
                         }
 
                         strHipsLeft = data[0].HipL;
-                        if (data[0].HipL.Equals("Rad"))
+                        if (data[0].HipL.Equals(Garsania.Resources.AppResources.lbl_Rad))
                         {
                             icon_smile_mood14.Source = "smile.png";
                         }
-                        else if (data[0].HipL.Equals("Good"))
+                        else if (data[0].HipL.Equals(Garsania.Resources.AppResources.lbl_Good))
                         {
                             icon_good_mood14.Source = "good.png";
                         }
-                        else if (data[0].HipL.Equals("Meh"))
+                        else if (data[0].HipL.Equals(Garsania.Resources.AppResources.lbl_Meh))
                         {
                             icon_meh_mood14.Source = "meh.png";
                         }
-                        else if (data[0].HipL.Equals("Bad"))
+                        else if (data[0].HipL.Equals(Garsania.Resources.AppResources.lbl_Bad))
                         {
                             icon_bad_mood14.Source = "Bad.png";
                         }
-                        else if (data[0].HipL.Equals("Awful"))
+                        else if (data[0].HipL.Equals(Garsania.Resources.AppResources.lbl_Awful))
                         {
                             icon_awful_mood14.Source = "awful.png";
                         }

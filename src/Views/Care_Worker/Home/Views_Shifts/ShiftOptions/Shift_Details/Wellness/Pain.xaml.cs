@@ -165,14 +165,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             }
         }
         /// <summary>
-        /// Handler for the smile face in row 3. It writes two rating fields before updating the
-        /// row's icons.
+        /// Handler for the smile face in row 3. It writes the rating before updating the row's
+        /// icons.
         /// </summary>
         private void MoodSmile3(object sender, EventArgs args)
         {
             try
             {
-                this.strShoulderRight = AppResources.lbl_Rad;
                 this.strElbowRight = AppResources.lbl_Rad;
                 icon_smile_mood3.Source = "smile.png";
                 icon_good_mood3.Source = "good_first.png";
@@ -190,7 +189,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         {
             try
             {
-                this.strShoulderRight = AppResources.lbl_Rad;
                 this.strElbowLeft = AppResources.lbl_Rad;
                 icon_smile_mood4.Source = "smile.png";
                 icon_good_mood4.Source = "good_first.png";
@@ -209,7 +207,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             try
             {
                 this.strChest = AppResources.lbl_Rad;
-                this.strShoulderRight = AppResources.lbl_Rad;
                 icon_smile_mood5.Source = "smile.png";
                 icon_good_mood5.Source = "good_first.png";
                 icon_meh_mood5.Source = "meh_first.png";
@@ -227,7 +224,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             try
             {
                 this.strHandRight = AppResources.lbl_Rad;
-                this.strShoulderRight = AppResources.lbl_Rad;
                 icon_smile_mood6.Source = "smile.png";
                 icon_good_mood6.Source = "good_first.png";
                 icon_meh_mood6.Source = "meh_first.png";
@@ -264,7 +260,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         {
             try
             {
-                this.strShoulderRight = AppResources.lbl_Rad;
                 this.strKneeRight = AppResources.lbl_Rad;
                 icon_smile_mood8.Source = "smile.png";
                 icon_good_mood8.Source = "good_first.png";
@@ -296,13 +291,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             }
         }
         /// <summary>
-        /// Handler for the smile face in row 10. It stores lbl_Good rather than lbl_Rad.
+        /// Handler for the smile face in row 10.
         /// </summary>
         private void MoodSmile10(object sender, EventArgs args)
         {
             try
             {
-                this.strFootRight = AppResources.lbl_Good;
+                this.strFootRight = AppResources.lbl_Rad;
                 icon_smile_mood10.Source = "smile.png";
                 icon_good_mood10.Source = "good_first.png";
                 icon_meh_mood10.Source = "meh_first.png";

@@ -237,6 +237,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     foreach (var item in await dbOffline.GetWellness(Shift_Summaries.shiftDetails_List[indexValue].appointmentId))
                     {
                         wellness.Meal = item.Meal;
+                        wellness.Coffee = item.Coffee;
+                        wellness.Tea = item.Tea;
+                        wellness.Juice = item.Juice;
                     }
                     try
                     {
@@ -295,16 +298,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     wellness.AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
                     wellness.JwtToken = Settings.SessionId;
                     // Carries the other drinks and Meal over from the stored row so that writing
-                    // coffee keeps them. All of these assignments sit inside the loop, so they run
-                    // only when a stored row exists.
+                    // coffee keeps them; the new coffee is set after the loop, row or no row.
                     foreach (var item in await dbOffline.GetWellness(Shift_Summaries.shiftDetails_List[indexValue].appointmentId))
                     {
                         wellness.Meal = item.Meal;
                         wellness.WaterValue = item.WaterValue;
                         wellness.Tea = item.Tea;
                         wellness.Juice = item.Juice;
-                        wellness.Coffee = LblCoffee.Text;
                     }
+
+                    wellness.Coffee = LblCoffee.Text;
 
                     dbOffline.AddWellness(wellness);
                 }
@@ -360,10 +363,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     {
                         wellness.Meal = item.Meal;
                         wellness.WaterValue = item.WaterValue;
-                        wellness.Tea = LblTea.Text;
                         wellness.Juice = item.Juice;
                         wellness.Coffee = item.Coffee;
                     }
+
+                    wellness.Tea = LblTea.Text;
 
                     dbOffline.AddWellness(wellness);
                 }
@@ -420,9 +424,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         wellness.Meal = item.Meal;
                         wellness.WaterValue = item.WaterValue;
                         wellness.Tea = item.Tea;
-                        wellness.Juice = LblJuice.Text;
                         wellness.Coffee = item.Coffee;
                     }
+
+                    wellness.Juice = LblJuice.Text;
 
                     dbOffline.AddWellness(wellness);
                 }

@@ -239,28 +239,28 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                     // positions 0 to 13. A key is matched by text, not by its
                                     // position in the list. Checkboxes are only ever set to true
                                     // here, never reset to false.
-                                    if (item.Keys.Equals("Mark on body on the back sheet") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinMarkBody) && item.values)
                                     {
                                         cbBackSheet.IsChecked = true;
                                     }
 
 
-                                    if (item.Keys.Equals("Skin Broken/Open") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinMBroken) && item.values)
                                     {
                                         cbSkinBroken.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Skin Scratched(Skin Tear)") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinTear) && item.values)
                                     {
                                         cbSkinTear.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Unusual Lesions(scars, rash etc)") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinUnusual) && item.values)
                                     {
                                         cbSkinScars.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Pressure Ulcers") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinUlcers) && item.values)
                                     {
                                         cbUlcers.IsChecked = true;
                                     }
@@ -299,85 +299,85 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                     }
 
 
-                                    if (item.Keys.Equals("Normal") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinNormal) && item.values)
                                     {
                                         cbColorNormal.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Pink") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinPink) && item.values)
                                     {
                                         cbColorPink.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Red") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinRed) && item.values)
                                     {
                                         cbColorRed.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Purple/Blue") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinPurpleBlue) && item.values)
                                     {
                                         cbColorBlueP.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Yellow") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinYellow) && item.values)
                                     {
                                         cbColorYellow.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Black") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinBlack) && item.values)
                                     {
                                         cbColorBlack.IsChecked = true;
                                     }
 
 
-                                    if (item.Keys.Equals("Quarter Size") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinSizeQuarter) && item.values)
                                     {
                                         cbSizeQuarter.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Dime Size") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinSizeDime) && item.values)
                                     {
                                         cbSizeDime.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Nickel Size") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinSizeNickel) && item.values)
                                     {
                                         cbSizeNickle.IsChecked = true;
                                     }
 
 
-                                    if (item.Keys.Equals("Ambulation") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckAmbulation) && item.values)
                                     {
                                         cbAmbulation.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Transfer") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckTransfer) && item.values)
                                     {
                                         cbTransfer.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Toileting") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckToileting) && item.values)
                                     {
                                         cbToiliting.IsChecked = true;
                                     }
 
 
-                                    if (item.Keys.Equals("Independent") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckIndepend) && item.values)
                                     {
                                         cbIndependent.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Dependent") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckDepend) && item.values)
                                     {
                                         cbDepend.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("Continence") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinContinence) && item.values)
                                     {
                                         cbContienence.IsChecked = true;
                                     }
 
-                                    if (item.Keys.Equals("InContinence") && item.values)
+                                    if (item.Keys.Equals(Garsania.Resources.AppResources.lbl_SkinInContinence) && item.values)
                                     {
                                         cbInContinence.IsChecked = true;
                                     }
@@ -549,28 +549,28 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             }
 
 
-                            if (item.keys.Equals("Mark on body on the back sheet") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinMarkBody) && item.values)
                             {
                                 cbBackSheet.IsChecked = true;
                             }
 
 
-                            if (item.keys.Equals("Skin Broken/Open") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinMBroken) && item.values)
                             {
                                 cbSkinBroken.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Skin Scratched(Skin Tear)") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinTear) && item.values)
                             {
                                 cbSkinTear.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Unusual Lesions(scars, rash etc)") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinUnusual) && item.values)
                             {
                                 cbSkinScars.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Pressure Ulcers") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinUlcers) && item.values)
                             {
                                 cbUlcers.IsChecked = true;
                             }
@@ -600,74 +600,74 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             }
 
 
-                            if (item.keys.Equals("Normal") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinNormal) && item.values)
                             {
                                 cbColorNormal.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Pink") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinPink) && item.values)
                             {
                                 cbColorPink.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Red") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinRed) && item.values)
                             {
                                 cbColorRed.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Purple/Blue") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinPurpleBlue) && item.values)
                             {
                                 cbColorBlueP.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Yellow") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinYellow) && item.values)
                             {
                                 cbColorYellow.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Black") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinBlack) && item.values)
                             {
                                 cbColorBlack.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Quarter Size") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinSizeQuarter) && item.values)
                             {
                                 cbSizeQuarter.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Dime Size") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinSizeDime) && item.values)
                             {
                                 cbSizeDime.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Nickel Size") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinSizeNickel) && item.values)
                             {
                                 cbSizeNickle.IsChecked = true;
                             }
 
 
-                            if (item.keys.Equals("Ambulation") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckAmbulation) && item.values)
                             {
                                 cbAmbulation.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Transfer") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckTransfer) && item.values)
                             {
                                 cbTransfer.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Toileting") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckToileting) && item.values)
                             {
                                 cbToiliting.IsChecked = true;
                             }
 
 
-                            if (item.keys.Equals("Independent") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckIndepend) && item.values)
                             {
                                 cbIndependent.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Dependent") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinCheckDepend) && item.values)
                             {
                                 cbDepend.IsChecked = true;
                             }
@@ -677,7 +677,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 cbContienence.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("InContinence") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinInContinence) && item.values)
                             {
                                 cbInContinence.IsChecked = true;
                             }
