@@ -566,10 +566,8 @@ namespace Garsania.LocalDB
 
         public async Task AddMedications(MedicationTable medication)
         {
-            // Medications are keyed by MedicationId only, not by appointment. Saving the same
-            // medication under a new appointment overwrites the existing row, including its
-            // AppointmentId, so GetMedications stops returning it for the earlier appointment.
-            var medData = await medicationTable.Where(MedicationTable => MedicationTable.MedicationId == "" + medication.MedicationId)
+            // Medications are keyed by MedicationId and AppointmentId, so each shift keeps its own row.
+            var medData = await medicationTable.Where(MedicationTable => MedicationTable.MedicationId == "" + medication.MedicationId && MedicationTable.AppointmentId == "" + medication.AppointmentId)
                    .ToEnumerableAsync();
             if (!medData.Any())
             {

@@ -276,7 +276,7 @@ namespace Garsania.ViewModels
         /// Posts InputValue to the answer service and appends the reply. InputValue is cleared only
         /// after a successful reply, so a failure leaves the question in the input.
         /// </summary>
-        public async Task askQuestionFromGPTModel()
+        public async Task askQuestionFromGPTModel(bool retried = false)
         {
             var reqJSON = "";
             try
@@ -320,13 +320,13 @@ namespace Garsania.ViewModels
                         Segment_Analytics.Segment_Webservice(Data.Constants.chatBotAnswerUrl, request.StatusCode.ToString(), "", reqJSON);
 
 
-                        // On a server error, the just-added user message is removed before
-                        // retrying. The retry adds it again from the same InputValue, so only one
-                        // copy is shown.
-                        if (request.StatusCode == System.Net.HttpStatusCode.InternalServerError)
+                        // On a first server error, the just-added user message is removed before
+                        // retrying once. The retry adds it again from the same InputValue, so only
+                        // one copy is shown.
+                        if (request.StatusCode == System.Net.HttpStatusCode.InternalServerError && !retried)
                         {
                             Messages.Remove(Messages.LastOrDefault());
-                            await askQuestionFromGPTModel();
+                            await askQuestionFromGPTModel(true);
                             return;
                         }
                         if (request.IsSuccessStatusCode)

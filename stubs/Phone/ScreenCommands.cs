@@ -88,6 +88,42 @@ namespace Garsania.Phone
                     carousel.CurrentItem = members[position];
                 });
             }),
+            // Drags the picture of line N onto line M and lets go, as Xamarin.Forms' platform drag and drop does:
+            // DragStarting on N's DragGestureRecognizer, DragOver on M's DropGestureRecognizer, then Drop if
+            // the drop was accepted (else DragLeave), and DropCompleted on N's.
+            ["drag"] = new ScreenCommand("drag N M", (screen, rest) =>
+            {
+                (string from, string to) = SplitLast(rest);
+                var source = (View)screen.Item(from, i => i.Target is View v && v.GestureRecognizers.OfType<DragGestureRecognizer>().Any(g => g.CanDrag), "picture to drag").Target;
+                ScreenItem target = screen.Item(to, i => i.Target is View v && v.GestureRecognizers.OfType<DropGestureRecognizer>().Any(g => g.AllowDrop), "place to drop on");
+                if (!target.IsEnabled)
+                {
+                    throw new ScreenException(target.ToString().Trim() + " is disabled");
+                }
+                screen.Do(async () =>
+                {
+                    DragGestureRecognizer drag = source.GestureRecognizers.OfType<DragGestureRecognizer>().First(g => g.CanDrag);
+                    DragStartingEventArgs started = drag.SendDragStarting(source);
+                    if (started.Cancel)
+                    {
+                        return;
+                    }
+                    foreach (DropGestureRecognizer drop in ((View)target.Target).GestureRecognizers.OfType<DropGestureRecognizer>().Where(g => g.AllowDrop))
+                    {
+                        var over = new DragEventArgs(started.Data);
+                        drop.SendDragOver(over);
+                        if (over.AcceptedOperation == DataPackageOperation.None)
+                        {
+                            drop.SendDragLeave(new DragEventArgs(started.Data));
+                        }
+                        else
+                        {
+                            await drop.SendDrop(new DropEventArgs(started.Data.View));
+                        }
+                    }
+                    drag.SendDropCompleted(new DropCompletedEventArgs());
+                });
+            }),
             // What Xamarin.Essentials' Connectivity reports from now on: Internet (on) or None (off).
             ["network"] = new ScreenCommand("network on|off", (screen, rest) =>
             {

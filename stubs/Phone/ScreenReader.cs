@@ -230,6 +230,12 @@ namespace Garsania.Phone
                     {
                         AddTap("image", image, ImageName(image.Source) ?? "(image)", depth);
                     }
+                    // A picture to drag, or a place to drop one on (drag N M).
+                    else if (image.GestureRecognizers.Any(g => g is DragGestureRecognizer || g is DropGestureRecognizer))
+                    {
+                        string name = ImageName(image.Source) ?? "(image)";
+                        Add("image", name + (image.GestureRecognizers.OfType<DragGestureRecognizer>().Any() ? " (drag)" : " (drop)") + Disabled(image.IsEnabled), name, image, depth).IsEnabled = image.IsEnabled;
+                    }
                     return;
                 case ListView listView:
                     WalkListView(listView, depth);

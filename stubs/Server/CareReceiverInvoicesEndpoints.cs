@@ -171,7 +171,7 @@ namespace Garsania.Server
                     return new JObject
                     {
                         ["companyName"] = agency.Name, ["contactNo"] = agency.Phone, ["patientUUID"] = client.Id.ToString(), ["clientId"] = client.Id.ToString(),
-                        ["FirstName"] = client.FirstName, ["LastName"] = client.LastName, ["imageUrl"] = agency.LogoName,
+                        ["FirstName"] = client.FirstName, ["LastName"] = client.LastName, ["imageUrl"] = Store.LogoUrl(request, agency),
                         ["contactList"] = new JArray(new JObject { ["contactNo"] = agency.Phone, ["extraString"] = "Office", ["companyName"] = agency.Name }),
                     };
                 }));

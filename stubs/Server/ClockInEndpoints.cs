@@ -180,7 +180,7 @@ namespace Garsania.Server
                 ["clientName"] = client.FirstName + " " + client.LastName, ["startTime"] = shift["start"], ["endTime"] = shift["end"], ["totalTask"] = tasks.Count.ToString(),
                 ["completeTask"] = store.Collection("shiftListDoneTasks").Count(x => (string)x["appointmentId"] == id).ToString(),
                 ["isAttend"] = attendance?["isAttend"], ["isAttendReason"] = attendance?["absentReason"], ["isDiseaseScreening"] = shift["isDiseaseScreening"],
-                ["clientSign"] = store.Collection("clockInFacilitySignatures").Any(x => (string)x["appointmentId"] == id),
+                ["clientSign"] = store.Collection("clockInFacilitySignatures").Any(x => (string)x["appointmentId"] == id) || store.Collection("shiftSync:addCareClientSignatureForFacilityShift").Any(x => (string)x["appointmentID"] == id),
                 ["taskList"] = new JArray(tasks.Select(t => new JObject { ["queId"] = t.Id.ToString(), ["questions"] = t.Name, ["category"] = t.Category, ["subCategory"] = t.Category, ["subCatId"] = t.Category, ["type"] = "T", ["PRN"] = "" })),
             };
         }
@@ -206,12 +206,12 @@ namespace Garsania.Server
                 var tasks = shift.TaskIds.Select(id => store.CareTasks.First(x => x.Id == id)).Select(task => new JObject
                 {
                     ["queId"] = task.Id.ToString(), ["questions"] = task.Name, ["category"] = task.Category, ["subCategory"] = task.Category, ["subCatId"] = task.Category,
-                    ["type"] = "T", ["answer"] = "", ["isActive"] = "1", ["isActiveIn"] = "1", ["PRN"] = prn.Contains(task.Id.ToString()) ? "Yes" : "", ["vitalFlag"] = "No", ["activityDuration"] = 0,
+                    ["type"] = "T", ["answer"] = "", ["isActive"] = "1", ["isActiveIn"] = "1", ["PRN"] = prn.Contains(task.Id.ToString()) ? "Yes" : "", ["vitalFlag"] = store.Collection("shiftDetailsVitalTasks").Any(x => (string)x["taskId"] == task.Id.ToString()) ? "yes" : "No", ["activityDuration"] = 0,
                 });
                 var details = store.Collection("clockInCareDetails").Where(x => (string)x["clientId"] == shift.ClientId.ToString()).Select(x => new JObject
                 {
                     ["queId"] = x["queId"], ["questions"] = x["questions"], ["category"] = x["subCategory"], ["subCategory"] = x["subCategory"], ["subCatId"] = x["subCategory"],
-                    ["type"] = "I", ["answer"] = "", ["isActive"] = "1", ["isActiveIn"] = "1", ["PRN"] = "", ["vitalFlag"] = "No", ["activityDuration"] = 0,
+                    ["type"] = "I", ["answer"] = "", ["isActive"] = "1", ["isActiveIn"] = "1", ["PRN"] = "", ["vitalFlag"] = "No", ["activityDuration"] = 0, ["notes"] = x["notes"],
                 });
                 return new JArray(tasks.Concat(details));
             }

@@ -116,7 +116,8 @@ namespace Garsania.Server
                 {
                     var list = new JArray(Links(store, caregiver).Select(link => store.Agencies.First(x => x.Id == (int)link["agencyId"])).Select(agency => new JObject
                     {
-                        ["caregiverId"] = caregiver.Id.ToString(), ["clientLocation"] = agency.Id.ToString(), ["companyName"] = agency.Name, ["contactNo"] = agency.Phone, ["imageUrl"] = agency.LogoName,
+                        // Her UUID at another linked agency is the link "{caregiverId}-{agencyId}", so the pages that choose an agency can tell them apart.
+                        ["caregiverId"] = agency.Id == caregiver.AgencyId ? caregiver.Id.ToString() : caregiver.Id + "-" + agency.Id, ["clientLocation"] = agency.Id.ToString(), ["companyName"] = agency.Name, ["contactNo"] = agency.Phone, ["imageUrl"] = Store.LogoUrl(request, agency),
                         ["contactList"] = new JArray(new JObject { ["contactNo"] = agency.Phone, ["extraString"] = "Office", ["companyName"] = agency.Name, ["caregiverId"] = caregiver.Id.ToString() }),
                     }));
                     return JsonReply.From(new JObject { ["ResponseCode"] = "102", ["ResponseMessage"] = "Agencies", ["list"] = list });

@@ -64,8 +64,17 @@ namespace Garsania.Server
             app.MapCareReceiverEndpoints(store);
             app.MapCareReceiverInvoicesEndpoints(store);
             app.MapHomeEndpoints(store);
+            app.MapJobsChatEndpoints(store);
             app.MapVitalsWellnessEndpoints(store);
             app.MapShiftListEndpoints(store);
+            app.MapAgencyFeedbackEndpoints(store);
+            app.MapCertificatesEndpoints(store);
+            app.MapClockOutEndpoints(store);
+            app.MapShiftDetailsEndpoints(store);
+            app.MapTrainingEndpoints(store);
+            app.MapIndependentClientEndpoints(store);
+            app.MapCareCircleEndpoints(store);
+            app.MapAdultDayCareEndpoints(store);
 
             return app;
         }

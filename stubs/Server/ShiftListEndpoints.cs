@@ -98,6 +98,7 @@ namespace Garsania.Server
                                 return JsonReply.From(new JObject { ["ResponseCode"] = "104", ["ResponseMessage"] = "Not clocked in" });
                             }
                             clockIn["checkOutTime"] = body["checkOutTime"];
+                            reply["checkInTime"] = clockIn["checkInTime"];
                             store.Shifts.Where(x => x.Id.ToString() == id).ToList().ForEach(x => x.Status = "Complete");
                         }
                         else if (path.EndsWith("/completeAllTask"))
@@ -156,8 +157,9 @@ namespace Garsania.Server
 
         /// <summary>
         /// A shift as ShiftDetailsModel reads it; call under the lock. The seed's "Scheduled" is the app's "Pending";
+        /// a shift in "clockInFacilityShifts" is a facility shift under its name (adult day care when flagged);
         /// clock-in and clock-out times come from "shiftListClockIns", done tasks from "shiftListDoneTasks", and the
-        /// agency's clock-in window and clock-out grace minutes from "shiftListAgencyRules".
+        /// agency's clock-in window, clock-out grace minutes and task-minutes flag from "shiftListAgencyRules".
         /// </summary>
         static JObject ShiftRow(Store store, Shift shift)
         {
@@ -165,11 +167,12 @@ namespace Garsania.Server
             var id = shift.Id.ToString();
             var clockIn = store.Collection("shiftListClockIns").LastOrDefault(x => (string)x["appointmentId"] == id);
             var rule = store.Collection("shiftListAgencyRules").FirstOrDefault(x => (int)x["agencyId"] == shift.AgencyId) ?? new JObject();
+            var facility = store.Collection("clockInFacilityShifts").FirstOrDefault(x => (string)x["facilityShiftId"] == id);
             return new JObject
             {
                 ["appointmentId"] = id,
                 ["status"] = shift.Status == "Scheduled" ? "Pending" : shift.Status,
-                ["careClientName"] = client.FirstName + " " + client.LastName,
+                ["careClientName"] = (string)facility?["name"] ?? client.FirstName + " " + client.LastName,
                 ["address"] = client.Address,
                 ["latitude"] = client.Latitude.ToString(CultureInfo.InvariantCulture),
                 ["longitude"] = client.Longitude.ToString(CultureInfo.InvariantCulture),
@@ -181,6 +184,7 @@ namespace Garsania.Server
                 ["startTime"] = shift.StartTime.ToString("HH:mm"),
                 ["endTime"] = shift.EndTime.ToString("HH:mm"),
                 ["appointmentType"] = "agency",
+                ["nowCompFlag"] = store.Collection("nowCompClients").Any(x => (int)x["clientId"] == shift.ClientId),
                 ["totalTask"] = shift.TaskIds.Count.ToString(),
                 ["completeTask"] = store.Collection("shiftListDoneTasks").Where(x => (string)x["appointmentId"] == id).Select(x => (string)x["taskId"]).Distinct().Count().ToString(),
                 ["checkInTime"] = clockIn?["checkInTime"],
@@ -189,6 +193,11 @@ namespace Garsania.Server
                 ["clockInOutMinuteLimit"] = (string)rule["clockInOutMinuteLimit"] ?? "30",
                 ["clockOutAfterMinute"] = (int?)rule["clockOutAfterMinute"] ?? 0,
                 ["geoFenceRadiusForClockIn"] = "500",
+                ["isTaskTimeRecord"] = (string)rule["isTaskTimeRecord"] ?? "no",
+                ["isMiles"] = (bool?)rule["isMiles"] ?? false,
+                ["isFacility"] = facility == null ? null : "yes",
+                ["facilityShiftId"] = facility?["facilityShiftId"],
+                ["adultDayCare"] = (bool?)facility?["adultDayCare"] ?? false,
             };
         }
 

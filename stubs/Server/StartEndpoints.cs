@@ -52,8 +52,8 @@ namespace Garsania.Server
                     return new JObject
                     {
                         ["careClientUUID"] = client.Id.ToString(), ["clientId"] = client.Id.ToString(), ["clientLocationId"] = agency.Id.ToString(),
-                        ["companyName"] = agency.Name, ["contactNo"] = agency.Phone, ["imageUrl"] = agency.LogoName, ["agencyPaymentEmailId"] = agency.Email,
-                        ["userType"] = "Client", ["clientFirstName"] = client.FirstName, ["clientLastName"] = client.LastName, ["clientImageUrl"] = "",
+                        ["companyName"] = agency.Name, ["contactNo"] = agency.Phone, ["imageUrl"] = Store.LogoUrl(request, agency), ["agencyPaymentEmailId"] = agency.Email,
+                        ["userType"] = "Client", ["type"] = "client", ["clientFirstName"] = client.FirstName, ["clientLastName"] = client.LastName, ["clientImageUrl"] = "",
                         ["messageCount"] = "0", ["address"] = client.Address, ["patientAddressLine1"] = client.Address,
                     };
                 }).Concat(CareReceiverEndpoints.CaregiverConnections(store, receiver)));

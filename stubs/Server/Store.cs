@@ -87,7 +87,20 @@ namespace Garsania.Server
         public static Store Load(string seedPath, DateTime? startDate = null)
         {
             var seed = JsonConvert.DeserializeObject<Seed>(File.ReadAllText(seedPath));
-            return new Store(seed ?? new Seed(), startDate);
+            var store = new Store(seed ?? new Seed(), startDate);
+            // The agencies' logos, as if uploaded to the storage container: logos/ beside the seed.
+            var logos = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(seedPath)), "logos");
+            foreach (var file in Directory.Exists(logos) ? Directory.GetFiles(logos) : new string[0])
+            {
+                store.PutBlob(Prefixes.Blob + "/" + Path.GetFileName(file), File.ReadAllBytes(file), "image/png");
+            }
+            return store;
+        }
+
+        /// <summary>The address of an agency's logo in the storage container, on the host the request came to.</summary>
+        public static string LogoUrl(Microsoft.AspNetCore.Http.HttpRequest request, Agency agency)
+        {
+            return request.Scheme + "://" + request.Host + Prefixes.Blob + "/" + agency.LogoName;
         }
 
         /// <summary>The date and time of a day offset from StartDate and an "HH:mm" time.</summary>

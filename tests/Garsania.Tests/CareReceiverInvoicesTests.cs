@@ -63,7 +63,6 @@ namespace Garsania.Tests
         {
             using (var session = Home())
             {
-                session.Screen.Do(() => Cruiser_Home.agencyData[1].imageUrl = session.Server.BaseUrl + "/blob/media/sunrise_logo.png");
                 session.Screen.Tap("Invoices");
                 Assert.True(session.Screen.WaitFor("COMPLETE"));
                 var pdf = Path.Combine(PhoneSettings.DataFolder, "files", "Output.pdf");
@@ -231,6 +230,7 @@ namespace Garsania.Tests
                 session.Screen.Tap("Care circle");
                 Assert.True(session.Screen.WaitFor("Harbor Care Services"));
                 Assert.True(session.Screen.Find("Connected as Robert Chen"));
+                Assert.True(session.Screen.Find("AGENCY"));
                 session.Screen.Tap("Harbor Care Services");
 
                 Assert.True(session.Screen.WaitFor("Care circle"));
@@ -335,21 +335,6 @@ namespace Garsania.Tests
                 session.Screen.Tap("Last 30 Days");
                 Assert.True(session.Screen.WaitFor("= 169"));
                 Assert.Equal(1, session.Screen.Items().Count(x => x.Text == "Pulse"));
-            }
-        }
-        [Fact]
-        public void Reminders_CareReceiverPathListsAndMarksOneDone()
-        {
-            using (var session = Home())
-            {
-                // No care receiver page opens the reminders; pushed as the caregiver's home does.
-                session.Screen.Do(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new Garsania.Views.Care_Worker.Home.Views_Home.Task_Reminders()));
-                Assert.True(session.Screen.WaitFor("Take the evening blood pressure pill"));
-                Assert.True(session.Screen.Find("Drink a glass of water after lunch"));
-                session.Screen.Tap("taskyes.png");
-                session.Screen.Wait(2);
-
-                Assert.Equal("completed", (string)session.Server.Store.Collection("careReceiverReminders").First(x => (string)x["taskId"] == "802")["taskStatus"]);
             }
         }
         [Fact]

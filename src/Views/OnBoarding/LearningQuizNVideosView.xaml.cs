@@ -413,25 +413,25 @@ namespace Garsania.Views.OnBoarding
                 }
                 else
                 {
-                    if (selectedItem.answer.Equals(selectedItem.quizOptionOne))
+                    if (lbl.Text.Equals(selectedItem.quizOptionOne))
                     {
                         selectedItem.BgFrame1 = Color.FromHex("#ff6353");
                         // The tapped frame is coloured directly so the mark shows at once. It is
                         // set back to white after the alert below is dismissed.
                         fr.BackgroundColor = Color.FromHex("#ff6353");
                     }
-                    else if (selectedItem.answer.Equals(selectedItem.quizOptionTwo))
+                    else if (lbl.Text.Equals(selectedItem.quizOptionTwo))
                     {
                         selectedItem.BgFrame2 = Color.FromHex("#ff6353");
                         fr.BackgroundColor = Color.FromHex("#ff6353");
                     }
-                    else if (selectedItem.answer.Equals(selectedItem.quizOptionThree))
+                    else if (lbl.Text.Equals(selectedItem.quizOptionThree))
                     {
                         selectedItem.BgFrame3 = Color.FromHex("#ff6353");
                         fr.BackgroundColor = Color.FromHex("#ff6353");
                     }
 
-                    if (selectedItem.answer.Equals(selectedItem.quizOptionFour))
+                    if (lbl.Text.Equals(selectedItem.quizOptionFour))
                     {
                         selectedItem.BgFrame4 = Color.FromHex("#ff6353");
                         fr.BackgroundColor = Color.FromHex("#ff6353");

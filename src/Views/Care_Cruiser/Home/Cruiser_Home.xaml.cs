@@ -251,6 +251,12 @@ namespace Garsania.Views.Care_Cruiser.Home
             Open(new CallAgency());
         }
 
+        // Task_Reminders' care receiver path (getReminders/addReminders) returns here.
+        void Tap_Reminders(object sender, EventArgs e)
+        {
+            Open(new Garsania.Views.Care_Worker.Home.Views_Home.Task_Reminders());
+        }
+
         void Tap_ShiftsToday(object sender, EventArgs e)
         {
             Application.Current.MainPage = new NavigationPage(new CurrentShifts(DateTime.Now.ToString("MM-dd-yyyy"), true)) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };

@@ -458,6 +458,11 @@ namespace Garsania.Views.Care_Worker.Home
             Navigation.PushAsync(new OnBoarding.TrainingHomeTabs());
         }
 
+        private void Tap_TrainingVideos(object sender, EventArgs e)
+        {
+            Navigation.PushAsync(new Views_Profile.TrainingVideos());
+        }
+
         private void Tap_Rating(object sender, EventArgs e)
         {
             try

@@ -535,7 +535,7 @@ namespace Garsania.Views.Care_Worker.Home
 
         void Tap_AppTraining(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new Views.OnBoarding.TrainingHomeTabs("fromHomePage"));
+            Navigation.PushAsync(new Training.Home_Training());
         }
 
         void Tap_ShiftsToday(object sender, EventArgs e)

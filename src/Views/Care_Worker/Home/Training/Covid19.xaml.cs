@@ -77,10 +77,11 @@ namespace Garsania.Views.Care_Worker.Home.Training
                     // still tracked above.
                     if (response.IsSuccessStatusCode)
                     {
-                        // Only topicId is read from the response, and any other fields are
-                        // ignored.
+                        // Only topicId and topicName are read from the response, and any other
+                        // fields are ignored.
                         JsonResponse_GetCoronaIds list = JsonConvert.DeserializeObject<JsonResponse_GetCoronaIds>(sJson);
                         categoryId = list.topicId;
+                        topic = list.topicName ?? "";
 
                         Frame frame = new Frame() { HasShadow = false };
                         
@@ -167,12 +168,13 @@ namespace Garsania.Views.Care_Worker.Home.Training
         }
 
         /// <summary>
-        /// This is the response shape for the topic id request. Json.NET maps the topicId property
-        /// by name.
+        /// This is the response shape for the topic id request. Json.NET maps the topicId and
+        /// topicName properties by name.
         /// </summary>
         public class JsonResponse_GetCoronaIds 
         {
            public string topicId { get; set; }  
+           public string topicName { get; set; }
         }
 
         /// <summary>

@@ -19,12 +19,11 @@ namespace Garsania.Views.Care_Worker.Home.Training
     public partial class QuizAnswers : ContentPage
     {
         /// <summary>
-        /// Kept from the constructor argument; nothing in this page reads it after that.
+        /// Kept from the constructor argument; sent as topicId so only that topic's answers come back.
         /// </summary>
         string strQuizId = "";
         /// <summary>
-        /// The quiz id is stored but never sent; the request carries only the session token and the
-        /// worker's UUID.
+        /// The request carries the session token, the worker's UUID and the topic id.
         /// </summary>
         public QuizAnswers(string strQuizId)
         {
@@ -48,6 +47,7 @@ namespace Garsania.Views.Care_Worker.Home.Training
                     JObject json = new JObject();
                     json.Add("jwtToken", Settings.SessionId);
                     json.Add("loginUUID", Settings.EmployeUUID);
+                    json.Add("topicId", strQuizId);
 
                     // The analytics copy masks the token; cloning first keeps the real token in
                     // the request body, since editing json directly would send "***" to the

@@ -364,6 +364,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                                     {
                                         doc_validForm.Text += "\n" + AppResources.agencydocs_validTill + DateTime.Parse(docs.validTill).ToString("MMM dd, yyyy");
                                     }
+                                    s.Children.Add(doc_validForm);
                                 }
                                 catch (Exception)
                                 {

@@ -360,16 +360,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                         Analytics.Client.Track(Settings.MobilePhone, "Response", new Segment.Model.Properties() { { "Response", response }, { "Response Code", responseCode }, { "Response Message", jsonResponse.ResponseMessage }, { "WS", Constants.addcgAllCertificates }, { "Response Json", response }, { "Request Json", loggedRequest.ToString() } });
 
 
-                        // On failure the alert is shown and then the page is popped. On success
+                        // On success the alert is shown and then the page is popped. On failure
                         // the user stays on the page.
                         if (responseCode.Equals("102"))
                         {
                             await DisplayAlert(AppResources.alert_success,AppResources.alert_certification_addedd, AppResources.alert_ok);
+                            await Navigation.PopAsync();
                         }
                         else
                         {
                             await DisplayAlert(AppResources.alert_error,AppResources.alert_certification_addFailed, AppResources.alert_ok);
-                            await Navigation.PopAsync();
                         }
                     }
                 }

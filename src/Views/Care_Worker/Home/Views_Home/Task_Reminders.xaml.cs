@@ -44,11 +44,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                 root.Children.Add(r1);
                 root.Children.Add(r2);
                 GetReminders();
-                // ToolbarItems[1] is the Home item declared second in the XAML. The notification
-                // count badge is drawn on it.
+                // ToolbarItems[0] is the notifications item declared first in the XAML. The
+                // notification count badge is drawn on it.
                 if (ToolbarItems.Count > 0)
                 {
-                    DependencyService.Get<IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[1], Settings.badgeCount.ToString(), Color.Red, Color.White);
+                    DependencyService.Get<IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[0], Settings.badgeCount.ToString(), Color.Red, Color.White);
                 }              
             }
             catch (Exception e)
@@ -81,7 +81,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                 GetReminders();
                 if (ToolbarItems.Count > 0)
                 {
-                    DependencyService.Get<IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[1], Settings.badgeCount.ToString(), Color.Red, Color.White);
+                    DependencyService.Get<IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[0], Settings.badgeCount.ToString(), Color.Red, Color.White);
                 }
             }
             catch (Exception e)
@@ -509,8 +509,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                                 try
                                 {
                                     // With no status, both icons are live and the task is open. A
-                                    // "completed" task shows the tick selected and only the cross
-                                    // can be tapped. Any other status shows the cross selected and
+                                    // "Completed" task (in any case) shows the tick selected and
+                                    // only the cross can be tapped. Any other status shows the cross selected and
                                     // only the tick can be tapped.
                                     if (client_.taskStatus == null)
                                     {
@@ -519,7 +519,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                                         r1.Children.Add(frm, 0, row);
                                         row++;
                                     }
-                                    else if (client_.taskStatus.Equals("completed"))
+                                    else if (client_.taskStatus.Equals("completed", StringComparison.OrdinalIgnoreCase))
                                     {
                                         image_1.Source = "task_select_yes.png";
                                         image_2.GestureRecognizers.Add(update);
@@ -664,7 +664,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                                         r1.Children.Add(frm, 0, row);
                                         row++;
                                     }
-                                    else if (client_.taskStatus.Equals("completed"))
+                                    else if (client_.taskStatus.Equals("completed", StringComparison.OrdinalIgnoreCase))
                                     {
                                         image_1.Source = "task_select_yes.png";
                                         image_2.GestureRecognizers.Add(update);

@@ -309,6 +309,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                                 AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId
                             };
                             await dbOffline.AddCheckedIn(checkedIn);
+                            strCheckedInId = query.checkInId;
                         }
                         else
                         {

@@ -801,10 +801,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                                 image.HeightRequest = 25;
                                 image.WidthRequest = 25;
                                 // Any rating string containing "0.00" shows a thumbs-down, so
-                                // "0.00" gets thumbs-down while "1.00" gets thumbs-up; a value
-                                // such as "10.00" also contains "0.00" and is shown as
-                                // thumbs-down.
-                                if (list.rating.Contains("0.00"))
+                                // "0.00" gets thumbs-down while "1.00" gets thumbs-up.
+                                if (list.rating.Equals("0.00"))
                                 {
 
                                     image.Source = "rating_thumbDown.png";
@@ -1206,7 +1204,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
 
                                 // Same rule as the agency view: a rating containing "0.00" gets
                                 // the thumbs-down image, everything else thumbs-up.
-                                if (list.rating.Contains("0.00"))
+                                if (list.rating.Equals("0.00"))
                                 {
 
                                     image.Source = "rating_thumbDown.png";

@@ -115,10 +115,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
 
                             entry_firstName.Text = "";
                             entry_lastName.Text = "";
-                            // The mobile field is reset to "+1" and the country code is left as it
-                            // was, so a second invite starts with that text already in the mobile
-                            // entry.
-                            entry_mobile.Text = "+1";
+                            // The country code is left as it was for a second invite.
+                            entry_mobile.Text = "";
                             entry_email.Text = "";
                         }
                     }

@@ -43,11 +43,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Feedbacks
 			try
 			{
 				InitializeComponent();
-				// ToolbarItems[1] is the Home item from the XAML; the badge is set on it, and the
-				// count check only guards against an empty toolbar, not a single item.
+				// ToolbarItems[0] is the notifications item from the XAML; the badge is set on it,
+				// and the count check only guards against an empty toolbar.
 				if (ToolbarItems.Count > 0)
 				{
-					DependencyService.Get<Interfaces.IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[1], Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
+					DependencyService.Get<Interfaces.IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[0], Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
 				}
 				// Not awaited: the constructor returns while the agency list loads, and failures
 				// are only tracked inside getAgencyList.
@@ -74,7 +74,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Feedbacks
 			{
 				if (ToolbarItems.Count > 0)
 				{
-					DependencyService.Get<Interfaces.IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[1], Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
+					DependencyService.Get<Interfaces.IToolbarItemBadgeService>().SetBadge(this, ToolbarItems[0], Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
 				}
 			}
 			catch (Exception e)

@@ -48,9 +48,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.OpenShifts
                     });
                 if (this.ToolbarItems.Count > 0)
                 {
-                    // Index 1 is the second toolbar item declared in the XAML, the Home item. The
-                    // count check only guards against an empty toolbar.
-                    DependencyService.Get<Garsania.Interfaces.IToolbarItemBadgeService>().SetBadge(this, this.ToolbarItems[1], Garsania.LocalDB.Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
+                    // Index 0 is the notifications item declared first in the XAML. The count
+                    // check only guards against an empty toolbar.
+                    DependencyService.Get<Garsania.Interfaces.IToolbarItemBadgeService>().SetBadge(this, this.ToolbarItems[0], Garsania.LocalDB.Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
                 }
             }
             catch (Exception ex)
@@ -89,7 +89,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.OpenShifts
                     });
                 if (this.ToolbarItems.Count > 0)
                 {
-                    DependencyService.Get<Garsania.Interfaces.IToolbarItemBadgeService>().SetBadge(this, this.ToolbarItems[1], Garsania.LocalDB.Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
+                    DependencyService.Get<Garsania.Interfaces.IToolbarItemBadgeService>().SetBadge(this, this.ToolbarItems[0], Garsania.LocalDB.Settings.badgeCount.ToString() ?? "", Color.Red, Color.White);
                 }
             }
             catch (Exception ex)

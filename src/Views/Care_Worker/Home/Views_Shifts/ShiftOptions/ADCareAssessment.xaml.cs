@@ -13,7 +13,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         private string facShiftId = "";
         bool isAdultCare = true;
         /// <summary>
-        /// The index goes to Facility_Clients only. The task and activity tabs always receive 0.
+        /// The index (the shift's, in Shift_Summaries' list) goes to every tab.
         /// </summary>
         public ADCareAssessment(string facShiftId, int index)
         {
@@ -30,8 +30,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             this.CurrentPageChanged += Tapped_CurrentPageChanged;
           
                 this.Children.Add(new Facility_Clients(facShiftId, index) { IconImageSource = "tab_clients.png", Padding = 10, Title = "Clients List" });
-                this.Children.Add(new Views_Shifts.ShiftOptions.AdultDC.CommunityTask(facShiftId, 0) { IconImageSource = "tab_task.png", Padding = 10, Title = "Task" });
-                this.Children.Add(new Views_Shifts.ShiftOptions.AdultDC.CommunityActivity(0, facShiftId) { IconImageSource = "tab_acitvity.png", Padding = 10, Title = "Activity" });
+                this.Children.Add(new Views_Shifts.ShiftOptions.AdultDC.CommunityTask(facShiftId, index) { IconImageSource = "tab_task.png", Padding = 10, Title = "Task" });
+                this.Children.Add(new Views_Shifts.ShiftOptions.AdultDC.CommunityActivity(index, facShiftId) { IconImageSource = "tab_acitvity.png", Padding = 10, Title = "Activity" });
         }
         private void Tapped_CurrentPageChanged(object sender, EventArgs e)
         {

@@ -155,7 +155,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 stackLayoutclock.Children.Add(buttonClear);
                 stackLayoutclock.Children.Add(buttonAccept);
                 parent.Children.Add(stackLayoutclock);
-                parent.Children.Add(stackLayoutclock);
 
                 next.IsEnabled = true;
                 next.TextColor = Color.Black;
@@ -234,8 +233,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 stackLayoutclock.Children.Add(textHandWriting);
                 stackLayoutclock.Children.Add(buttonClear);
                 stackLayoutclock.Children.Add(buttonAccept);
-                parent.Children.Add(stackLayoutclock);
-
                 parent.Children.Add(stackLayoutclock);
 
                 next.IsEnabled = true;

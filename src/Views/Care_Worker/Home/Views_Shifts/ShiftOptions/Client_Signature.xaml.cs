@@ -182,10 +182,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 parent.Children.Add(s);
                 prevnextbutton.Children.Add(prebutton);
                 prevnextbutton.Children.Add(nextbutton);
-                // The same layout s is added to parent a second time. The prevnextbutton row is
-                // built but never added to any layout, so Back and Next are reachable only through
-                // their tap handlers if they are attached somewhere else.
-                parent.Children.Add(s);
+                // The prevnextbutton row is built but never added to any layout, so Back and Next
+                // are reachable only through their tap handlers if they are attached somewhere else.
             }
             catch (Exception ex)
             {
@@ -372,7 +370,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 parent.Children.Add(s);
                 prevnextbutton.Children.Add(prebutton);
                 prevnextbutton.Children.Add(nextbutton);
-                parent.Children.Add(s);
             }
             catch (Exception ex)
             {

@@ -81,16 +81,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         {
                             var filename = await DependencyService.Get<IFileStore>().Get_VoiceFileStream(strAudioFileName + ".wav");
                             Settings.VoiceRecordURL = Constants.blobImgURI + filename;
-                            // Cl_Sign_Id ties the saved voice to the appointment at this index in
+                            // Cl_Voice_Id ties the saved voice to the appointment at this index in
                             // the shared shift list.
-                            Settings.Cl_Sign_Id = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
+                            Settings.Cl_Voice_Id = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
 
                         }
                         else if (Device.RuntimePlatform == Device.Android)
                         {
                             var filename = await DependencyService.Get<IFileStore>().Get_VoiceFileStream(strAudioFileName + ".3gpp");
                             Settings.VoiceRecordURL = Constants.blobImgURI + filename;
-                            Settings.Cl_Sign_Id = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
+                            Settings.Cl_Voice_Id = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
 
                         }
 

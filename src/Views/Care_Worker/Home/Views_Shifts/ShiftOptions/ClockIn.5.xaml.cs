@@ -129,6 +129,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             // a null ResponseCode throws here and goes to the inner catch.
                             if (responseCode.Equals("102"))
                             {
+                                Options_Screen.strCheckedInId = claimModel.checkInId;
+                                // Kept on the device as Options_Screen caches an open visit, so an offline clock-out can show the check-in time.
+                                await dbOffline.AddCheckedIn(new CheckedIn { AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId, CheckInTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), CheckinId = claimModel.checkInId });
                                 await DisplayAlert(AppResources.alert_message, AppResources.alert_clockin_clockInSuccess, AppResources.alert_ok);
 
                                 // The button is disabled and relabelled before navigating, so

@@ -271,7 +271,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 		{
 			try
 			{
-				Navigation.PushAsync(new OtherComments(facShiftId, indexValue));
+				Navigation.PushAsync(new CoronaVirus_Symptoms(facShiftId, indexValue));
 			}
 			catch (Exception ex)
 			{

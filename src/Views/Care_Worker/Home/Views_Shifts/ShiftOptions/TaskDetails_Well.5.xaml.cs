@@ -53,7 +53,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     {
                         new KeyValuePair <string, string>("sessionId",Garsania.LocalDB.Settings.SessionId),
                         new KeyValuePair <string, string>("appointmentId",Shift_Summaries.shiftDetails_List[indexValue].appointmentId),
-                        new KeyValuePair <string, string>("checkInId",strCheckInId),
+                        new KeyValuePair <string, string>("checkInId",Options_Screen.strCheckedInId),
                         new KeyValuePair <string, string>("outLatitude",Garsania.LocalDB.Settings.Latitute),
                         new KeyValuePair <string, string>("outLongitude",Garsania.LocalDB.Settings.Longitute),
                         new KeyValuePair <string, string>("clientLocationId",Shift_Summaries.shiftDetails_List[indexValue].clientLocation),

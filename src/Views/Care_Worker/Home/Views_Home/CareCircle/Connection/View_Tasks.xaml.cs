@@ -71,14 +71,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
                     if (request.IsSuccessStatusCode)
                     {
                         JsonResponse_GetAllCircleTasks jokm = JsonConvert.DeserializeObject<JsonResponse_GetAllCircleTasks>(rep);
-                        // Select is lazy, so the "Status : " prefix is applied each time the
-                        // ListView enumerates the items. The objects are mutated in place, so
-                        // re-enumerating the same sequence would prefix the value again.
+                        // ToList applies the "Status : " prefix once, however often the ListView
+                        // enumerates the items.
                         clientTaskListV.ItemsSource = jokm.dataList.ToList().Select(arg =>
                          {
                              arg.TaskApproveStatus = "Status : " + arg.isApprove;
                              return arg;
-                         });
+                         }).ToList();
 
                         clientTaskListV.IsVisible = true;
                         // The notify button is shown only when at least one task is still

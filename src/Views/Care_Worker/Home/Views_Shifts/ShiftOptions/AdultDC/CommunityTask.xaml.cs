@@ -769,8 +769,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
 
                             if (response.IsSuccessStatusCode)
                             {
-                                // Both branches show the same message. Any response code after a
-                                // successful HTTP status counts as saved.
                                 if (responseCode.Equals("102"))
                                 {
                                     if (!isVitals)
@@ -782,7 +780,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                                 {
                                     if (!isVitals)
                                     {
-                                        await DisplayAlert(AppResources.alert_message, AppResources.alert_feedingrecords_saveSuccess, AppResources.alert_ok);
+                                        await DisplayAlert(AppResources.alert_message, AppResources.alert_feedingrecords_saveError, AppResources.alert_ok);
                                     }
                                 }
                                 indicatorLayout.IsVisible = false;
@@ -1335,7 +1333,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                     // catch lets Yes still be recorded for PRN tasks.
                     try
                     {
-                        Button btnP3_2 = (Button)((StackLayout)((StackLayout)stackP3.Children[1]).Children[0]).Children[0];
+                        Button btnP3_2 = (Button)((StackLayout)stackP3.Children[1]).Children[0];
                         btnP3_2.TextColor = Color.OrangeRed;
                         btnP3_2.BackgroundColor = Color.FromHex("#FFE7F4");
                     }
@@ -1348,7 +1346,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                     btn.BackgroundColor = Color.OrangeRed;
                     // The No path assumes a Yes button at child 0, which every row built by this
                     // page has.
-                    Button btnP3_2 = (Button)((StackLayout)((StackLayout)stackP3.Children[0]).Children[0]).Children[0];
+                    Button btnP3_2 = (Button)((StackLayout)stackP3.Children[0]).Children[0];
                     btnP3_2.TextColor = Color.FromHex("#468705");
                     btnP3_2.BackgroundColor = Color.FromHex("#def7c5");
 

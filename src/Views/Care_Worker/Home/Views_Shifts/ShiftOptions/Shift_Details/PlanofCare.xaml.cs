@@ -225,12 +225,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 										Label lbl_question = new Label { Text = i.questions, FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)), Margin = new Thickness(10, 0, 10, 0) };
 										if (!string.IsNullOrWhiteSpace(i.notes))
 										{
-											// When the current item has notes, the last child of
-											// the group is taken to be the notes label. The new
-											// question goes in before it, so that label stays at
-											// the bottom.
-											Label lbl_notes = (Label)stackLayout_.Children[stackLayout_.Children.Count - 1];
-											stackLayout_.Children.Remove(lbl_notes);
+											// When the current item has notes, they go below its question.
+											Label lbl_notes = new Label { Text = AppResources.lbl_Notes + i.notes, TextColor = Color.Black, Margin = new Thickness(10, 0, 10, 0) };
 											stackLayout_.Children.Add(lbl_question);
 											stackLayout_.Children.Add(lbl_notes);
 										}
@@ -290,10 +286,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 									Label lbl_question = new Label { Text = i.questions, FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)), Margin = new Thickness(10, 0, 10, 0) };
 									if (!string.IsNullOrWhiteSpace(i.notes))
 									{
-										// The last child is kept at the bottom in the same way as
-										// the task groups.
-										Label lbl_notes = (Label)stackLayout_.Children[stackLayout_.Children.Count - 1];
-										stackLayout_.Children.Remove(lbl_notes);
+										// The notes go below the question, as in the task groups.
+										Label lbl_notes = new Label { Text = AppResources.lbl_Notes + i.notes, TextColor = Color.Black, Margin = new Thickness(10, 0, 10, 0) };
 										stackLayout_.Children.Add(lbl_question);
 										stackLayout_.Children.Add(lbl_notes);
 									}
@@ -494,10 +488,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 							Label lbl_question = new Label { Text = i.Questions, FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)), Margin = new Thickness(10, 0, 10, 0) };
 							if (!string.IsNullOrWhiteSpace(i.Notes))
 							{
-								// When the current row has notes, its notes label is moved back to
-								// the end after the new question.
-								Label lbl_notes = (Label)stackLayout_.Children[stackLayout_.Children.Count - 1];
-										stackLayout_.Children.Remove(lbl_notes);
+								// When the current row has notes, they go below its question.
+								Label lbl_notes = new Label { Text = AppResources.lbl_Notes + i.Notes, TextColor = Color.Black, Margin = new Thickness(10, 0, 10, 0) };
 								stackLayout_.Children.Add(lbl_question);
 										stackLayout_.Children.Add(lbl_notes);
 							}
@@ -552,8 +544,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 							Label lbl_question = new Label { Text = i.Questions, FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)), Margin = new Thickness(10, 0, 10, 0) };
 							if (!string.IsNullOrWhiteSpace(i.Notes))
 							{
-								Label lbl_notes = (Label)stackLayout_.Children[stackLayout_.Children.Count - 1];
-										stackLayout_.Children.Remove(lbl_notes);
+								Label lbl_notes = new Label { Text = AppResources.lbl_Notes + i.Notes, TextColor = Color.Black, Margin = new Thickness(10, 0, 10, 0) };
 								stackLayout_.Children.Add(lbl_question);
 										stackLayout_.Children.Add(lbl_notes);
 									}

@@ -315,10 +315,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             HowsShift = ""
                         };
                         await dbOffline.AddMilesExpenses(otherComments_Offline);
-
-                        actIndicator2.IsRunning = true;
-                        actIndicator2.IsVisible = true;
-                        indicatorLayout.IsVisible = true;
                     }
                     else
                     {
@@ -356,11 +352,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             HowsShift = ""
                         };
                         await dbOffline.AddMilesExpenses(otherComments_Offline);
-
-                        actIndicator2.IsRunning = true;
-                        actIndicator2.IsVisible = true;
-                        indicatorLayout.IsVisible = true;
-
                     }
                 }
             }

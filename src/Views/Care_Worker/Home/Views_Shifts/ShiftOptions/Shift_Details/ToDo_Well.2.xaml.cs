@@ -32,6 +32,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 StackLayout stk = (StackLayout)((StackLayout)((StackLayout)((Button)sender).Parent).Parent).Children[0];
                 Grid grdComments = (Grid)stk.Children[1];
                 strRadioList.Clear();
+                if (Options_Screen.isFacilityShift == true)
+                {
+                    strRadioList.Add("Client cancel facility shift");
+                }
                 strRadioList.Add("Client refused");
                 strRadioList.Add("Done prior to shift started");
                 strRadioList.Add("Family assisted with task");

@@ -61,6 +61,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         {
             try
             {
+                doneActivityName.Clear();
+                doneActivityStatus.Clear();
                 indicatorLayout.IsVisible = true;
                 actIndicator2.IsRunning = true;
                 actIndicator2.IsVisible = true;
@@ -93,8 +95,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             List<ClockInTaskModel> saveData = new List<ClockInTaskModel>();
                             // Throws if careLogList is null or empty. saveData and
                             // doneActivityName are filled in the same order, so one index
-                            // addresses both. Because doneActivityName is never cleared here, that
-                            // holds only while it starts empty.
+                            // addresses both.
                             for (var data = 0; data < Json.careLogList[0].activityList.Length; data++)
                             {
                                 saveData.Add(Json.careLogList[0].activityList[data]);

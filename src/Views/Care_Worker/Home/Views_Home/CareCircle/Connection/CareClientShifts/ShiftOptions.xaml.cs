@@ -394,7 +394,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                                 { "appointmentId", shift.AppointmentId },
                                 { "inLatitude", Settings.Latitute },
                                 { "inLongitude", Settings.Longitute },
-                                { "clockInTime", DateTime.Now.ToString("MM-dd-yyyy hh:mm") }
+                                { "clockInTime", DateTime.Now.ToString("MM-dd-yyyy HH:mm") }
                             };
 
                         var reqJSON = JsonConvert.SerializeObject(request);
@@ -407,7 +407,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                             await DisplayAlert(AppResources.alert_message, AppResources.alert_clockin_clockInSuccess, AppResources.alert_ok);
                             // The clock-in time is set locally so that later task loads send the
                             // appointment id and show the Yes/No row without reopening the page.
-                            shift.ClockInTime = DateTime.Now.ToString("MM-dd-yyyy hh:mm");
+                            shift.ClockInTime = DateTime.Now.ToString("MM-dd-yyyy HH:mm");
                             clock_button.Text = AppResources.btn_CLOCKOUT;
                             // Once clocked in, the shift can no longer be deleted or edited.
                             delete_button.IsVisible = false;
@@ -627,12 +627,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                     {
                         overlayTasks.IsVisible = false;
                         NavigationPage.SetHasNavigationBar(this, true);
-                        // The pending answers are added to the answered count so clock-out can
-                        // pass without reloading. For example, with 5 tasks, 3 answered and 2
-                        // pending, the count becomes 5. It is not raised once it has reached the
-                        // total.
-                        if (selected_tasks < total_tasks)
-                            selected_tasks += all_tasks.Count;
+                        // The tasks are reloaded so the answered count is recounted, whatever
+                        // was answered again.
+                        await GetAllTasks(false);
 
                         // The pending answers are cleared only after a successful save. On failure
                         // they stay queued so the next Save resends them.

@@ -154,8 +154,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                     parameters.Add("appointmentId", shift.AppointmentId);
                     parameters.Add("inLatitude", Garsania.LocalDB.Settings.Latitute);
                     parameters.Add("inLongitude", Garsania.LocalDB.Settings.Longitute);
-                    // 12-hour clock with no AM/PM marker, so 09:15 and 21:15 are sent alike.
-                    parameters.Add("clockOutTime", DateTime.Now.ToString("MM-dd-yyyy hh:mm"));
+                    parameters.Add("clockOutTime", DateTime.Now.ToString("MM-dd-yyyy HH:mm"));
+                    parameters.Add("overGPS", overGPS);
 
             
                     var logged = (JObject)((JObject)parameters).DeepClone();
@@ -176,7 +176,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                         // reports it and the success alert and navigation are skipped.
                         shift.ClockInTime = JsonConvert.DeserializeObject<JObject>(content).GetValue("clockInTime").ToString();
                         // Set locally from the device clock, not from the response.
-                        shift.ClockOutTime = DateTime.Now.ToString("MM-dd-yyyy hh:mm");
+                        shift.ClockOutTime = DateTime.Now.ToString("MM-dd-yyyy HH:mm");
                         await DisplayAlert(AppResources.alert_congratulations, AppResources.alert_taskdetailswell_clockOutSuccess_1 + " " + shift.ClockInTime + AppResources.alert_taskdetailswell_clockOutSuccess_2 + " " + DateTime.Now.ToString("MMM dd yyyy hh:mm tt"), "Ok");
                         // The stored signatures and ids are cleared only after a successful
                         // clock-out, so a failed call leaves them in place for a retry on this

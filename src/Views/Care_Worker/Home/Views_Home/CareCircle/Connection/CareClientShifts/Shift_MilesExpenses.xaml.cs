@@ -158,7 +158,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
             // unlocked only when the stored sign id matches this appointment.
             if (!String.IsNullOrWhiteSpace(Settings.ClientSign) && !String.IsNullOrWhiteSpace(Settings.Cl_Sign_Id) || (!String.IsNullOrWhiteSpace(Settings.VoiceRecordURL) && !String.IsNullOrWhiteSpace(Settings.Cl_Voice_Id)))
             {
-                if (Settings.Cl_Sign_Id.Equals(shift.AppointmentId))
+                if (Settings.Cl_Sign_Id.Equals(shift.AppointmentId + ""))
                 {
                     cl_sign.IsVisible = true;
                     cg_frame.BackgroundColor = Color.White;
@@ -169,7 +169,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
             }
             // The clock-out panel is unlocked only when a caregiver signature exists and was saved
             // for this appointment.
-            if (!String.IsNullOrWhiteSpace(Settings.CaregiverSign) && !String.IsNullOrWhiteSpace(Settings.Cg_Sign_Id) && Settings.Cg_Sign_Id.Equals(shift.AppointmentId))
+            if (!String.IsNullOrWhiteSpace(Settings.CaregiverSign) && !String.IsNullOrWhiteSpace(Settings.Cg_Sign_Id) && Settings.Cg_Sign_Id.Equals(shift.AppointmentId + ""))
             {
                 cg_sign.IsVisible = true;
                 clockOut_frame.BackgroundColor = Color.White;

@@ -1,0 +1,84 @@
+// Issue 12: a facility shift's adult-day-care tasks and activities (ADCareAssessment's Task and Activity tabs), reached from its card.
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Garsania.Tests
+{
+    public class AdultDayCareTests
+    {
+        // The saved caregiver unlocked with her PIN, on the card of the adult-day-care shift 701 (running until two hours
+        // from now) → Options → Shift details → the tab.
+        static PhoneSession OpenTab(string tab, Action<Server.Store> change = null)
+        {
+            var session = new PhoneSession(PhoneSession.SavedCaregiver);
+            session.Server.Store.Shifts.Single(x => x.Id == 701).EndTime = DateTime.Now.AddHours(2);
+            change?.Invoke(session.Server.Store);
+            session.Screen.Wait(3);
+            foreach (var key in new[] { "1", "2", "3", "4" })
+            {
+                session.Screen.Tap("num" + key + ".png");
+            }
+            Assert.True(session.Screen.WaitFor("Sunrise Adult Day Center"));
+            session.Screen.Tap("Sunrise Adult Day Center");
+            session.Screen.Tap("Shift details");
+            Assert.True(session.Screen.WaitFor("CLOCK OUT"));
+            session.Screen.Tap(tab);
+            return session;
+        }
+
+        [Fact]
+        public void Tasks_YesWithMinutesAndNoWithAReasonAreSavedForEveryClient()
+        {
+            using (var session = OpenTab("Task", store => store.Collection("shiftListAgencyRules")[0]["isTaskTimeRecord"] = "yes"))
+            {
+                Assert.True(session.Screen.WaitFor("Check blood pressure"));
+                var buttons = session.Screen.Items().Where(x => x.Kind == "button").ToList();
+                session.Screen.TapItem(buttons.Last());
+                Assert.True(session.Screen.Find("Please complete your all tasks."));
+                session.Screen.Answer("OK");
+
+                session.Screen.TapItem(buttons[0]);
+                session.Screen.Type(session.Screen.Items().Single(x => x.Kind == "entry").Number.ToString(), "15");
+                session.Screen.TapItem(session.Screen.Items().Last(x => x.Text == "Save"));
+                session.Screen.TapItem(buttons[3]);
+                session.Screen.TapItem(session.Screen.Items().Last(x => x.Text == "Save"));
+                Assert.True(session.Screen.Find("Please select a reason."));
+                session.Screen.Answer("OK");
+                session.Screen.Tap("Client refused");
+                session.Screen.TapItem(session.Screen.Items().Last(x => x.Text == "Save"));
+                session.Screen.TapItem(buttons.Last());
+                Assert.True(session.Screen.WaitFor("Records saved successfully."));
+
+                var saved = session.Server.Store.Collection("shiftSync:completeAllTask").Where(x => (string)x["facilityShiftId"] == "701").ToList();
+                Assert.Equal(new[] { "7011", "7012", "7013" }, saved.Select(x => (string)x["appointmentId"]));
+                Assert.Equal(new[] { "205 yes 15 ", "207 no 0 Client refused" }, saved[1]["activityList"].Select(x => $"{x["activityId"]} {x["activityStatus"]} {x["activityDuration"]} {x["activityReason"]}"));
+            }
+        }
+
+        [Fact]
+        public void Activities_TickedAnswersAreSavedForEveryClientAndShownAgain()
+        {
+            using (var session = OpenTab("Activity"))
+            {
+                Assert.True(session.Screen.WaitFor("3. Music session"));
+                var icons = session.Screen.Items().Where(x => x.Kind == "image").ToList();
+                session.Screen.TapItem(icons[0]);
+                session.Screen.TapItem(icons[5]);
+                session.Screen.TapItem(icons[5]);
+                session.Screen.TapItem(icons[10]);
+                session.Screen.Tap("Save");
+                Assert.True(session.Screen.WaitFor("Facility activities saved successfully."));
+                session.Screen.Answer("OK");
+
+                var saved = session.Server.Store.Collection("dailyActivityAnswers").Where(x => (string)x["facilityShiftId"] == "701").ToList();
+                Assert.Equal(3, saved.Count);
+                Assert.Equal(new[] { "701 active", "703 reject" }, saved[2]["dailyActivitiesList"].Select(x => $"{x["dailyActivitesId"]} {x["answer"]}"));
+                session.Screen.Tap("Clients List");
+                session.Screen.Tap("Activity");
+                Assert.True(session.Screen.WaitFor("fa_reject_e.png") && session.Screen.Find("fa_active_e.png"));
+                Assert.False(session.Screen.Find("fa_passive_e.png"));
+            }
+        }
+    }
+}
