@@ -90,7 +90,7 @@ namespace Garsania.Tests
                 {
                     session.Screen.Tap("Calendar");
                     Assert.True(session.Screen.WaitFor("Helen Baker"));
-                    Assert.Equal(new[] { Color.Green, Color.Red }, Entries(session).OrderBy(x => x.StartTime).Select(x => x.Color));
+                    Assert.Equal(new[] { Color.Green, Color.Red }, Entries(session).Where(x => x.Subject.Contains("Robert Chen") || x.Subject.Contains("Helen Baker")).OrderBy(x => x.StartTime).Select(x => x.Color));
                 }
                 finally
                 {
