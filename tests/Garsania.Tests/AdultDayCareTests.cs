@@ -47,12 +47,28 @@ namespace Garsania.Tests
                 session.Screen.Answer("OK");
                 session.Screen.Tap("Client refused");
                 session.Screen.TapItem(session.Screen.Items().Last(x => x.Text == "Save"));
+                foreach (var yes in new[] { 4, 6, 8 })
+                {
+                    session.Screen.TapItem(buttons[yes]);
+                    session.Screen.Type(session.Screen.Items().Single(x => x.Kind == "entry").Number.ToString(), "10");
+                    session.Screen.TapItem(session.Screen.Items().Last(x => x.Text == "Save"));
+                }
                 session.Screen.TapItem(buttons.Last());
                 Assert.True(session.Screen.WaitFor("Records saved successfully."));
 
                 var saved = session.Server.Store.Collection("shiftSync:completeAllTask").Where(x => (string)x["facilityShiftId"] == "701").ToList();
                 Assert.Equal(new[] { "7011", "7012", "7013" }, saved.Select(x => (string)x["appointmentId"]));
-                Assert.Equal(new[] { "205 yes 15 ", "207 no 0 Client refused" }, saved[1]["activityList"].Select(x => $"{x["activityId"]} {x["activityStatus"]} {x["activityDuration"]} {x["activityReason"]}"));
+                Assert.Equal(new[] { "203 yes 15 ", "206 no 0 Client refused", "205 yes 10 ", "207 yes 10 ", "201 yes 10 " }, saved[1]["activityList"].Select(x => $"{x["activityId"]} {x["activityStatus"]} {x["activityDuration"]} {x["activityReason"]}"));
+
+                // Every client's tasks answered, the facility clock-out goes on to the other details.
+                session.Screen.Answer("OK");
+                session.Screen.Tap("Clients List");
+                session.Screen.Tap("CLOCK OUT");
+                Assert.True(session.Screen.WaitFor("COVID-19 symptoms"));
+                session.Screen.Tap("Save");
+                Assert.True(session.Screen.WaitFor("Other details"));
+                session.Screen.Wait(3);
+                Assert.False(session.Screen.Find("Please complete all tasks before clocking out."));
             }
         }
 

@@ -161,6 +161,9 @@ namespace Garsania.Tests
             {
                 session.Screen.Tap("Caregiver signature");
                 Assert.Single(session.Screen.Items(), x => x.Text.Contains("signature pad"));
+                session.Screen.Tap("Save");
+                Assert.True(session.Screen.WaitFor("Please draw your signature."));
+                session.Screen.Answer("OK");
                 Garsania.Phone.ScreenCommands.Table["sign"].Run(session.Screen, "signature pad: blank");
                 session.Screen.Tap("Save");
                 Assert.True(session.Screen.WaitFor("Signature added successfully."));

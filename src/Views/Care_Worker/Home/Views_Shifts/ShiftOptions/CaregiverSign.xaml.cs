@@ -439,8 +439,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 try
                 {
                     // The size is in thousands of bytes, using integer division: 45,300 bytes
-                    // gives 45.
-                    int Size = (int)stream.Length;
+                    // gives 45. A blank pad gives no stream, so its size is 0.
+                    int Size = (int)(stream?.Length ?? 0);
                     Size = Size / 1000;
                     // A signature counts as drawn only when the pad has at least one point and not
                     // every point is Point.Zero. An empty or all-zero pad falls through to the

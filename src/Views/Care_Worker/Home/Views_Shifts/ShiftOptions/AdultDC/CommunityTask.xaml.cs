@@ -75,9 +75,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
         };
 
         /// <summary>
-        /// indexValue selects this client's entry in the shift lists, and every service call and
-        /// stored record uses it. The reason options are built once here and rebuilt after each use
-        /// of the overlay.
+        /// indexValue selects the shift's entry in Shift_Summaries' list. The tasks are those of
+        /// every client in Facility_Clients' list. The reason options are built once here and
+        /// rebuilt after each use of the overlay.
         /// </summary>
         public CommunityTask(string facShiftId, int indexValue)
         {
@@ -413,8 +413,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
         {
             try
             {
-                var lstTasks = await dbOffline.GetYesNoTasks(Facility_Clients.shiftDetails_List[indexValue].appointmentId);
-                List<YesNoTask> lstTask = lstTasks.ToList();
+                // Every client's stored tasks, each once, as the online build lists them.
+                List<YesNoTask> lstTask = new List<YesNoTask>();
+                foreach (var clientShift in Facility_Clients.shiftDetails_List)
+                {
+                    var lstTasks = await dbOffline.GetYesNoTasks(clientShift.appointmentId);
+                    lstTask.AddRange(lstTasks.Where(x => !lstTask.Any(t => t.QueId == x.QueId)).ToList());
+                }
                 int totalTask = lstTask.Count;
 
                 // The offline build clears the same lists as the online one before rebuilding from
@@ -849,18 +854,33 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                 actIndicator2.IsVisible = true;
                 using (HttpClient client = new HttpClient())
                 {
-                    var postValues = new FormUrlEncodedContent(new[]
+                    // The answers are saved for every client of the shift, so the tab lists the
+                    // tasks of every client's plan of care, each once, in the first reply.
+                    JsonResponseGetClockStatus jsonResponse = null;
+                    var content = "";
+                    foreach (var clientShift in Facility_Clients.shiftDetails_List)
                     {
-                    new KeyValuePair<string, string>("caregiverUUID", Facility_Clients.shiftDetails_List[indexValue].caregiverUUID),
-                    new KeyValuePair<string, string>("sessionId" , Settings.SessionId),
-                    new KeyValuePair<string, string>("patientId" , Facility_Clients.shiftDetails_List[indexValue].uuid),
-                    new KeyValuePair<string, string>("appointmentId" , Facility_Clients.shiftDetails_List[indexValue].appointmentId)
-                });
+                        var postValues = new FormUrlEncodedContent(new[]
+                        {
+                        new KeyValuePair<string, string>("caregiverUUID", clientShift.caregiverUUID),
+                        new KeyValuePair<string, string>("sessionId" , Settings.SessionId),
+                        new KeyValuePair<string, string>("patientId" , clientShift.uuid),
+                        new KeyValuePair<string, string>("appointmentId" , clientShift.appointmentId)
+                    });
 
-                    var response = await client.PostAsync(Constants.baseUrl + Constants.getFacilityPOCare, postValues);
-                    response.EnsureSuccessStatusCode();
-                    var content = await response.Content.ReadAsStringAsync();
-                    JsonResponseGetClockStatus jsonResponse = JsonConvert.DeserializeObject<JsonResponseGetClockStatus>(content);
+                        var response = await client.PostAsync(Constants.baseUrl + Constants.getFacilityPOCare, postValues);
+                        response.EnsureSuccessStatusCode();
+                        content = await response.Content.ReadAsStringAsync();
+                        JsonResponseGetClockStatus clientResponse = JsonConvert.DeserializeObject<JsonResponseGetClockStatus>(content);
+                        if (jsonResponse == null || !jsonResponse.ResponseCode.Equals("102"))
+                        {
+                            jsonResponse = clientResponse;
+                        }
+                        else if (clientResponse.ResponseCode.Equals("102"))
+                        {
+                            jsonResponse.servicesListBOList = jsonResponse.servicesListBOList.Concat(clientResponse.servicesListBOList.Where(x => !jsonResponse.servicesListBOList.Any(t => t.queId == x.queId))).ToArray();
+                        }
+                    }
 
                     var responseCode = jsonResponse.ResponseCode;
 
@@ -1176,6 +1196,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "CommunityTask" } });
             }
         }
+        /// <summary>
+        /// The answers are saved alike for every client of the shift, so the first client's
+        /// record holds them.
+        /// </summary>
         public async Task CallGetSelectedTask()
         {
             try
@@ -1190,8 +1214,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                         var postValues = new FormUrlEncodedContent(new[]
                        {
                     new KeyValuePair<string, string>("jwtToken", Settings.SessionId),
-                    new KeyValuePair<string, string>("clientUUID" , Facility_Clients.shiftDetails_List[indexValue].uuid),
-                    new KeyValuePair<string, string>("appointmentIds",Facility_Clients.shiftDetails_List[indexValue].appointmentId),
+                    new KeyValuePair<string, string>("clientUUID" , Facility_Clients.shiftDetails_List[0].uuid),
+                    new KeyValuePair<string, string>("appointmentIds",Facility_Clients.shiftDetails_List[0].appointmentId),
                 });
 
                         var response = await client.PostAsync(Constants.baseUrl + Constants.getSelectedCareTask, postValues);
@@ -1251,7 +1275,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                 }
                 else
                 {
-                    var lstTasks = await dbOffline.GetSelectedTasks(Facility_Clients.shiftDetails_List[indexValue].appointmentId);
+                    var lstTasks = await dbOffline.GetSelectedTasks(Facility_Clients.shiftDetails_List[0].appointmentId);
                     List<SelectedTask> lstTask = lstTasks.ToList();
 
                     // Only the first stored record for the appointment is used.
