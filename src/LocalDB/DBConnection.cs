@@ -1147,9 +1147,9 @@ namespace Garsania.LocalDB
 
         public async Task AddAlertsEmergencyContacts(Alerts_EmergencyContacts contact)
         {
-            // There is one emergency-contact row per appointment, so the latest save replaces the
-            // whole contact record.
-            var emergencyData = await emergencyContactTable.Where(Alerts_EmergencyContacts => Alerts_EmergencyContacts.AppointmentID == "" + contact.AppointmentID)
+            // There is one emergency-contact row per appointment and contact name, so saving the
+            // same contact again replaces its own record.
+            var emergencyData = await emergencyContactTable.Where(Alerts_EmergencyContacts => Alerts_EmergencyContacts.AppointmentID == "" + contact.AppointmentID && Alerts_EmergencyContacts.FirstName == contact.FirstName && Alerts_EmergencyContacts.LastName == contact.LastName)
                      .ToEnumerableAsync();
             if (emergencyData.Any())
             {
@@ -1175,9 +1175,9 @@ namespace Garsania.LocalDB
         }
         public async Task AddAlertsMedicalContacts(Alerts_MedicalContacts contact)
         {
-            // There is one medical-contact row per appointment; the lambda name is only a
-            // parameter name.
-            var contactData = await medicalContactTable.Where(AddAlertsMedicalContacts => AddAlertsMedicalContacts.AppointmentID == "" + contact.AppointmentID)
+            // There is one medical-contact row per appointment and physician; the lambda name is
+            // only a parameter name.
+            var contactData = await medicalContactTable.Where(AddAlertsMedicalContacts => AddAlertsMedicalContacts.AppointmentID == "" + contact.AppointmentID && AddAlertsMedicalContacts.PhysicianName == contact.PhysicianName)
                     .ToEnumerableAsync();
             if (contactData.Any())
             {

@@ -180,6 +180,7 @@ namespace Garsania.Server
                 ["clientName"] = client.FirstName + " " + client.LastName, ["startTime"] = shift["start"], ["endTime"] = shift["end"], ["totalTask"] = tasks.Count.ToString(),
                 ["completeTask"] = store.Collection("shiftListDoneTasks").Count(x => (string)x["appointmentId"] == id).ToString(),
                 ["isAttend"] = attendance?["isAttend"], ["isAttendReason"] = attendance?["absentReason"], ["isDiseaseScreening"] = shift["isDiseaseScreening"],
+                ["isTaskTimeRecord"] = (string)store.Collection("shiftListAgencyRules").FirstOrDefault(x => (int)x["agencyId"] == client.AgencyId)?["isTaskTimeRecord"] ?? "no",
                 ["clientSign"] = store.Collection("clockInFacilitySignatures").Any(x => (string)x["appointmentId"] == id) || store.Collection("shiftSync:addCareClientSignatureForFacilityShift").Any(x => (string)x["appointmentID"] == id),
                 ["taskList"] = new JArray(tasks.Select(t => new JObject { ["queId"] = t.Id.ToString(), ["questions"] = t.Name, ["category"] = t.Category, ["subCategory"] = t.Category, ["subCatId"] = t.Category, ["type"] = "T", ["PRN"] = "" })),
             };

@@ -265,6 +265,9 @@ namespace Garsania.Tests
             {
                 session.Screen.Tap("Compose");
                 session.Screen.Pick("Select agency", "Harbor Office");
+                session.Screen.Tap("Send");
+                Assert.Contains("Please enter a subject.", session.Screen.OpenDialog);
+                session.Screen.Answer("OK");
                 session.Screen.Type("Subject", "Parking");
                 session.Screen.Tap("Send");
                 Assert.Contains("Something went wrong", session.Screen.OpenDialog);

@@ -98,6 +98,15 @@ namespace Garsania.Tests
                 session.Screen.Tap("Clock in");
                 Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
                 Assert.IsType<Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.ClockIn>(session.CurrentPage);
+
+                // Shift 302 (Helen Baker): each care detail keeps its own note, and both contacts of each kind are kept.
+                session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Options_Screen(1)));
+                session.Screen.Tap("Sync");
+                Assert.True(session.Screen.WaitFor("Data synced successfully."));
+                session.Screen.Answer("OK");
+                Assert.Equal(new[] { "No sugar in tea", "Five small meals a day" }, db.GetClockInTask("302").Result.Where(x => x.Type == "I").Select(x => x.Notes));
+                Assert.Equal(2, db.GetMedicalContactsOffline("302").Result.Count);
+                Assert.Equal(2, db.GetEmergencyContactsOffline("302").Result.Count);
             }
         }
 
@@ -316,6 +325,13 @@ namespace Garsania.Tests
                 session.Screen.Do(() => Shift_Summaries.shiftDetails_List.Add(new ShiftDetailsModel { appointmentId = "7011", uuid = "102", facilityShiftId = "701", caregiverUUID = "11", loginUUID = "11", clientName = "Helen Baker", careClientName = "Helen Baker", startTime = "08:00", endTime = "16:00" }));
                 session.Screen.Tap("Helen Baker");
                 Assert.Equal("HomeWellness", session.CurrentPage.GetType().Name);
+                session.Screen.Tap("Tasks");
+                foreach (var yes in session.Screen.Items().Where(x => x.Text == "Yes").ToList())
+                {
+                    session.Screen.TapItem(yes);
+                }
+                session.Screen.Tap("Save");
+                Assert.True(session.Screen.WaitFor("Records saved successfully."));
             }
         }
 

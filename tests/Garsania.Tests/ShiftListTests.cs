@@ -124,7 +124,7 @@ namespace Garsania.Tests
         public void ShiftList_OfflineRecordsSyncedUnderTheirShift()
         {
             // Shift 309 (George Miller, today) worked offline: clock-in, blood pressure and O2 (no weight), a note, clock-out,
-            // as the shift pages store them with `network off`.
+            // as the shift pages store them with `network off`; shift 310 (first on the list) clocked in offline, not out.
             var db = LocalDB.DBConnection.DefaultManager;
             using (var session = Unlocked(() =>
             {
@@ -135,15 +135,24 @@ namespace Garsania.Tests
                 db.AddVitalsO2Sats(new LocalDB.Tables.O2Sats_Table { AppointmentId = "309", ActionType = "o2sats", O2Sats = "97" }).Wait();
                 db.AddProgressNotes(new LocalDB.Tables.ProgressNotesTable { AppointmentId = "309", LoginUUID = "11", Notes = "Walked to the park." }).Wait();
                 db.AddClockOutData(new LocalDB.Tables.ClockOut_Table { AppointmentId = "309", CaregiverUUID = "11", CheckOutTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), CheckedBy = "yes" }).Wait();
-            }, store => store.Shifts.Add(new Server.Shift { Id = 309, AgencyId = 1, ClientId = 103, CaregiverId = 11, StartTime = DateTime.Today, EndTime = DateTime.Now.AddHours(2), Status = "Scheduled" })))
+                db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "310", FromDate = DateTime.Today.ToString("yyyy-MM-dd"), CareClientName = "Robert Chen" }).Wait();
+                db.AddClockIn(new LocalDB.Tables.ClockInTable { AppointmentId = "310", PatientId = "11", CheckInTime = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss.fff"), CheckedBy = "yes" }).Wait();
+            }, store =>
+            {
+                store.Shifts.Add(new Server.Shift { Id = 309, AgencyId = 1, ClientId = 103, CaregiverId = 11, StartTime = DateTime.Today, EndTime = DateTime.Now.AddHours(2), Status = "Scheduled" });
+                store.Shifts.Insert(0, new Server.Shift { Id = 310, AgencyId = 1, ClientId = 101, CaregiverId = 11, StartTime = DateTime.Today, EndTime = DateTime.Now.AddHours(2), Status = "Scheduled" });
+            }))
             {
                 Assert.True(session.Screen.WaitFor("George Miller"));
+                session.Screen.Tap("Sync");
+                Assert.True(session.Screen.WaitFor("George Miller"));
+                Assert.False(session.Screen.Find("Please wait"));
                 session.Screen.Tap("Sync");
 
                 Assert.True(session.Screen.WaitFor("Shifts synced successfully."));
                 session.Screen.Answer("OK");
                 Assert.True(session.Screen.WaitFor("Shift status: Completed"));
-                Assert.False(session.Screen.Find("Sync"));
+                Assert.Single(session.Screen.Items(), x => x.Text == "Sync");
                 var store = session.Server.Store;
                 Assert.Equal("Complete", store.Shifts.Single(x => x.Id == 309).Status);
                 Assert.Equal("Walked to the park.", (string)store.Collection("shiftSync:addShiftProgressNotes").Single(x => (string)x["appointmentId"] == "309")["notes"]);
@@ -152,6 +161,7 @@ namespace Garsania.Tests
                 Assert.Contains(vitals, x => (string)x["o2sats"] == "97");
                 // The tests share the phone's data folder: the shift's local record leaves every day's offline list.
                 db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "309" }).Wait();
+                db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "310" }).Wait();
             }
         }
     }

@@ -217,10 +217,6 @@ namespace Garsania.Tests
                 TypePin(session, "9999");
                 Assert.True(session.Screen.Find("Invalid Passcode"));
                 session.Screen.Answer("Ok");
-                for (int i = 0; i < 4; i++)
-                {
-                    session.Screen.Tap("close_button.png");
-                }
                 TypePin(session, "1234");
 
                 Assert.True(session.Screen.WaitFor("Current shifts"));

@@ -235,6 +235,9 @@ namespace Garsania.Tests
                 Assert.Equal("3. label: 2", session.Screen.Item("3").ToString());
                 session.Screen.Tap("meal_well.png");
                 Assert.IsType<Record_Meal>(session.CurrentPage);
+                session.Screen.Tap("add_blue.png");
+                session.Screen.Back();
+                Assert.Equal("3. label: 3", session.Screen.Item("3").ToString());
             }
         }
 

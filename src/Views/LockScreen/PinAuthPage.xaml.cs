@@ -388,7 +388,9 @@ namespace Garsania.Views.LockScreen
                 else
                 {
                     // This is not awaited, so the method returns while the alert is still showing.
-                    // The passcode is not cleared here.
+                    // The keyed passcode and the entry are cleared for the next try.
+                    this.passcode = "";
+                    entryPasscode.Text = "";
                     DisplayAlert("Alert!", "Invalid Passcode", "Ok");
                 }
             }

@@ -210,6 +210,12 @@ namespace Garsania.Views.Care_Worker.Home
                         }
                     }
                 }
+                else
+                {
+                    // Nothing to clock out yet: the page's own layout comes back in place of the
+                    // progress bar.
+                    Content = (View)content.Parent;
+                }
             }
             catch (Exception ex)
             {

@@ -430,7 +430,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
         #region GetCarePlanforclientId
         /// <summary>
         /// Loads the care plan tasks for the shift at indexValue and stores one Clockin_CareTask
-        /// row per service. The plan-level notes and response code are copied onto every row.
+        /// row per service. Each row keeps its task's own notes; the response code is copied onto
+        /// every row.
         /// </summary>
         public async Task GetCarePlan()
         {
@@ -485,7 +486,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                                     SubCatId = item.subCatId,
                                     Questions = item.questions,
                                     ResponseCode = res.responseCode,
-                                    Notes = res.notes,
+                                    Notes = item.notes,
                                     PRN = item.PRN
                                 };
                                 await dbOffline.AddClockInTask(dbTable);

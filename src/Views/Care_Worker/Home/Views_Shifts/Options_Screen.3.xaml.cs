@@ -271,7 +271,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                                 SubCatId = item.subCatId,
                                 Questions = item.questions,
                                 ResponseCode = res.responseCode,
-                                Notes = res.notes,
+                                Notes = item.notes,
                                 FacShiftId = fac_shiftId,
                                 PRN = item.PRN
                             };

@@ -157,8 +157,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
         {
             DependencyService.Get<IMyLocation>().Start_ClockInLocation();
             // An empty fac_shiftId means a regular shift and a non-empty one means a facility
-            // shift. Both branches do the same UI work and differ only in which check-in overload
-            // runs.
+            // shift. A regular shift asks the server for its clock status when online and reads
+            // the stored check-in offline; a facility shift reads its stored check-in either way.
             if (string.IsNullOrWhiteSpace(fac_shiftId))
             {
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
@@ -172,8 +172,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                 }
                 else
                 {
-                    // Offline, the check-in is recorded locally. Sync, directions and
-                    // ready-to-drive are greyed out and have their taps removed, because each of
+                    // Offline, the clock status is read from the stored check-in. Sync, directions
+                    // and ready-to-drive are greyed out and have their taps removed, because each of
                     // these needs the network.
                     CheckClockStatusOffline();
                     sync_frame.BorderColor = Color.LightGray;

@@ -84,7 +84,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
         {
             try
             {
-                if (messageTitle.Text.Equals(""))
+                if (string.IsNullOrEmpty(messageTitle.Text))
                 {
                     DisplayAlert(AppResources.alert_alert, AppResources.alert_compose_subError, AppResources.alert_ok);
                 }

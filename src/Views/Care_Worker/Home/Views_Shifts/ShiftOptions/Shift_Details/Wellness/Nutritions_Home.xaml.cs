@@ -45,9 +45,14 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             this.indexValue = indexValue;
             InitializeComponent();
             dbOffline = DBConnection.DefaultManager;
-             // Runs without await, so the page can appear before the saved count arrives and a tap
-             // made meanwhile can be overwritten when it does.
-             this.GetDoneData();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Runs without await each time the page appears, so the page can show before the saved
+            // count arrives and a tap made meanwhile can be overwritten when it does.
+            this.GetDoneData();
         }
         void Meal_Clicked(object sender, EventArgs ex)
         {
