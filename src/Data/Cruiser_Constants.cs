@@ -125,6 +125,38 @@ namespace Garsania.Data
 		public static string getConnectedAgencies_ClientSide = "CareClientConnectionWS/getConnectedAgencies";
 		public static string getConnectedAgencyImage_ClientSide = "CareClientConnectionWS/getConnectedAgencyImage";
 
+		/// <summary>
+		/// Sends the device details with one connection's contactUUID and keeps the returned
+		/// imageUrl on the matching entries of MyCareCircle.agencyData.
+		/// </summary>
+		public static async System.Threading.Tasks.Task GetConnectedAgencyImage_ClientSide(string contactUUID, string language, string deviceIdiom, string deviceModel, string deviceId, string platform, string osVersion, string playerId, string manufacturer)
+		{
+			using (var client = new System.Net.Http.HttpClient())
+			{
+				var json = new Newtonsoft.Json.Linq.JObject();
+				json.Add("contactUUID", contactUUID);
+				json.Add("language", language);
+				json.Add("deviceIdiom", deviceIdiom);
+				json.Add("deviceModel", deviceModel);
+				json.Add("deviceId", deviceId);
+				json.Add("platform", platform);
+				json.Add("osVersion", osVersion);
+				json.Add("playerId", playerId);
+				json.Add("manufacturer", manufacturer);
+				client.DefaultRequestHeaders.Add("Authorization", LocalDB.Settings.SessionId);
+				var response = await client.PostAsync(baseURL + getConnectedAgencyImage_ClientSide, new System.Net.Http.StringContent(json.ToString(), System.Text.Encoding.UTF8, "application/json"));
+				if (response.IsSuccessStatusCode)
+				{
+					string imageUrl = (string)Newtonsoft.Json.Linq.JObject.Parse(await response.Content.ReadAsStringAsync())["imageUrl"];
+					foreach (var agency in Views.Care_Cruiser.Home.MenuItems.MyCareCircle.agencyData)
+					{
+						if (agency.contactUUID == contactUUID)
+							agency.imageUrl = imageUrl;
+					}
+				}
+			}
+		}
+
 		public static string sendFeedback = "FeedbackWS/addFeedbackCareHubApp";
 
 

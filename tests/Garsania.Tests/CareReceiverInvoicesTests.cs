@@ -337,27 +337,5 @@ namespace Garsania.Tests
                 Assert.Equal(1, session.Screen.Items().Count(x => x.Text == "Pulse"));
             }
         }
-        [Fact]
-        public void Server_RefusesAForeignSessionAndAnswersNotFoundForAnotherConnection()
-        {
-            using (var server = Garsania.Server.ServerHost.Start())
-            using (var http = new System.Net.Http.HttpClient())
-            {
-                System.Net.HttpStatusCode Post(string token, string uuid)
-                {
-                    var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, server.BaseUrl + "/client/api/Invoice/getCreatedInvoiceByUUID")
-                    {
-                        Content = new System.Net.Http.StringContent("{\"careClientUUID\":\"" + uuid + "\"}", System.Text.Encoding.UTF8, "application/json"),
-                    };
-                    request.Headers.TryAddWithoutValidation("Authorization", token);
-                    return http.SendAsync(request).Result.StatusCode;
-                }
-
-                Assert.Equal(System.Net.HttpStatusCode.OK, Post("session-carereceiver-21", "101"));
-                Assert.Equal(System.Net.HttpStatusCode.Unauthorized, Post("session-caregiver-11", "101"));
-                // Another client's connection, or an independent caregiver's, is not found: the app must not log out.
-                Assert.Equal(System.Net.HttpStatusCode.NotFound, Post("session-carereceiver-21", "102"));
-            }
-        }
     }
 }

@@ -70,6 +70,25 @@ namespace Garsania.Views.Login
 
         }
 
+        async void ConfirmBtn_Clicked(object sender, EventArgs e)
+        {
+
+            // Each click swaps the code label between English and Arabic. The subtitle text is
+            // chosen to match whichever language is now shown.
+            if (otpLabel.Text == "OTP")
+            {
+                otpLabel.Text = "رمز";
+                subTitleLabel.Text = "حسابك جاهز";
+
+            }
+            else if (otpLabel.Text == "رمز")
+            {
+                otpLabel.Text = "OTP";
+                subTitleLabel.Text = "Your account is ready";
+
+            }
+        }
+
 
 
 

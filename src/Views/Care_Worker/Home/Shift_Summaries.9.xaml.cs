@@ -211,6 +211,16 @@ namespace Garsania.Views.Care_Worker.Home
             notificationsItem.Clicked += ClickNotifications;
             ToolbarItems.Add(notificationsItem);
         }
+
+        /// <summary>
+        /// Ends the loading state by showing the content and hiding the overlay.
+        /// </summary>
+        void LoadNextShift()
+        {
+
+            content.IsVisible = true;
+            indicatorLayout.IsVisible = false;
+        }
     }
 
 

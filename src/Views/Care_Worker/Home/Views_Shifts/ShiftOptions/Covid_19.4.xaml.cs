@@ -434,5 +434,81 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             root.Children.Add(indicatorLayout1);
             Content = root;
         }
+
+        private void CheclCGRadioButton()
+        {
+            stack_ClientSignature.IsVisible = true;
+            // The selection handler is replayed only once an option is actually selected, so pad
+            // visibility follows the current choice.
+            if (radioGroupSign.SelectedIndex != -1)
+                radioGroupSign_SelectionChanged(radioGroupSign, new EventArgs());
+        }
+        bool openFrame = false;
+        /// <summary>
+        /// The index order follows the radio children added in InitializeComponent. Index 0 is the
+        /// sign-pad option and shows the pad. Index 1 is the no-sign option and hides the pad.
+        /// </summary>
+        private void radioGroupSign_SelectionChanged(object sender, EventArgs e)
+        {
+            if (radioGroupSign.SelectedIndex != -1)
+            {
+                stack_ClientSignature.IsVisible = true;
+                if (radioGroupSign.SelectedIndex == 0)
+                {
+                    frameSignaturePad.IsVisible = true;
+                    openFrame = true;
+                }
+                else
+                {
+                    frameSignaturePad.IsVisible = false;
+                    openFrame = false;
+                }
+            }
+            else
+            {
+                frameSignaturePad.IsVisible = false;
+                stack_ClientSignature.IsVisible = false;
+            }
+        }
+
+        ///  Code for Caregiver Sign
+        bool openFrame1 = false;
+
+        private void CheckCGRadioButton()
+        {
+            stackCaregiver.IsVisible = true;
+            // As with the client group, the handler is replayed only when an index is selected.
+            if (radioGroupSign1.SelectedIndex != -1)
+                radioGroupSign_SelectionChanged1(radioGroupSign1, new EventArgs());
+        }
+        /// <summary>
+        /// Mirrors radioGroupSign_SelectionChanged for the caregiver pad. Index 0 shows the pad,
+        /// and -1 hides the whole caregiver section.
+        /// </summary>
+        private void radioGroupSign_SelectionChanged1(object sender, EventArgs e)
+        {
+            if (radioGroupSign1.SelectedIndex != -1)
+            {
+                stackCaregiver.IsVisible = true;
+                if (radioGroupSign1.SelectedIndex == 0)
+                {
+                    frame_CGsignaturePad.IsVisible = true;
+                    openFrame1 = true;
+                }
+                else
+                {
+                    frame_CGsignaturePad.IsVisible = false;
+                    openFrame1 = false;
+                }
+            }
+            else
+            {
+                frame_CGsignaturePad.IsVisible = false;
+                stackCaregiver.IsVisible = false;
+            }
+        }
+
+        bool allClientOrCall = false;
+        bool isNetConnected = true;
     }
 }

@@ -363,6 +363,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             rowStack.Children.Add(label);
             return rowStack;
         }
+
+        enum checkBTapped
+        {
+            checkBHeadache, checkBBreath, checkBCough, checkBMusclePain, checkBChills, checkBThroat, checkBShaking, checkBLoss, checkBFever, checkBNone
+        }
         #endregion -----UI layout--------
 
         protected override void OnDisappearing()

@@ -428,6 +428,14 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             ToolbarItems.Add(notificationItem);
         }
 
+        void Start_Cl_Absent_Presents(bool isVisible)
+        {
+            signOverlay.IsVisible = isVisible;
+
+            // The overlay takes input even when isVisible is false.
+            signOverlay.InputTransparent = false;
+        }
+
         StackLayout rootLayout;
         ListView ClientsListView;
         ContentView overlay;

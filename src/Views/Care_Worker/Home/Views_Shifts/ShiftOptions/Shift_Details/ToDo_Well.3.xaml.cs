@@ -9,6 +9,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 {
     public partial class ToDo_Well : ContentPage
     {
+        int taskIndex;
+        string taskMethod = "";
         #region Layout
         StackLayout parentRoot;
         Grid clientDetails;
@@ -308,6 +310,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         private void OnPhone()
         {
             parentRoot.HorizontalOptions = LayoutOptions.Center;
+        }
+        void HideLoader()
+        {
+            indicatorLayout.IsVisible = false;
+            actIndicator2.IsRunning = false;
         }
     }
 
