@@ -270,7 +270,7 @@ namespace Garsania.Tests
                 session.Screen.Answer("OK");
                 session.Screen.Type("Subject", "Parking");
                 session.Screen.Tap("Send");
-                Assert.Contains("Something went wrong", session.Screen.OpenDialog);
+                Assert.Contains("Please enter a message.", session.Screen.OpenDialog);
                 session.Screen.Answer("OK");
                 session.Screen.Type("Type your message here", "Where do I park on Saturday?");
                 session.Screen.Tap("Send");

@@ -88,7 +88,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                 {
                     DisplayAlert(AppResources.alert_alert, AppResources.alert_compose_subError, AppResources.alert_ok);
                 }
-                else if (messageDesc.Text.Equals(""))
+                else if (string.IsNullOrEmpty(messageDesc.Text))
                 {
                     DisplayAlert(AppResources.alert_alert, AppResources.alert_compose_descError, AppResources.alert_ok);
                 }
