@@ -930,7 +930,7 @@ namespace Garsania.Phone
             }
         }
 
-        // Answers the element's Focus()/Unfocus() requests from now on, as a renderer does.
+        // Answers the element's Focus()/Unfocus() requests, and a scroll view's ScrollToAsync (finished at once), from now on, as a renderer does.
         internal static void Watch(VisualElement element)
         {
             if (Watched.TryGetValue(element, out _))
@@ -938,6 +938,10 @@ namespace Garsania.Phone
                 return;
             }
             Watched.Add(element, null);
+            if (element is ScrollView scrollView)
+            {
+                scrollView.ScrollToRequested += (sender, arguments) => scrollView.SendScrollFinished();
+            }
             element.FocusChangeRequested += (sender, arguments) =>
             {
                 if (arguments.Focus)

@@ -167,7 +167,7 @@ namespace Garsania.Server
             return new JObject(form.Select(x => new JProperty(x.Key, x.Value.ToString())));
         }
 
-        /// <summary>A facility shift's client as ShiftDetailsModel reads it; call under the lock.</summary>
+        /// <summary>A facility shift's client as ShiftDetailsModel reads it, screened no more once its screening is saved; call under the lock.</summary>
         static JObject FacilityClient(Store store, JObject shift, JObject entry)
         {
             var client = store.Clients.First(x => x.Id == (int)entry["clientId"]);
@@ -179,7 +179,8 @@ namespace Garsania.Server
                 ["appointmentId"] = id, ["uuid"] = client.Id.ToString(), ["facilityShiftId"] = shift["facilityShiftId"], ["careClientName"] = client.FirstName + " " + client.LastName,
                 ["clientName"] = client.FirstName + " " + client.LastName, ["startTime"] = shift["start"], ["endTime"] = shift["end"], ["totalTask"] = tasks.Count.ToString(),
                 ["completeTask"] = store.Collection("shiftListDoneTasks").Count(x => (string)x["appointmentId"] == id).ToString(),
-                ["isAttend"] = attendance?["isAttend"], ["isAttendReason"] = attendance?["absentReason"], ["isDiseaseScreening"] = shift["isDiseaseScreening"],
+                ["isAttend"] = attendance?["isAttend"], ["isAttendReason"] = attendance?["absentReason"], ["lastShiftTaskViewFlag"] = (bool?)shift["lastShiftTaskViewFlag"] ?? false,
+                ["isDiseaseScreening"] = store.Collection("clockInScreenings").Any(x => (string)x["appointmentId"] == id && (string)x["facilityId"] == (string)shift["facilityShiftId"]) ? "no" : shift["isDiseaseScreening"],
                 ["clientSign"] = store.Collection("clockInFacilitySignatures").Any(x => (string)x["appointmentId"] == id) || store.Collection("shiftSync:addCareClientSignatureForFacilityShift").Any(x => (string)x["appointmentID"] == id),
                 ["taskList"] = new JArray(tasks.Select(t => new JObject { ["queId"] = t.Id.ToString(), ["questions"] = t.Name, ["category"] = t.Category, ["subCategory"] = t.Category, ["subCatId"] = t.Category, ["type"] = "T", ["PRN"] = "" })),
             };

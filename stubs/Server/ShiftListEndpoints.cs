@@ -158,8 +158,9 @@ namespace Garsania.Server
         /// <summary>
         /// A shift as ShiftDetailsModel reads it; call under the lock. The seed's "Scheduled" is the app's "Pending";
         /// a shift in "clockInFacilityShifts" is a facility shift under its name (adult day care when flagged);
-        /// clock-in and clock-out times come from "shiftListClockIns", done tasks from "shiftListDoneTasks", and the
-        /// agency's clock-in window, clock-out grace minutes and task-minutes flag from "shiftListAgencyRules".
+        /// clock-in and clock-out times come from "shiftListClockIns", done tasks from "shiftListDoneTasks", the
+        /// agency's clock-in window, clock-out grace minutes, task-minutes flag, geofence (miles) and reason rules from
+        /// "shiftListAgencyRules", and the COVID screening before clock-in from the client's entry in "shiftListScreenedClients".
         /// </summary>
         static JObject ShiftRow(Store store, Shift shift)
         {
@@ -192,7 +193,11 @@ namespace Garsania.Server
                 ["readyTodriveStatus"] = OpenDrive(store, id) != null ? "DriveIn" : "DriveOut",
                 ["clockInOutMinuteLimit"] = (string)rule["clockInOutMinuteLimit"] ?? "30",
                 ["clockOutAfterMinute"] = (int?)rule["clockOutAfterMinute"] ?? 0,
-                ["geoFenceRadiusForClockIn"] = "500",
+                ["geoFenceRadiusForClockIn"] = (string)rule["geoFenceRadiusForClockIn"] ?? "500",
+                ["clockInOutReasonView"] = (bool?)rule["clockInOutReasonView"] ?? false,
+                ["allowClockinOut"] = (bool?)rule["allowClockinOut"] ?? false,
+                ["isDiseaseForm"] = store.Collection("shiftListScreenedClients").Any(x => (int)x["clientId"] == shift.ClientId) ? "yes" : "no",
+                ["agencyContactNo"] = store.Agencies.First(x => x.Id == shift.AgencyId).Phone,
                 ["isTaskTimeRecord"] = (string)rule["isTaskTimeRecord"] ?? "no",
                 ["isMiles"] = (bool?)rule["isMiles"] ?? false,
                 ["isFacility"] = facility == null ? null : "yes",

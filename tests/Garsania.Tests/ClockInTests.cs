@@ -316,6 +316,7 @@ namespace Garsania.Tests
                 session.Screen.Do(() => Shift_Summaries.shiftDetails_List.Add(new ShiftDetailsModel { appointmentId = "7011", uuid = "102", facilityShiftId = "701", caregiverUUID = "11", loginUUID = "11", clientName = "Helen Baker", careClientName = "Helen Baker", startTime = "08:00", endTime = "16:00" }));
                 session.Screen.Tap("Helen Baker");
                 Assert.Equal("HomeWellness", session.CurrentPage.GetType().Name);
+                Assert.True(session.Screen.Find("Past Shift Info"));
             }
         }
 
@@ -338,8 +339,11 @@ namespace Garsania.Tests
                 Assert.Equal("7011", (string)notes["appointmentID"]);
                 Assert.Equal("Ate all of lunch, walked after", (string)notes["notes"]);
 
+                session.Screen.Back();
+                session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.HomeWellness("701", Shift_Summaries.shiftDetails_List.Count - 1)));
                 session.Screen.Tap("Add notes");
-                Assert.True(session.Screen.Find("Ate all of lunch, walked after"));
+                Assert.True(session.Screen.WaitFor("Ate all of lunch, walked after"));
+                Assert.False(session.Screen.Find("running"));
             }
         }
 
@@ -369,6 +373,8 @@ namespace Garsania.Tests
                 Assert.Equal("701", (string)screening["facilityId"]);
                 Assert.Equal("Sore throat", (string)screening["list"].Single()["symptoms"]);
                 Assert.Equal("Facility_Clients", session.CurrentPage.GetType().Name);
+                session.Screen.Tap("Helen Baker");
+                Assert.Equal("HomeWellness", session.CurrentPage.GetType().Name);
             }
         }
     }

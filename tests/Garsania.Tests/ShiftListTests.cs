@@ -117,6 +117,31 @@ namespace Garsania.Tests
 
                 session.Screen.Tap("Clock in");
                 Assert.IsType<ClockIn>(session.CurrentPage);
+
+                // Robert's visits are screened before clock-in; Helen's are not, and she is 0.2 miles away, past the agency's fence
+                // (her start is moved to now, inside the clock-in window).
+                session.Screen.Tap("I confirm that I am with Robert Chen and ready to start the shift.");
+                Assert.True(session.Screen.WaitFor("COVID-19 symptoms"));
+                session.Screen.Back();
+                session.Screen.Back();
+                session.Screen.Tap("Helen Baker");
+                var console = Console.Out;
+                var said = new System.IO.StringWriter();
+                Console.SetOut(said);
+                try
+                {
+                    session.Screen.Tap("Call agency");
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+                Assert.Contains("open tel:5550100000", said.ToString());
+                session.Screen.Tap("Clock in");
+                session.Screen.Do(() => Shift_Summaries.shiftDetails_List.Single(x => x.appointmentId == "302").startTime = DateTime.Now.ToString("HH:mm"));
+                session.Screen.Tap("I confirm that I am with Helen Baker and ready to start the shift.");
+                session.Screen.Tap("Clock in");
+                Assert.True(session.Screen.Find("You are 0.2 miles away from the client location."));
             }
         }
 
