@@ -15,50 +15,48 @@ namespace Garsania.ViewModels
 {
     /// <summary>
     /// Drives the three-page introduction carousel. The pages are kept in two lists: source always
-    /// holds all three, and CircleOnBoarding holds only those currently shown.
+    /// holds all three, and OnBoardViewModels holds only those currently shown.
     /// </summary>
-    public class CareCircle_ViewModel : INotifyPropertyChanged
+    public class OnBoardViewModel : INotifyPropertyChanged
     {
         /// <summary>
-        /// This is the full set of pages. Removing or filtering only changes CircleOnBoarding, so
+        /// This is the full set of pages. Removing or filtering only changes OnBoardViewModels, so
         /// source is what lets a filtered-out page come back.
         /// </summary>
-        List<CircleOnBoardModel> source;
-        public CircleOnBoardModel PreviousView { get; set; }
-        public CircleOnBoardModel CurrentView { get; set; }
-        public CircleOnBoardModel CurrentItem { get; set; }
+        List<OnBoardModel> source;
+        public OnBoardModel PreviousView { get; set; }
+        public OnBoardModel CurrentView { get; set; }
+        public OnBoardModel CurrentItem { get; set; }
         public int PreviousPosition { get; set; }
         public int CurrentPosition { get; set; }
         public int Position { get; set; }
       
-        public ObservableCollection<CircleOnBoardModel> CircleOnBoarding { get; private set; }
+        public ObservableCollection<OnBoardModel> OnBoardViewModels { get; private set; }
 
         public ICommand FilterCommand => new Command<string>(FilterItems);
 
         public ICommand PositionChangedCommand => new Command<int>(PositionChanged);
 
-        public ICommand DeleteCommand => new Command<CircleOnBoardModel>(RemoveView);
+        public ICommand DeleteCommand => new Command<OnBoardModel>(RemoveView);
 
-        public ICommand FavoriteCommand => new Command<CircleOnBoardModel>(FavoriteView);
+        public ICommand FavoriteCommand => new Command<OnBoardModel>(FavoriteView);
 
 
 
         /// <summary>
-        /// The pages are listed in display order. BtnSkip_Visibility is false on all three.
+        /// The pages are listed in display order. The last one shows the start button (BtnSkip_Visibility).
         /// </summary>
-        public CareCircle_ViewModel()
+        public OnBoardViewModel()
         {
-            source = new List<CircleOnBoardModel>();
-            source.Add(new CircleOnBoardModel() { ViewTitle = "CONNECTIONS", ImageUrl = "on_calender.png", ViewDescription = "View Calendar to see and manage your schedule.", BtnSkip_Visibility = false });
-            source.Add(new CircleOnBoardModel() { ViewTitle = "OPEN SHIFTS", ImageUrl = "on_openshifts.png", ViewDescription = "View and apply on Open Shifts", BtnSkip_Visibility = false });
-            source.Add(new CircleOnBoardModel() { ViewTitle = "MESSAGES", ImageUrl = "on_messages.png", ViewDescription = "Communicate with your agency for any query.", BtnSkip_Visibility = false });
-            CircleOnBoarding = new ObservableCollection<CircleOnBoardModel>(source);
-		    // With exactly three pages, Skip(3) passes over all of them, so CurrentItem starts out
-		    // null.
-		    CurrentItem = CircleOnBoarding.Skip(3).FirstOrDefault();
+            source = new List<OnBoardModel>();
+            source.Add(new OnBoardModel() { ViewTitle = "CONNECTIONS", ImageUrl = "on_calender.png", ViewDescription = "View Calendar to see and manage your schedule.", BtnSkip_Visibility = false });
+            source.Add(new OnBoardModel() { ViewTitle = "OPEN SHIFTS", ImageUrl = "on_openshifts.png", ViewDescription = "View and apply on Open Shifts", BtnSkip_Visibility = false });
+            source.Add(new OnBoardModel() { ViewTitle = "MESSAGES", ImageUrl = "on_messages.png", ViewDescription = "Communicate with your agency for any query.", BtnSkip_Visibility = true });
+            OnBoardViewModels = new ObservableCollection<OnBoardModel>(source);
+		    // The tour starts at the first page.
+		    CurrentItem = OnBoardViewModels.FirstOrDefault();
             OnPropertyChanged(nameof(CurrentItem));
-            // Position 3 is one past the last index (0 to 2) of the three pages.
-            Position = 3;
+            Position = 0;
             OnPropertyChanged(nameof(Position));
 
         }
@@ -80,20 +78,20 @@ namespace Garsania.ViewModels
         /// Only the visible collection changes here. The page stays in source, so a later
         /// FilterItems call matching its title adds it back.
         /// </summary>
-        void RemoveView(CircleOnBoardModel view)
+        void RemoveView(OnBoardModel view)
         {
-            if (CircleOnBoarding.Contains(view))
+            if (OnBoardViewModels.Contains(view))
             {
-                CircleOnBoarding.Remove(view);
+                OnBoardViewModels.Remove(view);
             }
         }
 
 
         /// <summary>
         /// This toggles the flag on the shared model instance, so the same object in source and
-        /// CircleOnBoarding changes together.
+        /// OnBoardViewModels changes together.
         /// </summary>
-        void FavoriteView(CircleOnBoardModel view)
+        void FavoriteView(OnBoardModel view)
         {
             view.IsFavorite = !(view.IsFavorite);
         }
@@ -108,7 +106,7 @@ namespace Garsania.ViewModels
         /// <summary>
         /// As with PositionChanged, PreviousView takes the old CurrentView before it is replaced.
         /// </summary>
-        void ItemChanged(CircleOnBoardModel item)
+        void ItemChanged(OnBoardModel item)
         {
             OnPropertyChanged(nameof(ItemChanged));
 
@@ -128,21 +126,21 @@ namespace Garsania.ViewModels
         /// </summary>
         void FilterItems(string filter)
         {
-            List<CircleOnBoardModel> toBeVisibleItems = source.Where(itemView => itemView.ViewTitle.ToLower().Contains(filter.ToLower())).ToList();
+            List<OnBoardModel> toBeVisibleItems = source.Where(itemView => itemView.ViewTitle.ToLower().Contains(filter.ToLower())).ToList();
 
 
-            // The loop walks source rather than CircleOnBoarding, so removing from the visible
+            // The loop walks source rather than OnBoardViewModels, so removing from the visible
             // collection inside the loop is allowed. A page that comes back is appended at the
             // end, so the visible order can differ from the original order.
             foreach (var item in source)
             {
                 if (!toBeVisibleItems.Contains(item))
                 {
-                    CircleOnBoarding.Remove(item);
+                    OnBoardViewModels.Remove(item);
                 }
-                else if (!CircleOnBoarding.Contains(item))
+                else if (!OnBoardViewModels.Contains(item))
                 {
-                    CircleOnBoarding.Add(item);
+                    OnBoardViewModels.Add(item);
                 }
             }
         }
@@ -151,7 +149,7 @@ namespace Garsania.ViewModels
         /// Unlike ItemChanged, this swaps the views without raising PropertyChanged for them.
         /// </summary>
         public ICommand ItemChangedCommand =>
-                                new Command<CircleOnBoardModel>((CircleOnBoardModel item) =>
+                                new Command<OnBoardModel>((OnBoardModel item) =>
                                 {
                                     PreviousView = CurrentView;
                                     CurrentView = item;
