@@ -360,7 +360,7 @@ namespace Garsania.Server
                 {
                     ["appointmentId"] = r.Item2["appointmentId"], ["startDate"] = r.Item1.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), ["CreatedOn"] = r.Item1.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture),
                     ["weight"] = r.Item2["weight"], ["highBloodPressure"] = r.Item2["highBloodPressure"], ["lowBloodPressure"] = r.Item2["lowBloodPressure"], ["BloodGluocse"] = r.Item2["bloodGlucose"],
-                    ["respiration"] = r.Item2["respiration"], ["pulse"] = r.Item2["pulse"], ["temperature"] = r.Item2["temperature"],
+                    ["respiration"] = r.Item2["respirations"], ["pulse"] = r.Item2["pulse"], ["temperature"] = r.Item2["temperature"],
                 }));
                 var entry = new JObject { ["CreateAlertAtBPSys"] = "140", ["CreateAlertAtBPDia"] = "90", ["CreateAlertWhenPulseGreterThan"] = "100", ["CreateAlertWhenPulseLessThan"] = "50", ["shiftVitals"] = readings };
                 return JsonReply.From(new JObject { ["responseCode"] = readings.Count > 0 ? "102" : "104", ["dataList"] = readings.Count > 0 ? new JArray(entry) : new JArray() });

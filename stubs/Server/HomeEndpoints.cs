@@ -92,7 +92,24 @@ namespace Garsania.Server
                     body["caregiverId"] = caregiver.Id;
                     profiles.Add(body);
                 });
+                if (!caregiver.EmailVerified)
+                {
+                    // The verification mail is a stand-in: its link is printed, as the SMS code is.
+                    Console.WriteLine($"Email to {email}: {request.Scheme}://{request.Host}{Prefixes.Api}/CaregiverContactInformation/verifyCgEmail?caregiverId={caregiver.Id}");
+                }
                 return JsonReply.From(new JObject { ["responseCode"] = "102", ["responseMessage"] = "Email saved" });
+            });
+
+            // The link of the verification mail: marks that caregiver's email verified.
+            app.MapGet(Prefixes.Api + "/CaregiverContactInformation/verifyCgEmail", (int caregiverId) =>
+            {
+                var caregiver = store.Caregivers.FirstOrDefault(x => x.Id == caregiverId);
+                if (caregiver == null)
+                {
+                    return Results.NotFound("No caregiver with this id");
+                }
+                store.Write(() => caregiver.EmailVerified = true);
+                return Results.Text("Email verified");
             });
 
             // Is the email verified: {email, mobilePhone, jwtToken} → "102" verified, "104" not yet.

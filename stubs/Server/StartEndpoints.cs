@@ -49,16 +49,26 @@ namespace Garsania.Server
                 var list = new JArray(store.Clients.Where(x => x.Phone == receiver.PhoneNumber).Select(client =>
                 {
                     var agency = store.Agencies.First(x => x.Id == client.AgencyId);
+                    var office = AddressParts(agency.Address);
+                    var home = AddressParts(client.Address);
                     return new JObject
                     {
                         ["careClientUUID"] = client.Id.ToString(), ["clientId"] = client.Id.ToString(), ["clientLocationId"] = agency.Id.ToString(),
                         ["companyName"] = agency.Name, ["contactNo"] = agency.Phone, ["imageUrl"] = Store.LogoUrl(request, agency), ["agencyPaymentEmailId"] = agency.Email,
                         ["userType"] = "Client", ["type"] = "client", ["clientFirstName"] = client.FirstName, ["clientLastName"] = client.LastName, ["clientImageUrl"] = "",
-                        ["messageCount"] = "0", ["address"] = client.Address, ["patientAddressLine1"] = client.Address,
+                        ["messageCount"] = "0", ["address"] = office[0], ["city"] = office[1], ["state"] = office[2], ["zip"] = office[3],
+                        ["patientAddressLine1"] = home[0], ["patientCity"] = home[1], ["patientState"] = home[2], ["patientZip"] = home[3],
                     };
                 }).Concat(CareReceiverEndpoints.CaregiverConnections(store, receiver)));
                 return JsonReply.From(new JObject { ["responseCode"] = "102", ["dataList"] = list });
             });
+        }
+
+        /// <summary>An address written "street, city, ST zip" as its street, city, state and zip.</summary>
+        static string[] AddressParts(string address)
+        {
+            var parts = address.Split(", ");
+            return new[] { parts[0], parts[1] }.Concat(parts[2].Split(' ')).ToArray();
         }
 
         /// <summary>The startSessions record of the request's Authorization header (a token from verify or the seed), or null.</summary>

@@ -22,6 +22,10 @@ namespace Garsania.Server
                 {
                     var body = await ReadAsync(request);
                     store.Write(() => Record(store, "vitals", body).Merge(Without(body, "actionType", "jwtToken")));
+                    if (pair.Item2 == "addShiftVitals")
+                    {
+                        store.Write(() => VitalTaskDone(store, body));
+                    }
                     return Saved();
                 });
                 app.MapPost(Prefixes.Api + "/VitalsWS/" + pair.Item1, async (HttpRequest request) =>
@@ -245,6 +249,23 @@ namespace Garsania.Server
             }
             var form = await request.ReadFormAsync();
             return new JObject(form.Select(field => new JProperty(field.Key, field.Value.ToString())));
+        }
+
+        /// <summary>The activity id of each vital's task (by the actionType a save sends), as the app's offline save ticks it.</summary>
+        private static readonly Dictionary<string, int> VitalTaskIds = new Dictionary<string, int>
+        {
+            ["weight"] = 2590, ["bloodpressure"] = 2499, ["bloodglucose"] = 2635, ["respirations"] = 2592, ["pulse"] = 2591, ["temperature"] = 2593, ["o2sats"] = 2594,
+        };
+
+        /// <summary>Records the shift's task of the saved vital as done, as completeAllTask keeps it; call under the lock.</summary>
+        private static void VitalTaskDone(Store store, JObject body)
+        {
+            var id = (string)body["appointmentId"];
+            if (VitalTaskIds.TryGetValue((string)body["actionType"] ?? "", out var taskId) && store.Shifts.Any(x => x.Id.ToString() == id && x.TaskIds.Contains(taskId)))
+            {
+                store.Collection("shiftSync:completeAllTask").Add(new JObject { ["appointmentId"] = id, ["employeeId"] = body["caregiverUUID"], ["activityList"] = new JArray(new JObject { ["activityId"] = taskId.ToString(), ["activityStatus"] = "yes", ["activityDuration"] = 0 }) });
+                store.Collection("shiftListDoneTasks").Add(new JObject { ["appointmentId"] = id, ["taskId"] = taskId.ToString() });
+            }
         }
 
         /// <summary>The record of the body's appointment in a collection, made the first time (call inside Write).</summary>

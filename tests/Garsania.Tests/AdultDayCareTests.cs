@@ -52,7 +52,7 @@ namespace Garsania.Tests
 
                 var saved = session.Server.Store.Collection("shiftSync:completeAllTask").Where(x => (string)x["facilityShiftId"] == "701").ToList();
                 Assert.Equal(new[] { "7011", "7012", "7013" }, saved.Select(x => (string)x["appointmentId"]));
-                Assert.Equal(new[] { "205 yes 15 ", "207 no 0 Client refused" }, saved[1]["activityList"].Select(x => $"{x["activityId"]} {x["activityStatus"]} {x["activityDuration"]} {x["activityReason"]}"));
+                Assert.Equal(new[] { "205 yes 15 ", "2499 no 0 Client refused" }, saved[1]["activityList"].Select(x => $"{x["activityId"]} {x["activityStatus"]} {x["activityDuration"]} {x["activityReason"]}"));
             }
         }
 

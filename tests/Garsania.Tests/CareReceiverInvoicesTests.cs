@@ -79,6 +79,9 @@ namespace Garsania.Tests
                 Assert.Contains("INV-0503", last);
                 Assert.Contains("Light housekeeping", last);
                 Assert.DoesNotContain("Bathing", last);
+                // The agency's street and its city, state and zip, beside the client's own.
+                Assert.Contains("(14 Oak Street ,    Sunrise Home Care)", first);
+                Assert.Contains("(Springfield, IL, 62701    200 Maple Avenue, )", first);
             }
         }
         // Taps the item on the row of the screen that shows this text (a row's own tappable view).
@@ -289,6 +292,14 @@ namespace Garsania.Tests
                 session.Screen.Tap("Accept");
                 Assert.True(session.Screen.WaitFor("Connection is successfully established with"));
                 Assert.Contains(session.Server.Store.Collection("careReceiverCaregivers"), x => (int)x["careReceiverId"] == 21 && (int)x["caregiverId"] == 12);
+
+                // The new connection, chosen in the reloaded list, is the one home shows.
+                session.Screen.Answer("Ok");
+                session.Screen.Tap("Connections");
+                Assert.True(session.Screen.WaitFor("James Carter"));
+                session.Screen.Tap("James Carter");
+                Assert.True(session.Screen.WaitFor("Care circle"));
+                Assert.True(session.Screen.Find("James Carter") && !session.Screen.Find("Sunrise Home Care"), session.Screen.Render());
             }
         }
         [Fact]
@@ -322,7 +333,7 @@ namespace Garsania.Tests
             using (var session = Home())
             {
                 var saved = new System.Net.Http.HttpClient().PostAsync(session.Server.BaseUrl + "/api/VitalsWS/addShiftVitals",
-                    new System.Net.Http.StringContent("{\"appointmentId\":\"301\",\"weight\":\"169\",\"pulse\":\"80\"}", System.Text.Encoding.UTF8, "application/json")).Result;
+                    new System.Net.Http.StringContent("{\"appointmentId\":\"301\",\"weight\":\"169\",\"pulse\":\"80\",\"respirations\":\"17\"}", System.Text.Encoding.UTF8, "application/json")).Result;
                 Assert.True(saved.IsSuccessStatusCode);
                 session.Screen.Tap("Wellness");
 
@@ -335,6 +346,7 @@ namespace Garsania.Tests
                 session.Screen.Tap("Last 30 Days");
                 Assert.True(session.Screen.WaitFor("= 169"));
                 Assert.Equal(1, session.Screen.Items().Count(x => x.Text == "Pulse"));
+                Assert.True(session.Screen.Find("17 bpm"));
             }
         }
         [Fact]

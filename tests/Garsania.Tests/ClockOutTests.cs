@@ -65,7 +65,7 @@ namespace Garsania.Tests
                 Assert.IsType<HomeWellness>(session.CurrentPage);
 
                 // ToDo_Well's answers: the PRN medication reminder needs none.
-                var answers = new JArray(new[] { ("204", "yes"), ("206", "yes"), ("207", "no") }.Select(x => new JObject { ["activityId"] = x.Item1, ["activityStatus"] = x.Item2 }));
+                var answers = new JArray(new[] { ("204", "yes"), ("206", "yes"), ("2499", "no") }.Select(x => new JObject { ["activityId"] = x.Item1, ["activityStatus"] = x.Item2 }));
                 session.Server.Store.Write(() => session.Server.Store.Collection("shiftSync:completeAllTask").Add(new JObject { ["appointmentId"] = "302", ["activityList"] = answers }));
                 session.Screen.Tap("Clock out");
                 session.Screen.Type("Please enter miles", "12.5");

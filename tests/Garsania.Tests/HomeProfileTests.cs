@@ -115,12 +115,24 @@ namespace Garsania.Tests
                 Assert.Equal("maria.lopez@example.com", caregiver.Email);
 
                 session.Screen.Type("Postal code", "62701");
-                session.Screen.Tap("Save");
-                session.Screen.Wait(2);
+                var console = Console.Out;
+                var mail = new StringWriter();
+                Console.SetOut(mail);
+                try
+                {
+                    session.Screen.Tap("Save");
+                    session.Screen.Wait(2);
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
                 Assert.Contains("A verification link has been sent", session.Screen.OpenDialog);
                 Assert.Equal("maria.l@example.com", caregiver.Email);
                 Assert.False(caregiver.EmailVerified);
-                caregiver.EmailVerified = true;
+                // The link the server printed for the verification mail is opened.
+                var link = mail.ToString().Split('\n').Single(x => x.StartsWith("Email to maria.l@example.com: ")).Split(": ")[1].Trim();
+                Assert.True(new System.Net.Http.HttpClient().GetAsync(link).Result.IsSuccessStatusCode);
                 session.Screen.Answer("OK");
                 session.Screen.Wait(3);
 

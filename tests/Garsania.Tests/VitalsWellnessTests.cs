@@ -44,6 +44,7 @@ namespace Garsania.Tests
         {
             using (var session = OnShift(() => new Vitals_Wellness(0)))
             {
+                session.Server.Store.Shifts.Single(x => x.Id == 301).TaskIds.Add(2499);
                 session.Screen.Tap("8");
                 session.Screen.Tap("Save");
                 Assert.Contains("Can't be null", session.Screen.OpenDialog);
@@ -67,6 +68,8 @@ namespace Garsania.Tests
                 Assert.Equal("120", (string)vitals["highBloodPressure"]);
                 Assert.Equal("80", (string)vitals["lowBloodPressure"]);
                 Assert.Equal("Client Refused", (string)vitals["bloodGlucose"]);
+                // Only the shift's own vital task, blood pressure, is done.
+                Assert.Equal(new[] { "2499" }, session.Server.Store.Collection("shiftListDoneTasks").Where(x => (string)x["appointmentId"] == "301").Select(x => (string)x["taskId"]));
                 session.Screen.Do(() => Application.Current.MainPage = new NavigationPage(new Vitals_Wellness(0)));
                 Assert.True(session.Screen.Find("150 lb"));
                 Assert.True(session.Screen.Find("120/80 mmHg"));

@@ -150,8 +150,8 @@ namespace Garsania.Views.Care_Cruiser.Home
                         var Data = JsonConvert.DeserializeObject<ResponseJson_GetClients_AgenciesData>(content);
                         if (Data.responseCode.Equals("102"))
                         {
-                            // Both agency lists hold the same sorted entries, so
-                            // Settings.indexOfClient points to the same entry in each.
+                            // Both agency lists start with the same sorted entries; Connections
+                            // hands its reloaded list back here when an entry is chosen.
                             Data.dataList = Data.dataList.OrderBy(o => o.companyName).ToArray();
                             Connections.agencyData.Clear();
                             agencyData = Data.dataList.ToList();

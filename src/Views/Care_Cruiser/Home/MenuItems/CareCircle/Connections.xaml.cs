@@ -80,6 +80,8 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.CareCircle
                 }
 
                 bool isUserCaregiver = agencyData[Settings.indexOfClient].userType.Equals("caregiver") ? true : false;
+                // Cruiser_Home reads the index in its own list, so it gets this page's reloaded list.
+                Cruiser_Home.agencyData = agencyData.ToList();
                 // Replacing MainPage drops this page and its navigation stack. The new default
                 // takes effect when Cruiser_Home loads.
                 App.Current.MainPage = new NavigationPage(new Cruiser_Home())
