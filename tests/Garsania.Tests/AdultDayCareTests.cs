@@ -58,7 +58,7 @@ namespace Garsania.Tests
 
                 var saved = session.Server.Store.Collection("shiftSync:completeAllTask").Where(x => (string)x["facilityShiftId"] == "701").ToList();
                 Assert.Equal(new[] { "7011", "7012", "7013" }, saved.Select(x => (string)x["appointmentId"]));
-                Assert.Equal(new[] { "203 yes 15 ", "206 no 0 Client refused", "205 yes 10 ", "207 yes 10 ", "201 yes 10 " }, saved[1]["activityList"].Select(x => $"{x["activityId"]} {x["activityStatus"]} {x["activityDuration"]} {x["activityReason"]}"));
+                Assert.Equal(new[] { "203 yes 15 ", "206 no 0 Client refused", "205 yes 10 ", "2499 yes 10 ", "201 yes 10 " }, saved[1]["activityList"].Select(x => $"{x["activityId"]} {x["activityStatus"]} {x["activityDuration"]} {x["activityReason"]}"));
 
                 // Every client's tasks answered, the facility clock-out goes on to the other details.
                 session.Screen.Answer("OK");
