@@ -62,6 +62,9 @@ namespace Garsania.Server
             // A past visit (see PastVisit).
             app.MapPost(Prefixes.Api + "/Shift/viewAppointmentByAppointmentId", async (HttpRequest request) => PastVisit(store, (string)(await request.ReadFormAsync())["appointmentId"]));
 
+            // A client's last completed shift (see LastCompleted).
+            app.MapPost(Prefixes.Api + "/Shift/getCareClientLastCompletedShiftTask", async (HttpRequest request) => LastCompleted(store, (string)(await JsonReply.ReadAsync(request))["UUID"]));
+
             // A visit's answered tasks, form {sessionId, appointmentId, accessType} → "102" with appointmentList[{appointmentId, activityList[{activityName,
             // activityStatus, activityReason, activityDuration}]}], the last answer of each; "101" none.
             app.MapPost(Prefixes.Api + "/Appointment/getDoneActivityById", async (HttpRequest request) =>
@@ -124,6 +127,42 @@ namespace Garsania.Server
                         ["careClientName"] = client.FirstName + " " + client.LastName, ["checkInTime"] = clockIn["checkInTime"], ["checkOutTime"] = clockIn["checkOutTime"],
                         ["rating"] = store.Collection("clockOutRatings").LastOrDefault(x => (string)x["appointmentId"] == id)?["rating"],
                         ["notes"] = late.Select(x => (string)x["notes"]).LastOrDefault(x => !string.IsNullOrEmpty(x)), ["approvalStatus"] = signed ? "yes" : "no",
+                    }),
+                });
+            }
+        }
+
+        // A client's last completed shift, {loginUUID, UUID (the client), shiftType} → "102" with list[{Id, StartAppointmentDate, EndAppointmentDate, CaregiverName,
+        // ClockInTime, ClockOutTime, TaskList[{SubCategoryQuestion, ActivityStatus "yes" | "no", ActivityReason}]}]: a facility shift counts for each of its clients with
+        // the client's own tasks; times from its clock-in row, else the seeded shift's; answers from the saves, else the seed's "careReceiverVisits"; "101" none.
+        static IResult LastCompleted(Store store, string uuid)
+        {
+            lock (store.Lock)
+            {
+                var entries = store.Collection("clockInFacilityShifts").SelectMany(f => f["clients"].Where(x => (string)x["clientId"] == uuid).Select(x => new JProperty((string)f["facilityShiftId"], x))).ToList();
+                var shift = store.Shifts.Where(x => x.Status == "Complete" && (x.ClientId.ToString() == uuid || entries.Any(e => e.Name == x.Id.ToString()))).OrderBy(x => x.EndTime).LastOrDefault();
+                if (shift == null)
+                {
+                    return JsonReply.From(new JObject { ["responseCode"] = "101", ["responseMessage"] = "No completed shift" });
+                }
+                var entry = entries.FirstOrDefault(e => e.Name == shift.Id.ToString())?.Value;
+                var id = (string)entry?["appointmentId"] ?? shift.Id.ToString();
+                var clockIn = store.Collection("shiftListClockIns").LastOrDefault(x => (string)x["appointmentId"] == shift.Id.ToString() && x["checkOutTime"]?.Type == JTokenType.String);
+                var visit = store.Collection("careReceiverVisits").FirstOrDefault(x => (int)x["shiftId"] == shift.Id) ?? new JObject();
+                var done = Answered(store, id, "no").Concat(visit["doneTaskIds"]?.Select(x => (string)x) ?? new string[0]).ToList();
+                var answers = store.Collection("shiftSync:completeAllTask").Concat(store.Collection("clockOutFacilityTasks")).Where(x => (string)x["appointmentId"] == id).SelectMany(x => x["activityList"] as JArray ?? new JArray()).ToList();
+                var caregiver = store.Caregivers.First(x => x.Id == shift.CaregiverId);
+                return JsonReply.From(new JObject
+                {
+                    ["responseCode"] = "102", ["responseMessage"] = "Success", ["list"] = new JArray(new JObject
+                    {
+                        ["Id"] = id, ["StartAppointmentDate"] = shift.StartTime.ToString("yyyy-MM-dd"), ["EndAppointmentDate"] = shift.EndTime.ToString("yyyy-MM-dd"), ["CaregiverName"] = caregiver.FirstName + " " + caregiver.LastName,
+                        ["ClockInTime"] = clockIn?["checkInTime"] ?? shift.StartTime.ToString("yyyy-MM-dd HH:mm:ss"), ["ClockOutTime"] = clockIn?["checkOutTime"] ?? shift.EndTime.ToString("yyyy-MM-dd HH:mm:ss"),
+                        ["TaskList"] = new JArray((entry?["taskIds"].Select(x => (int)x) ?? shift.TaskIds).Select(t => new JObject
+                        {
+                            ["SubCategoryQuestion"] = store.CareTasks.First(x => x.Id == t).Name, ["ActivityStatus"] = done.Contains(t.ToString()) ? "yes" : "no",
+                            ["ActivityReason"] = (string)answers.LastOrDefault(x => (string)x["activityId"] == t.ToString())?["activityReason"] ?? (string)visit["reasons"]?[t.ToString()],
+                        })),
                     }),
                 });
             }

@@ -326,6 +326,9 @@ namespace Garsania.Tests
                 session.Screen.Tap("Helen Baker");
                 Assert.Equal("HomeWellness", session.CurrentPage.GetType().Name);
                 Assert.True(session.Screen.Find("Past Shift Info"));
+                session.Screen.Tap("Past Shift Info");
+                Assert.True(session.Screen.WaitFor("Maria Lopez") && session.Screen.Find("Light housekeeping Reason: Client was asleep"));
+                session.Screen.Do(() => Application.Current.MainPage.Navigation.PopAsync());
                 session.Screen.Tap("Tasks");
                 foreach (var yes in session.Screen.Items().Where(x => x.Text == "Yes").ToList())
                 {
