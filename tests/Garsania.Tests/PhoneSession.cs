@@ -25,6 +25,11 @@ namespace Garsania.Tests
             AppAddresses.PointAt(Server.BaseUrl);
             Screen = new Screen();
             Screen.Start(() => new App());
+            // The splash holds its logo for 3 seconds and then routes, replacing whatever page a test set before that.
+            for (int tries = 0; tries < 100 && PhoneDialogs.Current == null && CurrentPage is Views.SplashPage; tries++)
+            {
+                Screen.Wait(0.1);
+            }
         }
 
         // prepare: the settings the seed's caregiver (Maria Lopez, 5550100001) has after logging in by SMS code
