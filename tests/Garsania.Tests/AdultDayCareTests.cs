@@ -75,7 +75,8 @@ namespace Garsania.Tests
         [Fact]
         public void Activities_TickedAnswersAreSavedForEveryClientAndShownAgain()
         {
-            using (var session = OpenTab("Activity"))
+            // Two more of Maria's shifts earlier today put 701 at index 3 of the day's list, past its three clients.
+            using (var session = OpenTab("Activity", store => store.Shifts.AddRange(new[] { 8, 10 }.Select(h => new Server.Shift { Id = store.NextId(), AgencyId = 1, ClientId = 101, CaregiverId = 11, StartTime = DateTime.Today.AddHours(h), EndTime = DateTime.Today.AddHours(h).AddMinutes(30), Status = "Scheduled" }))))
             {
                 Assert.True(session.Screen.WaitFor("3. Music session"));
                 var icons = session.Screen.Items().Where(x => x.Kind == "image").ToList();

@@ -65,8 +65,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
         }
 
         /// <summary>
-        /// indexValue selects the client entry in shiftDetails_List for the current appointment and
-        /// caregiver.
+        /// indexValue selects the shift's entry in Shift_Summaries' list. The activities are saved
+        /// alike for every client of the shift, so the first client's entry in Facility_Clients'
+        /// list is read.
         /// </summary>
         int indexValue;
         List<string> selectedId = new List<string>();
@@ -125,8 +126,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                     {
                         var task = new JObject();
                         task.Add("jwtToken", Garsania.LocalDB.Settings.SessionId);
-                        task.Add("caregiverUUID", Facility_Clients.shiftDetails_List[indexValue].caregiverUUID);
-                        task.Add("appointmentId", Facility_Clients.shiftDetails_List[indexValue].appointmentId);
+                        task.Add("caregiverUUID", Facility_Clients.shiftDetails_List[0].caregiverUUID);
+                        task.Add("appointmentId", Facility_Clients.shiftDetails_List[0].appointmentId);
 
                         var result = await client.PostAsync(baseUrl + getClient_FacActivities, new StringContent(task.ToString(), Encoding.UTF8, "application/json"));
                         result.EnsureSuccessStatusCode();
@@ -213,7 +214,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                 }
                 else
                 {
-                    var list = await dbOffline.Get_Fac_Shift_DA(Facility_Clients.shiftDetails_List[indexValue].appointmentId);
+                    var list = await dbOffline.Get_Fac_Shift_DA(Facility_Clients.shiftDetails_List[0].appointmentId);
                     // An empty local list leaves the page without rows and shows no alert.
                     if(list.Count > 0)
                     {
