@@ -257,14 +257,20 @@ namespace Garsania.Server
             ["weight"] = 2590, ["bloodpressure"] = 2499, ["bloodglucose"] = 2635, ["respirations"] = 2592, ["pulse"] = 2591, ["temperature"] = 2593, ["o2sats"] = 2594,
         };
 
-        /// <summary>Records the shift's task of the saved vital as done, as completeAllTask keeps it; call under the lock.</summary>
+        /// <summary>Records the shift's task of the saved vital as done, as completeAllTask keeps it; for a facility shift's id, for each of
+        /// its clients whose tasks hold it, as completeAllFacilityTaskForApp keeps answers per client; call under the lock.</summary>
         private static void VitalTaskDone(Store store, JObject body)
         {
             var id = (string)body["appointmentId"];
-            if (VitalTaskIds.TryGetValue((string)body["actionType"] ?? "", out var taskId) && store.Shifts.Any(x => x.Id.ToString() == id && x.TaskIds.Contains(taskId)))
+            if (VitalTaskIds.TryGetValue((string)body["actionType"] ?? "", out var taskId))
             {
-                store.Collection("shiftSync:completeAllTask").Add(new JObject { ["appointmentId"] = id, ["employeeId"] = body["caregiverUUID"], ["activityList"] = new JArray(new JObject { ["activityId"] = taskId.ToString(), ["activityStatus"] = "yes", ["activityDuration"] = 0 }) });
-                store.Collection("shiftListDoneTasks").Add(new JObject { ["appointmentId"] = id, ["taskId"] = taskId.ToString() });
+                var ids = store.Shifts.Where(x => x.Id.ToString() == id && x.TaskIds.Contains(taskId)).Select(x => id)
+                    .Concat(store.Collection("clockInFacilityShifts").Where(x => (string)x["facilityShiftId"] == id).SelectMany(x => x["clients"]).Where(x => x["taskIds"].Any(t => (int)t == taskId)).Select(x => (string)x["appointmentId"]));
+                foreach (var appointmentId in ids)
+                {
+                    store.Collection("shiftSync:completeAllTask").Add(new JObject { ["appointmentId"] = appointmentId, ["employeeId"] = body["caregiverUUID"], ["activityList"] = new JArray(new JObject { ["activityId"] = taskId.ToString(), ["activityStatus"] = "yes", ["activityDuration"] = 0 }) });
+                    store.Collection("shiftListDoneTasks").Add(new JObject { ["appointmentId"] = appointmentId, ["taskId"] = taskId.ToString() });
+                }
             }
         }
 

@@ -70,6 +70,37 @@ namespace Garsania.Tests
                 session.Screen.Wait(3);
                 Assert.False(session.Screen.Find("Please complete all tasks before clocking out."));
             }
+
+            // With no task time recorded, Yes on the vital task opens Vitals: the reading saved there marks the task done
+            // for the clients that have it, so the clock-out goes on.
+            using (var session = OpenTab("Task"))
+            {
+                Assert.True(session.Screen.WaitFor("Check blood pressure"));
+                var buttons = session.Screen.Items().Where(x => x.Kind == "button").ToList();
+                foreach (var yes in new[] { 0, 2, 4, 6 })
+                {
+                    session.Screen.TapItem(buttons[yes]);
+                }
+                Assert.True(session.Screen.WaitFor("O2 saturation"));
+                session.Screen.TapItem(session.Screen.Items().Where(x => x.Text == "Record").ElementAt(1));
+                session.Screen.Type("sys", "120");
+                session.Screen.Type("dia", "80");
+                session.Screen.Tap("Save");
+                Assert.Contains("Saved successfully.", session.Screen.OpenDialog);
+                session.Screen.Answer("Ok");
+                session.Screen.Back();
+                session.Screen.TapItem(buttons[8]);
+                session.Screen.TapItem(buttons.Last());
+                Assert.True(session.Screen.WaitFor("Records saved successfully."));
+                session.Screen.Answer("OK");
+                session.Screen.Tap("Clients List");
+                session.Screen.Tap("CLOCK OUT");
+                Assert.True(session.Screen.WaitFor("COVID-19 symptoms"));
+                session.Screen.Tap("Save");
+                Assert.True(session.Screen.WaitFor("Other details"));
+                session.Screen.Wait(3);
+                Assert.False(session.Screen.Find("Please complete all tasks before clocking out."));
+            }
         }
 
         [Fact]
