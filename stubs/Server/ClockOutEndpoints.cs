@@ -66,13 +66,17 @@ namespace Garsania.Server
             app.MapPost(Prefixes.Api + "/Shift/getCareClientLastCompletedShiftTask", async (HttpRequest request) => LastCompleted(store, (string)(await JsonReply.ReadAsync(request))["UUID"]));
 
             // A visit's answered tasks, form {sessionId, appointmentId, accessType} → "102" with appointmentList[{appointmentId, activityList[{activityName,
-            // activityStatus, activityReason, activityDuration}]}], the last answer of each; "101" none.
+            // activityStatus, activityReason, activityDuration}]}], the last answer of each, the seed's "careReceiverVisits" answers first; "101" none.
             app.MapPost(Prefixes.Api + "/Appointment/getDoneActivityById", async (HttpRequest request) =>
             {
                 var id = (string)(await request.ReadFormAsync())["appointmentId"];
                 lock (store.Lock)
                 {
-                    var answers = store.Collection("shiftSync:completeAllTask").Where(x => (string)x["appointmentId"] == id).SelectMany(x => x["activityList"] as JArray ?? new JArray())
+                    var seeded = store.Collection("careReceiverVisits").Where(x => (string)x["shiftId"] == id && x["doneTaskIds"] != null).SelectMany(v => store.Shifts.First(x => x.Id == (int)v["shiftId"]).TaskIds.Select(t => new JObject
+                    {
+                        ["activityId"] = t.ToString(), ["activityStatus"] = v["doneTaskIds"].Any(x => (int)x == t) ? "yes" : "no", ["activityReason"] = v["reasons"]?[t.ToString()],
+                    }));
+                    var answers = seeded.Concat(store.Collection("shiftSync:completeAllTask").Where(x => (string)x["appointmentId"] == id).SelectMany(x => x["activityList"] as JArray ?? new JArray()))
                         .GroupBy(x => (string)x["activityId"]).Select(x => x.Last()).Select(x => new JObject
                         {
                             ["activityName"] = store.CareTasks.FirstOrDefault(t => t.Id.ToString() == (string)x["activityId"])?.Name, ["serviceId"] = x["activityId"], ["activityStatus"] = x["activityStatus"],
@@ -106,14 +110,14 @@ namespace Garsania.Server
         }
 
         // A past visit, form {sessionId, appointmentId} → "102" with list[{careClientName, checkInTime, checkOutTime, rating, notes, approvalStatus}]
-        // (approvalStatus "yes" once the caregiver signed; rating from the seed's "clockOutRatings"); "104" not clocked out.
+        // (approvalStatus "yes" once the caregiver signed; rating from the seed's "clockOutRatings"; times from its clock-in row, else the seeded completed shift's); "104" not clocked out.
         static IResult PastVisit(Store store, string id)
         {
             lock (store.Lock)
             {
                 var shift = store.Shifts.FirstOrDefault(x => x.Id.ToString() == id);
                 var clockIn = store.Collection("shiftListClockIns").LastOrDefault(x => (string)x["appointmentId"] == id && x["checkOutTime"] != null && x["checkOutTime"].Type != JTokenType.Null);
-                if (shift == null || clockIn == null)
+                if (shift == null || clockIn == null && shift.Status != "Complete")
                 {
                     return JsonReply.From(new JObject { ["ResponseCode"] = "104", ["ResponseMessage"] = "No past visit" });
                 }
@@ -124,7 +128,8 @@ namespace Garsania.Server
                 {
                     ["ResponseCode"] = "102", ["ResponseMessage"] = "Success", ["list"] = new JArray(new JObject
                     {
-                        ["careClientName"] = client.FirstName + " " + client.LastName, ["checkInTime"] = clockIn["checkInTime"], ["checkOutTime"] = clockIn["checkOutTime"],
+                        ["careClientName"] = client.FirstName + " " + client.LastName, ["checkInTime"] = clockIn?["checkInTime"] ?? shift.StartTime.ToString("yyyy-MM-dd HH:mm:ss"),
+                        ["checkOutTime"] = clockIn?["checkOutTime"] ?? shift.EndTime.ToString("yyyy-MM-dd HH:mm:ss"),
                         ["rating"] = store.Collection("clockOutRatings").LastOrDefault(x => (string)x["appointmentId"] == id)?["rating"],
                         ["notes"] = late.Select(x => (string)x["notes"]).LastOrDefault(x => !string.IsNullOrEmpty(x)), ["approvalStatus"] = signed ? "yes" : "no",
                     }),

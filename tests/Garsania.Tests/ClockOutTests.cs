@@ -184,6 +184,16 @@ namespace Garsania.Tests
             using (var session = Open(() => new ContentPage()))
             {
                 var store = session.Server.Store;
+                // The seeded completed shift 311 (no clock-in row) as the list's entry 0: its seeded times and the seed visit's answers.
+                session.Screen.Do(() =>
+                {
+                    Shift_Summaries.shiftDetails_List[0].appointmentId = "311";
+                    Application.Current.MainPage.Navigation.PushAsync(new PastVisit_Details("", "311", 0));
+                    Shift_Summaries.shiftDetails_List[0].appointmentId = "301";
+                });
+                Assert.True(session.Screen.WaitFor("Check-in time " + store.StartDate.AddDays(-7).ToString("MM/dd/yyyy") + " 10:00 AM"), session.Screen.Render());
+                Assert.True(session.Screen.WaitFor("Light housekeeping Reason: Client was asleep") && session.Screen.Find("Medication reminder"), session.Screen.Render());
+
                 store.Write(() =>
                 {
                     store.Collection("shiftListClockIns").Add(new JObject { ["appointmentId"] = "301", ["checkInId"] = "9006", ["checkInTime"] = "09:01", ["checkOutTime"] = "10:59" });
