@@ -13,7 +13,8 @@ namespace Garsania.Server
         // Clock-ins are kept with the shift list's, in "shiftListClockIns" by appointmentId (a facility shift's by its facility id).
         public static void MapClockInEndpoints(this WebApplication app, Store store)
         {
-            // Clock-in state of a visit: form {employeeId, sessionId, clientLocationId, appointmentId | facilityId}; "102" = clocked in.
+            // Clock-in state of a visit: form {employeeId, sessionId, clientLocationId, appointmentId | facilityId}; "102" = clocked in, with isCaregiverSign
+            // "yes" once the caregiver signed the facility shift (at clock-out or late), else "no".
             app.MapPost(Prefixes.Api + "/PatientCheckIn/isCheckedIn", async (HttpRequest request) => CheckedIn(store, (await Fields(request))["appointmentId"]));
             app.MapPost(Prefixes.Api + "/PatientCheckIn/isFacilityCheckedIn", async (HttpRequest request) => CheckedIn(store, (await Fields(request))["facilityId"]));
 
@@ -246,7 +247,9 @@ namespace Garsania.Server
                 {
                     return JsonReply.From(new JObject { ["ResponseCode"] = "104", ["ResponseMessage"] = "Not checked in" });
                 }
-                return JsonReply.From(new JObject { ["ResponseCode"] = "102", ["ResponseMessage"] = "Checked in", ["checkInId"] = row["checkInId"], ["checkInTime"] = row["checkInTime"], ["checkOutTime"] = row["checkOutTime"] });
+                var signed = store.Collection("shiftSync:addSignatureForFacility").Any(x => (string)x["facilityId"] == (string)id)
+                    || store.Collection("clockOutPastSignatures").Any(x => (string)x["appointmentId"] == (string)id && !string.IsNullOrEmpty((string)x["signatureUrl"]));
+                return JsonReply.From(new JObject { ["ResponseCode"] = "102", ["ResponseMessage"] = "Checked in", ["checkInId"] = row["checkInId"], ["checkInTime"] = row["checkInTime"], ["checkOutTime"] = row["checkOutTime"], ["isCaregiverSign"] = signed ? "yes" : "no" });
             }
         }
     }

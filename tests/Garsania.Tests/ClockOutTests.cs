@@ -203,6 +203,11 @@ namespace Garsania.Tests
                 var late = store.Collection("clockOutPastSignatures").Single();
                 Assert.Equal(new[] { "301", "no", "Robert walked to the mailbox twice" }, new[] { "appointmentId", "isFacilityShift", "notes" }.Select(x => (string)late[x]));
                 Assert.True(store.Blobs.ContainsKey("/blob/media/" + ((string)late["signatureUrl"]).Split('/').Last()));
+
+                // A facility shift clocked out without the caregiver's signature offers it too.
+                store.Write(() => store.Collection("shiftListClockIns").Add(new JObject { ["appointmentId"] = "701", ["checkInId"] = "9007", ["checkInTime"] = "08:00", ["checkOutTime"] = "12:00" }));
+                session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new PastVisit_Details("701", 0)));
+                Assert.True(session.Screen.WaitFor("Add signature"));
             }
         }
 
