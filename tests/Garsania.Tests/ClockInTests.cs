@@ -328,6 +328,7 @@ namespace Garsania.Tests
                 Assert.True(session.Screen.Find("Past Shift Info"));
                 session.Screen.Tap("Past Shift Info");
                 Assert.True(session.Screen.WaitFor("Maria Lopez") && session.Screen.Find("Light housekeeping Reason: Client was asleep"));
+                Assert.Equal(new[] { "Completed tasks", "Medication reminder", "Incomplete tasks", "Light housekeeping Reason: Client was asleep" }, session.Screen.Items().Select(x => x.Text).Where(x => x == "Completed tasks" || x == "Incomplete tasks" || x.StartsWith("Medication reminder") || x.StartsWith("Light housekeeping")));
                 session.Screen.Do(() => Application.Current.MainPage.Navigation.PopAsync());
                 session.Screen.Tap("Tasks");
                 foreach (var yes in session.Screen.Items().Where(x => x.Text == "Yes").ToList())

@@ -144,7 +144,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             }
                             else
                             {
-                                layout.Children.Add(lblNotCompleteTask);
                                 Label lblTask = new Label
                                 {
                                     Text = item.SubCategoryQuestion,
@@ -153,17 +152,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                     FontSize = 16
                                 };
                                 // The reason is appended to the label only when it has visible
-                                // text; either way the question is recorded in deniedList.
+                                // text; either way the label text is recorded in deniedList.
                                 if (!string.IsNullOrWhiteSpace(item.ActivityReason))
                                 {
-                                    deniedList.Add(item.SubCategoryQuestion);
                                     lblTask.Text += Garsania.Resources.AppResources.pastvisit_reason + " " + item.ActivityReason;
+                                    deniedList.Add(lblTask.Text);
                                 }
                                 else
                                 {
                                     deniedList.Add(item.SubCategoryQuestion);
                                 }
-                                layout.Children.Add(lblTask);
                             }
                         }
                         // Completed tasks are laid out first, each under a single bold header, and
@@ -352,7 +350,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                 }
                                 else
                                 {
-                                    layout.Children.Add(lblNotCompleteTask);
                                     Label lblTask = new Label
                                     {
                                         Text = item.SubCategoryQuestion,
@@ -364,14 +361,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                     // blank.
                                     if (!string.IsNullOrWhiteSpace(item.ActivityReason))
                                     {
-                                        deniedList.Add(item.SubCategoryQuestion);
                                         lblTask.Text += Garsania.Resources.AppResources.pastvisit_reason + " " + item.ActivityReason;
+                                        deniedList.Add(lblTask.Text);
                                     }
                                     else
                                     {
                                         deniedList.Add(item.SubCategoryQuestion);
                                     }
-                                    layout.Children.Add(lblTask);
                                 }
                             }
                             // Completed tasks come first under one bold header, and only when
