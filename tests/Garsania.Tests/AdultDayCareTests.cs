@@ -27,6 +27,18 @@ namespace Garsania.Tests
             return session;
         }
 
+        // Clients List → CLOCK OUT → the screening's Save reaches the other details with no "complete all tasks" alert.
+        static void ClockOutGoesOn(PhoneSession session)
+        {
+            session.Screen.Tap("Clients List");
+            session.Screen.Tap("CLOCK OUT");
+            Assert.True(session.Screen.WaitFor("COVID-19 symptoms"));
+            session.Screen.Tap("Save");
+            Assert.True(session.Screen.WaitFor("Other details"));
+            session.Screen.Wait(3);
+            Assert.False(session.Screen.Find("Please complete all tasks before clocking out."));
+        }
+
         [Fact]
         public void Tasks_YesWithMinutesAndNoWithAReasonAreSavedForEveryClient()
         {
@@ -62,13 +74,7 @@ namespace Garsania.Tests
 
                 // Every client's tasks answered, the facility clock-out goes on to the other details.
                 session.Screen.Answer("OK");
-                session.Screen.Tap("Clients List");
-                session.Screen.Tap("CLOCK OUT");
-                Assert.True(session.Screen.WaitFor("COVID-19 symptoms"));
-                session.Screen.Tap("Save");
-                Assert.True(session.Screen.WaitFor("Other details"));
-                session.Screen.Wait(3);
-                Assert.False(session.Screen.Find("Please complete all tasks before clocking out."));
+                ClockOutGoesOn(session);
             }
 
             // With no task time recorded, Yes on the vital task opens Vitals: the reading saved there marks the task done
@@ -93,13 +99,7 @@ namespace Garsania.Tests
                 session.Screen.TapItem(buttons.Last());
                 Assert.True(session.Screen.WaitFor("Records saved successfully."));
                 session.Screen.Answer("OK");
-                session.Screen.Tap("Clients List");
-                session.Screen.Tap("CLOCK OUT");
-                Assert.True(session.Screen.WaitFor("COVID-19 symptoms"));
-                session.Screen.Tap("Save");
-                Assert.True(session.Screen.WaitFor("Other details"));
-                session.Screen.Wait(3);
-                Assert.False(session.Screen.Find("Please complete all tasks before clocking out."));
+                ClockOutGoesOn(session);
             }
         }
 
