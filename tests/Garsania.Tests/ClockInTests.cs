@@ -12,7 +12,7 @@ namespace Garsania.Tests
 {
     public class ClockInTests
     {
-        // The seed's shift as Shift_Summaries lists it, then the page pushed as its shift card does.
+        // The seed's shift as Shift_Summaries lists it (a start still ahead moved to now, so clock-in is open at any hour), then the page pushed as its shift card does.
         static PhoneSession Open(System.Func<Page> page, string facilityShiftId = null)
         {
             var session = new PhoneSession(PhoneSession.SavedCaregiver);
@@ -28,7 +28,7 @@ namespace Garsania.Tests
                         appointmentId = s.Id.ToString(), uuid = client.Id.ToString(), caregiverUUID = "11", loginUUID = "11", clientLocation = s.AgencyId.ToString(),
                         clientName = client.FirstName + " " + client.LastName, careClientName = client.FirstName + " " + client.LastName, address = client.Address,
                         latitude = client.Latitude.ToString(), longitude = client.Longitude.ToString(), fromDate = s.StartTime.ToString("MM/dd/yyyy"), toDate = s.EndTime.ToString("MM/dd/yyyy"),
-                        startTime = s.StartTime.ToString("hh:mm tt"), endTime = s.EndTime.ToString("hh:mm tt"), status = s.Status, appointmentType = "agency", agencyContactNo = "5550100000",
+                        startTime = (s.StartTime > System.DateTime.Now ? System.DateTime.Now : s.StartTime).ToString("hh:mm tt"), endTime = s.EndTime.ToString("hh:mm tt"), status = s.Status, appointmentType = "agency", agencyContactNo = "5550100000",
                         facilityShiftId = facilityShiftId, isDiseaseForm = "No", isDiseaseScreening = "No", geoFenceRadiusForClockIn = "0.5", strCheckInOutMinutes = 30,
                     };
                 }).ToList();
