@@ -20,6 +20,8 @@ namespace Garsania.Tests
         {
             HeadlessForms.Init(DataFolder);
             LocalDB.Settings.ClearAllValues();
+            // A fresh start has tapped no shift card yet: an earlier test's facility shift stays out of pages a test opens directly.
+            Views.Care_Worker.Home.Views_Shifts.Options_Screen.isFacilityShift = false;
             prepare?.Invoke();
             Server = ServerHost.Start();
             AppAddresses.PointAt(Server.BaseUrl);
