@@ -13,7 +13,7 @@ namespace Garsania.Tests
 {
     public class ClockOutTests
     {
-        // Today's shifts as Shift_Summaries lists them (Helen Baker's 302 at index 1), Helen clocked in, then the page pushed as its caller does.
+        // Today's shifts as Shift_Summaries lists them (Helen Baker's 302 at index 1; a start still ahead moved to now), Helen clocked in, then the page pushed as its caller does.
         static PhoneSession Open(System.Func<Page> page, System.Action prepare = null)
         {
             var session = new PhoneSession(() => { PhoneSession.SavedCaregiver(); Settings.ClientSign = Settings.Cl_Sign_Id = Settings.CaregiverSign = Settings.Cg_Sign_Id = Settings.VoiceRecordURL = Settings.Cl_Voice_Id = ""; prepare?.Invoke(); });
@@ -29,7 +29,7 @@ namespace Garsania.Tests
                     {
                         appointmentId = s.Id.ToString(), uuid = client.Id.ToString(), caregiverUUID = "11", loginUUID = "11", clientLocation = "1", clientName = client.FirstName + " " + client.LastName,
                         careClientName = client.FirstName + " " + client.LastName, latitude = client.Latitude.ToString(), longitude = client.Longitude.ToString(), fromDate = s.StartTime.ToString("MM/dd/yyyy"),
-                        toDate = s.EndTime.ToString("MM/dd/yyyy"), startTime = s.StartTime.ToString("hh:mm tt"), endTime = s.EndTime.ToString("hh:mm tt"), status = s.Status, appointmentType = "agency",
+                        toDate = s.EndTime.ToString("MM/dd/yyyy"), startTime = (s.StartTime > System.DateTime.Now ? System.DateTime.Now : s.StartTime).ToString("hh:mm tt"), endTime = s.EndTime.ToString("hh:mm tt"), status = s.Status, appointmentType = "agency",
                         isMiles = true, geoFenceRadiusForClockIn = "0.5", isTaskTimeRecord = "no",
                     };
                 }).ToList();
