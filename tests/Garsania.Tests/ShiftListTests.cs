@@ -104,7 +104,8 @@ namespace Garsania.Tests
         [Fact]
         public void ShiftList_CardsOpenTheirPagesAndAPastShiftIsRefused()
         {
-            using (var session = Unlocked())
+            // Both cards offer clock-in at any hour: a start still ahead is moved to now.
+            using (var session = Unlocked(addShifts: store => store.Shifts.Where(x => (x.Id == 301 || x.Id == 302) && x.StartTime > DateTime.Now).ToList().ForEach(x => x.StartTime = DateTime.Now)))
             {
                 session.Screen.Tap("Robert Chen");
                 Assert.Contains("Past shifts cannot be completed", session.Screen.OpenDialog);
