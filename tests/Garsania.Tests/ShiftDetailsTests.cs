@@ -136,10 +136,10 @@ namespace Garsania.Tests
         [Fact]
         public void ToDo_FacilityCancelKeepsTheFacilityReason()
         {
-            Options_Screen.isFacilityShift = true;
             try
             {
-                using (var session = OnShift(() => new ToDo_Well(0), "7011"))
+                // Set as the facility card's tap sets it, once the app has started.
+                using (var session = OnShift(() => { Options_Screen.isFacilityShift = true; return new ToDo_Well(0); }, "7011"))
                 {
                     Assert.True(session.Screen.Find("Meal preparation"));
                     Tap(session, "Meal preparation", "No");
