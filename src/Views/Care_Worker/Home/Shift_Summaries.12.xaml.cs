@@ -78,6 +78,7 @@ namespace Garsania.Views.Care_Worker.Home
                     await selectedCoronaClients(id, true);
                     await AddSkinIntegrity(id, true);
                     await syncFacilityShifts(id, true);
+                    await syncVitals(id, true);
                     await Call_SaveMilesExpenses(id, true);
                     await Call_SaveSignatures(id, true);
                     await AddClockOutReason(id, true);

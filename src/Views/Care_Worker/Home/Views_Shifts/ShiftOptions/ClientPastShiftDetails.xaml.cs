@@ -25,8 +25,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         DBConnection dbOffline;
         string facShiftId = "";
         /// <summary>
-        /// facShiftId keys the local-store lookup when offline, while the online request takes its
-        /// UUID from Shift_Summaries.shiftDetails_List at indexValue, so indexValue must be a valid
+        /// Both the offline lookup and the online request take the client's UUID from
+        /// Shift_Summaries.shiftDetails_List at indexValue, so indexValue must be a valid
         /// position in that list for the same shift.
         /// </summary>
         public ClientPastShiftDetails(string facShiftId, int indexValue)
@@ -59,7 +59,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             // whatever labels were already filled.
             try
             {
-                var ObjData = (await dbOffline.GetFacClientsPastShiftInfo(facShiftId)).ToList();
+                var ObjData = (await dbOffline.GetFacClientsPastShiftInfo(Shift_Summaries.shiftDetails_List[indexValue].uuid)).ToList();
                 // Only the first stored record is shown; with no records the page stays blank
                 // apart from its fixed captions.
                 if (ObjData.Count > 0)

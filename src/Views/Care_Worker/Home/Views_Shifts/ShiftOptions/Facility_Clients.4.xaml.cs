@@ -220,7 +220,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     var matchRecords = getData_Attendance.ToList();
                     if (matchRecords.Count > 0)
                     {
-                        this.ClientAbsenceListView.ItemsSource = matchRecords;
+                        reasonList.Clear();
+                        foreach (var obj in matchRecords)
+                        {
+                            reasonList.Add(new ClientAbsenceReasonModel { Id = obj.Id, Reason = obj.Reason, bgColor = Color.White });
+                        }
+                        this.ClientAbsenceListView.ItemsSource = reasonList;
                     }
                 }
             }

@@ -271,6 +271,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             sm.AbsenceTxtColor = clients.AbsenceTxtColor;
                             sm.FrameBgColor = clients.FrameBgColor;
                             sm.btn_MarkAbsent = clients.Btn_MarkAbsent;
+                            sm.IsSignatureVisible = clients.IsSignatureVisible;
 
 
 
@@ -310,6 +311,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             sm.isTaskTimeRecord = clients.IsTaskTimeRecord;
                             sm.adultDayCare = clients.IsAdultDayCare;
                             sm.lastShiftTaskViewFlag = clients.LastShiftTaskViewFlag;
+                            sm.isDiseaseScreening = clients.IsDiseaseScreening;
 
                             shiftDetails_List.Add(sm);
                             clientsListNew.Add(sm);

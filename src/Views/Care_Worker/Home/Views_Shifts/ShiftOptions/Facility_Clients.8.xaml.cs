@@ -52,12 +52,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                             stream.CopyTo(memory);
 
-                            string signPath = await DependencyService.Get<IFileStore>().Get_SavePath("FacClientSignature_" + Shift_Summaries.shiftDetails_List[indexValue].appointmentId + ".png", memory);
+                            string signPath = await DependencyService.Get<IFileStore>().Get_SavePath("FacClientSignature_" + this.signatureSelectedItem.appointmentId + ".png", memory);
 
                             // The stored name is only the file name, not the path returned by
-                            // Get_SavePath, and it is keyed by the shift entry at indexValue
-                            // rather than by signatureSelectedItem.
-                            objClSignTable.SignatureUrl = "FacClientSignature_" + Shift_Summaries.shiftDetails_List[indexValue].appointmentId + ".png";
+                            // Get_SavePath, and it is keyed by the signing client's appointment.
+                            objClSignTable.SignatureUrl = "FacClientSignature_" + this.signatureSelectedItem.appointmentId + ".png";
 
                             var clSignList = await this.dbOffline.GetFacCLSignatureData(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
 
