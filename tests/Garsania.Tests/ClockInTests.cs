@@ -337,6 +337,37 @@ namespace Garsania.Tests
                 }
                 session.Screen.Tap("Save");
                 Assert.True(session.Screen.WaitFor("Records saved successfully."));
+                session.Screen.Answer("OK");
+
+                // Offline, after the shift's Sync: George's absence keeps its reason for the card's Sync, and Helen's last shift shows.
+                session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Options_Screen("701", 0)));
+                session.Screen.Tap("Sync");
+                Assert.True(session.Screen.WaitFor("Data synced successfully."));
+                session.Screen.Answer("OK");
+                var db = Garsania.LocalDB.DBConnection.DefaultManager;
+                Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+                try
+                {
+                    session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Facility_Clients("701", 0)));
+                    session.Screen.Type("Search Client", "George");
+                    session.Screen.Tap("Mark absent");
+                    session.Screen.TapItem(session.Screen.Items().First(x => x.Kind == "button" && x.Text == "Sick"));
+                    session.Screen.Tap("Save");
+                    Assert.True(session.Screen.Find("Attendance saved successfully."));
+                    session.Screen.Answer("OK");
+                    Assert.Equal("no Sick", string.Join(" ", db.Get_Fac_CL_Attendance("7012").Result.Select(x => x.IsAttend + " " + x.Reason)));
+
+                    session.Screen.Type("Search Client", "");
+                    session.Screen.Tap("Helen Baker");
+                    session.Screen.Tap("Past Shift Info");
+                    Assert.True(session.Screen.WaitFor("Maria Lopez") && session.Screen.Find("Light housekeeping Reason: Client was asleep"));
+                }
+                finally
+                {
+                    Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+                    // The tests share the phone's data folder: George back to present.
+                    db.Add_Fac_CL_Attendance(new Garsania.LocalDB.Tables.Fac_Client_Attendance_Table { AppointmentId = "7012", IsAttend = "yes" }).Wait();
+                }
             }
         }
 
@@ -373,6 +404,26 @@ namespace Garsania.Tests
             using (var session = Open(() => new Options_Screen("701", 0), "701"))
             {
                 session.Server.Store.Write(() => session.Server.Store.Collection("clockInFacilityShifts")[0]["isDiseaseScreening"] = "yes");
+
+                // Offline, after the shift's Sync, Helen's row opens her screening as it does online.
+                session.Screen.Tap("Sync");
+                Assert.True(session.Screen.WaitFor("Data synced successfully."));
+                session.Screen.Answer("OK");
+                Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+                try
+                {
+                    session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Facility_Clients("701", 0)));
+                    session.Screen.Tap("Helen Baker");
+                    Assert.Equal("FacilityClients_Covid19", session.CurrentPage.GetType().Name);
+                    Assert.True(session.Screen.Find("Sore throat"));
+                    session.Screen.Back();
+                    session.Screen.Back();
+                }
+                finally
+                {
+                    Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+                }
+
                 session.Screen.Do(() =>
                 {
                     Shift_Summaries.shiftDetails_List.Add(new ShiftDetailsModel { appointmentId = "7011", uuid = "102", facilityShiftId = "701", caregiverUUID = "11", loginUUID = "11", clientName = "Helen Baker", careClientName = "Helen Baker", startTime = "08:00", endTime = "16:00" });

@@ -272,6 +272,49 @@ namespace Garsania.Tests
                 {
                     Assert.True(session.Server.Store.Blobs.ContainsKey("/blob/media/" + url.Split('/').Last()), url);
                 }
+
+                // Offline (issue 29): the list comes from the clients the facility shift's Sync stored (701 is at index 2), each row
+                // offers Signature, and each client's signature keeps its own image, which the card's Sync uploads. Each client gets
+                // a stroke of its own (the sign command always draws the same one) and a freshly opened list (after a save the
+                // overlay shows play, not record).
+                session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Options_Screen("701", 2)));
+                session.Screen.Tap("Sync");
+                Assert.True(session.Screen.WaitFor("Data synced successfully."));
+                session.Screen.Answer("OK");
+                Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+                try
+                {
+                    foreach (var (client, y) in new[] { ("Helen Baker", 10), ("George Miller", 30) })
+                    {
+                        session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Facility_Clients("701", 2)));
+                        var row = session.Screen.Items().First(x => x.Kind == "row" && x.Text.Contains(client));
+                        Assert.EndsWith("Mark absent | Signature", row.Text);
+                        session.Screen.TapItem(session.Screen.Items().First(x => x.Number > row.Number && x.Text == "Signature"));
+                        session.Screen.Do(() => session.CurrentPage.FindByName<SignaturePad.Forms.SignaturePadView>("signaturePad").AddStroke(new[] { new Point(10, y), new Point(80, 40) }));
+                        session.Screen.Tap("ic_record.png");
+                        session.Screen.Tap("ic_stop.png");
+                        session.Screen.Tap("Save");
+                        Assert.True(session.Screen.WaitFor("Signature uploaded successfully"));
+                        while (session.Screen.OpenDialog != null)
+                        {
+                            session.Screen.Answer("OK");
+                        }
+                    }
+                }
+                finally
+                {
+                    Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+                }
+                var signs = new[] { "7011", "7012" }.Select(x => DBConnection.DefaultManager.GetFacCLSignatureData(x).Result.Single()).ToList();
+                Assert.Equal(new[] { "FacClientSignature_7011.png", "FacClientSignature_7012.png" }, signs.Select(x => x.SignatureUrl));
+                var files = signs.Select(x => System.IO.File.ReadAllBytes(System.IO.Path.Combine(DependencyService.Get<Garsania.Interfaces.IFileStore>().GetFilePath(), x.SignatureUrl))).ToList();
+                Assert.NotEqual(files[0], files[1]);
+
+                session.Screen.OnUi(() => new Shift_Summaries(System.DateTime.Today.ToString("yyyy-MM-dd")).syncFacilityShifts("701", true)).Wait();
+                var uploaded = session.Server.Store.Collection("shiftSync:addCareClientSignatureForFacilityShift").Skip(1).ToList();
+                Assert.Equal(new[] { "7011", "7012" }, uploaded.Select(x => (string)x["appointmentID"]));
+                var blobs = uploaded.Select(x => session.Server.Store.Blobs["/blob/media/" + ((string)x["signatureUrl"]).Split('/').Last()].Data).ToList();
+                Assert.NotEqual(blobs[0], blobs[1]);
                 session.Screen.Do(() => ((NavigationPage)Application.Current.MainPage).Navigation.NavigationStack.ToList().ForEach(StopAnimations));
             }
         }

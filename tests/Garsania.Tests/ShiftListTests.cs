@@ -163,6 +163,10 @@ namespace Garsania.Tests
                 db.AddClockOutData(new LocalDB.Tables.ClockOut_Table { AppointmentId = "309", CaregiverUUID = "11", CheckOutTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), CheckedBy = "yes" }).Wait();
                 db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "310", FromDate = DateTime.Today.ToString("yyyy-MM-dd"), CareClientName = "Robert Chen" }).Wait();
                 db.AddClockIn(new LocalDB.Tables.ClockInTable { AppointmentId = "310", PatientId = "11", CheckInTime = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss.fff"), CheckedBy = "yes" }).Wait();
+                // Facility shift 701 clocked in offline, its blood pressure saved under the shift's id as the Vitals page stores it.
+                db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "701", FromDate = DateTime.Today.ToString("yyyy-MM-dd"), CareClientName = "Sunrise Adult Day Center", IsFacility = "yes", FacilityShiftId = "701" }).Wait();
+                db.AddClockIn(new LocalDB.Tables.ClockInTable { AppointmentId = "701", FacilityId = "701", PatientId = "11", CheckInTime = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss.fff"), CheckedBy = "yes" }).Wait();
+                db.AddVitalsBP(new LocalDB.Tables.VitalsBP_Table { AppointmentId = "701", ActionType = "bloodpressure", HighBloodPressure = "132", LowBloodPressure = "84" }).Wait();
             }, store =>
             {
                 store.Shifts.Add(new Server.Shift { Id = 309, AgencyId = 1, ClientId = 103, CaregiverId = 11, StartTime = DateTime.Today, EndTime = DateTime.Now.AddHours(2), Status = "Scheduled" });
@@ -178,8 +182,13 @@ namespace Garsania.Tests
                 Assert.True(session.Screen.WaitFor("Shifts synced successfully."));
                 session.Screen.Answer("OK");
                 Assert.True(session.Screen.WaitFor("Shift status: Completed"));
+                // Then facility shift 701's card (the last Sync): its reading goes up and ticks the vital task of its clients.
+                session.Screen.TapItem(session.Screen.Items().Last(x => x.Text == "Sync"));
+                Assert.True(session.Screen.WaitFor("Sunrise Adult Day Center"));
                 Assert.Single(session.Screen.Items(), x => x.Text == "Sync");
                 var store = session.Server.Store;
+                Assert.Equal("132/84", store.Collection("vitals").Where(x => (string)x["appointmentId"] == "701").Select(x => $"{x["highBloodPressure"]}/{x["lowBloodPressure"]}").SingleOrDefault());
+                Assert.Equal(new[] { "7012", "7013" }, store.Collection("shiftListDoneTasks").Where(x => (string)x["taskId"] == "2499").Select(x => (string)x["appointmentId"]));
                 Assert.Equal("Complete", store.Shifts.Single(x => x.Id == 309).Status);
                 Assert.Equal("Walked to the park.", (string)store.Collection("shiftSync:addShiftProgressNotes").Single(x => (string)x["appointmentId"] == "309")["notes"]);
                 var vitals = store.Collection("vitals").Concat(store.Collection("shiftSync:addShiftVitals")).Where(x => (string)x["appointmentId"] == "309").ToList();
@@ -188,6 +197,13 @@ namespace Garsania.Tests
                 // The tests share the phone's data folder: the shift's local record leaves every day's offline list.
                 db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "309" }).Wait();
                 db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "310" }).Wait();
+                // Shift 701 is every test's: its local rows go, or its card would offer Sync in place of clock-in.
+                var appointments = db.CurrentClient.GetSyncTable<LocalDB.Tables.AppointmentInfo>();
+                appointments.DeleteAsync(appointments.Where(x => x.AppointmentId == "701").ToEnumerableAsync().Result.Single()).Wait();
+                var clockIns = db.CurrentClient.GetSyncTable<LocalDB.Tables.ClockInTable>();
+                clockIns.DeleteAsync(clockIns.Where(x => x.AppointmentId == "701").ToEnumerableAsync().Result.Single()).Wait();
+                var readings = db.CurrentClient.GetSyncTable<LocalDB.Tables.VitalsBP_Table>();
+                readings.DeleteAsync(readings.Where(x => x.AppointmentId == "701").ToEnumerableAsync().Result.Single()).Wait();
             }
         }
     }
