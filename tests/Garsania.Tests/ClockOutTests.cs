@@ -273,11 +273,11 @@ namespace Garsania.Tests
                     Assert.True(session.Server.Store.Blobs.ContainsKey("/blob/media/" + url.Split('/').Last()), url);
                 }
 
-                // Offline (issue 29): the list comes from the clients the facility shift's Sync stored (701 is at index 2), each row
+                // Offline: the list comes from the clients the facility shift's Sync stored, each row
                 // offers Signature, and each client's signature keeps its own image, which the card's Sync uploads. Each client gets
                 // a stroke of its own (the sign command always draws the same one) and a freshly opened list (after a save the
                 // overlay shows play, not record).
-                session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Options_Screen("701", 2)));
+                session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Options_Screen("701", 0)));
                 session.Screen.Tap("Sync");
                 Assert.True(session.Screen.WaitFor("Data synced successfully."));
                 session.Screen.Answer("OK");
@@ -286,7 +286,7 @@ namespace Garsania.Tests
                 {
                     foreach (var (client, y) in new[] { ("Helen Baker", 10), ("George Miller", 30) })
                     {
-                        session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Facility_Clients("701", 2)));
+                        session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Facility_Clients("701", 0)));
                         var row = session.Screen.Items().First(x => x.Kind == "row" && x.Text.Contains(client));
                         Assert.EndsWith("Mark absent | Signature", row.Text);
                         session.Screen.TapItem(session.Screen.Items().First(x => x.Number > row.Number && x.Text == "Signature"));

@@ -22,6 +22,12 @@ namespace Garsania.Tests
             LocalDB.Settings.ClearAllValues();
             // A fresh start has tapped no shift card yet: an earlier test's facility shift stays out of pages a test opens directly.
             Views.Care_Worker.Home.Views_Shifts.Options_Screen.isFacilityShift = false;
+            // Nor has it synced a facility shift, whose clients' check-in rows would grey the shift's details tile.
+            var checkIns = LocalDB.DBConnection.DefaultManager.CurrentClient.GetSyncTable<LocalDB.Tables.CheckedIn>();
+            foreach (var row in checkIns.ToEnumerableAsync().Result.Where(x => !string.IsNullOrEmpty(x.FacShiftId)))
+            {
+                checkIns.DeleteAsync(row).Wait();
+            }
             prepare?.Invoke();
             Server = ServerHost.Start();
             AppAddresses.PointAt(Server.BaseUrl);
