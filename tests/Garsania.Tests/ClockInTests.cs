@@ -405,7 +405,7 @@ namespace Garsania.Tests
             {
                 session.Server.Store.Write(() => session.Server.Store.Collection("clockInFacilityShifts")[0]["isDiseaseScreening"] = "yes");
 
-                // Offline, after the shift's Sync, Helen's row opens her screening as it does online.
+                // Offline, after the shift's Sync, Helen's row opens her screening as it does online; the shift's Sync sends it once back online.
                 session.Screen.Tap("Sync");
                 Assert.True(session.Screen.WaitFor("Data synced successfully."));
                 session.Screen.Answer("OK");
@@ -415,21 +415,30 @@ namespace Garsania.Tests
                     session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Facility_Clients("701", 0)));
                     session.Screen.Tap("Helen Baker");
                     Assert.Equal("FacilityClients_Covid19", session.CurrentPage.GetType().Name);
-                    Assert.True(session.Screen.Find("Sore throat"));
-                    session.Screen.Back();
-                    session.Screen.Back();
+                    session.Screen.Tap("Sore throat");
+                    session.Screen.Tap("No");
+                    session.Screen.Tap("( ) Sign on pad");
+                    Garsania.Phone.ScreenCommands.Table["sign"].Run(session.Screen, "signature pad: blank");
+                    session.Screen.Tap("Save");
+                    Assert.True(session.Screen.WaitFor("Data saved successfully."));
+                    session.Screen.Answer("OK");
                 }
                 finally
                 {
                     Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
                 }
+                session.Screen.OnUi(() => new Shift_Summaries(System.DateTime.Today.ToString("yyyy-MM-dd")).syncFacilityShifts("701", true)).Wait();
+                var offline = session.Server.Store.Collection("clockInScreenings").Single();
+                Assert.Equal(new[] { "7011", "701", "Sore throat" }, new[] { (string)offline["appointmentId"], (string)offline["facilityId"], (string)offline["list"].Single()["symptoms"] });
+                var rows = Garsania.LocalDB.DBConnection.DefaultManager.CurrentClient.GetSyncTable<Garsania.LocalDB.Tables.FacilityClient_CoronaSymptoms>();
+                rows.DeleteAsync(rows.Where(x => x.AppointmentId == "7011").ToEnumerableAsync().Result.Single()).Wait();
 
                 session.Screen.Do(() =>
                 {
-                    Shift_Summaries.shiftDetails_List.Add(new ShiftDetailsModel { appointmentId = "7011", uuid = "102", facilityShiftId = "701", caregiverUUID = "11", loginUUID = "11", clientName = "Helen Baker", careClientName = "Helen Baker", startTime = "08:00", endTime = "16:00" });
+                    Shift_Summaries.shiftDetails_List.Add(new ShiftDetailsModel { appointmentId = "7012", uuid = "103", facilityShiftId = "701", caregiverUUID = "11", loginUUID = "11", clientName = "George Miller", careClientName = "George Miller", startTime = "08:00", endTime = "16:00" });
                     Application.Current.MainPage.Navigation.PushAsync(new Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Facility_Clients("701", 0));
                 });
-                session.Screen.Tap("Helen Baker");
+                session.Screen.Tap("George Miller");
                 session.Screen.Tap("Sore throat");
                 session.Screen.Tap("No");
                 session.Screen.Tap("( ) Sign on pad");
@@ -440,11 +449,11 @@ namespace Garsania.Tests
                     session.Screen.Answer("OK");
                 }
 
-                var screening = session.Server.Store.Collection("clockInScreenings").Single();
+                var screening = session.Server.Store.Collection("clockInScreenings").Single(x => (string)x["appointmentId"] == "7012");
                 Assert.Equal("701", (string)screening["facilityId"]);
                 Assert.Equal("Sore throat", (string)screening["list"].Single()["symptoms"]);
                 Assert.Equal("Facility_Clients", session.CurrentPage.GetType().Name);
-                session.Screen.Tap("Helen Baker");
+                session.Screen.Tap("George Miller");
                 Assert.Equal("HomeWellness", session.CurrentPage.GetType().Name);
             }
         }

@@ -257,7 +257,9 @@ namespace Garsania.Views.Care_Worker.Home
                             var contentType = "application/json";
                             var reqJSON = JsonConvert.SerializeObject(req);
                             string requestUrl = "";
-                            requestUrl = isFacility ? AppConstants.addFacilityCovidSymptoms : AppConstants.addCovidSymptoms;
+                            // This method always posts to addCovidSymptoms, whatever isFacility
+                            // holds.
+                            requestUrl = AppConstants.addCovidSymptoms;
 
 
                             HttpResponseMessage request = await client.PostAsync(AppConstants.baseUrl + requestUrl, new StringContent(reqJSON, Encoding.UTF8, contentType));
