@@ -54,12 +54,14 @@ namespace Garsania.Models.OtherModels{
                     checkStack.Children.Add(uncheckedImage);
                     checkStack.GestureRecognizers.Add(radioBtn);
                     checkStack.Children.Add(checboxText);
-                    // One row and two or three columns are added per item, so the grid holds more
-                    // definitions than it fills. The spare star rows still share the height.
+                    // One row is added per item and the columns only with the first item, so the
+                    // grid holds more row definitions than it fills. The spare star rows still share the height.
                     checkBoxLayout.RowDefinitions.Add(new RowDefinition
                     {
                         Height = new GridLength(1, GridUnitType.Star)
                     });
+                    if (j == 0)
+                    {
                     checkBoxLayout.ColumnDefinitions.Add(new ColumnDefinition
                     {
                         Width = new GridLength(1, GridUnitType.Star)
@@ -68,10 +70,12 @@ namespace Garsania.Models.OtherModels{
                     {
                         Width = new GridLength(1, GridUnitType.Star)
                     });
+                    }
                     // The iOS branch adds a third column but still places items in only two
                     // columns.
                     if (Device.RuntimePlatform.Equals("iOS"))
                     {
+                        if (j == 0)
                         checkBoxLayout.ColumnDefinitions.Add(new ColumnDefinition
                         {
                             Width = new GridLength(1, GridUnitType.Star)
@@ -164,6 +168,8 @@ namespace Garsania.Models.OtherModels{
                     {
                         Height = new GridLength(1, GridUnitType.Star)
                     });
+                    if (j == 0)
+                    {
                     checkBoxLayout.ColumnDefinitions.Add(new ColumnDefinition
                     {
                         Width = new GridLength(1, GridUnitType.Star)
@@ -172,8 +178,10 @@ namespace Garsania.Models.OtherModels{
                     {
                         Width = new GridLength(1, GridUnitType.Star)
                     });
+                    }
                     if (Device.RuntimePlatform.Equals("iOS"))
                     {
+                        if (j == 0)
                         checkBoxLayout.ColumnDefinitions.Add(new ColumnDefinition
                         {
                             Width = new GridLength(1, GridUnitType.Star)
@@ -667,10 +675,10 @@ namespace Garsania.Models.OtherModels{
                             string[] values = subList[y].Split(',');
                             Label subcheboxText = addElements.addLabels(values[0], "#000000", 10);
                             subcheboxText.VerticalTextAlignment = TextAlignment.Center;
-                            values[1].Equals("Checked");
+                            string subImgSrc = values[1].Equals("Checked") ? "NU_check_box_Checked.png" : "NU_check_box_Unchecked.png";
                             Image subuncheckedImage = new Image
                             {
-                                Source = imgSrc,
+                                Source = subImgSrc,
                                 WidthRequest = 20,
                                 HeightRequest = 20
                             };
@@ -856,6 +864,8 @@ namespace Garsania.Models.OtherModels{
                     {
                         Height = new GridLength(1, GridUnitType.Star)
                     });
+                    if (j == 0)
+                    {
                     checkBoxLayout.ColumnDefinitions.Add(new ColumnDefinition
                     {
                         Width = new GridLength(1, GridUnitType.Star)
@@ -864,8 +874,10 @@ namespace Garsania.Models.OtherModels{
                     {
                         Width = new GridLength(1, GridUnitType.Star)
                     });
+                    }
                     if (Device.RuntimePlatform.Equals("iOS"))
                     {
+                        if (j == 0)
                         checkBoxLayout.ColumnDefinitions.Add(new ColumnDefinition
                         {
                             Width = new GridLength(1, GridUnitType.Star)
