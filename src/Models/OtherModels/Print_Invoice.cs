@@ -57,7 +57,7 @@ namespace Garsania.Models.OtherModels
                 System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
                 // The logo is downloaded once, and this one stream feeds all three pictures: the
                 // invoice header, the remittance slip and the shift log.
-                Stream image = await (await client.GetAsync(Cruiser_Home.agencyData[Settings.indexOfClient].imageUrl)).Content.ReadAsStreamAsync();
+                Stream image = new MemoryStream(await (await client.GetAsync(Cruiser_Home.agencyData[Settings.indexOfClient].imageUrl)).Content.ReadAsByteArrayAsync());
 
                 paragraph.ParagraphFormat.HorizontalAlignment = Syncfusion.DocIO.DLS.HorizontalAlignment.Left;
                 paragraph.ParagraphFormat.OutlineLevel = OutlineLevel.BodyText;
@@ -305,6 +305,7 @@ namespace Garsania.Models.OtherModels
                 Shape cutLine = paragraph.AppendShape(AutoShapeType.Line, 560f, 0f);
                 cutLine.LineFormat.DashStyle = LineDashing.Dash;
                 cutLine.LineFormat.Style = Syncfusion.DocIO.DLS.LineStyle.ThinThick;
+                image.Position = 0;
 
                 //Remittance slip
                 paragraph = section.AddParagraph();
@@ -414,6 +415,7 @@ namespace Garsania.Models.OtherModels
                 IWSection logSection = document.AddSection();
                 logSection.PageSetup.Margins.All = 15f;
                 logSection.PageSetup.PageSize = PageSize.A4;
+                image.Position = 0;
 
                 paragraph = logSection.AddParagraph();
                 paragraph.ParagraphFormat.HorizontalAlignment = Syncfusion.DocIO.DLS.HorizontalAlignment.Left;
