@@ -252,8 +252,15 @@ namespace Garsania.Views.Care_Cruiser.Home
                     if (response != null)
                     {
                         var result = await response.Content.ReadAsStringAsync();
-                        var data = JsonConvert.DeserializeObject<ResponseJson_GetAppointmentByDate>(result);
-                        string maina = data.responseCode;
+                        ResponseJson_GetAppointmentByDate data = null;
+                        try
+                        {
+                            data = JsonConvert.DeserializeObject<ResponseJson_GetAppointmentByDate>(result);
+                        }
+                        catch (JsonException)
+                        {
+                        }
+                        string maina = data?.responseCode;
 
                         // Both lists are emptied before the status check, so a failed response
                         // leaves no visits from the month shown before.
@@ -261,7 +268,7 @@ namespace Garsania.Views.Care_Cruiser.Home
 
                         appointmentCollection.Clear();
 
-                        Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientAppointmentsByDate, data.responseCode, result, reqJSON);
+                        Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientAppointmentsByDate, data?.responseCode, result, reqJSON);
 
                         if (response.IsSuccessStatusCode)
                         {
