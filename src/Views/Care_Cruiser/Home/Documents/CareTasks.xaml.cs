@@ -54,7 +54,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
 
             // The grid's ClassId holds the question id set while the page was built, and
             // questionIds is searched with it to find the matching entry in addQuestionList.
-            if (!(indexOfQuestionList > 0))
+            if (indexOfQuestionList < 0)
             {
                 questionIds.Add(gridLayout.ClassId);
 
@@ -84,7 +84,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                 // fixed schedule and as-needed at once.
                 image.Source = "all_selected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].answer = "yes";
 
@@ -123,7 +123,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
 
                 image.Source = "all_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     questionIds.Remove(gridLayout.ClassId);
 
@@ -143,7 +143,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                     ((Image)gridLayout.Children[8]).Source = "prn_unselected.png";
                 }
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].sunday = "yes";
                     addQuestionList[indexOfQuestionList].prn = null;
@@ -158,7 +158,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 image.Source = "sunday_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].sunday = "no";
                 }
@@ -176,7 +176,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
 
                 image.Source = "monday_selected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].monday = "yes";
                     addQuestionList[indexOfQuestionList].prn = null;
@@ -191,7 +191,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 image.Source = "monday_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].monday = "no";
                 }
@@ -208,7 +208,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                 }
                 image.Source = "tuesday_selected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].tuesday = "yes";
                     addQuestionList[indexOfQuestionList].prn = null;
@@ -223,7 +223,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 image.Source = "tuesday_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].tuesday = "no";
                 }
@@ -240,7 +240,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                 }
                 image.Source = "wednesday_selected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].wednesday = "yes";
                     addQuestionList[indexOfQuestionList].prn = null;
@@ -255,7 +255,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 image.Source = "wednesday_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].wednesday = "no";
                 }
@@ -272,7 +272,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                 }
                 image.Source = "thursday_selected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].thursday = "yes";
                     addQuestionList[indexOfQuestionList].prn = null;
@@ -287,7 +287,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 image.Source = "thursday_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].thursday = "no";
                 }
@@ -304,7 +304,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                 }
                 image.Source = "friday_selected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].friday = "yes";
                     addQuestionList[indexOfQuestionList].prn = null;
@@ -319,7 +319,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 image.Source = "friday_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].friday = "no";
                 }
@@ -336,7 +336,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                 }
                 image.Source = "saturday_selected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].saturday = "yes";
                     addQuestionList[indexOfQuestionList].prn = null;
@@ -351,7 +351,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 image.Source = "saturday_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].saturday = "no";
                 }
@@ -373,7 +373,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                 ((Image)gridLayout.Children[7]).Source = "sunday_unselected.png";
                 ((Image)gridLayout.Children[0]).Source = "all_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].prn = "yes";
                     addQuestionList[indexOfQuestionList].answer = "yes";
@@ -405,7 +405,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 image.Source = "prn_unselected.png";
 
-                if (indexOfQuestionList > 0)
+                if (indexOfQuestionList >= 0)
                 {
                     addQuestionList[indexOfQuestionList].prn = null;
                 }
@@ -461,6 +461,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
         async System.Threading.Tasks.Task GetCarePlanTasks()
         {
             overlay.IsVisible = true;
+            System.Net.HttpStatusCode? statusCode = null;
 
             try
             {
@@ -486,6 +487,8 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                     // The body sent is built from jObject.ToString(). The serialized "request"
                     // string is used only for the analytics event.
                     var response = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getCarePlan, new StringContent(jObject.ToString(), System.Text.Encoding.UTF8, contentType));
+
+                    statusCode = response.StatusCode;
 
                     var content = await response.Content.ReadAsStringAsync();
 
@@ -564,7 +567,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                                 // text through the grid's ClassId, so both must use the same form.
                                 // Text that does not parse throws, and the catch below then ends
                                 // the whole load.
-                                sData2.QuestionId = Convert.ToInt64(Math.Floor(Convert.ToDouble(sData2.QuestionId))).ToString();
+                                sData2.QuestionId = Convert.ToInt64(Math.Floor(Convert.ToDouble(sData2.QuestionId, System.Globalization.CultureInfo.InvariantCulture))).ToString();
 
                                 StackLayout stackLayoutLOut = new StackLayout
                                 {
@@ -678,6 +681,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                                         };
 
                                         addQuestionList.Add(addquestion);
+                                        questionIds.Add(sData2.QuestionId);
 
                                         // "All" is lit only when all seven days are exactly "yes";
                                         // a missing, blank or other value on any day leaves it
@@ -995,6 +999,16 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
             {
                 //Segment Code
                 Segment_Analytics.Segment_Exception(exe.Message, exe.StackTrace, "GetCarePlanTasks()", "CareTasks");
+
+                if (statusCode == System.Net.HttpStatusCode.Unauthorized)
+                {
+                    await DisplayAlert("Messages", AppResources.alert_expirySession, "Ok");
+                    Cruiser_Constants.SessionInvalidLogout();
+                }
+                else
+                {
+                    await DisplayAlert("Error", "Care Plan for this client is not created", "Ok");
+                }
             }
 
             overlay.IsVisible = false;
