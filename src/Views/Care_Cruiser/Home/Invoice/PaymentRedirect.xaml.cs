@@ -54,16 +54,16 @@ namespace Garsania.Views.Care_Cruiser.Home.Invoice
             {
                 TransactionAmount = "&transactionAmount=" + invoiceList.remainAmmount;
             }
-            string OwnerName = "&ownerName=" + invoiceList.patientName;
-            string OwnerStreet = "&ownerStreet=" + Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientAddressLine1 + " " + Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientAddressLine2;
-            string OwnerCity = "&ownerCity=" + Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientCity;
-            string OwnerState = "&ownerState=" + Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientState;
-            string OwnerZip = "&ownerZip=" + Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientZip;
+            string OwnerName = "&ownerName=" + EncodeQueryValue(invoiceList.patientName);
+            string OwnerStreet = "&ownerStreet=" + EncodeQueryValue(Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientAddressLine1 + " " + Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientAddressLine2);
+            string OwnerCity = "&ownerCity=" + EncodeQueryValue(Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientCity);
+            string OwnerState = "&ownerState=" + EncodeQueryValue(Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientState);
+            string OwnerZip = "&ownerZip=" + EncodeQueryValue(Cruiser_Home.agencyData[Garsania.LocalDB.Settings.indexOfClient].patientZip);
             string invoiceId = "&invoiceId=" + invoiceList.invoiceId;
 
 
-            // Query fields are appended unencoded, so a value holding '&', '#' or spaces changes
-            // what the gateway receives. The street goes last because it joins two address lines
+            // Patient name and address fields are percent-encoded, so '&', '#' or spaces in them
+            // reach the gateway intact. The street goes last because it joins two address lines
             // with a space.
             string URL = AgencyEmail + TransactionAmount + OwnerName + OwnerCity + OwnerState + OwnerZip + invoiceId + OwnerStreet;
 
@@ -139,6 +139,11 @@ namespace Garsania.Views.Care_Cruiser.Home.Invoice
         void ClickNotifications(object sender, EventArgs e)
         {
             Navigation.PushAsync(new Notification_Form());
+        }
+
+        private static string EncodeQueryValue(object value)
+        {
+            return Uri.EscapeDataString(Convert.ToString(value) ?? "");
         }
     }
 }
