@@ -101,11 +101,18 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     var response = await httpClient.PostAsync(Data.Cruiser_Constants.baseURL + Data.Cruiser_Constants.getCallAgencyList, new StringContent(paramsData.ToString(), Encoding.UTF8, value));
 
                     string responseString = await response.Content.ReadAsStringAsync();
-                    // The body is parsed before the status check. A non-JSON error body throws
-                    // here and goes to the catch without reaching the logout branch.
-                    var jsonResponseData = JsonConvert.DeserializeObject<JsonResponseAgencyData>(responseString);
+                    // The body is parsed before the status check. An empty or non-JSON body leaves
+                    // jsonResponseData null so the status branches below still run.
+                    JsonResponseAgencyData jsonResponseData = null;
+                    try
+                    {
+                        jsonResponseData = JsonConvert.DeserializeObject<JsonResponseAgencyData>(responseString);
+                    }
+                    catch (JsonException)
+                    {
+                    }
 
-                    Segment_Analytics.Segment_Webservice(Constants.getCallAgencyList, jsonResponseData.ResponseCode, responseString, getAllContactsParams);
+                    Segment_Analytics.Segment_Webservice(Constants.getCallAgencyList, jsonResponseData?.ResponseCode, responseString, getAllContactsParams);
                     if (response.IsSuccessStatusCode)
                     {
                         // If the response has no list, this throws and goes to the catch.
@@ -218,6 +225,9 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
             catch (Exception e)
             {
                 Segment_Analytics.Segment_Exception(e.Message, e.StackTrace, "getAgencyList()", nameof(CallAgency));
+                indicator.IsRunning = false;
+                indicator.IsVisible = false;
+                await DisplayAlert("Messages", "Unable to load agencies. Please try again.", "Ok");
             }
         }
 
