@@ -85,6 +85,8 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.Feedbacks
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {       
+                    try
+                    {
                     var stream = new MemoryStream(args);
                     // The blob name returned here is joined to Constants.blobImgURI to form the
                     // full image URL. That URL is used for both the thumbnail and the "url" entry
@@ -140,6 +142,12 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.Feedbacks
                         image_grid.Children.Add(stackLayout, 1, image_grid.Children.Count / 3);
                     }
                     loadingLabel.Text = "Loading...";
+                    }
+                    catch (Exception error)
+                    {
+                        Segment_Analytics.Segment_Exception(error.Message, error.StackTrace, "Handle_Attach_Clicked()", "FeedBack");
+                        loadingLabel.Text = "Loading...";
+                    }
                 });
 
             });
@@ -296,10 +304,17 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.Feedbacks
                 HttpResponseMessage httpResponse = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.sendFeedback, new StringContent(jsonObject.ToString(), Encoding.UTF8, content));
                 string json_Request = JsonConvert.SerializeObject(jsonObject);
                 var jsonResult = await httpResponse.Content.ReadAsStringAsync();
-                // The response body is parsed before the status code is checked, so a body that is
-                // not JSON ends in the catch block even for an HTTP error.
-                var objResponseListOfActivities = JsonConvert.DeserializeObject<Json_GeneralResponse>(jsonResult);
-                string res_code = objResponseListOfActivities.ResponseCode;
+                // The response body is parsed before the status code is checked. A body that is
+                // empty or not JSON leaves the response code empty, and the status code still decides.
+                Json_GeneralResponse objResponseListOfActivities = null;
+                try
+                {
+                    objResponseListOfActivities = JsonConvert.DeserializeObject<Json_GeneralResponse>(jsonResult);
+                }
+                catch (JsonException)
+                {
+                }
+                string res_code = objResponseListOfActivities?.ResponseCode ?? "";
 
                 overlay.IsVisible = false;
                 Segment_Analytics.Segment_Webservice(Cruiser_Constants.sendFeedback, res_code, jsonResult, json_Request);
