@@ -250,14 +250,26 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
         /// </summary>
         public async void SetAgencyDesign()
         {
-            // The token is fetched before the HTTP client is built, so the profile request goes
-            // out after it.
-            await Authenticate.GetToken();
-            // The stored id defaults to "0" when unset; long.Parse throws if the stored value is
-            // not numeric.
-            var id = CrossSettings.Current.GetValueOrDefault("Careclient_Id", "0");
-            CareClientView CVM = new CareClientView(new HttpClient(new AuthHandler()));
-            CareClient Client = await CVM.fetchProfileInfo(long.Parse(id));
+            CareClient Client;
+            try
+            {
+                // The token is fetched before the HTTP client is built, so the profile request goes
+                // out after it.
+                await Authenticate.GetToken();
+                // The stored id defaults to "0" when unset; long.Parse throws if the stored value is
+                // not numeric.
+                var id = CrossSettings.Current.GetValueOrDefault("Careclient_Id", "0");
+                CareClientView CVM = new CareClientView(new HttpClient(new AuthHandler()));
+                Client = await CVM.fetchProfileInfo(long.Parse(id));
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            if (Client == null)
+            {
+                return;
+            }
             clientName.Text = Client?.first_name + " "+Client?.last_name;
             profileImage.Source = string.IsNullOrEmpty(Client.profile_image) ? "resumme_Circle.png" : Client.profile_image;
             // Both agency fields show "Not Available" only when the agency and its phone are both
