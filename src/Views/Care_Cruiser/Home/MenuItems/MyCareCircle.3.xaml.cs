@@ -114,13 +114,14 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     {
 
                         Preferences.Set(Constants.switchAgencyKey, MyCareCircle.agencyData[index].companyName.ToString());
-                        // switchAgencyIndex is a second marker. It is also reset to "" only after
-                        // a successful switch.
+                        // switchAgencyIndex is a second marker. It is also reset to "" when a
+                        // switch ends, whether it succeeded or failed.
                         string CacheDataSwitchAgencyIndex = Preferences.Get(Constants.switchAgencyIndex, null);
                         if (string.IsNullOrEmpty(CacheDataSwitchAgencyIndex))
                         {
                             Preferences.Set(Constants.switchAgencyIndex, index.ToString());
                             Preferences.Set(Constants.switchAgencyToken, MyCareCircle.agencyData[index].clientAccessToken.ToString());
+                            var previousIndexValue = App.indexValue;
                             App.indexValue = index;
                             // The overlay appears only after this 5 second pause.
                             await Task.Delay(5000);
@@ -144,16 +145,26 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                                     JsonConvert.DeserializeObject<ResponseJson_AccessToken>(jsonContent);
                                 // Replaces the stored ClientToken so later requests go to the new
                                 // agency.
+                                var previousClientToken = Preferences.Get("ClientToken", null);
                                 Preferences.Set("ClientToken", deserializeObject.clientAccessToken);
                                 var agencyDataRequest = await ApiHelper.GetRequest(
                                     Constants.BASE_URL + Constants.GET_AGENCY_DETAILS_ENDPOINT_URL_V3 +
                                     Constants.agencyCdn + selectedAgencyID);
-                                var jsonResult = await agencyDataRequest.Content.ReadAsStringAsync();
-                                var dsObj = JsonConvert.DeserializeObject<ResponseJsons_Agency>(jsonResult);
+                                var jsonResult = agencyDataRequest != null && agencyDataRequest.IsSuccessStatusCode ? await agencyDataRequest.Content.ReadAsStringAsync() : null;
+                                var dsObj = jsonResult == null ? null : JsonConvert.DeserializeObject<ResponseJsons_Agency>(jsonResult);
                                 // Only the first agency record in the response is used. The lines
                                 // after it expect at least one record.
-                                var firstOrDefault = dsObj.data.FirstOrDefault();
+                                var firstOrDefault = dsObj?.data?.FirstOrDefault();
                                 this.overlay.IsVisible = false;
+                                if (firstOrDefault == null)
+                                {
+                                    Preferences.Set("ClientToken", previousClientToken);
+                                    App.indexValue = previousIndexValue;
+                                    Preferences.Set(Constants.switchAgencyKey, "");
+                                    Preferences.Set(Constants.switchAgencyIndex, "");
+                                    await this.DisplayAlert("Garsania", "Unable to load agency details. Please try again", "OK");
+                                    return;
+                                }
                                 // The saved record gets the chosen id and the list's token,
                                 // whatever the details response contained.
                                 firstOrDefault.agencyId = selectedAgencyID;
@@ -198,8 +209,15 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                                 var deserializeObject =
                                     JsonConvert.DeserializeObject<ResponseJson_Error>(jsonContent);
                                 this.overlay.IsVisible = false;
+                                Preferences.Set(Constants.switchAgencyKey, "");
+                                Preferences.Set(Constants.switchAgencyIndex, "");
                                 await this.DisplayAlert("Garsania", deserializeObject.message, "OK");
                             }
+                        }
+                        else
+                        {
+                            Preferences.Set(Constants.switchAgencyKey, "");
+                            Preferences.Set(Constants.switchAgencyIndex, "");
                         }
                     }
                     else
@@ -219,6 +237,9 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                 {
                     // Every other exception, such as a network or parse failure, is reported as a
                     // connection timeout.
+                    this.overlay.IsVisible = false;
+                    Preferences.Set(Constants.switchAgencyKey, "");
+                    Preferences.Set(Constants.switchAgencyIndex, "");
                     await DisplayAlert("Garsania", "Connection timed out. Please check your connection and try again", "OK");        // Other error has occurred.
                 }
             }
