@@ -51,12 +51,10 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     var response = await _client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getAgencies, new StringContent(json.ToString(), Encoding.UTF8, mediaType));
 
                     var content = await response.Content.ReadAsStringAsync();
-                    // The body is read and deserialized before the status code is checked, so an
-                    // error response whose body is not valid JSON for this type throws here and
-                    // lands in the outer catch. There it is tracked as an exception rather than
-                    // reaching the Unauthorized or "not connected" branches.
-                    ResponseJson_GetClients_AgenciesData _items_ = JsonConvert.DeserializeObject<ResponseJson_GetClients_AgenciesData>(content);
-                    var responseCode = _items_.responseCode;
+                    // The body is only deserialized for a successful response, so an error response
+                    // reaches the Unauthorized or "not connected" branches whatever its body holds.
+                    ResponseJson_GetClients_AgenciesData _items_ = response.IsSuccessStatusCode ? JsonConvert.DeserializeObject<ResponseJson_GetClients_AgenciesData>(content) : null;
+                    var responseCode = _items_?.responseCode;
                     if (switchAgency == false)
                     {
 
@@ -116,16 +114,12 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                                 careHubLayout.IsVisible = false;
                                 stack_Loading.IsVisible = false;
                                 overlay.IsVisible = false;
-                                if (_items_.dataList.Length == 1)
+                                if (_items_.dataList.Length == 1 || Settings.indexOfClient >= _items_.dataList.Length)
                                 {
                                     Settings.indexOfClient = 0;
                                 }
-                                // Settings.indexOfClient is only reset when exactly one agency
-                                // comes back. With several agencies, a stored index greater than
-                                // or equal to the list length throws ArgumentOutOfRangeException
-                                // here, which the outer catch swallows, and the home page is then
-                                // not opened. For example, a stored index of 2 with two agencies
-                                // returned throws.
+                                // Settings.indexOfClient is reset when exactly one agency comes
+                                // back, or when a stored index is no longer within the list.
                                 Settings.messageBadge = Convert.ToInt32(agencyData[Settings.indexOfClient].messageCount);
 
                                 Settings.ProfileImage = agencyData[Settings.indexOfClient].clientImageUrl;
