@@ -110,6 +110,8 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     // The server update that follows runs after they are hidden.
                     stack_Loading.IsVisible = true;
                     overlay.IsVisible = true;
+                    try
+                    {
                     var profile = await BlobContainer.Instance.UploadFileAsync(ms);
                     // The new photo is shown from the blob URL before the server has accepted it.
                     // If the server update fails, the image stays on screen but the saved profile
@@ -120,6 +122,12 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     // This is not awaited. The call records the new URL against the login on the
                     // server and handles its own errors.
                     CallService_PhotoUpload(Constants.blobImgURI + profile);
+                    }
+                    catch (Exception ex)
+                    {
+                        overlay.IsVisible = false;
+                        stack_Loading.IsVisible = false;
+                    }
                 });
             });
         }
@@ -475,11 +483,9 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                                     }
                                     if (responseJson_AgencySpecific_WithBadge != null)
                                     {
-                                        // The stored index is only recalculated when it is zero or
-                                        // negative. A positive index from an earlier tap is kept,
-                                        // even if it now points at a different agency than the one
-                                        // displayed.
-                                        if (Settings.indexOfClient <= 0)
+                                        // The stored index is recalculated unless it already
+                                        // points at the agency displayed.
+                                        if (agencyData.IndexOf(responseJson_AgencySpecific_WithBadge) != Settings.indexOfClient)
                                         {
                                             int getIndexNo = agencyData.IndexOf(responseJson_AgencySpecific_WithBadge);
                                             if (getIndexNo > -1)
@@ -701,9 +707,9 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
         async void Invite_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("To whom to send an invitation", "Cancel", "Close", "Family Members", "Caregivers");
-            // A dismissal that returns null would throw on Contains. Only the buttons' own labels
+            // A dismissal that returns null does not navigate. Only the buttons' own labels
             // are compared here.
-            if (action.Contains("Family Members") || action.Contains("Caregivers"))
+            if (action != null && (action.Contains("Family Members") || action.Contains("Caregivers")))
             {
                 await Navigation.PushAsync(new Invite_CareProviders(action));
             }
