@@ -163,10 +163,15 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
             strImagePath = new string[1];
             try
             {
-                string str = await BlobContainer.Instance.UploadFileAsync(photoStream);
-                string img_path = Constants.blobImgURI + str;
-                strImgPath = img_path;
-                strImagePath[0] = Constants.blobImgURI + str;
+                strImgPath = "";
+                if (photoStream != null)
+                {
+                    photoStream.Position = 0;
+                    string str = await BlobContainer.Instance.UploadFileAsync(photoStream);
+                    string img_path = Constants.blobImgURI + str;
+                    strImgPath = img_path;
+                    strImagePath[0] = Constants.blobImgURI + str;
+                }
             }
             catch (Exception ex)
             {
@@ -203,8 +208,15 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                     // Logs the endpoint, status, response body and request JSON for every call,
                     // whatever the outcome.
                     Segment_Analytics.Segment_Webservice(Cruiser_Constants.composeMessagesWithAttachments, resp.StatusCode.ToString() == null ? "" : resp.StatusCode.ToString(), resposnses, reqJSON);
-                    var resp1 = JsonConvert.DeserializeObject<JsonResponseComposeMsg>(resposnses);
-                    string respStatus = resp1.ResponseCode;
+                    JsonResponseComposeMsg resp1 = null;
+                    try
+                    {
+                        resp1 = JsonConvert.DeserializeObject<JsonResponseComposeMsg>(resposnses);
+                    }
+                    catch (JsonException)
+                    {
+                    }
+                    string respStatus = resp1?.ResponseCode;
                     // The overlay is hidden before any alert, so the loading layer does not sit
                     // over the dialog.
                     overlay.IsVisible = false;
@@ -230,6 +242,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                         // user keeps the text they typed.
                         messageTitle.Text = "";
                         messageDesc.Text = "";
+                        photoStream = null;
 
                     }
                     else if (resp.StatusCode.Equals(HttpStatusCode.Unauthorized))
