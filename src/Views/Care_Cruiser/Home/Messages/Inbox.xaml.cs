@@ -153,7 +153,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                     var content = await response.Content.ReadAsStringAsync();
                     // The response is deserialized before the status is checked, because the
                     // analytics call needs ResponseCode whatever the status.
-                    JsonResponseSendMsg responseMsg = JsonConvert.DeserializeObject<JsonResponseSendMsg>(content);
+                    JsonResponseSendMsg responseMsg = ParseResponse(content);
                     var responseCode = responseMsg.ResponseCode;
                     Segment_Analytics.Segment_Webservice(Cruiser_Constants.showInboxOutboxMsgs, responseMsg.ResponseCode, content, reqJSON);
                     if (response.IsSuccessStatusCode)
@@ -258,7 +258,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                     var response = await client2.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.readMessage, new StringContent(objReadMsg.ToString(), Encoding.UTF8, "application/json"));
 
                     var content = await response.Content.ReadAsStringAsync();
-                    JsonResponseSendMsg responseMsg = JsonConvert.DeserializeObject<JsonResponseSendMsg>(content);
+                    JsonResponseSendMsg responseMsg = ParseResponse(content);
                     var responseCode = responseMsg.ResponseCode;
                     Segment_Analytics.Segment_Webservice(Cruiser_Constants.readMessage, responseMsg.ResponseCode, content, reqJSON);
                     if (response.IsSuccessStatusCode)
@@ -291,6 +291,18 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
             // The overlay is hidden after the try/catch, so it is cleared even when the call
             // throws.
             overlay.IsVisible = false;
+        }
+
+        internal static JsonResponseSendMsg ParseResponse(string content)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<JsonResponseSendMsg>(content) ?? new JsonResponseSendMsg();
+            }
+            catch (JsonException)
+            {
+                return new JsonResponseSendMsg();
+            }
         }
 
         void OnItemSelected(object sender, SelectedItemChangedEventArgs e)

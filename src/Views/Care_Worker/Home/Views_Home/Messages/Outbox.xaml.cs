@@ -131,7 +131,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                     client.Track(distinctId, "Response of Outbox WS " + Constants.showInboxOutboxMsgs, properties);
 
                     // "102" is the only reply code treated as success; any other code shows the
-                    // same failure alert as an empty list.
+                    // failure alert.
                     if (resCode.Equals("102"))
                     {
                         // Copied before createdOn is reformatted below, but the copied entries are
