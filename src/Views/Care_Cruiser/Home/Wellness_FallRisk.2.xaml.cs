@@ -56,6 +56,18 @@ namespace Garsania.Views.Care_Cruiser.Home
             public string Pain { get; set; }
         }
 
+        private static T TryDeserialize<T>(string body) where T : class
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(body);
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
+        }
+
         /// <summary>
         /// async void: the caller cannot await or observe failures, so every error is caught and
         /// logged inside. Rows are appended to activityGrid, so calling this again adds duplicate
@@ -84,11 +96,10 @@ namespace Garsania.Views.Care_Cruiser.Home
                     HttpResponseMessage response = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getClientsActivityHistory, new StringContent(json.ToString(), Encoding.UTF8, "application/json"));
                     var jsonString = await response.Content.ReadAsStringAsync();
                     // The body is parsed before the status is checked. A non-JSON or empty body
-                    // leaves list1 null or makes this throw, and the catch below then only logs
-                    // it.
-                    JsonGetResponse_Wellness list1 = JsonConvert.DeserializeObject<JsonGetResponse_Wellness>(jsonString.ToString());
+                    // leaves list1 null, and the status branches below still run.
+                    JsonGetResponse_Wellness list1 = TryDeserialize<JsonGetResponse_Wellness>(jsonString.ToString());
                     // Every response, failed ones included, is reported to analytics.
-                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsActivityHistory, list1.responseCode, jsonString, requestJSON);
+                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsActivityHistory, list1?.responseCode, jsonString, requestJSON);
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -210,11 +221,11 @@ namespace Garsania.Views.Care_Cruiser.Home
                     HttpResponseMessage response = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getClientsEventHistory, new StringContent(json.ToString(), Encoding.UTF8, "application/json"));
                     var jsonString = await response.Content.ReadAsStringAsync();
 
-                    // If the body deserializes to null, the next line throws and the catch shows
-                    // the "No wellness data" alert.
-                    JsonGetResponse list = JsonConvert.DeserializeObject<JsonGetResponse>(jsonString.ToString());
-                    var responseCode = list.ResponseCode;
-                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsEventHistory, list.ResponseCode, jsonString, requestJSON);
+                    // If the body is empty or not JSON, list stays null and the status branches
+                    // below still run.
+                    JsonGetResponse list = TryDeserialize<JsonGetResponse>(jsonString.ToString());
+                    var responseCode = list?.ResponseCode;
+                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsEventHistory, list?.ResponseCode, jsonString, requestJSON);
 
 
                     if (response.IsSuccessStatusCode)
