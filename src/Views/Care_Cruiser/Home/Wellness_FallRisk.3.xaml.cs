@@ -47,10 +47,11 @@ namespace Garsania.Views.Care_Cruiser.Home
 
                     var responseString = await response.Content.ReadAsStringAsync();
                     JsonGetResponse_Wellness responseObj = JsonConvert.DeserializeObject<JsonGetResponse_Wellness>(responseString);
-                    // Reads responseObj.responseCode before the status check, so a body that
-                    // deserializes to null (an empty reply) throws here and lands in the outer
-                    // catch instead of reaching the Unauthorized branch.
-                    Segment_Analytics.Segment_Webservice(getClientsWellnessHistory, responseObj.responseCode, responseString, requestedBody);
+                    // Reads responseObj.responseCode before the status check; a body that
+                    // deserializes to null (an empty reply) skips this record so the
+                    // Unauthorized branch is still reached.
+                    if (responseObj != null)
+                        Segment_Analytics.Segment_Webservice(getClientsWellnessHistory, responseObj.responseCode, responseString, requestedBody);
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -188,7 +189,8 @@ namespace Garsania.Views.Care_Cruiser.Home
 
                     var responseString = await response.Content.ReadAsStringAsync();
                     JsonGetResponse_Wellness responseObj = JsonConvert.DeserializeObject<JsonGetResponse_Wellness>(responseString);
-                    Segment_Analytics.Segment_Webservice(getClientsWellnessHistory, responseObj.responseCode, responseString, requestedBody);
+                    if (responseObj != null)
+                        Segment_Analytics.Segment_Webservice(getClientsWellnessHistory, responseObj.responseCode, responseString, requestedBody);
 
                     if (response.IsSuccessStatusCode)
                     {
