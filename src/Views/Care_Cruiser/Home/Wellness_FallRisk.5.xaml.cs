@@ -63,14 +63,21 @@ namespace Garsania.Views.Care_Cruiser.Home
                     // The body is read before the status is checked, so error responses are read
                     // and parsed too.
                     string jsonResponse = await response.Content.ReadAsStringAsync();
-                    // Parsing runs for every status code. A body that is not JSON for
-                    // JsonGetResponse_Wellness throws and goes to the catch. That includes an
-                    // Unauthorized reply, which then skips the alert and logout. An empty body
-                    // gives a null json_data, and the next line then throws.
-                    var json_data = JsonConvert.DeserializeObject<JsonGetResponse_Wellness>(jsonResponse);
+                    // Parsing runs for every status code. For a non-success status, a body that
+                    // is not JSON for JsonGetResponse_Wellness leaves json_data null so the status
+                    // branches below still run. An empty body also gives a null json_data.
+                    JsonGetResponse_Wellness json_data = null;
+                    try
+                    {
+                        json_data = JsonConvert.DeserializeObject<JsonGetResponse_Wellness>(jsonResponse);
+                    }
+                    catch (JsonException) when (!response.IsSuccessStatusCode)
+                    {
+                    }
                     // Every response that parsed is reported to analytics, success or not, with
                     // its responseCode, the raw body and the request body.
-                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsPainHistory, json_data.responseCode, jsonResponse, respo);
+                    if (json_data != null)
+                        Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsPainHistory, json_data.responseCode, jsonResponse, respo);
 
                     // Only a 2xx status builds rows. Unauthorized and other statuses are handled
                     // in the branches below.
@@ -597,8 +604,7 @@ namespace Garsania.Views.Care_Cruiser.Home
                     {
                         // The alert is awaited, so the user dismisses it before the logout runs.
                         await DisplayAlert("Messages", AppResources.alert_expirySession, "Ok");
-                        // An Unauthorized status ends the session. Only a reply that passed the
-                        // parse above reaches here.
+                        // An Unauthorized status ends the session.
                         Cruiser_Constants.SessionInvalidLogout();
                     }
                     else
