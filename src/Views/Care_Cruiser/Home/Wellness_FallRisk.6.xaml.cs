@@ -55,12 +55,21 @@ namespace Garsania.Views.Care_Cruiser.Home
 
                     var content = await response.Content.ReadAsStringAsync();
 
-                    // Parsed before the status check, so an error body that is not this shape can
-                    // throw or leave json null, and json.responseCode below then throws into the
-                    // catch.
-                    var json = JsonConvert.DeserializeObject<JsonGetResponse_Wellness>(content);
+                    // Parsed before the status check; a body that is empty or not this shape
+                    // leaves json null and the analytics call is skipped.
+                    JsonGetResponse_Wellness json = null;
+                    try
+                    {
+                        json = JsonConvert.DeserializeObject<JsonGetResponse_Wellness>(content);
+                    }
+                    catch (JsonException)
+                    {
+                    }
 
-                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsWellnessHistory, json.responseCode, content, text);
+                    if (json != null)
+                    {
+                        Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsWellnessHistory, json.responseCode, content, text);
+                    }
 
                     if (response.IsSuccessStatusCode)
                     {
