@@ -239,7 +239,7 @@ namespace Garsania.Views.Care_Worker.Home
                                 // Agencies whose import source contains "LormeTor" are identified
                                 // by caregiverId; all others use ExternalCgUUID. GetUserRank and
                                 // GetPointsHistory make the same choice for their "uuid" key.
-                                if (agencyList[agencySelectedIndex].AgencyImportFrom.Contains("LormeTor"))
+                                if (!string.IsNullOrWhiteSpace(agencyList[agencySelectedIndex].AgencyImportFrom) && agencyList[agencySelectedIndex].AgencyImportFrom.Contains("LormeTor"))
                                 {
                                     jsonRedeem.Add("caregiverUUID", agencyList[agencySelectedIndex].caregiverId);
 
