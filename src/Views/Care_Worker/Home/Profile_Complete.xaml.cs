@@ -35,10 +35,10 @@ namespace Garsania.Views.Care_Worker.Home
         /// </summary>
         public static string contactNumber = "";
         List<State_Data> states = new List<State_Data>();
-        private string img_url = "";
+        private string img_url = Settings.ProfileImage ?? "";
         /// <summary>
         /// Holds one of "Myself", "A Home Care Agency" or "Others", or empty when no radio button
-        /// has been picked. Submit refuses to proceed while it is empty, and CheckEmailStatus
+        /// has been picked and none was stored. Submit refuses to proceed while it is empty, and CheckEmailStatus
         /// routes on these exact strings, so any rename must change both.
         /// </summary>
         private string strWorkFor = "";
@@ -57,6 +57,7 @@ namespace Garsania.Views.Care_Worker.Home
             picker_state.ItemsSource = states;
 
             entry_email.Text = Settings.Email;
+            strWorkFor = Settings.CGWorkFor ?? "";
             entry_city.Text = Settings.City;
             entry_address1.Text = Settings.Address;
             entry_address2.Text = Settings.AddressLine;
@@ -70,10 +71,10 @@ namespace Garsania.Views.Care_Worker.Home
                 picker_state.SelectedIndex = states.IndexOf(state[0]);
             }
            
-            // Only the first two space-separated parts are used. "Mary Ann Lee" shows as first
-            // "Mary" and last "Ann", so "Lee" is lost. A stored name of "" gives a first name of
-            // "" and no last name.
-            var name = Settings.Name.Split(' ');
+            // The first space-separated part is the first name and the rest the last name, so
+            // "Mary Ann Lee" shows as first "Mary" and last "Ann Lee". A stored name of "" gives a
+            // first name of "" and no last name.
+            var name = Settings.Name.Split(new[] { ' ' }, 2);
             entry_first_name.Text = name[0];
             if (name.Count() > 1)
             {
@@ -89,10 +90,8 @@ namespace Garsania.Views.Care_Worker.Home
         /// </summary>
         protected override void OnAppearing()
         {
-            // This call and the one inside the email check below are not awaited. With a non-empty
-            // email, the status check therefore starts twice and both runs can race to set
-            // MainPage.
-            CheckEmailStatus();
+            // The status check below is not awaited. It is started once on each appearance, from
+            // whichever branch of the email check applies.
             Analytics.Client.Identify(Settings.MobilePhone, new Traits().Add("name", Settings.Name)
                 .Add("email", Settings.Email)
                 .Add("mobile phone", Settings.MobilePhone)
@@ -120,6 +119,7 @@ namespace Garsania.Views.Care_Worker.Home
             else
             {
                 loading.IsVisible = false;
+                CheckEmailStatus();
             }
 
             // Picks up a contact number left by another page. It is cleared right away so a later
