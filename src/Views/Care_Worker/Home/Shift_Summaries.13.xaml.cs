@@ -417,10 +417,13 @@ namespace Garsania.Views.Care_Worker.Home
                                                 var conFormedTime1 = correctedTime1.ToString("MM-dd-yyyy hh:mm tt");
                                                 lblInfo3.Text = AppResources.shiftsummaries_clockIn + conFormedTime1;
                                                 lblInfo3.IsVisible = true;
-                                                grid.Children.Add(btnCheckInOut, 0, 2);
-                                                grid.RowDefinitions.Add(
-                                                    new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) }
-                                                    );
+                                                if (btnCheckInOut.Parent == null)
+                                                {
+                                                    grid.Children.Add(btnCheckInOut, 0, 2);
+                                                    grid.RowDefinitions.Add(
+                                                        new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) }
+                                                        );
+                                                }
                                                 Grid.SetColumnSpan(btnCheckInOut, 2);
                                                 if (obj.isFacility != null)
                                                 {
