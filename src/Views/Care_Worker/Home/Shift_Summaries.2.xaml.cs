@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using Garsania.Models.RequestJSON;
@@ -35,8 +36,8 @@ namespace Garsania.Views.Care_Worker.Home
             try
             {
                 // The device position is looked up only while no latitude is stored. After that
-                // the saved Settings coordinates are sent on every drive tap, even if the worker
-                // has moved since.
+                // the saved Settings coordinates are sent on every drive tap; location tracking
+                // (IMyLocation) keeps them up to date as the worker moves.
                 if (string.IsNullOrWhiteSpace(Settings.Latitute))
                 {
                     // Medium accuracy with a 10 second limit. The token source is never cancelled,
@@ -110,8 +111,9 @@ namespace Garsania.Views.Care_Worker.Home
                     }
                     if (await DisplayAlert(AppResources.alert_message, heyText, AppResources.alert_yes, AppResources.alert_no))
                     {
-                        // Set as soon as the worker confirms, before the request is sent, so it
-                        // stays true even if the request fails.
+                        // Set as soon as the worker confirms, before the request is sent. A failed
+                        // response puts back the earlier value.
+                        var previousDistanceCalculation = shiftDetails_List[indexOfButton].isDistanceCalculation;
                         shiftDetails_List[indexOfButton].isDistanceCalculation = true;
                         using (var httpClient = new HttpClient())
                         {
@@ -154,9 +156,8 @@ namespace Garsania.Views.Care_Worker.Home
                             var response = await httpClient.PostAsync(Constants.baseUrl + url, new StringContent(requestModel.ToString(), Encoding.UTF8, "application/json"));
                             try
                             {
-                                // A non-success status throws into the catch below. The loading
-                                // indicator is left visible there, because only the outer catch
-                                // hides it.
+                                // A non-success status throws into the catch below, which hides
+                                // the loading indicator and tells the worker.
                                 response.EnsureSuccessStatusCode();
                                 var result = await response.Content.ReadAsStringAsync();
                                 JsonResponse_DriveMileage jsonResponse_DriveMileage = JsonConvert.DeserializeObject<JsonResponse_DriveMileage>(result);
@@ -180,7 +181,7 @@ namespace Garsania.Views.Care_Worker.Home
                                         // total, so stopping twice adds twice. An empty or
                                         // non-numeric distance throws after the button text has
                                         // already changed.
-                                        shiftDetails_List[indexOfButton].readyToDriveDistance = shiftDetails_List[indexOfButton].readyToDriveDistance + Double.Parse(jsonResponse_DriveMileage.distance);
+                                        shiftDetails_List[indexOfButton].readyToDriveDistance = shiftDetails_List[indexOfButton].readyToDriveDistance + Double.Parse(jsonResponse_DriveMileage.distance, CultureInfo.InvariantCulture);
                                     }
                                 }
                                 else
@@ -194,8 +195,7 @@ namespace Garsania.Views.Care_Worker.Home
                                     }
                                 }
                                 // Returns only after a readable response. When the request fails,
-                                // the method falls through after the analytics call with the
-                                // indicator still showing.
+                                // the method falls through after the analytics call and alert.
                                 return;
                             }
                             catch (Exception ex_openshiftdetail)
@@ -208,6 +208,9 @@ namespace Garsania.Views.Care_Worker.Home
                                     { "Function", "OnDriveTappedAsync" },
                                     { "Exception WS", url}
                                 });
+                                shiftDetails_List[indexOfButton].isDistanceCalculation = previousDistanceCalculation;
+                                indicatorLayout.IsVisible = false;
+                                await DisplayAlert(AppResources.alert_alert, "Drive could not be updated, please try again", AppResources.alert_ok);
                             }
                         }
                     }
@@ -243,6 +246,7 @@ namespace Garsania.Views.Care_Worker.Home
                         }
                         if (await DisplayAlert(AppResources.alert_message, heyText, AppResources.alert_yes, AppResources.alert_no))
                         {
+                            var previousDistanceCalculation = shiftDetails_List[indexOfButton].isDistanceCalculation;
                             shiftDetails_List[indexOfButton].isDistanceCalculation = true;
                             using (var httpClient = new HttpClient())
                             {
@@ -291,7 +295,7 @@ namespace Garsania.Views.Care_Worker.Home
                                             shiftDetails_List[indexOfButton].readyTodriveStatus = "DriveOut";
                                             button_drive.Text = AppResources.optionscreen_startdrive;
                                             await DisplayAlert(AppResources.alert_message, AppResources.alert_optionscreen_drive_1 + jsonResponse_DriveMileage.timeDiff + AppResources.alert_optionscreen_drive_2 + jsonResponse_DriveMileage.distance + AppResources.alert_optionscreen_drive_3, AppResources.alert_ok);
-                                            shiftDetails_List[indexOfButton].readyToDriveDistance = shiftDetails_List[indexOfButton].readyToDriveDistance + Double.Parse(jsonResponse_DriveMileage.distance);
+                                            shiftDetails_List[indexOfButton].readyToDriveDistance = shiftDetails_List[indexOfButton].readyToDriveDistance + Double.Parse(jsonResponse_DriveMileage.distance, CultureInfo.InvariantCulture);
                                         }
                                     }
                                     else
@@ -316,6 +320,9 @@ namespace Garsania.Views.Care_Worker.Home
                                         { "Function", "OnDriveTappedAsync" },
                                         { "Exception WS", url_drive}
                                     });
+                                    shiftDetails_List[indexOfButton].isDistanceCalculation = previousDistanceCalculation;
+                                    indicatorLayout.IsVisible = false;
+                                    await DisplayAlert(AppResources.alert_alert, "Drive could not be updated, please try again", AppResources.alert_ok);
                                 }
                             }
                         }
