@@ -417,14 +417,14 @@ namespace Garsania.Views.Care_Worker.Home
                             var contentType = "application/json";
                             JObject Addval = new JObject();
                             Addval.Add("appointmentID", aptId);
-                            // The shift id, client UUID and login UUID always come from the first
-                            // row, so every post in the loop carries the same ids; only the
-                            // signature and voice URLs change per row.
-                            Addval.Add("facilityShiftId", signData[0].FacilityShiftId);
+                            // The shift id, client UUID and login UUID come from the current
+                            // row, so each post carries that row's ids along with its
+                            // signature and voice URLs.
+                            Addval.Add("facilityShiftId", data.FacilityShiftId);
                             Addval.Add("signatureUrl", clientSign);
                             Addval.Add("voiceUrl", voiceUrl);
-                            Addval.Add("careClientUUID", signData[0].CareClientUUID);
-                            Addval.Add("loginUUID", signData[0].LoginUUID);
+                            Addval.Add("careClientUUID", data.CareClientUUID);
+                            Addval.Add("loginUUID", data.LoginUUID);
                             reqJSON = JsonConvert.SerializeObject(Addval);
 
                             var request = await httpClient.PostAsync(Constants.baseUrl + "/FacilityShiftWS/addCareClientSignatureForFacilityShift", new StringContent(Addval.ToString(), Encoding.UTF8, contentType));
