@@ -128,7 +128,6 @@ namespace Garsania.Views.Care_Worker.Home.Training
                         grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
                         grid.Children.Add(imgQuiz, 1, 0);
                         grid.Children.Add(lblTrainingQuiz, 1, 1);
-                        grid.Children.Add(lblTrainingVideos, 0, 1);
 
                         // Each advice image is followed by a tappable source link. With an empty
                         // imgsList this section stays empty.
@@ -154,8 +153,8 @@ namespace Garsania.Views.Care_Worker.Home.Training
                             Labelstack_parent.Children.Add(url);
                         }
 
-                        overlay.IsVisible = false;
                     }
+                    overlay.IsVisible = false;
                 }
             }
             catch (Exception ex)
