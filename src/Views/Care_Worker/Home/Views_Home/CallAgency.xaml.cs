@@ -76,8 +76,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                     // The request body is serialized only so it can go to the webservice analytics
                     // call.
                     string request = JsonConvert.SerializeObject(jsonObject);
-                    // A non-success status throws here and goes to the catch below. The spinner
-                    // stays in rootContent because no branch replaces it.
+                    // A non-success status throws here and goes to the catch below, which stops
+                    // the spinner and tells the user.
                     httpResponse.EnsureSuccessStatusCode();
                     var responseContent = await httpResponse.Content.ReadAsStringAsync();
                     var data = JsonConvert.DeserializeObject<JsonResponseAgencyData>(responseContent);
@@ -180,6 +180,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                     .Add("Exception ", ex.StackTrace)
                     .Add("Exception Message ", ex.Message)
                     .Add("Exception Class ", "CallAgency/getAgencyList"));
+                indicator.IsRunning = false;
+                indicator.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_home_noAgencyConnect, AppResources.alert_ok);
             }
         }
         private void frame_Tapped(object sender, EventArgs e)
