@@ -28,6 +28,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                     
                     // Uploads only when an image exists and the device has internet access.
                     // Offline, ClientSign keeps whatever value it already had.
+                    var uploaded = false;
                     if(image != null && Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                     {
                         var uri = await Data.BlobContainer.Instance.UploadSignatureAsync(image, ".png");
@@ -35,11 +36,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                         // from the upload.
                         LocalDB.Settings.ClientSign = Constants.blobImgURI + uri;
                         LocalDB.Settings.Cl_Sign_Id = shift.AppointmentId.ToString() ?? "";
+                        uploaded = true;
                     }
                     
-                    // An empty ClientSign means no signature link has been saved, so the warning
-                    // is shown and the caregiver area stays locked.
-                    if (image == null || LocalDB.Settings.ClientSign.Equals(""))
+                    // An empty ClientSign, or no upload in this call, means no signature link has
+                    // been saved, so the warning is shown and the caregiver area stays locked.
+                    if (image == null || !uploaded || LocalDB.Settings.ClientSign.Equals(""))
                     {
                         await DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_clientsignature_facSignWarn, Garsania.Resources.AppResources.alert_ok);
                     }
