@@ -23,6 +23,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
             new ScheduleAppointmentCollection();
 
         bool firstLoadTime = true;
+        int loadVersion = 0;
         DateTime currentMonthStartDate;
         DateTime currentMonthEndDate;
         List<CareClientAppointment> monthShifts =
@@ -453,6 +454,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
         async Task CallGetAppointmentsForClients(string sDates,
             string eDates)
         {
+            int loadId = ++loadVersion;
             overlay.IsVisible = true;
 
             try
@@ -487,6 +489,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection
 
                     string strJsonData =
                         await stream.ReadAsStringAsync();
+
+                    // A newer load has started since this one, so its result is dropped.
+                    if (loadId != loadVersion)
+                        return;
 
                     Utils.Segment_Analytics.Segment_Webservice(Data.Constants.getCareClientAppointment, response.StatusCode + "",strJsonData, strJSON);
                     
