@@ -47,7 +47,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
                     JObject json = new JObject();
                     json.Add("jwtToken", Settings.SessionId);
                     json.Add("caregiverUUID", Settings.EmployeUUID);
-                    string reqJSON = JsonConvert.SerializeObject(json);
+                    JObject logJson = (JObject)json.DeepClone();
+                    logJson.Remove("jwtToken");
+                    string reqJSON = JsonConvert.SerializeObject(logJson);
                     HttpResponseMessage resultData = await cl.PostAsync((baseUrl + getCgSentRequests), new StringContent((json.ToString()), Encoding.UTF8, "application/json"));
                     string response = await resultData.Content.ReadAsStringAsync();
                     var message = JsonConvert.DeserializeObject<JsonResponse_GetSentRequests>(response);
@@ -86,6 +88,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
                         loadingLabel.Text = AppResources.lbl_NoRequests;
                         sentRequests.ItemsSource = null;
                     }
+                    else
+                    {
+                        overlay.IsVisible = false;
+                    }
                 }
             }
             catch (Exception e)
@@ -110,7 +116,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
                     // The request id comes from the tapped button's ClassId, which the row
                     // template binds to RequestId.
                     json.Add("requestId", ((Button)sender).ClassId);
-                    string reqJSON = JsonConvert.SerializeObject(json);
+                    JObject logJson = (JObject)json.DeepClone();
+                    logJson.Remove("jwtToken");
+                    string reqJSON = JsonConvert.SerializeObject(logJson);
                     HttpResponseMessage resultData = await cl.PostAsync((baseUrl + deleteCgSentRequests), new StringContent((json.ToString()), Encoding.UTF8, "application/json"));
                     Segment_Analytics.Segment_Webservice(deleteCgSentRequests, resultData.StatusCode.ToString() ?? "", "", reqJSON);
                     if (resultData.IsSuccessStatusCode)
