@@ -95,6 +95,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
 
 
                     }
+                    else
+                    {
+                        overlay.IsVisible = false;
+                    }
                 }
             }
             catch (Exception ex)
