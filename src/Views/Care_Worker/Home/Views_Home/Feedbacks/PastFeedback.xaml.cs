@@ -291,9 +291,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Feedbacks
             }
             catch (Exception ex)
             {
-                // Any failure, whether network, status, JSON or date parsing, is only sent to
-                // Segment. The user sees no alert; the overlay disappears and whatever was drawn
-                // so far remains.
+                // Any failure, whether network, status, JSON or date parsing, is sent to
+                // Segment and shown to the user in an alert; the overlay disappears and whatever
+                // was drawn so far remains.
                 Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
                 {
                     { "User Email", Settings.Email },
@@ -302,6 +302,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Feedbacks
                     { "Exception Class", "Past Feedback" },
                     { "Exception Line", "183" }
                 });
+                await DisplayAlert(AppResources.alert_message, ex.Message, AppResources.alert_ok);
             }
             indicatorLayout.IsVisible = false;
             actIndicator2.IsVisible = false;
