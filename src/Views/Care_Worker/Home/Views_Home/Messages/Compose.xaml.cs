@@ -297,14 +297,18 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
             }
             catch (Exception ex)
             {
-                // Errors here are only tracked, so if the request or parsing fails the
-                // "Sending..." overlay stays visible.
+                // Errors here are tracked, the "Sending..." overlay is hidden and the user is told
+                // the message was not sent.
                 Analytics.Client.Track(LocalDB.Settings.MobilePhone, "Exception", new Segment.Model.Properties()
                 {
                     { "Exception ", ex.StackTrace },
                     { "Exception Message ", ex.Message },
                     { "Exception Class ", "ComposeMsg_Form" },
                 });
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_compose_failed, AppResources.alert_ok);
             }
 
         }
