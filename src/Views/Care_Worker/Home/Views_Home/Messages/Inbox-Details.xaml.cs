@@ -203,6 +203,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
             }
             catch (Exception ex)
             {
+                indicatorLayout.IsVisible = false;
+                activity_indicator.IsRunning = false;
+                activity_indicator.IsVisible = false;
 
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Inbox_Details_Form" } });
 
