@@ -91,8 +91,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                 messageID_List.Clear();
                 ToolbarItems.Remove(delete_Tool);
                 // The page content is swapped to the indicator during the load, and swapped back
-                // to parentStack only when a reply has been parsed; if the request throws, the
-                // indicator stays on screen.
+                // to parentStack when a reply has been parsed or when the request throws.
                 Content = activity_indicator;
                 activity_indicator.IsRunning = true;
                 activity_indicator.IsVisible = true;
@@ -185,9 +184,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                         }
                         else
                         {
-                            // An empty list on a success reply is reported with the same alert as
-                            // a failed call, and the list view keeps whatever it showed before.
-                            await DisplayAlert(AppResources.alert_message, AppResources.alert_inbox_failed, AppResources.alert_ok);
+                            // An empty list on a success reply clears what the list view showed.
+                            messagesList.ItemsSource = Root.messageList;
 
                         }
                     }
@@ -207,6 +205,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                 properties.Add("Exception Message ", ex.Message);
                 properties.Add("Exception Class ", "SendMsg_Form");
                 client.Track(distinctId, "Exception", properties);
+                activity_indicator.IsVisible = false;
+                activity_indicator.IsRunning = false;
+                Content = parentStack;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_inbox_failed, AppResources.alert_ok);
             }
         }
         private async void OnStackClicked(object sender, EventArgs e)
@@ -421,8 +423,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
             }
             catch (Exception ex)
             {
-                // On failure the indicator set at the top of this handler is left showing in place
-                // of the list.
+                // On failure the indicator set at the top of this handler is replaced by the list.
+                activity_indicator.IsVisible = false;
+                activity_indicator.IsRunning = false;
+                Content = parentStack;
                 var client = Analytics.Client;
                 string distinctId = Garsania.LocalDB.Settings.MobilePhone;
                 var properties = new Properties();
