@@ -429,6 +429,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.OpenShifts
                                 { "Exception Message ", ex.Message },
                                 { "Exception Class ", "OpenShift_Form" }
                             });
+                activity_indicator.IsRunning = false;
+                activity_indicator.IsVisible = false;
+                Content = new ScrollView
+                {
+                    Content = stack1
+                };
                 // Every failure in the request, parsing or building of rows shows this one alert
                 // after it is logged.
                 await DisplayAlert(AppResources.alert_alert, AppResources.alert_openshift_applyFailed, AppResources.alert_ok);
