@@ -48,6 +48,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Views_Calendar
                 // such as "09:30:00", whatever the picker shows.
                 jsonData.startTime = start_Time.Time.ToString();
                 jsonData.endTime = end_Time.Time.ToString();
+                Sunday_Changed(sender, null);
+                Monday_Changed(sender, null);
+                Tuesday_Changed(sender, null);
+                Wednes_Changed(sender, null);
+                Thur_Changed(sender, null);
+                Friday_Changed(sender, null);
+                Saturday_Changed(sender, null);
 
                 // Days are added in Sunday-to-Saturday order, one entry per ticked box, so the
                 // request carries between zero and seven entries.
