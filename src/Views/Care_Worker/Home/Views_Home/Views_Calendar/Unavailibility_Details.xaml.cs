@@ -44,12 +44,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Views_Calendar
                 labelShift.TextColor = Color.Black;
                 // The ordering compares the raw startTime strings, not parsed times, so the list
                 // order follows the server's text format.
-                dataList = dataList.OrderBy(o => o.startTime).ToArray();
+                dataList = dataList.OrderBy(o => o == null).ThenBy(o => o?.startTime).ToArray();
                 for (int i = 0; i < dataList.Length; i++)
                 {
 
-                    // A null entry ends the loop, so no entries after it are shown, even non-null
-                    // ones.
+                    // Null entries are sorted last, so the first null ends the loop after every
+                    // period has been shown.
                     if (dataList[i] == null)
                         break;
 
