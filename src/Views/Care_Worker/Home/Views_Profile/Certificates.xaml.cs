@@ -92,6 +92,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         else
                         {
                             await DisplayAlert(AppResources.alert_alert, AppResources.alert_home_noAgencyConnect, AppResources.alert_ok);
+                            overlay.IsVisible = false;
                         }
                     }
                     else
