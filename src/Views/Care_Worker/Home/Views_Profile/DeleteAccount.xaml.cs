@@ -98,6 +98,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         "Exception Class", "DeleteAccount/btnSubmit_Clicked"
                     }
                 });
+                await DisplayAlert("Failed", "Request failed, Please try again later", "Ok");
             }
         }
     }
