@@ -23,7 +23,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
     public partial class Edit_Profile : ContentPage
     {
         List<State_Data> states = new List<State_Data>();
-        private string img_url = "";
+        private string img_url = Settings.ProfileImage ?? "";
         private string strWorkFor = "";
         public Edit_Profile()
         {
@@ -46,10 +46,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                 picker_state.SelectedIndex = states.IndexOf(stes[0]);
             }
           
-            // Only the first two space-separated parts are used, so "Mary Ann Smith" loads as
-            // first "Mary", last "Ann"; an empty name leaves one empty part and the first-name
-            // field blank.
-            string[] name = Settings.Name.Split(' ');
+            // The first space-separated part is the first name and the rest the last name, so
+            // "Mary Ann Smith" loads as first "Mary", last "Ann Smith"; an empty name leaves one
+            // empty part and the first-name field blank.
+            string[] name = Settings.Name.Split(new[] { ' ' }, 2);
             entry_first_name.Text = name[0];
             if (name.Count() > 1)
             {
