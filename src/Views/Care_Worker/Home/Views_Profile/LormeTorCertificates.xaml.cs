@@ -231,11 +231,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
 
                         if (resCode == "102")
                         {
+                            // The list is cleared before refilling, so switching agency
+                            // replaces the rows instead of appending to them.
+                            CertificationsList.Clear();
                             if (getResponse.certificateList != null)
                             {
-                                // The list is cleared before refilling, so switching agency
-                                // replaces the rows instead of appending to them.
-                                CertificationsList.Clear();
                                 foreach (var item in getResponse.certificateList)
                                 {
                                     // Rows with a blank Certification name are skipped entirely.
@@ -471,7 +471,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
 
                             {
                                 overlay.IsVisible = true;
-                                var name = await BlobContainer.Instance.UploadFileAsync(stream);
+                                string name;
+                                try
+                                {
+                                    name = await BlobContainer.Instance.UploadFileAsync(stream);
+                                }
+                                catch (Exception)
+                                {
+                                    overlay.IsVisible = false;
+                                    return;
+                                }
                                 // The stored document address is the blob base URI joined with the
                                 // name that UploadFileAsync returns.
                                 var url = Constants.blobImgURI + name;
@@ -516,9 +525,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     }
                     else if (result == AppResources.imageupload_camera)
                     {
-                        // The permission result is not checked. TakePhotoAsync is called whatever
-                        // the user answered.
+                        // The camera permission is read again after the request, and
+                        // TakePhotoAsync is called only when it is granted.
                         await CheckAndRequestCameraPermission();
+                        if (await Permissions.CheckStatusAsync<Permissions.Camera>() != PermissionStatus.Granted)
+                            return;
                         var mediaCross = Plugin.Media.CrossMedia.Current;
                         // Camera shots go through the crop UI and are capped at 2000 px on the
                         // longer side. They are compressed to quality 75 and saved to the device
@@ -544,7 +555,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                             Device.BeginInvokeOnMainThread(async () =>
                             {
                                 overlay.IsVisible = true;
-                                var name = await BlobContainer.Instance.UploadFileAsync(stream);
+                                string name;
+                                try
+                                {
+                                    name = await BlobContainer.Instance.UploadFileAsync(stream);
+                                }
+                                catch (Exception)
+                                {
+                                    overlay.IsVisible = false;
+                                    return;
+                                }
                                 var url = Constants.blobImgURI + name;
 
                                 // Same update as the gallery branch: attach the uploaded URL, show
