@@ -251,9 +251,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                         strImageSignClient[0] = Constants.blobImgURI + blobName;
                         strImagePath = Constants.blobImgURI + blobName;
                     }
-                    // strImagePath starts as "" and is only ever set to a URL or string.Empty, so
-                    // UploadSign is always reached from here.
-                    if (strImagePath != null)
+                    // UploadSign is reached only when there is an image path or a typed name.
+                    if (!string.IsNullOrWhiteSpace(strImagePath) || !string.IsNullOrWhiteSpace(inputName.Text))
                     {
                         await UploadSign(strImagePath);
                     }
