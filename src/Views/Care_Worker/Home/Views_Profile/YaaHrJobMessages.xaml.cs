@@ -147,6 +147,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     // controls below must be touched on the main thread.
                     Device.BeginInvokeOnMainThread(async () =>
                     {
+                      try
+                      {
                         indicatorLayout.IsVisible = true;
                         var imgStream = new MemoryStream(args);
 
@@ -168,9 +170,15 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                             stack_UploadImage.IsVisible = true;
                         }
 
-                        // If the upload throws, this line is not reached and the loading overlay
-                        // stays up, because the outer catch does not cover this lambda.
+                        // If the upload throws, this line is not reached; the catch below hides the
+                        // loading overlay, because the outer catch does not cover this lambda.
                         indicatorLayout.IsVisible = false;
+                      }
+                      catch (Exception ex)
+                      {
+                          indicatorLayout.IsVisible = false;
+                          Segment_Analytics.Segment_Exception(ex.Message, ex.StackTrace, "OnTakePhoto", "ChatPage");
+                      }
                     });
 
 
