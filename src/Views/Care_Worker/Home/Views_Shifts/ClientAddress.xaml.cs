@@ -459,8 +459,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                         if (((((StackLayout)frame.Content).Children[1] as Image).Source).ToString().Equals("File: check_box_Checked.png"))
                         {
                             // Rows built while online carry an AddressListModel as BindingContext.
-                            // This cast gives null for rows built from the local database.
-                            data = frame.BindingContext as AddressListModel;
+                            // Rows built from the local database are copied into one by name.
+                            data = frame.BindingContext as AddressListModel
+                                   ?? JsonConvert.DeserializeObject<AddressListModel>(JsonConvert.SerializeObject(frame.BindingContext));
 
                             jsonBody.Add("appointmentId", Shift_Summaries.shiftDetails_List[index].appointmentId);
                             jsonBody.Add("createdBy", Shift_Summaries.shiftDetails_List[index].uuid);
@@ -491,9 +492,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                         if (((((StackLayout)frame.Content).Children[1] as Image).Source).ToString().Equals("File: check_box_Checked.png"))
                         {
                             // Rows built while offline carry a ClientMultipleAddressTable as
-                            // BindingContext. offlineData keeps its empty default instance when no
-                            // row is checked, and the save below then uses that instance's values.
-                            offlineData = frame.BindingContext as ClientMultipleAddressTable;
+                            // BindingContext. Rows built while online are copied into one by name.
+                            // offlineData keeps its empty default instance when no row is checked,
+                            // and the save below then stops.
+                            offlineData = frame.BindingContext as ClientMultipleAddressTable
+                                          ?? JsonConvert.DeserializeObject<ClientMultipleAddressTable>(JsonConvert.SerializeObject(frame.BindingContext));
 
                             jsonBody.Add("appointmentId", Shift_Summaries.shiftDetails_List[index].appointmentId);
                             jsonBody.Add("createdBy", Shift_Summaries.shiftDetails_List[index].uuid);
@@ -519,9 +522,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
             }
             catch (Exception ex)
             {
-                // A failure while building the body only hides the overlay. The request below
-                // still runs with whatever fields were added.
+                // A failure while building the body hides the overlay and ends the save.
                 stackFrame.IsVisible = false;
+                return;
             }
 
 
@@ -559,6 +562,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                 }
                 else
                 {
+                    if (!jsonBody.HasValues)
+                    {
+                        await DisplayAlert(AppResources.alert_message, AppResources.alertAddressNotUpdate, AppResources.alert_ok);
+                        return;
+                    }
                     // The offline copy takes the appointment from the current shift and every
                     // other field from the checked local row.
                     var OfFlineAddress = new ClientMultipleAddressTable
