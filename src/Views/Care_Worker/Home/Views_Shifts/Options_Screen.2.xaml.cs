@@ -296,9 +296,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                     Segment_Analytics.Segment_Webservice("/CareClientBehavioralWS/getCareClientBehavioralQuestion", "", response, reqJSON);
                     if (request.IsSuccessStatusCode)
                     {
-                        // The loop runs once per item, and each pass stores the full dataList
-                        // again, not just that item.
-                        foreach (var item in res.dataList)
+                        // The loop runs at most once, and that pass stores the full dataList as
+                        // one row.
+                        foreach (var item in res.dataList.Take(1))
                         {
                             ClientBehaviorsTable dA = new ClientBehaviorsTable()
                             {
@@ -322,7 +322,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
         #region Get_GetObservations for Facility
         /// <summary>
         /// This overload takes the ids explicitly for the observations fetch. Like the one above,
-        /// each pass of the loop stores the full question list.
+        /// it stores the full question list as one row.
         /// </summary>
         public async Task GetClientObservations(string caregiverUUID, string aptId, string uuid)
         {
@@ -343,7 +343,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                     Segment_Analytics.Segment_Webservice(Constants.getAllCLO_Questions, "", data, reqJSON);
                     if (response.responseCode.Equals("102"))
                     {
-                        foreach (var item in response.dataList)
+                        foreach (var item in response.dataList.Take(1))
                         {
                             ClientObservationsTable dA = new ClientObservationsTable()
                             {
