@@ -182,7 +182,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                 CheckedIn checkedIn = new CheckedIn
                 {
                     AppointmentId = aptId,
-                    FacShiftId = fac_shiftId
+                    FacShiftId = facShiftId
                 };
                 await dbOffline.AddCheckedIn(checkedIn);
             }
