@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment.Model;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -30,8 +31,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                 //To get and store device location info in Locally
                 try
                 {
-                    // The device location is looked up only once and then cached in Settings.
-                    // Later drives reuse the first stored coordinates and do not refresh them.
+                    // The device location is looked up only while none is stored. After that the
+                    // Settings coordinates are sent; location tracking (IMyLocation) keeps them current.
                     if (string.IsNullOrWhiteSpace(Settings.Latitute))
                     {
                         // Medium accuracy with a 10 second timeout. The token source is never
@@ -138,9 +139,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
 
                         try
                         {
-                            // A non-success status throws here and is swallowed by the catch
-                            // below. In that case the overlay stays visible and nothing is shown
-                            // to the user.
+                            // A non-success status throws here and is handled by the catch
+                            // below, which hides the overlay and shows a message to the user.
                             request.EnsureSuccessStatusCode();
 
                             string response_Content = await request.Content.ReadAsStringAsync();
@@ -174,7 +174,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                                     // distance that is not a number throws here, after the status
                                     // and label have already been switched to DriveOut.
                                     Shift_Summaries.shiftDetails_List[indexValue].readyToDriveDistance +=
-                                                            double.Parse(ws_response.distance);
+                                                            double.Parse(ws_response.distance, CultureInfo.InvariantCulture);
                                 }
 
                             }
@@ -192,7 +192,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                         }
                         catch (Exception ex)
                         {
+                            overlay.IsVisible = false;
 
+                            await DisplayAlert(AppResources.alert_alert, "Unable to update the drive. Please try again.", AppResources.alert_ok);
                         }
                     }
                 }
