@@ -244,6 +244,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
             }
             catch (Exception ex)
             {
+                this.overlay.IsVisible = false;
                 Analytics.Client.Track(Settings.MobilePhone, "Exception",
                                   new Segment.Model.Properties()
                                   .Add("Exception ", ex.StackTrace)
