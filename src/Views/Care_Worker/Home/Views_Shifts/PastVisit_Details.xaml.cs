@@ -428,8 +428,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
         }
         /// <summary>
         /// Saves the signature and notes, or only the notes for sfcFlag shifts, then closes the
-        /// page on success. Any exception is swallowed, leaving the caregiver on the page with the
-        /// overlay and indicator hidden.
+        /// page on success. Any exception is logged and reported with an alert, leaving the
+        /// caregiver on the page with the overlay and indicator hidden.
         /// </summary>
         private async void SaveSignClicked(object sender, EventArgs e)
         {
@@ -620,10 +620,18 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
             }
             catch (Exception err)
             {
+                Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Properties()
+                {
 
+                    {"Exception ", err.StackTrace },
+                    {"Exception Message ", err.Message },
+                    {"Exception Class ", "PastVisit_Details" }
+
+                });
+                await DisplayAlert(AppResources.alert_message, AppResources.alertPastShiftNotesFailed, AppResources.alert_ok);
             }
 
-            // These run after both the success and the swallowed-exception paths, so the overlay
+            // These run after both the success and the caught-exception paths, so the overlay
             // and loading indicator are always hidden once the save attempt ends, unless the page
             // was already popped.
             overlay.IsVisible = false;
@@ -1093,6 +1101,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                     {"Exception Class ", "PastVisit_Details" }
 
                 });
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
             }
         }
 
@@ -1414,6 +1424,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                     {"Exception Class ", "PastVisit_Details" }
 
                 });
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
             }
         }
     }
