@@ -312,8 +312,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                 var index = selectedId.IndexOf(image_Source.ClassId);
                 if (index >= 0)
                 {
-                    selectedId.Remove(image_Source.ClassId);
-                    selectedAnswers.Remove(selectedAnswers[index]);
+                    selectedId.RemoveAt(index);
+                    selectedAnswers.RemoveAt(index);
                 }
             }
             else
@@ -408,7 +408,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
 
                         Json_Add_Activities_Model model = new Json_Add_Activities_Model();
                         model.facilityShiftId = facShiftId;
+                        model.jwtToken = Garsania.LocalDB.Settings.SessionId;
                         model.caregiverUUID = Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID;
+                        model.appointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
 
                         // Blank or whitespace-only notes leave dailyNotes null instead of sending
                         // an empty string.
@@ -440,6 +442,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                         result.EnsureSuccessStatusCode();
                         var contents = await result.Content.ReadAsStringAsync();
                         var responseData = JsonConvert.DeserializeObject<Json_Get_Activities_Response>(contents);
+                        // The request is logged without jwtToken, so the session token is not
+                        // sent with the event.
+                        model.jwtToken = null;
+                        json_string = JsonConvert.SerializeObject(model);
                         Segment_Analytics.Segment_Webservice(endPoint, responseData.responseCode, contents, json_string);
                         // "102" means saved and "104" shows the save-error text under the message
                         // title. Any other code shows the same text under the error title.
@@ -479,12 +485,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                     }
 
                     // The success alert is shown once, after every row is written. A failure
-                    // partway through goes to the catch, and no alert is shown.
+                    // partway through goes to the catch, and the error alert is shown instead.
                     await DisplayAlert(AppResources.alert_message, AppResources.alert_facilityactivities_saveSuccess, AppResources.alert_ok);
                 }
             }
             catch (Exception)
             {
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_facilityactivities_saveError, AppResources.alert_ok);
             }
 
             overlay.IsVisible = false;
