@@ -520,7 +520,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     actIndicator2.IsVisible = true;
                     // The page content is swapped for the spinner while the upload or save runs.
                     // Both exit branches below put SuperLayout back. If an exception reaches the
-                    // catch, the spinner stays on screen.
+                    // catch, it puts SuperLayout back and shows the error message.
                     content.Content = actIndicator2;
                     var points = signaturePadView.Points.ToArray();
                     var count = points.Count();
@@ -619,6 +619,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                            "Exception", ex.StackTrace
                     }
                 });
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
+                content.Content = SuperLayout;
+                await DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.lblSignNotUploaded, Garsania.Resources.AppResources.alert_ok);
             }
         }
 
