@@ -197,16 +197,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     timer.Text = dateTime.AddSeconds(count++).ToString("HH:mm");
 
                     // Only the exact text "02:00" stops the recording; the animation has a repeat
-                    // callback that always returns true, so it keeps running and updating the
-                    // timer afterwards.
+                    // callback that always returns true, so it is aborted there and the recording
+                    // is finished as by the stop button.
                     if (timer.Text.Equals("02:00"))
                     {
-                        timer.IsVisible = false;
-                        DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
-
-                        btnPlay.IsVisible = true;
-                        btnRecord.IsVisible = false;
-                        btnStop.IsVisible = false;
+                        boxtop.AbortAnimation("animate");
+                        TapGestureRecognizer_PauseButton(this, EventArgs.Empty);
                     }
                 }
                 catch (Exception ex)
