@@ -189,9 +189,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         });
 
                     var res = await client.PostAsync(Constants.baseUrl + Constants.checkCheckedIn, formContent);
-                    // A non-success HTTP status throws here and lands in the outer catch. That
-                    // skips both hiding the activity indicator and adding the button to the
-                    // layout.
+                    // A non-success HTTP status throws here and lands in the outer catch, which
+                    // hides the activity indicator and adds the button to the layout.
                     res.EnsureSuccessStatusCode();
                     var result = await res.Content.ReadAsStringAsync();
                     var jsonResult = JsonConvert.DeserializeObject<JsonResponseGetClockStatus>(result);
@@ -201,9 +200,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     // once as a "Response of WS" event tagged with the Regular shift type.
                     Segment_Analytics.Segment_Webservice(Constants.checkCheckedIn, responseCode, result, "");
 
-                    // The button is added to the page only after a readable server reply arrives,
-                    // so it never appears when the request or parsing fails. It is added before
-                    // the response code is checked, so every code shows it.
+                    // The button is added to the page here once a readable server reply arrives;
+                    // when the request or parsing fails, the outer catch adds it instead. It is
+                    // added before the response code is checked, so every code shows it.
                     childStack.Children.Add(btnClockIn);
                     parent.Children.Add(childStack);
 
@@ -295,6 +294,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ex)
             {
+                actIndicator2.IsVisible = false;
+                if (btnClockIn.Parent == null)
+                    childStack.Children.Add(btnClockIn);
+                if (childStack.Parent == null)
+                    parent.Children.Add(childStack);
                 Client analyticsClient = Analytics.Client;
                 string mobilePhone = Settings.MobilePhone;
                 string eventName = "Exception";
