@@ -103,7 +103,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             });
 
                             // Any non-2xx status throws at the next line and lands in the inner
-                            // catch: no alert is shown, only a "Clock in Failed" event is tracked,
+                            // catch: an alert is shown, a "Clock in Failed" event is tracked,
                             // and the button stays enabled for another try.
                             var response = await client.PostAsync(Constants.baseUrl + clockInURL, content);
                             response.EnsureSuccessStatusCode();
@@ -193,6 +193,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                 { "Client Location Id", Shift_Summaries.shiftDetails_List[indexValue].clientLocation },
                                 { "Line No",  "1636"}
                             });
+                            await DisplayAlert(AppResources.alert_message, AppResources.alert_webServiceDown, AppResources.alert_ok);
                         }
 
                         // This line runs after both success and a handled failure of the request.
