@@ -137,11 +137,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
 								if (!string.IsNullOrWhiteSpace(task.Notes))
 								{
-									// When this task has notes, the group's last label is moved
-									// back to the end after the new question. A notes line added
-									// with the group's first task therefore stays last.
-									var oldIns = (Label)stk[stk.Count - 1];
-									stk.Remove(oldIns); stk.Add(ct_name); stk.Add(oldIns);
+									// When this task has notes, its notes line follows its own
+									// question.
+									stk.Add(ct_name);
+									stk.Add(new Label
+									{
+										Text = AppResources.lbl_Notes + task.Notes,
+										TextColor = Color.Black,
+										FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)),
+										Margin = new Thickness(10, 0, 10, 0)
+									});
 								}
 								else
 								{
@@ -215,10 +220,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
 							if (!string.IsNullOrWhiteSpace(task.Notes))
 							{
-								// Keeps the group's existing last label at the bottom, the same
-								// way as for care tasks.
-								var oldIns = (Label)stk[stk.Count - 1];
-								stk.Remove(oldIns); stk.Add(ct_name); stk.Add(oldIns);
+								// Adds this instruction's notes line after its question, the
+								// same way as for care tasks.
+								stk.Add(ct_name);
+								stk.Add(new Label
+								{
+									Text = AppResources.lbl_Notes + task.Notes,
+									TextColor = Color.Black,
+									FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)),
+									Margin = new Thickness(10, 0, 10, 0)
+								});
 							}
 							else
 							{
