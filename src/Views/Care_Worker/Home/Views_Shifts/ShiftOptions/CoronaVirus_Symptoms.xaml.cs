@@ -485,9 +485,15 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             facilityShiftId = ob.facilityShiftId
                         });
                         HttpResponseMessage request = await client.PostAsync(Constants.baseUrl + Constants.addCoronaForFacility, new StringContent(reqJSON, Encoding.UTF8, jsonMediaType));
-                        // The body is read and parsed before the status is checked, so a non-JSON
-                        // error body throws into the catch before the user sees the failure alert.
+                        // The status is checked before the body is parsed, so an error body that is
+                        // not JSON still shows the user the failure alert.
                         var responseJson1 = await request.Content.ReadAsStringAsync();
+                        if (!request.IsSuccessStatusCode)
+                        {
+                            await this.DisplayAlert(AppResources.alert_alert, "Data not saved, Please try again later.", AppResources.alert_ok);
+                            overlay.IsVisible = false;
+                            return;
+                        }
                         var responseData1 = JsonConvert.DeserializeObject<JsonResponseTask>(responseJson1);
 
                         Segment.Analytics.Client.Track(Garsania.LocalDB.Settings.MobilePhone, "Response", new Segment.Model.Properties()
