@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -34,8 +35,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 {
                     JObject obj = new JObject();
                     // Settings.Latitute and Settings.Longitute must hold numbers. A parse failure
-                    // is caught by the outer catch, which does not clear indicatorLayout, so the
-                    // loading overlay stays visible.
+                    // is caught by the outer catch, which hides the loading overlay.
                     Location currentClockInLocation = new Location(double.Parse(Settings.Latitute), double.Parse(Settings.Longitute));
 
                     obj.Add("caregiverUUID", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID);
@@ -89,10 +89,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             await DisplayAlert(AppResources.alert_message, AppResources.alert_clockIn_stopDrive + AppResources.alert_optionscreen_drive_1 + vgoResponse.timeDiff + AppResources.alert_optionscreen_drive_2 + vgoResponse.distance + AppResources.alert_optionscreen_drive_3, AppResources.alert_ok);
 
                             // This runs after the alert is closed, so the distance is added only
-                            // once the user has seen it. double.Parse uses the current culture and
+                            // once the user has seen it. double.Parse uses the invariant culture and
                             // throws on an empty or non-numeric distance, which the inner catch
                             // logs. By then readyTodriveStatus is already "DriveOut".
-                            Shift_Summaries.shiftDetails_List[indexValue].readyToDriveDistance += double.Parse(vgoResponse.distance);
+                            Shift_Summaries.shiftDetails_List[indexValue].readyToDriveDistance += double.Parse(vgoResponse.distance, CultureInfo.InvariantCulture);
                         }
                         indicatorLayout.IsVisible = false;
                     }
@@ -107,6 +107,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ev)
             {
+                indicatorLayout.IsVisible = false;
                 Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties() { { "Exception ", ev.StackTrace }, { "Exception Message ", ev.Message }, { "Exception Class ", "Covid_19_ClockIn" }, { "Function", "StopDrive" } });
             }
 
