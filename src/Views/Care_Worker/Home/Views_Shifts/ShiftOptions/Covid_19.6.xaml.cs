@@ -191,6 +191,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         {
                             // Any failure in the distance or logging steps, including the HTTP
                             // status check, ends here with a permission request.
+                            indicatorLayout.IsVisible = false;
                             await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
 
                             Segment.Analytics.Client.Track(LocalDB.Settings.MobilePhone, "Exception-Clock-In is not enabled", new Segment.Model.Properties()
