@@ -222,8 +222,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
 
                         // The body is parsed before the status is checked, so a non-JSON or empty
-                        // error body throws, or leaves res null, and lands in the catch with no
-                        // alert shown.
+                        // error body throws, or leaves res null, and lands in the catch, which
+                        // shows the data-not-saved alert.
                         Json_GeneralResponse res = JsonConvert.DeserializeObject<Json_GeneralResponse>(Jsondata);
                         string dataresponse = res.ResponseCode;
                         if (request.IsSuccessStatusCode)
@@ -292,9 +292,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
             catch (Exception ex)
             {
-                // Any failure, including a bad index or network error, only hides the spinner and
-                // logs; the user gets no message and no clock-in.
+                // Any failure, including a bad index or network error, hides the spinner, tells
+                // the user the data was not saved and logs; there is no clock-in.
                 indicatorLayout.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.Alert_DataNotSaved, AppResources.alert_ok);
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties().Add("Mobile No", Settings.MobilePhone)
                        .Add("Exception", ex.StackTrace).Add("Exception Message", ex.Message).Add("Exception Class", "Covid_19/ServiceAddSymptoms"));
             }
