@@ -106,7 +106,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 }
                 catch (Exception)
                 {
-
+                    await DisplayAlert(AppResources.alert_message, AppResources.lblSignNotUploaded, AppResources.alert_ok);
+                    throw;
                 }
 
                 // Either link alone is enough to post; when both are blank the user is asked to
