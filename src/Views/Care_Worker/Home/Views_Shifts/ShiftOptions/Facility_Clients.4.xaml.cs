@@ -72,8 +72,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                                     Constants.baseUrl + Constants.addFac_ClientsPresence,
                                                     new StringContent(jObject.ToString(), Encoding.UTF8, "application/json"));
 
-                            // A non-success HTTP status throws here. The empty catch below
-                            // swallows it, so the user sees no alert, and only the overlay is
+                            // A non-success HTTP status throws here. The catch below shows an
+                            // error alert and the reason picker again, and the overlay is
                             // hidden.
                             response.EnsureSuccessStatusCode();
                             var responseString = await response.Content.ReadAsStringAsync();
@@ -153,8 +153,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     }
                 }
             }
-            catch (Exception) { }
-            // This runs after both branches and after any swallowed exception, so the loading
+            catch (Exception)
+            {
+                absentReason.IsVisible = true;
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_facilityclients_attendanceError, AppResources.alert_ok);
+            }
+            // This runs after both branches and after any caught exception, so the loading
             // overlay is always hidden when the handler ends.
             overlay.IsVisible = false;
 
