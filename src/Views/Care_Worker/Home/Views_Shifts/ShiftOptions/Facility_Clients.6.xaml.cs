@@ -263,6 +263,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                             else
                             {
                                 clients.IsAbsentVisible = false;
+
+                                sm.IsAbsentVisible = false;
                             }
 
                             // The display state is copied to the summary entry only after the
