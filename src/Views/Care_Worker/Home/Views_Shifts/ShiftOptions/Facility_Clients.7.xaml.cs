@@ -34,8 +34,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 {
 
                     // Assumes the button sits two levels inside a Grid whose parent is the
-                    // client's Frame; any other layout throws here and the outer catch swallows
-                    // it, leaving the overlay visible.
+                    // client's Frame; any other layout throws here into the catch below, which
+                    // shows the error alert.
                     var parent = (Grid)btn.Parent.Parent;
                     var parent_Frame = (Frame)parent.Parent;
 
@@ -69,8 +69,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                 var content = new StringContent(jsonObj.ToString(), Encoding.UTF8, "application/json");
                                 HttpResponseMessage response = await client.PostAsync(Constants.baseUrl + Constants.addFac_ClientsPresence, content);
 
-                                // A non-success status throws, so no response is tracked and no
-                                // alert is shown for it.
+                                // A non-success status throws, so no response is tracked; the
+                                // catch below shows the error alert.
                                 response.EnsureSuccessStatusCode();
                                 var responseContent = await response.Content.ReadAsStringAsync();
 
@@ -151,6 +151,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 }
                 catch (Exception ex)
                 {
+                    absentReason.IsVisible = true;
+                    await DisplayAlert(AppResources.alert_error, AppResources.alert_facilityclients_attendanceError, AppResources.alert_ok);
                 }
                 // Reached only when the inner try completes or its catch runs; an exception thrown
                 // before the inner try skips this and the overlay stays shown.
