@@ -56,6 +56,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     vital_image.Source = "vitals_disable_well.png";
                     vital_label.TextColor = Color.WhiteSmoke;
                     f1.IsEnabled = false;
+                    vital_image.IsEnabled = false;
+                    stackf1.IsEnabled = false;
                 }
 
                 // This constructor builds the header only for non-facility shifts. The facility
@@ -484,10 +486,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 }
                 catch (Exception)
                 {
+                    await DisplayAlert(AppResources.alert_error, AppResources.alert_homewellness_saveError, AppResources.alert_ok);
                 }
             }
 
-            // This runs after success, after a blank note and after a swallowed failure alike.
+            // This runs after success, after a blank note and after a failed save alike.
             overlay.IsVisible = false;
         }
 
