@@ -377,14 +377,14 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                                             label.Margin = new Thickness(10, 0, 10, 0);
                                                             Label contentLabel = label;
 
-                                                            // When this item has notes, the stack's last label
-                                                            // is taken out and re-added after the new question,
-                                                            // so it stays at the bottom. The item's own notes
-                                                            // text is not added.
+                                                            // When this item has notes, its own notes label
+                                                            // is added right after the new question.
                                                             if (!string.IsNullOrWhiteSpace(item.notes))
                                                             {
-                                                                Label notesLbl = (Label)stackLayout.Children.Last();
-                                                                stackLayout.Children.Remove(notesLbl);
+                                                                Label notesLbl = new Label() { Text = AppResources.lbl_Notes + item.notes };
+                                                                notesLbl.TextColor = Color.Black;
+                                                                notesLbl.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+                                                                notesLbl.Margin = new Thickness(10, 0, 10, 0);
                                                                 stackLayout.Children.Add(contentLabel);
                                                                 stackLayout.Children.Add(notesLbl);
                                                             }
@@ -444,8 +444,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                                                         if (!string.IsNullOrWhiteSpace(item.notes))
                                                         {
-                                                            Label notesLbl = (Label)stackLayout.Children.Last();
-                                                            stackLayout.Children.Remove(notesLbl);
+                                                            Label notesLbl = new Label() { Text = AppResources.lbl_Notes + item.notes };
+                                                            notesLbl.TextColor = Color.Black;
+                                                            notesLbl.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+                                                            notesLbl.Margin = new Thickness(10, 0, 10, 0);
                                                             stackLayout.Children.Add(contentLabel);
                                                             stackLayout.Children.Add(notesLbl);
                                                         }
@@ -657,8 +659,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                                                         if (!string.IsNullOrWhiteSpace(item.Notes))
                                                         {
-                                                            Label notesLbl = (Label)stackLayout.Children.Last();
-                                                            stackLayout.Children.Remove(notesLbl);
+                                                            Label notesLbl = new Label() { Text = AppResources.lbl_Notes + item.Notes };
+                                                            notesLbl.TextColor = Color.Black;
+                                                            notesLbl.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+                                                            notesLbl.Margin = new Thickness(10, 0, 10, 0);
                                                             stackLayout.Children.Add(contentLabel);
                                                             stackLayout.Children.Add(notesLbl);
                                                         }
@@ -718,8 +722,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                                                     if (!string.IsNullOrWhiteSpace(item.Notes))
                                                     {
-                                                        Label notesLbl = (Label)stackLayout.Children.Last();
-                                                        stackLayout.Children.Remove(notesLbl);
+                                                        Label notesLbl = new Label() { Text = AppResources.lbl_Notes + item.Notes };
+                                                        notesLbl.TextColor = Color.Black;
+                                                        notesLbl.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+                                                        notesLbl.Margin = new Thickness(10, 0, 10, 0);
                                                         stackLayout.Children.Add(contentLabel);
                                                         stackLayout.Children.Add(notesLbl);
                                                     }
@@ -861,8 +867,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                                                     if (!string.IsNullOrWhiteSpace(item.notes))
                                                     {
-                                                        Label notesLbl = (Label)stackLayout.Children.Last();
-                                                        stackLayout.Children.Remove(notesLbl);
+                                                        Label notesLbl = new Label() { Text = AppResources.lbl_Notes + item.notes };
+                                                        notesLbl.TextColor = Color.Black;
+                                                        notesLbl.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+                                                        notesLbl.Margin = new Thickness(10, 0, 10, 0);
                                                         stackLayout.Children.Add(contentLabel);
                                                         stackLayout.Children.Add(notesLbl);
                                                     }
@@ -923,8 +931,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                                                 if (!string.IsNullOrWhiteSpace(item.notes))
                                                 {
-                                                    Label notesLbl = (Label)stackLayout.Children.Last();
-                                                    stackLayout.Children.Remove(notesLbl);
+                                                    Label notesLbl = new Label() { Text = AppResources.lbl_Notes + item.notes };
+                                                    notesLbl.TextColor = Color.Black;
+                                                    notesLbl.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+                                                    notesLbl.Margin = new Thickness(10, 0, 10, 0);
                                                     stackLayout.Children.Add(contentLabel);
                                                     stackLayout.Children.Add(notesLbl);
                                                 }
@@ -1088,8 +1098,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                                                     if (!string.IsNullOrWhiteSpace(item.Notes))
                                                     {
-                                                        Label notesLbl = (Label)stackLayout.Children.Last();
-                                                        stackLayout.Children.Remove(notesLbl);
+                                                        Label notesLbl = new Label() { Text = AppResources.lbl_Notes + item.Notes };
+                                                        notesLbl.TextColor = Color.Black;
+                                                        notesLbl.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+                                                        notesLbl.Margin = new Thickness(10, 0, 10, 0);
                                                         stackLayout.Children.Add(contentLabel);
                                                         stackLayout.Children.Add(notesLbl);
                                                     }
@@ -1150,8 +1162,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                                                 if (!string.IsNullOrWhiteSpace(item.Notes))
                                                 {
-                                                    Label notesLbl = (Label)stackLayout.Children.Last();
-                                                    stackLayout.Children.Remove(notesLbl);
+                                                    Label notesLbl = new Label() { Text = AppResources.lbl_Notes + item.Notes };
+                                                    notesLbl.TextColor = Color.Black;
+                                                    notesLbl.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+                                                    notesLbl.Margin = new Thickness(10, 0, 10, 0);
                                                     stackLayout.Children.Add(contentLabel);
                                                     stackLayout.Children.Add(notesLbl);
                                                 }
