@@ -867,8 +867,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         Constants.baseUrl + taskSaveUrl,
                         httpContent);
                         // A non-success HTTP status throws here and goes to the outer catch, which
-                        // logs the error but never hides the loading overlay, so it stays on
-                        // screen.
+                        // logs the error and hides the loading overlay.
                         response.EnsureSuccessStatusCode();
                         var result = await response.Content.ReadAsStringAsync();
                         var taskResult = JsonConvert.DeserializeObject<JsonResponse>(result);
@@ -935,6 +934,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ex)
             {
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
+                indicatorLayout.IsVisible = false;
                 Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties(){
                         { "Exception ", ex.StackTrace },
                         { "Exception Message ", ex.Message },
