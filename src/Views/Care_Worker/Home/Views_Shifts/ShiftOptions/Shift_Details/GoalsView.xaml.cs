@@ -968,10 +968,14 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     for (int stackCount = 0; stackCount < stackGoalsList.Children.Count; stackCount++)
                     {
                         var stackGoals = (StackLayout)stackGoalsList.Children[stackCount];
-                        // This cast requires the heading to be bound to a WellnessGoalsTable,
-                        // which only the offline load does. Any other type throws here, and the
-                        // exception is caught and logged.
-                        var stackGoalsHeadings = (WellnessGoalsTable)((Frame)stackGoals.Children[0]).BindingContext;
+                        // The heading is bound to a WellnessGoalsTable after an offline load, or
+                        // to a GoalDataList after an online load, which is turned into the stored
+                        // table type here.
+                        var headingContext = ((Frame)stackGoals.Children[0]).BindingContext;
+                        var stackGoalsHeadings = headingContext as WellnessGoalsTable
+                            ?? (headingContext is GoalDataList serverGoal
+                                ? new JObject { { "GoalId", serverGoal.goalId }, { "GoalHeadingCount", serverGoal.GoalHeadingCount }, { "Goals", serverGoal.goals } }.ToObject<WellnessGoalsTable>()
+                                : (WellnessGoalsTable)headingContext);
                         var stackObjective = (StackLayout)stackGoals.Children[1];
 
                         // A new row is built per goal from the bound heading data. The worker's
