@@ -928,7 +928,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 new Label { Text = AppResources.lbl_NoPills + obj.GetValue("numberOfPills")?.ToString() };
 
                                 var lbl12 = new Label { Text = AppResources.lbl_Amount + string.Join(", ", amount)  };
-                                var lbl3 = new Label { Text = AppResources.lbl_Frequency + TimeofDay.ToString()};
+                                var lbl3 = new Label { Text = AppResources.lbl_Frequency + TimeofDay};
                                 var lbl5 = new Label { Text = AppResources.lbl_Instructions + obj.GetValue("instructions")?.ToString() };
                                 var lbl13 = new Label { Text = AppResources.medicationRoute + obj.GetValue("route")?.ToString() };
                                 var lbl14 = new Label { Text = AppResources.medicationStatus + obj.GetValue("medicationStatus")?.ToString() };
@@ -961,7 +961,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 {
                                     layout.Children.Add(lbl12);
                                 }
-                                if (!String.IsNullOrWhiteSpace(TimeofDay.ToString()))
+                                if (!String.IsNullOrWhiteSpace(TimeofDay))
                                 {
                                     layout.Children.Add(lbl3);
                                 }
@@ -1008,6 +1008,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     catch (Exception exe)
                     {
                         exe.GetBaseException();
+                        Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
+                            .Add("Exception ", exe.StackTrace)
+                            .Add("Exception Message ", exe.Message)
+                            .Add("Exception Class ", "Medication_Form"));
                     }
                     searchParams = null;
 
@@ -1057,6 +1061,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         string reqJSON = DescribeRequest(jsonRequestBuilder);
 
                         var response = await httpClient.PostAsync(Constants.baseUrl + Constants.addMedication, new StringContent(jsonRequestBuilder.ToString(), Encoding.UTF8, param));
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            indicatorLayout.IsVisible = false;
+                            actIndicator2.IsVisible = false;
+                            actIndicator2.IsRunning = false;
+                            await DisplayAlert(AppResources.alert_message, AppResources.alert_webServiceDown, AppResources.alert_ok);
+                        }
                         response.EnsureSuccessStatusCode();
                         var responseContent = await response.Content.ReadAsStringAsync();
                         var response1 = Newtonsoft.Json.JsonConvert.DeserializeObject<JObject>(responseContent);
