@@ -191,6 +191,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                           {"Exception WS ",  "/ShiftForNotes/addShiftProgressNotes"},
                           {"Req", reqJSON  }
                       });
+                await DisplayAlert("Failed", "Data not saved", "Ok");
             }
         }
     }
