@@ -26,11 +26,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
     {
         /// <summary>
         /// Index into Shift_Summaries.shiftDetails_List for the shift this page shows. It is
-        /// static, so opening another Alert_Wellness overwrites it for every instance, including
-        /// OtherComments navigation and saves from a page already open.
+        /// static, so opening another Alert_Wellness overwrites it for every instance; saves and
+        /// OtherComments navigation use the per-page shiftIndex instead.
         /// </summary>
         public static int indexValue;
 
+        int shiftIndex;
         DBConnection dbOffline;
         TapGestureRecognizer clockOutTap = new TapGestureRecognizer();
 
@@ -70,6 +71,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 InitializeComponent();
                 dbOffline = DBConnection.DefaultManager;
                 indexValue = index;
+                shiftIndex = index;
                 // The handler is attached once here. The recognizer is added to the clock-out row
                 // only for non-facility shifts.
                 clockOutTap.Tapped += ClockoutClicked;
@@ -524,11 +526,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             {
                 if (Options_Screen.isFacilityShift)
                 {
-                    Navigation.PushAsync(new OtherComments(Options_Screen.fac_shiftId, indexValue));
+                    Navigation.PushAsync(new OtherComments(Options_Screen.fac_shiftId, shiftIndex));
                 }
                 else
                 {
-                    Navigation.PushAsync(new OtherComments(indexValue));
+                    Navigation.PushAsync(new OtherComments(shiftIndex));
                 }
             }
             catch (Exception ex)
@@ -842,10 +844,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     {
                         var clContent = "application/json";
                         JObject oJsonObject = new JObject();
-                        // appointmentId and caregiverUUID come from the shift at indexValue. If
-                        // another page changed the static index, the alerts go to that shift.
-                        oJsonObject.Add("appointmentId", Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
-                        oJsonObject.Add("caregiverUUID", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID);
+                        // appointmentId and caregiverUUID come from the shift at this page's
+                        // shiftIndex, which other pages cannot change.
+                        oJsonObject.Add("appointmentId", Shift_Summaries.shiftDetails_List[shiftIndex].appointmentId);
+                        oJsonObject.Add("caregiverUUID", Shift_Summaries.shiftDetails_List[shiftIndex].caregiverUUID);
                         oJsonObject.Add("jwtToken", Settings.SessionId);
 
                         try
@@ -960,8 +962,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             Segment_Analytics.Segment_Webservice(Constants.addClientsShiftAlerts, jResponse.ResponseCode, content, reqJSON);
 
                             // Only "102" counts as saved. Any other code shows the save-error
-                            // alert, while a transport failure throws and reaches the outer catch
-                            // without any alert.
+                            // alert, while a transport failure throws and reaches the outer catch,
+                            // which also shows it.
                             if (ResponseCode.Equals("102"))
                             {
                                 await DisplayAlert(AppResources.alert_message, AppResources.alert_Alerts_saveSuccess, AppResources.alert_ok);
@@ -977,8 +979,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         }
                     }
 
-                    // This is skipped when anything above throws, so the indicator then stays on
-                    // screen.
+                    // This is skipped when anything above throws; the outer catch then hides
+                    // the indicator.
                     indicatorLayout.IsVisible = false;
                     actIndicator2.IsVisible = false;
                     actIndicator2.IsRunning = false;
@@ -1069,8 +1071,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         }
                     }
 
-                    ai.AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
-                    ai.CaregiverUUID = Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID;
+                    ai.AppointmentId = Shift_Summaries.shiftDetails_List[shiftIndex].appointmentId;
+                    ai.CaregiverUUID = Shift_Summaries.shiftDetails_List[shiftIndex].caregiverUUID;
                     // The session token is stored with the row alongside the appointment and
                     // caregiver.
                     ai.JwtToken = Settings.SessionId;
@@ -1085,6 +1087,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             catch (Exception ex)
             {
                 Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Alert_Wellness/ReadyBtn_Clicked" } });
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_Alerts_saveError, AppResources.alert_ok);
             }
         }
         /// <summary>
