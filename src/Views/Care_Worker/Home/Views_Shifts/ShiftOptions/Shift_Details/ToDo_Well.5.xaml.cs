@@ -74,12 +74,15 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         listInst.Clear();
                         existingSub.Clear();
                         parentTaskStack.Children.Clear();
+                        clientDetails.Children.Clear();
+                        clientDetails.ColumnDefinitions.Clear();
+                        clientDetails.RowDefinitions.Clear();
                         try
                         {
                             if (Options_Screen.isFacilityShift)
                             {
-                                // Columns and rows are added, never removed, so each successful
-                                // reload adds two more columns and one more row to clientDetails.
+                                // Columns, rows and children were cleared above, so each successful
+                                // reload gives clientDetails two columns and one row.
                                 clientDetails.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(2, GridUnitType.Star) });
                                 clientDetails.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                                 clientDetails.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
@@ -252,7 +255,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         catch (Exception Ignored) { }
 
                         // Types other than "I" and "T" are skipped. A null type throws here, which
-                        // ends the loop and goes to the outer catch, so the spinner stays visible.
+                        // ends the loop and goes to the outer catch, which hides the spinner.
                         for (int i = 0; i < clockin_Loc.servicesListBOList.Length; i++)
                         {
                             if (clockin_Loc.servicesListBOList[i].type.Equals("I"))
@@ -363,7 +366,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         clockInNow();
                     }
                     // This is reached on both the "102" path and the other-code path, but not when
-                    // an exception is thrown. After a failure the indicator stays on screen.
+                    // an exception is thrown. After a failure the catch hides the indicator.
                     indicatorLayout.IsVisible = false;
                     actIndicator2.IsRunning = false;
                     actIndicator2.IsVisible = false;
@@ -376,6 +379,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     { "Exception Message ", Ex.Message},
                     {"Exception Class ","ToDo_Well"}
                 });
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
             }
         }
     }
