@@ -67,14 +67,17 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 // match sub-category sections that exist on screen.
                 existingSub.Clear();
                 parentTaskStack.Children.Clear();
+                clientDetails.Children.Clear();
+                clientDetails.ColumnDefinitions.Clear();
+                clientDetails.RowDefinitions.Clear();
                 try
                 {
                     // Facility Checkin
 
                     if (Options_Screen.isFacilityShift)
                     {
-                        // Columns and rows are added again on each call, so the grid keeps growing
-                        // across repeated appearances; the client cells always sit in row 0.
+                        // Columns and rows are added on each call after the grid is emptied above,
+                        // so it does not grow across appearances; the client cells sit in row 0.
                         clientDetails.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(2, GridUnitType.Star) });
                         clientDetails.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                         clientDetails.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
