@@ -19,8 +19,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             {
                 Newtonsoft.Json.Linq.JObject data = new Newtonsoft.Json.Linq.JObject();
 
-                // The title check comes first, so a null addTitle.Text throws here and only
-                // reaches the analytics catch below.
+                // The title check comes first, so a null addTitle.Text throws here and
+                // reaches the catch below.
                 if (this.addTitle.Text.Equals(Garsania.Resources.AppResources.lbl_AddWeight))
                 {
                     if (!string.IsNullOrWhiteSpace(this.EnteredRecord.Text))
@@ -203,6 +203,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             catch (Exception ee)
             {
                 Segment.Analytics.Client.Track(LocalDB.Settings.MobilePhone, "Exception in Saving Vitals", new Segment.Model.Properties() { { "User Email", Garsania.LocalDB.Settings.Email }, { "Exception Message", ee.Message }, { "Exception", ee.StackTrace } });
+                await DisplayAlert("Alert", "The vital could not be saved. Please try again.", "Ok");
             }
         }
     }
