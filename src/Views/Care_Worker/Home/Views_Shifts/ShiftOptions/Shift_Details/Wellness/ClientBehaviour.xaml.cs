@@ -282,9 +282,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             //if neither yes no is clicked
                             else
                             {
-                                // A question left unanswered is still sent, as "no" with no notes,
-                                // so the list always holds one entry per question shown.
-                                careClientBehaviourQuestion.careClientBehavioralAnswer = "no";
+                                // A question left unanswered is still sent, with an empty answer and
+                                // no notes, so the list always holds one entry per question shown.
+                                careClientBehaviourQuestion.careClientBehavioralAnswer = "";
                                 careClientBehaviourQuestion.careClientBehavioralQuestionId = btn_yes.StyleId;
                                 careClientBehaviourQuestion.careClientBehavioralQuestion = lbl_question.Text;
                                 careClientBehaviourQuestion.notes = null;
@@ -311,7 +311,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         careClientBehaviorModel.careClientBehavioralQuestionList = questionList;
 
                         // The request is built from the typed model so the service gets every
-                        // question, with unanswered ones sent as "no".
+                        // question, with unanswered ones sent with an empty answer.
                         string requestString = JsonConvert.SerializeObject(careClientBehaviorModel);
                         HttpResponseMessage response = await client.PostAsync(Constants.baseUrl + "/CareClientBehavioralWS/addCareClientBehavioralQuestionAnswer", new StringContent(requestString, Encoding.UTF8, "application/json"));
 
@@ -360,6 +360,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             {
                 // Logs without the request body, so no session token reaches the log.
                 Segment_Analytics.Segment_Exception(ex.Message,ex.StackTrace, "Button_Save_Clicked() - /CareClientBehavioralWS/addCareClientBehavioralQuestionAnswer", "ClientBehavior");
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_clientBehavior_saveError, AppResources.alert_ok);
             }
             overlay_loading.IsVisible = false;
         }
