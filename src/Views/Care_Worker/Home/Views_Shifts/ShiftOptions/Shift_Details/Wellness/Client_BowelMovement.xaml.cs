@@ -7,6 +7,7 @@ using Garsania.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -93,11 +94,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         }
                         if (!string.IsNullOrWhiteSpace(local.startDate))
                         {
-                            // startDate is written by SaveInfo as "MM-dd-yyyy" but parsed here
-                            // with the current culture. A culture that reads day first can swap
-                            // day and month, for example "03-04-2024" read as 3 April, or throw
-                            // for days above 12.
-                            DateTime date = DateTime.Parse(local.startDate);
+                            // startDate is written by SaveInfo as "MM-dd-yyyy" and parsed here
+                            // with that exact format in the same culture, so a day-first culture
+                            // cannot swap day and month.
+                            DateTime date = DateTime.ParseExact(local.startDate, "MM-dd-yyyy", CultureInfo.CurrentCulture);
                             dtBowel.Date = date;
                         }
                         if (!string.IsNullOrWhiteSpace(local.typeConsistency))
@@ -229,11 +229,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             if (!string.IsNullOrWhiteSpace(Jsondata.list[0].BowelDate))
                             {
                                 // The parse, format and parse round trip keeps only the date part.
-                                // The reparse of "MM-dd-yyyy" depends on the current culture, just
-                                // as in the offline path.
-                                DateTime bowelDate = DateTime.Parse(Jsondata.list[0].BowelDate);
-                                var dateOnly = bowelDate.ToString("MM-dd-yyyy");
-                                DateTime date = DateTime.Parse(dateOnly);
+                                // Both parses use the invariant culture, as in the offline path.
+                                DateTime bowelDate = DateTime.Parse(Jsondata.list[0].BowelDate, CultureInfo.InvariantCulture);
+                                var dateOnly = bowelDate.ToString("MM-dd-yyyy", CultureInfo.InvariantCulture);
+                                DateTime date = DateTime.ParseExact(dateOnly, "MM-dd-yyyy", CultureInfo.InvariantCulture);
                                 dtBowel.Date = date;
                             }
                             if (!string.IsNullOrWhiteSpace(Jsondata.list[0].Notes))
