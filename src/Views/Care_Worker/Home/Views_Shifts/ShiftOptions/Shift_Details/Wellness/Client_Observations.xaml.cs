@@ -323,7 +323,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 }
                                 else
                                 {
-                                    u.careClientObservationAnswer = "no";
+                                    u.careClientObservationAnswer = "";
                                     u.careClientObservationQuestionId = btnNo.StyleId;
                                     u.careClientObservationQuestion = lbl.Text;
                                     u.notes = null;
