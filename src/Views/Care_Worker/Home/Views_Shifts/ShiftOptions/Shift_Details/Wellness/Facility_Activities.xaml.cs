@@ -114,7 +114,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             "application/json"));
                         apiResponse.EnsureSuccessStatusCode();
                         var response = await apiResponse.Content.ReadAsStringAsync();
-                        var request = JsonConvert.SerializeObject(_sendParams);
+                        var logParams = (JObject)_sendParams.DeepClone();
+                        logParams.Remove("jwtToken");
+                        var request = JsonConvert.SerializeObject(logParams);
                         Segment_Analytics.Segment_Webservice(Constants.getClient_FacActivities, "", response, request);
                         var activityResponse = JsonConvert.DeserializeObject<Json_Get_Activities_Response>(response);
                         // The shown code treats "102" as success for both load and save. Any other
@@ -448,7 +450,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         var response = JsonConvert.DeserializeObject<Json_Get_Activities_Response>(encResponse);
                         // Logs the endpoint, response code, raw response and request JSON to
                         // Segment.
-                        Segment_Analytics.Segment_Webservice(endPoint, response.responseCode, encResponse, json_string);
+                        var logRequest = JObject.FromObject(addModel);
+                        logRequest.Remove("jwtToken");
+                        Segment_Analytics.Segment_Webservice(endPoint, response.responseCode, encResponse, JsonConvert.SerializeObject(logRequest));
                         if (response.responseCode.Equals("102"))
                         {
                             await DisplayAlert(AppResources.alert_message, AppResources.alert_facilityactivities_saveSuccess, AppResources.alert_ok);
@@ -486,7 +490,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_facilityactivities_saveError, AppResources.alert_ok);
             }
             overlay.IsVisible = false;
         }
