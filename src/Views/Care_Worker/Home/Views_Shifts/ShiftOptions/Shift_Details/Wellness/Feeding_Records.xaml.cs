@@ -177,7 +177,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         {
                             var response_json = await client.PostAsync(Constants.baseUrl + Constants.addClientdFeedingData, new StringContent(json_addString, Encoding.UTF8, "application/json"));
                             // A non-success status throws into the catch below, which logs it and
-                            // shows no alert, so the user sees only the overlay close.
+                            // shows an error alert.
                             response_json.EnsureSuccessStatusCode();
                             var updateMsg = await response_json.Content.ReadAsStringAsync();
                             var responseModel = JsonConvert.DeserializeObject<Json_GeneralResponse>(updateMsg);
@@ -229,6 +229,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         {"Exception Message ", ex.Message},
                         {"Exception Class ", "Feeding_Records"},
                     });
+                    await DisplayAlert(AppResources.alert_error, AppResources.alert_feedingrecords_saveError, AppResources.alert_ok);
                 }
             }
             overlay.IsVisible = false;
