@@ -136,10 +136,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             try
             {
 
+                bool savedOnline = false;
                 // Connectivity is checked on every tap, so the same count may go to the server on
                 // one tap and to the device store on the next.
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
+                    try
+                    {
 
                     using (var cl = new HttpClient())
                     {
@@ -153,14 +156,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         // the label from valueMeal just before calling here, so the two agree.
                         inputData.Add("meal", this.LblMeal.Text);
 
-                        string json_addString = JsonConvert.SerializeObject(inputData);
+                        var logData = (JObject)inputData.DeepClone();
+                        logData.Remove("jwtToken");
+                        string json_addString = JsonConvert.SerializeObject(logData);
                         // The JObject's own text is posted; json_addString is only passed to
                         // analytics as the logged request body.
                         var response = await cl.PostAsync(url, new StringContent(inputData.ToString(), Encoding.UTF8, content_type));
-                        // A non-success status throws here and falls to the outer catch, so the
-                        // count stays on screen but is neither saved on the server nor kept
-                        // offline.
+                        // A non-success status throws here, and the count is then kept offline
+                        // below instead.
                         response.EnsureSuccessStatusCode();
+                        savedOnline = true;
                         string resultString = await response.Content.ReadAsStringAsync();
 
                         JsonResponse jsonResult = JsonConvert.DeserializeObject<JsonResponse>(resultString);
@@ -174,8 +179,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
                         }
                     }
+                    }
+                    catch (Exception) when (!savedOnline)
+                    {
+                    }
                 }
-                else
+                if (!savedOnline)
                 {
 
                     Wellness_Table wellness = new Wellness_Table();
@@ -244,7 +253,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         inputData.Add("appointmentId", Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
                         inputData.Add("jwtToken", Settings.SessionId);
 
-                        string json_addString = JsonConvert.SerializeObject(inputData);
+                        var logData = (JObject)inputData.DeepClone();
+                        logData.Remove("jwtToken");
+                        string json_addString = JsonConvert.SerializeObject(logData);
                         var response = await cl.PostAsync(url, new StringContent(inputData.ToString(), Encoding.UTF8, content_type));
                         response.EnsureSuccessStatusCode();
                         string resultString = await response.Content.ReadAsStringAsync();
@@ -258,8 +269,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         if (jsonResult.ResponseCode.Equals("102"))
                         {
                             // Only the first list entry is read; an empty or missing list throws
-                            // and ends in the outer catch with the indicator still showing, since
-                            // the hide steps below are then skipped.
+                            // and ends in the outer catch, which also hides the indicator.
                             if (jsonResult.list[0].meal != null)
                             {
                                 this.LblMeal.Text = jsonResult.list[0].meal;
@@ -328,6 +338,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             }
             catch (Exception e)
             {
+                this.indicatorLayout.IsVisible = false;
+                this.lblLoad.IsVisible = false;
+                this.actIndicator2.IsRunning = false;
+                this.actIndicator2.IsVisible = false;
                 Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties
                 {
                      { "Exception " , e.StackTrace},
