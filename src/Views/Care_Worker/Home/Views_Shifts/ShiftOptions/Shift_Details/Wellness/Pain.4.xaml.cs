@@ -280,8 +280,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         }
 
         /// <summary>
-        /// Unlike the rating handlers, a failed save is only reported and not rethrown, so the page
-        /// stays as it was and the user sees no message.
+        /// Unlike the rating handlers, a failed save is not rethrown: CallServiceSaveData reports it
+        /// and shows the alert itself, so the page stays as it was.
         /// </summary>
         void ClickedSave(object sender, EventArgs e)
         {
