@@ -35,7 +35,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 {
                     // The indicator is shown before the request and hidden at line 54, after the
                     // response is read. If the post, the status check or the JSON parse throws,
-                    // the outer catch runs and the indicator stays on screen.
+                    // the outer catch runs and hides the indicator.
                     indicatorLayout.IsVisible = true;
                     actIndicator2.IsVisible = true;
                     actIndicator2.IsRunning = true;
@@ -840,6 +840,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 // Reached by network failures, non-2xx statuses, unparseable JSON, a missing
                 // datalist and a bad shift index on the online path. It reports the same three
                 // properties, with the same trailing spaces, as the offline catch.
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
                 Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
                 {
                     { "Exception ", e.StackTrace },
