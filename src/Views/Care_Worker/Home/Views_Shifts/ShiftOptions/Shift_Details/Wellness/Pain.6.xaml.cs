@@ -60,8 +60,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         });
 
                         var response = await cl.PostAsync(Constants.baseUrl + Constants.painAdd, requestPain);
-                        // A non-success HTTP status throws here and skips the analytics call, the
-                        // indicator reset and any alert.
+                        // A non-success HTTP status throws here and skips the analytics call; the
+                        // catch below resets the indicator and shows the error alert.
                         response.EnsureSuccessStatusCode();
                         var result = await response.Content.ReadAsStringAsync();
                         var loginObject = JsonConvert.DeserializeObject<JObject>(result);
@@ -122,9 +122,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             }
             catch (Exception ex)
             {
-                // Every failure in either branch ends here, so the user sees no alert and the
-                // indicator set at the start stays visible if the post or parse throws.
+                // Every failure in either branch ends here; the indicator is hidden and the
+                // error alert is shown.
                 Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Pain" } });
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_feedingrecords_saveError, AppResources.alert_ok);
             }
         }
     }
