@@ -27,6 +27,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         readonly DBConnection dbOffline;
         int indexValue;
         int valueMeal;
+        bool loadingData;
         #endregion
         #region Constructor
         /// <summary>
@@ -65,6 +66,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         {
             try
             {
+                if (loadingData) return;
                 // No upper bound; the count can grow until int overflows.
                 valueMeal++;
                 LblMeal.Text = valueMeal.ToString();
@@ -85,6 +87,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         {
             try
             {
+                if (loadingData) return;
                 // Keeps the counter from going below zero; a tap at zero still saves 0 again.
                 if (valueMeal > 0)
                 {
@@ -188,11 +191,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         }
 
         /// <summary>
-        /// Called from the constructor without awaiting, so the page can show and accept taps
-        /// before the saved count arrives; a tap in that gap saves a count built from 0.
+        /// Called from the constructor without awaiting, so the page can show before the saved
+        /// count arrives; taps in that gap are ignored.
         /// </summary>
         public async void GetDoneData()
         {
+            loadingData = true;
             try
             {
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
@@ -228,8 +232,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         if (du.ResponseCode.Equals("102"))
                         {
                             // list[0] assumes a non-empty list when the code is "102"; an empty or
-                            // missing list throws and lands in the outer catch, so the indicator
-                            // stays visible.
+                            // missing list throws and lands in the outer catch, which hides the
+                            // indicator.
                             if (du.list[0].meal != null)
                             {
                                 LblMeal.Text = du.list[0].meal;
@@ -240,8 +244,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         }
 
                     }
-                    // Hiding the indicator is skipped whenever the request or parsing throws,
-                    // because the catch below does not hide it.
+                    // When the request or parsing throws, the catch below hides the indicator
+                    // instead.
                     indicatorLayout.IsVisible = false;
                     lblLoad.IsVisible = false;
                     actIndicator2.IsRunning = false;
@@ -272,12 +276,20 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             }
             catch (Exception e)
             {
+               indicatorLayout.IsVisible = false;
+               lblLoad.IsVisible = false;
+               actIndicator2.IsRunning = false;
+               actIndicator2.IsVisible = false;
                Analytics.Client.Track(Settings.MobilePhone ?? "", "Exception", new Segment.Model.Properties()
                {
                    {"Exception ", e.StackTrace},
                    {"Exception Message ", e.Message},
                    {"Exception Class ", "Wellness_Main"},
                });
+            }
+            finally
+            {
+                loadingData = false;
             }
         }
         #endregion
