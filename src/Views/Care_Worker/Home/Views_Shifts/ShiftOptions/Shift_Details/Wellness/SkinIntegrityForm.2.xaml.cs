@@ -672,7 +672,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                 cbDepend.IsChecked = true;
                             }
 
-                            if (item.keys.Equals("Continence ") && item.values)
+                            if (item.keys.Equals(Garsania.Resources.AppResources.lbl_SkinContinence) && item.values)
                             {
                                 cbContienence.IsChecked = true;
                             }
