@@ -551,7 +551,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         var content = new StringContent(reqJSON, Encoding.UTF8, "application/json");
                         // A transport failure such as a timeout or DNS error throws from PostAsync
                         // rather than returning a status. It is handled by the catch, which shows
-                        // no alert.
+                        // a failure alert.
                         var request = await cl.PostAsync(Constants.baseUrl + "/SkinIntegrityWS/addSkinIntegrityDetail", content);
 
                         // The status is logged before the outcome is known, with the request JSON
@@ -618,8 +618,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             catch (Exception e)
             {
                 // Any exception ends up here, whether it comes from indexing, the network,
-                // deserialising or the local store. The indicator is hidden and the details are
-                // reported, but no alert is shown and the page stays open.
+                // deserialising or the local store. The indicator is hidden, the details are
+                // reported, a failure alert is shown and the page stays open.
                 indicatorLayout.IsVisible = false;
 
                 // The report is filed under the stored mobile phone number, with the stack trace,
@@ -632,6 +632,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     {"Exception Class ","SkinIntegrityForm"},
                     {"Exception Method ","addDataRequest"}
                 });
+
+                await DisplayAlert("Failed", "Data not saved", "Ok");
             }
         }
     }
