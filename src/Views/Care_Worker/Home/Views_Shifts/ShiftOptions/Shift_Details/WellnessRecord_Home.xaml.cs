@@ -25,8 +25,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             this.indexValue = indexValue;
             InitializeComponent();
 
-            // Any exception in this setup is swallowed, and the overlay and indicator are then
-            // left as the XAML declares them, because hiding them comes last in the try.
+            // Any exception in this setup is tracked, and the catch also hides the overlay and
+            // indicator so the page is not left blocked.
             try
             {
                 // Every wellness form receives the same indexValue, so each form reads the same
@@ -129,7 +129,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 indicatorLayout.IsVisible = false;
 
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                overlay.IsVisible = false;
+                indicatorLayout.IsVisible = false;
+                Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Wellness_Main" } });
+            }
         }
         //Handle tap on pain
         void OnClickPain(object sender, EventArgs args)
