@@ -45,8 +45,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     var httpClient = new HttpClient(netHandler);
 
                     // The try/finally exists only to dispose the client; exceptions still
-                    // propagate to the outer catch, which skips hiding the indicator, so it stays
-                    // visible after a network or parse failure.
+                    // propagate to the outer catch, which hides the indicator and shows a message.
                     try
                     {
                         var postData = new List<KeyValuePair<string, string>>
@@ -330,12 +329,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     }
                     catch (Exception)
                     {
+                        await DisplayAlert(AppResources.alert_message, AppResources.alert_taskdetailswell_clockOutError, AppResources.alert_ok);
                     }
 
 
-                    // Runs after the local save whether or not it succeeded, because the empty
+                    // Runs after the local save whether or not it succeeded, because the
                     // catch above absorbs any local failure. If a failure occurs before
-                    // navigation, the user stays on this page with no message.
+                    // navigation, the user stays on this page after the message.
                     indicatorLayout.IsVisible = false;
                     actIndicator2.IsRunning = false;
                     actIndicator2.IsVisible = false;
@@ -343,6 +343,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ee)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_taskdetailswell_clockOutError, AppResources.alert_ok);
                 // Indexing the shift list inside the handler can itself throw if indexValue is out
                 // of range, and that exception escapes this method.
                 Segment.Analytics.Client.Track(Garsania.LocalDB.Settings.MobilePhone,
