@@ -541,9 +541,9 @@ namespace Garsania.Views.Login
                 {
                     // Receive Care is Active, Check if Provide ClassId is Active
 
-                    if (Convert.ToBoolean(fmProvideCare.Opacity))
+                    if (frmcheckProvideCare)
                     {
-                        fmProvideCare.Opacity = 0;
+                        fmProvideCare.Opacity = 1;
                         fmProvideCare.BackgroundColor = Color.Transparent;
                         checkProvideCare.Source = "check_done.png";
                         frmcheckProvideCare = false;
@@ -560,9 +560,9 @@ namespace Garsania.Views.Login
                 }
                 else
                 {
-                    if (Convert.ToBoolean(fmProvideCare.Opacity))
+                    if (frmcheckProvideCare)
                     {
-                        fmProvideCare.Opacity = 0;
+                        fmProvideCare.Opacity = 1;
                         fmProvideCare.BackgroundColor = Color.Transparent;
                         checkProvideCare.Source = "check_done.png";
                         frmcheckProvideCare = false;
@@ -582,9 +582,9 @@ namespace Garsania.Views.Login
             {
                 if (frmcheckProvideCare)
                 {
-                    if (Convert.ToBoolean(fmReceiveCare.Opacity))
+                    if (frmcheckReceiveCare)
                     {
-                        fmReceiveCare.Opacity = 0;
+                        fmReceiveCare.Opacity = 1;
                         fmReceiveCare.BackgroundColor = Color.Transparent;
                         checkReceiveCare.Source = "check_done.png";
                         frmcheckReceiveCare = false;
@@ -601,9 +601,9 @@ namespace Garsania.Views.Login
                 }
                 else
                 {
-                    if (Convert.ToBoolean(fmReceiveCare.Opacity))
+                    if (frmcheckReceiveCare)
                     {
-                        fmReceiveCare.Opacity = 0;
+                        fmReceiveCare.Opacity = 1;
                         fmReceiveCare.BackgroundColor = Color.Transparent;
                         checkReceiveCare.Source = "check_done.png";
 
@@ -719,9 +719,23 @@ namespace Garsania.Views.Login
                         string url = new Helpers.GetLatestPath().PathURL();
                             string json = JsonConvert.SerializeObject(getMobile);
                             var content = new StringContent(json, Encoding.UTF8, "application/json");
-                            var response = await client.PostAsync(url + "api/FenberiaCheckPhoneNumber", content);
-                            var responseString = await response.Content.ReadAsStringAsync();
-                       var userResult = JsonConvert.DeserializeObject<List<UpdatePhoneNumber>>(responseString);
+                            List<UpdatePhoneNumber> userResult;
+                            try
+                            {
+                                var response = await client.PostAsync(url + "api/FenberiaCheckPhoneNumber", content);
+                                var responseString = await response.Content.ReadAsStringAsync();
+                                userResult = response.IsSuccessStatusCode ? JsonConvert.DeserializeObject<List<UpdatePhoneNumber>>(responseString) : null;
+                            }
+                            catch (Exception)
+                            {
+                                userResult = null;
+                            }
+                            if (userResult == null)
+                            {
+                                CustomProgress.NewCustomProgress().CloseCustomProgress();
+                                EndLoading();
+                                return;
+                            }
 
                         string noUserResult = "No User";
                         mobileExists = false;
@@ -732,8 +746,8 @@ namespace Garsania.Views.Login
                             frame_OTP.IsVisible = true;
                             userProfileExists = false;
                             Btn_Confirm.IsVisible = true;
-                            ExpiryDate();
                             EndLoading();
+                            ExpiryDate();
                             await DisplayAlert(AppResources.OTP, AppResources.OTP_Msg, AppResources.button_Ok);
                         }
                         else
@@ -906,23 +920,32 @@ namespace Garsania.Views.Login
         }
         public async void ExpiryDate()
         {
+            Btn_Confirm.IsEnabled = false;
+            try
+            {
+                string url = new Helpers.GetLatestPath().PathURL();
+                var client = new System.Net.Http.HttpClient();
+                var getUserName = "+" + countryCode.Text + phoneEntry.Text;
+                int secondsValue = 300;
+                var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(getUserName), Encoding.UTF8, "application/json");
 
-            string url = new Helpers.GetLatestPath().PathURL();
-            var client = new System.Net.Http.HttpClient();
-            var getUserName = "+" + countryCode.Text + phoneEntry.Text;
-            int secondsValue = 300;
-            var content = new System.Net.Http.StringContent(JsonConvert.SerializeObject(getUserName), Encoding.UTF8, "application/json");
+                var response = await client.PostAsync(url + "api/FenberiaGenerateOTP/" + secondsValue + "", content);
+                var result = await response.Content.ReadAsStringAsync();
+                response.EnsureSuccessStatusCode();
 
-            var response = await client.PostAsync(url + "api/FenberiaGenerateOTP/" + secondsValue + "", content);
-            var result = await response.Content.ReadAsStringAsync();
+                if (resultOTP != null)
+                {
+                    resultOTP = null;
 
-            if (resultOTP != null)
+                }
+
+                resultOTP = JsonConvert.DeserializeObject<string>(result);
+            }
+            catch (Exception)
             {
                 resultOTP = null;
-
             }
-
-            resultOTP = JsonConvert.DeserializeObject<string>(result);
+            Btn_Confirm.IsEnabled = true;
         }
 
 
