@@ -104,7 +104,7 @@ namespace Garsania.Views.Login
                             }
                             // A 401 is handled here, before EnsureSuccessStatusCode. Without this
                             // branch a wrong code would throw, land in the outer catch, and show
-                            // the user no alert.
+                            // the user only the generic failure alert.
                             if (response.StatusCode == HttpStatusCode.Unauthorized)
                             {
                                 await DisplayAlert("Alert", "Invalid OTP", "Ok");
@@ -144,8 +144,8 @@ namespace Garsania.Views.Login
                             else
                             { 
                                 // Any status other than 401 that is not a success throws at this
-                                // point and goes to the outer catch. That catch only tracks the
-                                // error, so the user sees no alert. For the same reason, the
+                                // point and goes to the outer catch. That catch tracks the error
+                                // and shows a verification-failed alert. For the same reason, the
                                 // branch below that checks IsSuccessStatusCode again and the later
                                 // 401 branch are never reached.
                                 response.EnsureSuccessStatusCode();
@@ -561,7 +561,7 @@ namespace Garsania.Views.Login
                     {
                         // This catch tracks every failure under the carecruiser identity and the
                         // Cruiser endpoint name, whatever the UserType is. Network errors and
-                        // non-401 failures end up here with no alert shown.
+                        // non-401 failures end up here and show a verification-failed alert.
                         Analytics.Client.Track("carecruiser-randomUser", "Exception Verify OTP", new Properties()
                                         {
                                             { "Mobile Number",phoneEntry.Text },
@@ -571,6 +571,7 @@ namespace Garsania.Views.Login
                                              {"Exception",ex.StackTrace },
                                              {"User Type",Settings.UserType}
                                         });
+                        await DisplayAlert(AppResources.alert_error, AppResources.alert_login_verificationFailed, AppResources.alert_ok);
                     }
                     }
                 }
