@@ -297,9 +297,8 @@ namespace Garsania.Views.OnBoarding
                                 {
                                     lblDuration.IsVisible = false;
                                 }
-                                // A non-null but empty list leaves stackOnPremise as it was,
-                                // hidden from the XAML default or whatever the previous agency
-                                // set.
+                                // A null or empty list hides stackOnPremise and clears the
+                                // previous agency's entries.
                                 if (listresult.dataList[0].OnPrimisesTrainingList != null)
                                 {
                                     if (listresult.dataList[0].OnPrimisesTrainingList.Count > 0)
@@ -330,10 +329,16 @@ namespace Garsania.Views.OnBoarding
                                         stackOnPermisesList.BindingContext = OnPrimisesTrainingList;
                                         BindableLayout.SetItemsSource(stackOnPermisesList, OnPrimisesTrainingList);
                                     }
+                                    else
+                                    {
+                                        stackOnPremise.IsVisible = false;
+                                        OnPrimisesTrainingList.Clear();
+                                    }
                                 }
                                 else
                                 {
                                     stackOnPremise.IsVisible = false;
+                                    OnPrimisesTrainingList.Clear();
                                 }
                                 // With no categories the items source is not reset here, so the
                                 // layout keeps the collection set on the last successful load,
