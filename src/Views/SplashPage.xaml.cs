@@ -401,7 +401,7 @@ namespace Garsania.Views
                         {
                             // An expired session shows a notice first and then logs the user out
                             // through SessionInvalidLogout.
-                            await DisplayAlert("Messages", AppResources.alert_expirySession, "Ok");
+                            await Application.Current.MainPage.DisplayAlert("Messages", AppResources.alert_expirySession, "Ok");
                             Cruiser_Constants.SessionInvalidLogout();
                         }
                         else
