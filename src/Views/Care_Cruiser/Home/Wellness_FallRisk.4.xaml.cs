@@ -51,11 +51,12 @@ namespace Garsania.Views.Care_Cruiser.Home
                     HttpResponseMessage resp = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getClientsWellnessHistory, new StringContent(memberjsonObj.ToString(), Encoding.UTF8, "application/json"));
                     string responseContent = await resp.Content.ReadAsStringAsync();
                     // The body is parsed before the status is checked, because analytics needs
-                    // responseCode on every outcome. A body that yields a null object makes the
-                    // next line throw, which ends in the catch.
+                    // responseCode on every outcome. A body that yields a null object (an empty
+                    // reply) skips this record so the Unauthorized branch is still reached.
                     var jsonObject = JsonConvert.DeserializeObject<JsonGetResponse_Wellness>(responseContent);
                     //*Calling Segment*
-                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsWellnessHistory, jsonObject.responseCode, responseContent, requestBodyData);
+                    if (jsonObject != null)
+                        Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsWellnessHistory, jsonObject.responseCode, responseContent, requestBodyData);
                     if (resp.IsSuccessStatusCode)
                     {
                         moodWellness.IsVisible = true;
