@@ -96,9 +96,9 @@ namespace Garsania.Views.Care_Cruiser.Home.Messages
                     var jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(obj);
                     var response = await client.PostAsync(String.Concat(Cruiser_Constants.baseURL, Cruiser_Constants.showInboxOutboxMsgs), new StringContent(obj.ToString(), Encoding.UTF8, "application/json"));
                     string content = await response.Content.ReadAsStringAsync();
-                    // The body is deserialized before the status check, so an error body that is
-                    // not this JSON shape throws into the catch and no alert is shown.
-                    var data1 = Newtonsoft.Json.JsonConvert.DeserializeObject<Inbox.JsonResponseSendMsg>(content);
+                    // The body is deserialized before the status check. An empty or non-JSON error
+                    // body gives an empty response, so the status branches below still run.
+                    var data1 = Inbox.ParseResponse(content);
                     var responseCode = data1.ResponseCode;
                     Segment_Analytics.Segment_Webservice(Cruiser_Constants.showInboxOutboxMsgs, data1.ResponseCode, content, jsonString);
                     if (response.IsSuccessStatusCode)
