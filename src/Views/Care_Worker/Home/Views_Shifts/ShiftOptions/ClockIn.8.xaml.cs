@@ -142,16 +142,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                         lbl_question.Margin = new Thickness(10, 0, 10, 0);
                                         if (!string.IsNullOrWhiteSpace(list.notes))
                                         {
-                                            // When an item has notes, the last child of the
-                                            // existing frame is taken to be a notes label and is
-                                            // moved back to the end so new questions stay above
-                                            // it. The removed child is whatever sits last, so this
-                                            // relies on the frame's last child being a notes label
-                                            // at this point.
-                                            Label lbl_notstoAdd = (Label)stackToAdd.Children[stackToAdd.Children.Count - 1];
-                                            stackToAdd.Children.Remove(lbl_notstoAdd);
+                                            // When an item has notes, its notes line follows its
+                                            // own question.
                                             stackToAdd.Children.Add(lbl_question);
-                                            stackToAdd.Children.Add(lbl_notstoAdd);
+                                            stackToAdd.Children.Add(new Label { Text = AppResources.lbl_Notes + list.notes, TextColor = Color.Black, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)), Margin = new Thickness(10, 0, 10, 0) });
                                         }
                                         else
                                         {
@@ -205,11 +199,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                     lbl_question.Margin = new Thickness(10, 0, 10, 0);
                                     if (!string.IsNullOrWhiteSpace(list.notes))
                                     {
-                                        Label lbl_notstoAdd = (Label)stackToAdd.Children[stackToAdd.Children.Count - 1];
-                                        stackToAdd.Children.Remove(lbl_notstoAdd);
-
                                         stackToAdd.Children.Add(lbl_question);
-                                        stackToAdd.Children.Add(lbl_notstoAdd);
+                                        stackToAdd.Children.Add(new Label { Text = AppResources.lbl_Notes + list.notes, TextColor = Color.Black, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)), Margin = new Thickness(10, 0, 10, 0) });
                                     }
                                     else
                                     {
