@@ -370,7 +370,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 			// The timer text is built by adding the tick count as seconds to DateTime's zero value
 			// and formatting it as "HH:mm". For example, 120 ticks gives "00:02", not "02:00".
 			// Recording stops automatically only when the text reaches "02:00", which takes 7200
-			// ticks.
+			// ticks; the animation is then aborted and the recording finished as by the stop button.
 			var count = new DateTime();
 			int i = 0;
 			// The callback returns true, so the animation repeats every 3000 ms. Each pass calls
@@ -381,11 +381,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 					timer.Text = count.AddSeconds(i++).ToString("HH:mm");
 					if (timer.Text.Equals("02:00"))
 					{
-						timer.IsVisible = false;
-						DependencyService.Get<IAudioRecorder>().StopRecording("CommunityClientVoice");
-						btnPlay.IsVisible = true;
-						btnRecord.IsVisible = false;
-						btnStop.IsVisible = false;
+						boxtop.AbortAnimation("animate");
+						TapGestureRecognizer_PauseButton(this, EventArgs.Empty);
 					}
 
 
