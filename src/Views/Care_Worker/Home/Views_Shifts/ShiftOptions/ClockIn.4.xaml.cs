@@ -147,14 +147,15 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
                 }
 
-                // The indicator is hidden only on the normal path. Exceptions caught by the outer
-                // handler skip this line.
+                // The indicator is hidden here on the normal path and in the catch below on
+                // failure.
                 actIndicator2.IsVisible = false;
 
             }
             }
             catch (Exception e)
             {
+                actIndicator2.IsVisible = false;
                 // This records exceptions from the whole request, including network, HTTP status
                 // and JSON errors, so they do not escape to the caller.
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties { { "Exception ", e.StackTrace }, { "Exception Message ", e.Message }, { "Exception Class ", "ClockIn" }, { "Line No", "1200" } });
