@@ -543,7 +543,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         try
                         {
                             // A non-success HTTP status throws into the catch below. That failure
-                            // is tracked, but no alert is shown and no page opens.
+                            // is tracked, the service-down alert is shown and no page opens.
                             var response_POST_PostClientData = await client_PostClientData.PostAsync(Constants.baseUrl +clockInURL, content);
                             response_POST_PostClientData.EnsureSuccessStatusCode();
                             var response = await response_POST_PostClientData.Content.ReadAsStringAsync();
@@ -640,6 +640,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         catch (Exception ex)
                         {
                             Analytics.Client.Track(LocalDB.Settings.MobilePhone, "Clock in Failed", new Segment.Model.Properties { { "User Email", LocalDB.Settings.Email }, { "Appointment Id", Shift_Summaries.shiftDetails_List[indexValue].appointmentId }, { "Exception", ex.StackTrace }, { "Exception Message", ex.Message }, { "Client Location Id", Shift_Summaries.shiftDetails_List[indexValue].clientLocation }, { "Line No", "1636" } });
+                            await DisplayAlert(AppResources.alert_message, AppResources.alert_webServiceDown, AppResources.alert_ok);
                         }
 
                         indicatorLayout.IsVisible = false;
