@@ -245,7 +245,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         string content = "application/json";
                         CoronaSymptomsModel covid19Request = new CoronaSymptomsModel();
                         // indexValue must be a valid index into Shift_Summaries.shiftDetails_List.
-                        // Otherwise this throws, and the catch only hides the indicator and logs.
+                        // Otherwise this throws, and the catch hides the indicator, alerts and logs.
                         covid19Request.appointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
 
                         covid19Request.caregiverUUID = Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID;
@@ -414,6 +414,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             {
                 // The indicator is hidden on every failure so the page does not stay blocked.
                 indicatorLayout.IsVisible = false;
+                await DisplayAlert(Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.Alert_DataNotSaved, Garsania.Resources.AppResources.alert_ok);
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties()
                 {
                     {
