@@ -366,6 +366,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 .Add("Exception Class ", "ShiftNotesView/AddNotesService")
                 .Add("Exception WS ", "/ShiftForNotes/addShiftProgressNotes")
                 .Add("Req", reqJSON));
+                await DisplayAlert(AppResources.alert_message, AppResources.Alert_DataNotSaved, AppResources.alert_ok);
             }
         }
     }
