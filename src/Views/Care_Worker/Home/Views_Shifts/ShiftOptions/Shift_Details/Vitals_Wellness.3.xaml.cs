@@ -413,13 +413,14 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                 EnteredRecord.IsEnabled = true;
                 EnteredRecord2.IsEnabled = true;
             } catch (Exception e) {
-                // Every failure in the save is swallowed here. The user gets no alert, and the
-                // message and stack trace go to analytics under the phone number.
+                // Every failure in the save ends here. The user is told the data was not saved,
+                // and the message and stack trace go to analytics under the phone number.
                 Segment.Analytics.Client.Track (Settings.MobilePhone, "Exception in Saving Vitals SaveInfo", new Segment.Model.Properties () {
                     { "User Email", Settings.Email },
                         { "Exception Message", e.Message },
                         { "Exception", e.StackTrace }
                 });
+                await DisplayAlert (Garsania.Resources.AppResources.alert_message, Garsania.Resources.AppResources.Alert_DataNotSaved, Garsania.Resources.AppResources.alert_ok);
             }
         }
 
