@@ -68,12 +68,11 @@ namespace Garsania.Views.Care_Cruiser.Home
 					var contentType = "application/json";
 					var response = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getClientsVitalHistory, new StringContent(json.ToString(), Encoding.UTF8, contentType));
 					var resJson = await response.Content.ReadAsStringAsync();
-					// The body is deserialized before the status code is checked, so an error
-					// response must still be valid JSON. If it is not, or obj comes back null, the
-					// next line throws into the outer catch and no vitals are drawn.
-					var obj = JsonConvert.DeserializeObject<JsonGetResponse_Vitals>(resJson);
+					// The body is deserialized before the status code is checked. If it is empty or
+					// not JSON, obj stays null and the status branches below still run.
+					var obj = TryDeserialize<JsonGetResponse_Vitals>(resJson);
 
-					Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsVitalHistory, obj.responseCode, resJson, requestAPI);
+					Segment_Analytics.Segment_Webservice(Cruiser_Constants.getClientsVitalHistory, obj?.responseCode, resJson, requestAPI);
 
 					// Removes the charts from any previous call. The heading label and the button
 					// grid are added back first, so they always stay at the top of the section.
