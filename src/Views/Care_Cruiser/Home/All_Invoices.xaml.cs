@@ -97,14 +97,14 @@ namespace Garsania.Views.Care_Cruiser.Home
 
                     string responseJson = await response.Content.ReadAsStringAsync();
                     // The body is deserialized and logged before the status check, so a body that
-                    // is not valid JSON for Res_GetInvoiceList, or one that deserializes to null,
-                    // throws here and falls into the generic "No invoices found" alert even for
-                    // 401 or 404 responses.
+                    // is not valid JSON for Res_GetInvoiceList throws here and falls into the
+                    // generic "No invoices found" alert even for 401 or 404 responses.
                     Res_GetInvoiceList data = JsonConvert.DeserializeObject<Res_GetInvoiceList>(responseJson);
 
-                    // This reads data.responseCode, so a null data object throws before the
-                    // status-specific branches are reached.
-                    Segment_Analytics.Segment_Webservice(Cruiser_Constants.getCreatedInvoices, data.responseCode, responseJson, reqJSON);
+                    // A body that deserializes to null (an empty reply) skips this record so the
+                    // status-specific branches are still reached.
+                    if (data != null)
+                        Segment_Analytics.Segment_Webservice(Cruiser_Constants.getCreatedInvoices, data.responseCode, responseJson, reqJSON);
 
                     if (response.IsSuccessStatusCode)
                     {
