@@ -64,12 +64,13 @@ namespace Garsania.Views.Care_Cruiser.Home
                     string payload = JsonConvert.SerializeObject(jsonObj);
                     var httpClient = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getDefinedCarePlanTypes, new StringContent(jsonObj.ToString(), Encoding.UTF8, "application/json"));
                     var httpResponse = await httpClient.Content.ReadAsStringAsync();
-                    // Deserialized before the status is checked, so an empty or non-JSON error
-                    // body leaves response null and the next line throws into the catch, skipping
-                    // every status branch.
+                    // Deserialized before the status is checked. An empty error body leaves
+                    // response null, which skips the analytics record so the status branches are
+                    // still reached; a non-JSON body throws into the catch.
                     var response = JsonConvert.DeserializeObject<Res_CarePlanType>(httpResponse);
                     // Segment Analytics
-                    Utils.Segment_Analytics.Segment_Webservice(Cruiser_Constants.getDefinedCarePlanTypes, response.responseCode, httpResponse, payload);
+                    if (response != null)
+                        Utils.Segment_Analytics.Segment_Webservice(Cruiser_Constants.getDefinedCarePlanTypes, response.responseCode, httpResponse, payload);
                     if (httpClient.IsSuccessStatusCode)
                     {
                         foreach (Res_TypeList_CarePlan item in response.servicesListBOList)
@@ -209,7 +210,8 @@ namespace Garsania.Views.Care_Cruiser.Home
                     var httpResponse = await httpClient.Content.ReadAsStringAsync();
                     var response = JsonConvert.DeserializeObject<JsonResponse_Doc>(httpResponse);
                     // Segment Analytics
-                    Utils.Segment_Analytics.Segment_Webservice(Cruiser_Constants.getCareClientAttachments, response.responseCode, httpResponse, payload);
+                    if (response != null)
+                        Utils.Segment_Analytics.Segment_Webservice(Cruiser_Constants.getCareClientAttachments, response.responseCode, httpResponse, payload);
                     //  ****************************
                     //  Add to UI Controls (Sucess Response)
                     //  ****************************
