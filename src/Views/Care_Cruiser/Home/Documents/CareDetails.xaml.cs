@@ -93,12 +93,18 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
 
                     var result = await response.Content.ReadAsStringAsync();
 
-                    var carePlanResponse = JsonConvert.DeserializeObject<Res_CarePlanResponse>(result);
+                    Res_CarePlanResponse carePlanResponse = null;
+                    try
+                    {
+                        carePlanResponse = JsonConvert.DeserializeObject<Res_CarePlanResponse>(result);
+                    }
+                    catch (JsonException)
+                    {
+                    }
 
-                    // The response is deserialized before the status check, so an error body that
-                    // does not match this model, or a null result, throws here and the alerts
-                    // below are never shown.
-                    Utils.Segment_Analytics.Segment_Webservice(Cruiser_Constants.getCarePlan, carePlanResponse.responseCode, result, jsonString_Req);
+                    // The response is deserialized before the status check. An empty or non-JSON
+                    // error body leaves carePlanResponse null, and the alerts below still run.
+                    Utils.Segment_Analytics.Segment_Webservice(Cruiser_Constants.getCarePlan, carePlanResponse?.responseCode, result, jsonString_Req);
 
                     // Only a success status builds the page. Error statuses fall through to an
                     // alert and leave root empty.
@@ -162,7 +168,7 @@ namespace Garsania.Views.Care_Cruiser.Home.Documents
                                 // Normalises the id to a whole number string, for example "12.0"
                                 // or "12.7" becomes "12". A value that is not numeric throws here
                                 // and ends the whole load in the catch.
-                                QuestionList.QuestionId = Convert.ToInt64(Math.Floor(Convert.ToDouble(QuestionList.QuestionId))).ToString();
+                                QuestionList.QuestionId = Convert.ToInt64(Math.Floor(Convert.ToDouble(QuestionList.QuestionId, System.Globalization.CultureInfo.InvariantCulture))).ToString();
                                 instructQues.Add(QuestionList.Question);
                                 instructQuesId.Add(QuestionList.QuestionId);
 
