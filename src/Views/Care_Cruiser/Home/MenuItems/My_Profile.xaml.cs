@@ -410,6 +410,8 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     overlay.IsVisible = true;
                     // Uploads the picked bytes to blob storage. The returned name is appended to
                     // the blob base URI to form the public image URL.
+                    try
+                    {
                     var blobUploadResult = await BlobContainer.Instance.UploadFileAsync(stream);
 
                     profileImage.Source = ImageSource.FromUri(new Uri(Constants.blobImgURI + blobUploadResult));
@@ -417,6 +419,11 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                     // settings when the profile is saved.
                     img_url = Constants.blobImgURI + blobUploadResult;
                     overlay.IsVisible = false;
+                    }
+                    catch (Exception)
+                    {
+                        overlay.IsVisible = false;
+                    }
                 });
             });
         }
