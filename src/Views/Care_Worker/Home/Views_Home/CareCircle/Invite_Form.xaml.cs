@@ -92,11 +92,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
                     jobj.Add("requestPersonLastName", entry_lastName.Text);
                     jobj.Add("countryCode", entry_countryCode.Text);
 
-                    string reqJSON = JsonConvert.SerializeObject(jobj);
+                    JObject logJson = (JObject)jobj.DeepClone();
+                    logJson.Remove("jwtToken");
+                    string reqJSON = JsonConvert.SerializeObject(logJson);
 
                     // The body is built from jobj.ToString(), while reqJSON goes only to
-                    // analytics. Both come from the same JObject, so they hold the same fields but
-                    // differ in formatting.
+                    // analytics. reqJSON comes from a copy without jwtToken, so the session token
+                    // is not logged.
                     var request = await cl.PostAsync(Constants.baseUrl + Constants.sendCgRequest, new StringContent(jobj.ToString(), Encoding.UTF8, "application/json"));
                     var response = await request.Content.ReadAsStringAsync();
 
@@ -159,7 +161,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
                     jobj.Add("jwtToken", LocalDB.Settings.SessionId);
                     jobj.Add("caregiverUUID", LocalDB.Settings.EmployeUUID);
 
-                    string reqJSON = JsonConvert.SerializeObject(jobj);
+                    JObject logJson = (JObject)jobj.DeepClone();
+                    logJson.Remove("jwtToken");
+                    string reqJSON = JsonConvert.SerializeObject(logJson);
 
                     var request = await cl.PostAsync(Constants.baseUrl + Constants.getCareCruiserUsers, new StringContent(jobj.ToString(), Encoding.UTF8, "application/json"));
                     var response = await request.Content.ReadAsStringAsync();
@@ -221,7 +225,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle
                     jobj.Add("requestType", "appuser");
                     jobj.Add("careClientUUID", (sender as Button).ClassId);
 
-                    string reqJSON = JsonConvert.SerializeObject(jobj);
+                    JObject logJson = (JObject)jobj.DeepClone();
+                    logJson.Remove("jwtToken");
+                    string reqJSON = JsonConvert.SerializeObject(logJson);
 
                     var request = await cl.PostAsync(Constants.baseUrl + Constants.sendCgRequest, new StringContent(jobj.ToString(), Encoding.UTF8, "application/json"));
                     var response = await request.Content.ReadAsStringAsync();
