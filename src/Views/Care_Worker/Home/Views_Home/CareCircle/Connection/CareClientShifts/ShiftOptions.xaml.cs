@@ -279,7 +279,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                     if (!string.IsNullOrWhiteSpace(shift.ClockInTime))
                         request.Add("appointmentId", shift.AppointmentId);
 
-                    var reqJSON = JsonConvert.SerializeObject(request);
+                    var loggedRequest = (JObject)request.DeepClone();
+                    loggedRequest.Remove("jwtToken");
+                    var reqJSON = JsonConvert.SerializeObject(loggedRequest);
                     HttpResponseMessage serverResponse = await cl.PostAsync(Constants.baseUrl + Constants.getApprovedTasks, new StringContent(request.ToString(), System.Text.Encoding.UTF8, "application/json"));
                     string response = await serverResponse.Content.ReadAsStringAsync();
                     _ = Segment_Analytics.Segment_Webservice(Constants.getApprovedTasks, serverResponse.StatusCode.ToString() ?? "", response, reqJSON);
@@ -397,7 +399,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                                 { "clockInTime", DateTime.Now.ToString("MM-dd-yyyy HH:mm") }
                             };
 
-                        var reqJSON = JsonConvert.SerializeObject(request);
+                        var loggedRequest = (JObject)request.DeepClone();
+                    loggedRequest.Remove("jwtToken");
+                    var reqJSON = JsonConvert.SerializeObject(loggedRequest);
                         HttpResponseMessage serverResponse = await cl.PostAsync(Constants.baseUrl + Constants.clShiftClockIn, new StringContent(request.ToString(), System.Text.Encoding.UTF8, "application/json"));
                         string response = await serverResponse.Content.ReadAsStringAsync();
                         _ = Segment_Analytics.Segment_Webservice(Constants.clShiftClockIn, serverResponse.StatusCode.ToString() ?? "", response, reqJSON);
@@ -446,10 +450,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                 {
                     string contentType = "application/json";
                     string reqJSON = JsonConvert.SerializeObject(request);
+                    var loggedRequest = (JObject)request.DeepClone();
+                    loggedRequest.Remove("jwtToken");
                     HttpResponseMessage request1 = await cl.PostAsync(Constants.baseUrl + Constants.deleteCgAppointment, new StringContent(reqJSON, System.Text.Encoding.UTF8, contentType));
                     string responseText = await request1.Content.ReadAsStringAsync();
 
-                    _ = Segment_Analytics.Segment_Webservice(Constants.deleteCgAppointment, request1.StatusCode.ToString() ?? "", responseText, reqJSON);
+                    _ = Segment_Analytics.Segment_Webservice(Constants.deleteCgAppointment, request1.StatusCode.ToString() ?? "", responseText, JsonConvert.SerializeObject(loggedRequest));
                     if (request1.IsSuccessStatusCode)
                     {
                         await DisplayAlert(AppResources.alert_message, AppResources.alert_shiftoptions_deletesuccess, AppResources.alert_ok);
@@ -618,7 +624,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                     request.Add("taskList", JArray.FromObject(all_tasks));
 
 
-                    var reqJSON = JsonConvert.SerializeObject(request);
+                    var loggedRequest = (JObject)request.DeepClone();
+                    loggedRequest.Remove("jwtToken");
+                    var reqJSON = JsonConvert.SerializeObject(loggedRequest);
                     HttpResponseMessage serverResponse = await cl.PostAsync(Constants.baseUrl + Constants.clShiftRespondTasks, new StringContent(request.ToString(), System.Text.Encoding.UTF8, "application/json"));
                     string response = await serverResponse.Content.ReadAsStringAsync();
                     _ = Segment_Analytics.Segment_Webservice(Constants.clShiftRespondTasks, serverResponse.StatusCode.ToString() ?? "", response, reqJSON);
