@@ -117,7 +117,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection.CareC
                     JData.Add("safeShift", !unsafeShiftReason.IsVisible);
                     JData.Add("safeShiftReason", unsafeShiftReason.Text);
 
-                    var reqJSON = JsonConvert.SerializeObject(JData);
+                    var logData = (JObject)JData.DeepClone();
+                    logData.Remove("jwtToken");
+                    var reqJSON = JsonConvert.SerializeObject(logData);
                     var request = await cl.PostAsync(Constants.baseUrl + Constants.clShiftAddSignatureAndMiles,
                    new StringContent(JData.ToString(), Encoding.UTF8, "application/json"));
 
