@@ -25,6 +25,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         LocalDB.DBConnection dbOffline;
         int valueWater, valueMeal, valueCoffee, valueTea, valueJuice;
         AddElements addElements = new AddElements();
+        bool loadingData;
 
         public Record_Water()
         {
@@ -42,7 +43,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             InitializeComponent();
             dbOffline = LocalDB.DBConnection.DefaultManager;
             // Loading starts without being awaited, so the constructor returns before the counts
-            // arrive and the labels show their XAML default of 0 until then.
+            // arrive and the labels show their XAML default of 0 until then; taps in that gap
+            // are ignored.
             _ = GetDoneData();
             if (ToolbarItems.Count > 0)
             {
@@ -58,6 +60,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         {
             try
             {
+                if (loadingData) return;
                 valueWater += 1;
                 LblWater.Text = valueWater.ToString();
                 // The update runs without being awaited, so taps are not serialised. Errors inside
@@ -78,6 +81,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         {
             try
             {
+                if (loadingData) return;
                 // Counts never go below zero. Minus at 0 leaves 0 but still resends the value.
                 if (valueWater > 0)
                 {
@@ -103,6 +107,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             Image image = (Image)sender;
             try
             {
+                if (loadingData) return;
                 // One handler serves both the plus and minus images, and it tells them apart only
                 // by the image source name. A plus image renamed so it no longer contains
                 // "add_blue.png" would count down instead of up.
@@ -135,6 +140,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             Image image = (Image)sender;
             try
             {
+                if (loadingData) return;
                 if (image.Source.ToString().Contains("add_blue.png"))
                 {
                     valueTea += 1;
@@ -164,6 +170,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             Image image = (Image)sender;
             try
             {
+                if (loadingData) return;
                 if (image.Source.ToString().Contains("add_blue.png"))
                 {
                     valueJuice += 1;
@@ -210,7 +217,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         data.Add("waterValue", LblWater.Text);
                         // A serialised copy of the request is kept only to pass to the analytics
                         // call below.
-                        var reqJSON = JsonConvert.SerializeObject(data);
+                        var logData = (JObject)data.DeepClone();
+                        logData.Remove("jwtToken");
+                        var reqJSON = JsonConvert.SerializeObject(logData);
                         HttpResponseMessage response = await client.PostAsync(Constants.baseUrl + Constants.addClockOutWater, new StringContent(data.ToString(), Encoding.UTF8, contentType));
                         // Throws on any non-2xx status. The outer catch then tracks it, and the
                         // value is not saved locally as a fallback.
@@ -280,7 +289,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         data.Add("appointmentId", Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
                         data.Add("jwtToken", Settings.SessionId);
                         data.Add("coffeeValue", LblCoffee.Text);
-                        var reqJSON = JsonConvert.SerializeObject(data);
+                        var logData = (JObject)data.DeepClone();
+                        logData.Remove("jwtToken");
+                        var reqJSON = JsonConvert.SerializeObject(logData);
                         HttpResponseMessage response = await client.PostAsync(Constants.baseUrl + Constants.addClockOutCoffee, new StringContent(data.ToString(), Encoding.UTF8, contentType));
                         response.EnsureSuccessStatusCode();
                         string result = await response.Content.ReadAsStringAsync();
@@ -340,7 +351,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         data.Add("appointmentId", Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
                         data.Add("jwtToken", Settings.SessionId);
                         data.Add("teaValue", LblTea.Text);
-                        var reqJSON = JsonConvert.SerializeObject(data);
+                        var logData = (JObject)data.DeepClone();
+                        logData.Remove("jwtToken");
+                        var reqJSON = JsonConvert.SerializeObject(logData);
                         HttpResponseMessage response = await client.PostAsync(Constants.baseUrl + Constants.addClockOutTea, new StringContent(data.ToString(), Encoding.UTF8, contentType));
                         response.EnsureSuccessStatusCode();
                         string result = await response.Content.ReadAsStringAsync();
@@ -400,7 +413,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         data.Add("appointmentId", Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
                         data.Add("jwtToken", Settings.SessionId);
                         data.Add("juiceValue", LblJuice.Text);
-                        var reqJSON = JsonConvert.SerializeObject(data);
+                        var logData = (JObject)data.DeepClone();
+                        logData.Remove("jwtToken");
+                        var reqJSON = JsonConvert.SerializeObject(logData);
                         HttpResponseMessage response = await client.PostAsync(Constants.baseUrl + Constants.addClockOutJuice, new StringContent(data.ToString(), Encoding.UTF8, contentType));
                         response.EnsureSuccessStatusCode();
                         string result = await response.Content.ReadAsStringAsync();
@@ -450,6 +465,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
         /// </summary>
         public async System.Threading.Tasks.Task GetDoneData()
         {
+            loadingData = true;
             try
             {
 
@@ -466,7 +482,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         JObject data = new JObject();
                         data.Add("appointmentId", Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
                         data.Add("jwtToken", Settings.SessionId);
-                        var reqJSON = JsonConvert.SerializeObject(data);
+                        var logData = (JObject)data.DeepClone();
+                        logData.Remove("jwtToken");
+                        var reqJSON = JsonConvert.SerializeObject(logData);
                         HttpResponseMessage response = await client.PostAsync(Constants.baseUrl + Constants.getClockOutWater, new StringContent(data.ToString(), Encoding.UTF8, contentType));
                         response.EnsureSuccessStatusCode();
                         string result = await response.Content.ReadAsStringAsync();
@@ -504,8 +522,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             }
                         }
                     }
-                    // These lines are reached only when the request and parsing finish without
-                    // throwing.
+                    // When the request or parsing throws, the catch below hides the indicator
+                    // instead.
                     indicatorLayout.IsVisible = false;
                     lblLoad.IsVisible = false;
                     actIndicator2.IsRunning = false;
@@ -557,12 +575,20 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
             }
             catch (Exception ex)
             {
+                indicatorLayout.IsVisible = false;
+                lblLoad.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Properties()
                 {
                     { "Exception ", ex.StackTrace },
                     { "Exception Message ", ex.Message },
                     { "Exception Class ", "Wellness_Main" }
                 });
+            }
+            finally
+            {
+                loadingData = false;
             }
         }
 
