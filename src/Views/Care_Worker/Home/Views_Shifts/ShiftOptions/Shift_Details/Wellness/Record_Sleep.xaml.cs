@@ -299,7 +299,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                             var responseString = await response.Content.ReadAsStringAsync();
                             var jsonResponseSaveFoods = JsonConvert.DeserializeObject<JsonResponseSaveFood>(responseString);
                             // ResponseCode is null if the body lacks it; the Equals call below
-                            // then throws and is caught by the inner catch, so no alert is shown.
+                            // then throws and the inner catch shows the error alert.
                             string response_code = jsonResponseSaveFoods.ResponseCode;
 
                             Segment_Webservice(Constants.addWellNessMood, jsonResponseSaveFoods.ResponseCode, responseString, "");
@@ -326,8 +326,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     }
                     catch (Exception ex)
                     {
-                        // On a network or parse failure only the label and panel are hidden. The
-                        // worker sees no alert and the page stays open.
+                        // On a network or parse failure the label and panel are hidden and an
+                        // error alert is shown; the page stays open.
                         lblLoad.IsVisible = false;
                         indicatorLayout.IsVisible = false;
                         Client client_analytics = Segment.Analytics.Client;
@@ -338,6 +338,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         properties.Add("Exception Message ", ex.Message);
                         properties.Add("Exception Class ", "Record_SleepActivity");
                         client_analytics.Track(client_name, event_name, properties);
+                        await DisplayAlert(AppResources.alert_message, AppResources.alert_feedingrecords_saveError, AppResources.alert_ok);
                     }
 
 
