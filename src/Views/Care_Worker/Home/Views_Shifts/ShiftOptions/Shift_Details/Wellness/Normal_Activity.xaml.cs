@@ -449,8 +449,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                     }
                     catch (Exception e)
                     {
-                        // The exception path hides the label and the overlay only. The indicator
-                        // is left as it is.
+                        // The exception path hides the label and the overlay and shows the error
+                        // alert. The indicator is left as it is.
                         lblLoad.IsVisible = false;
                         indicatorLayout.IsVisible = false;
                         e.GetBaseException();
@@ -459,6 +459,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                                                 { "Exception Message ",e.Message},
                                                 { "Exception Class ","Mood_Form"}
                             });
+                        await DisplayAlert(AppResources.alert_message, AppResources.alert_feedingrecords_saveError, AppResources.alert_ok);
                     }
                 }
                 else
