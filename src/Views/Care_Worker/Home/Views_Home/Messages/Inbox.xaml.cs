@@ -171,10 +171,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                         else
                         {
                             this.messagesListInbox.IsVisible = false;
-                            // A successful response with no messages hides the list and uses the
-                            // same alert as a failed request.
-                            await DisplayAlert(AppResources.alert_message, AppResources.alert_inbox_failed,
-                                AppResources.alert_ok);
                         }
                     }
                     else
