@@ -169,6 +169,13 @@ namespace Garsania.Tests
                 {
                     Assert.True(session.Screen.Find(text), text);
                 }
+
+                // Helen's two diet items each keep their own notes, under their own question.
+                session.Screen.Do(() => Application.Current.MainPage = new NavigationPage(new Options_Screen(1)));
+                session.Screen.Tap("Care plan");
+                Assert.True(session.Screen.WaitFor("Plan of care for Helen"));
+                var lines = session.Screen.Items().Select(x => x.Text).SkipWhile(x => x != "Diabetic diet").Take(4);
+                Assert.Equal(new[] { "Diabetic diet", "Notes: No sugar in tea", "Small meals", "Notes: Five small meals a day" }, lines);
             }
         }
 
