@@ -320,9 +320,14 @@ namespace Garsania.Tests
         {
             using (var session = OnShift(page))
             {
+                // A question left unanswered is saved as unanswered, not as "no".
+                session.Screen.Tap("7");
+                session.Screen.Tap("Save");
+                session.Screen.Answer("Ok");
+                Assert.Equal(new[] { "", "no" }, Record(session, prefix)[prefix + "QuestionList"].Select(x => (string)x[prefix + "Answer"]));
+                session.Screen.Do(() => Application.Current.MainPage = new NavigationPage(page()));
                 session.Screen.Tap("3");
                 session.Screen.Type("Notes", "Asked twice for her keys");
-                session.Screen.Tap("8");
                 session.Screen.Tap("Save");
                 session.Screen.Answer("Ok");
 
