@@ -115,6 +115,9 @@ namespace Garsania.Tests
                 session.Screen.TapItem(icons[5]);
                 session.Screen.TapItem(icons[5]);
                 session.Screen.TapItem(icons[10]);
+                // An answer ticked and unticked again leaves the earlier answers as they were.
+                session.Screen.TapItem(icons[4]);
+                session.Screen.TapItem(icons[4]);
                 session.Screen.Tap("Save");
                 Assert.True(session.Screen.WaitFor("Facility activities saved successfully."));
                 session.Screen.Answer("OK");
