@@ -205,6 +205,7 @@ namespace Garsania.Tests
             {
                 PhoneSession.SavedCaregiver();
                 LocalDB.Settings.ProfileImage = "maria.png";
+                LocalDB.Settings.Name = "Maria de Lopez";
             }))
             {
                 session.Screen.Tap("My profile");
@@ -216,6 +217,7 @@ namespace Garsania.Tests
                 session.Screen.Answer("OK");
                 Assert.Equal("maria.png", LocalDB.Settings.ProfileImage);
                 Assert.Equal("62701", LocalDB.Settings.PostalCode);
+                Assert.Equal("Maria de Lopez", LocalDB.Settings.Name);
 
                 session.Screen.Type("Email", "maria.new@example.com");
                 session.Screen.Tap("Save");
