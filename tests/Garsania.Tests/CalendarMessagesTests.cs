@@ -184,15 +184,19 @@ namespace Garsania.Tests
             using (var session = OnAvailability())
             {
                 session.Screen.Tap("Add availability");
-                session.Screen.Time("(00:00)", "10:00");
-                session.Screen.Time("(23:59)", "11:00");
+                // Monday is free from 18:00, and clashes once the times move to 10:00.
+                session.Screen.Time("(00:00)", "18:00");
+                session.Screen.Time("(23:59)", "19:00");
                 session.Screen.Check("8");
-                Assert.Contains("Availability for this day has already been added.", session.Screen.OpenDialog);
-                session.Screen.Answer("OK");
+                Assert.Null(session.Screen.OpenDialog);
+                session.Screen.Time("(18:00)", "10:00");
+                session.Screen.Time("(19:00)", "11:00");
                 session.Screen.Check("10");
                 session.Screen.Check("14");
                 session.Screen.Tap("Save");
                 Assert.True(session.Screen.WaitFor("Availability added successfully."));
+                session.Screen.Answer("OK");
+                Assert.Contains("Availability for this day has already been added.", session.Screen.OpenDialog);
                 session.Screen.Answer("OK");
                 Assert.True(session.Screen.WaitFor("Thursday"));
                 var added = session.Server.Store.Collection("calendarAvailability").Where(x => (string)x["startTime"] == "10:00:00").Select(x => (string)x["day"]);
