@@ -259,6 +259,15 @@ namespace Garsania.Tests
                 Assert.Null(Stored(session, 405));
                 Assert.True(session.Screen.WaitFor("Sunrise Home Care | Re: Welcome"));
                 Assert.False(session.Screen.Find("Saturday"));
+
+                // Deleting the last one leaves an empty outbox, with no failure alert.
+                session.Screen.Tap("msg_logo.png");
+                session.Screen.Tap("Delete");
+                Assert.True(session.Screen.WaitFor("Messages deleted successfully."));
+                session.Screen.Answer("OK");
+                session.Screen.Wait(2);
+                Assert.Null(session.Screen.OpenDialog);
+                Assert.False(session.Screen.Find("Re: Welcome"));
             }
         }
 
