@@ -1,4 +1,4 @@
-// Part 3 endpoints of the stand-in for the app's backend web API: open shifts, agency documents, feedback and the caregiver's task reminders.
+// Endpoints of the stand-in for the app's backend web API: open shifts, agency documents, feedback and the caregiver's task reminders.
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Part 3 endpoints of the stand-in for the app's backend web API: the caregiver's calendar, unavailability, weekly availability, messages and agency polls.
+// Endpoints of the stand-in for the app's backend web API: the caregiver's calendar, unavailability, weekly availability, messages and agency polls.
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Part 6 endpoints of the stand-in for the app's backend web API: a care receiver's invoices and invoice PDF data, the payment gateway (always unpaid), messages.
+// Endpoints of the stand-in for the app's backend web API: a care receiver's invoices and invoice PDF data, the payment gateway (always unpaid), messages.
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Part 4 endpoints of the stand-in for the app's backend web API: a shift's option tiles, client address, care plan, clock-in, COVID screening, facility clients.
+// Endpoints of the stand-in for the app's backend web API: a shift's option tiles, client address, care plan, clock-in, COVID screening, facility clients.
 using System;
 using System.Linq;
 using System.Threading.Tasks;

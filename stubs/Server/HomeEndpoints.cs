@@ -1,4 +1,4 @@
-// Part 2 endpoints of the stand-in for the app's backend web API: the caregiver's home, profile, agency links, care points, certificates, documents, applied jobs.
+// Endpoints of the stand-in for the app's backend web API: the caregiver's home, profile, agency links, care points, certificates, documents, applied jobs.
 using System;
 using System.Globalization;
 using System.Linq;

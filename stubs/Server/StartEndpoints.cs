@@ -1,4 +1,4 @@
-// Part 1 endpoints of the stand-in for the app's backend web API: login by SMS code, device id, a care receiver's agencies.
+// Endpoints of the stand-in for the app's backend web API: login by SMS code, device id, a care receiver's agencies.
 using System;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;

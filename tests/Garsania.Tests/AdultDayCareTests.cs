@@ -1,4 +1,4 @@
-// Issue 12: a facility shift's adult-day-care tasks and activities (ADCareAssessment's Task and Activity tabs), reached from its card.
+// A facility shift's adult-day-care tasks and activities (ADCareAssessment's Task and Activity tabs), reached from its card.
 using System;
 using System.Linq;
 using Xunit;

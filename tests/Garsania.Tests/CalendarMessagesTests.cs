@@ -1,4 +1,4 @@
-// Issue 8: the caregiver's calendar and unavailability, weekly availability, messages and agency polls, reached from Home_Page's tiles.
+// The caregiver's calendar and unavailability, weekly availability, messages and agency polls, reached from Home_Page's tiles.
 using System;
 using System.Linq;
 using Garsania.LocalDB;

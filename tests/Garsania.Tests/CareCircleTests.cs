@@ -1,4 +1,4 @@
-// Issue 9 jobs 1-4: the caregiver's care circle (connections, agency info), inviting a person, invites sent and received.
+// The caregiver's care circle (connections, agency info), inviting a person, invites sent and received.
 using System;
 using System.IO;
 using System.Linq;

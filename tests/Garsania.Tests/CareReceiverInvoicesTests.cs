@@ -1,4 +1,4 @@
-// Part 6 jobs of the care receiver: invoices, payment and invoice PDF, messages, feedback and more.
+// Jobs of the care receiver: invoices, payment and invoice PDF, messages, feedback and more.
 using System.IO;
 using System.Linq;
 using Garsania.LocalDB;

@@ -1,4 +1,4 @@
-// Part 6 jobs of the care receiver: home, profile, visit calendar, today's visits, rating and signing a visit, documents, plan of care, approving tasks.
+// Jobs of the care receiver: home, profile, visit calendar, today's visits, rating and signing a visit, documents, plan of care, approving tasks.
 using System;
 using System.IO;
 using System.Linq;

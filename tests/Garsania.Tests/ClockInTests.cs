@@ -1,4 +1,4 @@
-// Part 4 (issue 11): a shift card's option tiles, client address, care plan, clock-in with COVID screening, shift hub, facility clients.
+// A shift card's option tiles, client address, care plan, clock-in with COVID screening, shift hub, facility clients.
 using System.Collections.Generic;
 using System.Linq;
 using Garsania.Models.ResponseJSON;

@@ -1,4 +1,4 @@
-// Part 4 (issue 12): clock-out notes and miles, the shift summary and final clock-out, client and caregiver signatures.
+// Clock-out notes and miles, the shift summary and final clock-out, client and caregiver signatures.
 using System.Linq;
 using Garsania.LocalDB;
 using Garsania.Models.ResponseJSON;

@@ -1,4 +1,4 @@
-// Part 2: the caregiver's home, profile, email and agency set-up, certificates, documents to sign, applied jobs, care points.
+// The caregiver's home, profile, email and agency set-up, certificates, documents to sign, applied jobs, care points.
 using System;
 using System.IO;
 using System.Linq;

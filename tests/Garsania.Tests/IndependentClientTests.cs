@@ -1,4 +1,4 @@
-// Issue 9 jobs 5–9: an independent client's shifts and care tasks — scheduling, editing, clock-in, task answers, miles, signatures and clock-out.
+// An independent client's shifts and care tasks — scheduling, editing, clock-in, task answers, miles, signatures and clock-out.
 using System;
 using System.Linq;
 using Garsania.Views.Care_Worker.Home.Views_Home.CareCircle.Connection;

@@ -1,4 +1,4 @@
-// Part 2: applied jobs and the chat with the employer (AppliedJobs → YaaHrJobMessages), and the picture-sentence talk.
+// Applied jobs and the chat with the employer (AppliedJobs → YaaHrJobMessages), and the picture-sentence talk.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Part 5: the offline store's rules that the shift jobs rest on, through DBConnection.
+// The offline store's rules that the shift jobs rest on, through DBConnection.
 using System.Linq;
 using System.Threading.Tasks;
 using Garsania.LocalDB;

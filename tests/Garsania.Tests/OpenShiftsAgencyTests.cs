@@ -1,4 +1,4 @@
-// Part 3 jobs of the caregiver: open shifts, agency documents, calling the agency, feedback, task reminders; and the care receiver's reminders.
+// Jobs of the caregiver: open shifts, agency documents, calling the agency, feedback, task reminders; and the care receiver's reminders.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 14: the to-do tasks, plan of care, medication, alerts, contacts, shift comments and progress notes of a shift, pushed as the shift hub pushes them.
+// The to-do tasks, plan of care, medication, alerts, contacts, shift comments and progress notes of a shift, pushed as the shift hub pushes them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

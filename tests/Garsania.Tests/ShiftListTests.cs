@@ -1,4 +1,4 @@
-// Issue 7: today's shift list (Shift_Summaries, after unlocking with the PIN), driving to a shift, opening a shift from its card.
+// Today's shift list (Shift_Summaries, after unlocking with the PIN), driving to a shift, opening a shift from its card.
 using System;
 using System.Linq;
 using Garsania.Views.Care_Worker.Home;

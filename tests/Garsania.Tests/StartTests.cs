@@ -1,4 +1,4 @@
-// Part 1: the start of the app, login by SMS code, the lock screens, first-visit language and tour.
+// The start of the app, login by SMS code, the lock screens, first-visit language and tour.
 using System;
 using System.Globalization;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 13: the vitals and the wellness records of a shift, reached as the shift hub pushes them with the shift's index.
+// The vitals and the wellness records of a shift, reached as the shift hub pushes them with the shift's index.
 using System;
 using System.Collections.Generic;
 using System.Linq;
