@@ -590,7 +590,7 @@ namespace Garsania.Views.Login
             {
                 if (Settings.UserType.Equals("Caregiver"))
                 {
-                    var mobilenumber = new Regex().VerifyPhoneNumber(phoneEntry.Text.ToString().Trim(), "Mobile Number");
+                    var mobilenumber = new Regex().VerifyPhoneNumber(phoneEntry.Text.Trim(), "Mobile Number");
                     if (!mobilenumber)
                     {
                         var post = new RequestVerifyAPI
@@ -616,7 +616,7 @@ namespace Garsania.Views.Login
                     // The query key is added to the Cruiser URL only. The Caregiver call passes
                     // just the API path to AuthenticationEndpoints.
                     var url = Cruiser_Constants.baseURL + Cruiser_Constants.resendVerificationCodeAPI + "?code=YOUR_FUNCTION_KEY";
-                    var mobilePhone = new Regex().VerifyPhoneNumber(phoneEntry.Text.ToString().Trim(), "Mobile Number");
+                    var mobilePhone = new Regex().VerifyPhoneNumber(phoneEntry.Text.Trim(), "Mobile Number");
                     if (!mobilePhone)
                     {
                         var post = new RequestVerifyAPI
@@ -649,7 +649,7 @@ namespace Garsania.Views.Login
 
                     if (Settings.UserType.Equals("Caregiver"))
                     {
-                        var mobilenumber = new Regex().VerifyPhoneNumber(phoneEntry.Text.ToString().Trim(), "Mobile Number");
+                        var mobilenumber = new Regex().VerifyPhoneNumber(phoneEntry.Text.Trim(), "Mobile Number");
                         if (!mobilenumber)
                         {
                             var post = new RequestVerifyAPI
@@ -672,7 +672,7 @@ namespace Garsania.Views.Login
                     if (Settings.UserType.Equals("Client"))
                     {
                         var url = Cruiser_Constants.baseURL + Cruiser_Constants.resendVerificationCodeAPI + "?code=YOUR_FUNCTION_KEY";
-                        var mobilePhone = new Regex().VerifyPhoneNumber(phoneEntry.Text.ToString().Trim(), "Mobile Number");
+                        var mobilePhone = new Regex().VerifyPhoneNumber(phoneEntry.Text.Trim(), "Mobile Number");
                         if (!mobilePhone)
                         {
                             var post = new RequestVerifyAPI

@@ -628,7 +628,7 @@ namespace Garsania.Views.Login
 
         private void Handle_CheckBoxTap(object sender, CheckedChangedEventArgs e)
         {
-            bool isTermsChecked = (e.Value);
+            bool isTermsChecked = e.Value;
             if (isTermsChecked == true)
             {
                 Preferences.Set("isTermsChecked", true);

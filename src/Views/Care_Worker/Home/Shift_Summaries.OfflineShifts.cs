@@ -42,7 +42,6 @@ namespace Garsania.Views.Care_Worker.Home
                 // the last shift built, not necessarily today.
                 var list = await dbOffline.GetOfflineDateAppointment(startDate.ToString("yyyy-MM-dd"));
                 var filter = list.ToList();
-                var counte = filter.Count;
                 // The flag is fixed here, so the branch below always runs.
                 var flags = "102";
                 // Cleared before the rebuild so that returning to the page does not append a

@@ -24,7 +24,7 @@ namespace Garsania.Views.Care_Worker.Home
             try
             {
                 var btn     = sender as Button;
-                var selected_Id = ( btn.ClassId );
+                var selected_Id = btn.ClassId;
                 int selectedIndex =  0;
 
             // If no shift has this appointmentId, indexing [0] throws and the catch below records
@@ -202,7 +202,7 @@ namespace Garsania.Views.Care_Worker.Home
             {
                 var btn = sender as Button;
                 var s = btn.Text;
-                var selected_Id = (btn.ClassId);
+                var selected_Id = btn.ClassId;
                 int selectedIndex = 0;
                 // If no shift matches, [0] throws and the catch records it.
                 var filteredShifts = shiftDetails_List.Where(arg => arg.appointmentId.Equals(selected_Id)).ToList();
@@ -398,7 +398,7 @@ namespace Garsania.Views.Care_Worker.Home
             try
             {
                 var frame = sender as Frame;
-                var selected_Id = ( frame.ClassId );
+                var selected_Id = frame.ClassId;
                 int selectedIndex = 0;
                 // No clock-out check here, since this only views a past visit.
                 if (frame.StyleId != null)
@@ -432,7 +432,7 @@ namespace Garsania.Views.Care_Worker.Home
             try
             {
                 var frame = sender as Frame;
-                var selected_Id = ( frame.ClassId );
+                var selected_Id = frame.ClassId;
                 int selectedIndex = 0;
                 // If no shift matches, [0] throws. Duplicate ids resolve to the first entry.
                 var filteredShifts = shiftDetails_List.Where(arg => arg.appointmentId.Equals(selected_Id)).ToList();
