@@ -114,18 +114,41 @@ namespace Garsania.LocalDB
         }
 
         /// <summary>
-        /// Stored as plain text under its own key. ClearAllValues removes it on logout along with
-        /// the rest of the user data.
+        /// Stored as its SHA-256 hash under its own key, so readers compare a typed passcode
+        /// through HashLockPassword. A passcode saved in plain text by an earlier version is hashed
+        /// on first read. ClearAllValues removes it on logout along with the rest of the user data.
         /// </summary>
         public static string LockPassword
         {
             get
             {
-                return AppSettings.GetValueOrDefault("LockPassword", "");
+                var stored = AppSettings.GetValueOrDefault("LockPassword", "");
+                if (!string.IsNullOrEmpty(stored) && stored.Length != 64)
+                {
+                    stored = HashLockPassword(stored);
+                    AppSettings.AddOrUpdateValue("LockPassword", stored);
+                }
+                return stored;
             }
             set
             {
-                AppSettings.AddOrUpdateValue("LockPassword", value);
+                AppSettings.AddOrUpdateValue("LockPassword", HashLockPassword(value));
+            }
+        }
+
+        /// <summary>
+        /// The stored form of a passcode: "" and null stay as they are, so an unset passcode still
+        /// reads back empty.
+        /// </summary>
+        public static string HashLockPassword(string passcode)
+        {
+            if (string.IsNullOrEmpty(passcode))
+            {
+                return passcode;
+            }
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+            {
+                return System.BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(passcode))).Replace("-", "");
             }
         }
 

@@ -356,7 +356,7 @@ namespace Garsania.Tests
                 session.Screen.Type("Old passcode", "1234");
                 session.Screen.Tap("Save");
                 session.Screen.Answer("OK");
-                Assert.Equal("2468", LocalDB.Settings.LockPassword);
+                Assert.Equal(LocalDB.Settings.HashLockPassword("2468"), LocalDB.Settings.LockPassword);
                 Assert.IsType<Home_Page>(session.CurrentPage);
 
                 session.Screen.Do(() => Application.Current.MainPage = new Views.LockScreen.PinAuthPage());

@@ -21,5 +21,13 @@ namespace Garsania.Tests
             Assert.Equal("", Settings.LockPassword);
             Assert.False(Settings.isEmailVerified);
         }
+
+        [Fact]
+        public void LockPassword_IsNotStoredAsTyped()
+        {
+            Settings.LockPassword = "1234";
+
+            Assert.NotEqual("1234", Plugin.Settings.CrossSettings.Current.GetValueOrDefault("LockPassword", ""));
+        }
     }
 }

@@ -203,7 +203,7 @@ namespace Garsania.Tests
                 session.Screen.Type("Create your passcode", "4321");
                 session.Screen.Tap("Save");
 
-                Assert.Equal("4321", Settings.LockPassword);
+                Assert.Equal(Settings.HashLockPassword("4321"), Settings.LockPassword);
                 Assert.IsType<PinAuthPage>(session.CurrentPage);
             }
         }

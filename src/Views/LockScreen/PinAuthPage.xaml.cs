@@ -254,7 +254,7 @@ namespace Garsania.Views.LockScreen
             {
                 code += digit.ToString();
             }
-            if (code.Equals(Settings.LockPassword))
+            if (Settings.HashLockPassword(code).Equals(Settings.LockPassword))
             {
                 return true;
             }
@@ -310,7 +310,7 @@ namespace Garsania.Views.LockScreen
                 // The static flag is cleared before the code is compared, so a wrong code also
                 // leaves isLocked false.
                 isLocked = false;
-                if (passcode.Equals(Settings.LockPassword))
+                if (Settings.HashLockPassword(passcode).Equals(Settings.LockPassword))
                 {
                     try
                     {

@@ -145,7 +145,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                 {
                     DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_settings_newPassConfirm, Garsania.Resources.AppResources.alert_ok);
                 }
-                else if (!Entry_OldPassword.Text.Equals(LocalDB.Settings.LockPassword))
+                else if (!LocalDB.Settings.HashLockPassword(Entry_OldPassword.Text).Equals(LocalDB.Settings.LockPassword))
                 {
                     DisplayAlert(Garsania.Resources.AppResources.alert_alert, Garsania.Resources.AppResources.alert_settings_wrongPass, Garsania.Resources.AppResources.alert_ok);
                 }
@@ -159,7 +159,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                     }
                     else
                     {
-                        if (Entry_OldPassword.Text.Equals(LocalDB.Settings.LockPassword))
+                        if (LocalDB.Settings.HashLockPassword(Entry_OldPassword.Text).Equals(LocalDB.Settings.LockPassword))
                         {
                             // The passcode is saved before navigation, so the change persists even
                             // though this page is discarded right after.
