@@ -260,14 +260,14 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         var responseAsString = await response.Content.ReadAsStringAsync();
                         var loginResponse = JsonConvert.DeserializeObject<JsonResponseClientPastShift>(responseAsString);
                         // A second event is sent for successful responses, carrying the server
-                        // message and the full response body.
+                        // message but not the response body, which holds names and care tasks.
                         Analytics.Client.Track(Settings.MobilePhone, "Response",
                                   new Properties
                                   {
                                    {"User Email ", Settings.Email },
                       {"Response WS " , "/Shift/getCareClientLastCompletedShiftTask" },
                       {"Request Json ", JsonParameter}, {"Request Status ", response.StatusCode },
-                                   {"Response Message" , loginResponse.responseMessage },{"Response",responseAsString}
+                                   {"Response Message" , loginResponse.responseMessage }
                                   });
                         // Only the first entry of the returned list is shown, as on the offline
                         // path.
