@@ -97,5 +97,24 @@ namespace Garsania.Tests
                 Assert.Contains("[phone] says in Spanish (Spain): I see eating two apple", said.ToString());
             }
         }
+
+        [Fact]
+        public void Sentences_ACardDraggedAcrossASlotWithoutLettingGoIsNotPlaced()
+        {
+            using (var session = Open(() => new Home_Page()))
+            {
+                session.Screen.Tap("Communication");
+                var card = (View)session.Screen.Item("isee.png").Target;
+                var slot = (Image)session.Screen.Item("square.png").Target;
+                session.Screen.Do(() =>
+                {
+                    var started = card.GestureRecognizers.OfType<DragGestureRecognizer>().First().SendDragStarting(card);
+                    var drop = slot.GestureRecognizers.OfType<DropGestureRecognizer>().First();
+                    drop.SendDragOver(new DragEventArgs(started.Data));
+                    drop.SendDragLeave(new DragEventArgs(started.Data));
+                });
+                Assert.Equal("square.png", session.Screen.OnUi(() => ((FileImageSource)slot.Source).File));
+            }
+        }
     }
 }

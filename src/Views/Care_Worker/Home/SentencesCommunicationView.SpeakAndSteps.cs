@@ -10,7 +10,7 @@ namespace Garsania.Views.Care_Worker.Home
 {
     public partial class SentencesCommunicationView : ContentPage
     {
-        void OnDragOver4(object sender, DragEventArgs e)
+        void OnDragOver4(object sender, DropEventArgs e)
         {
             var pass = (Image)e.Data.Properties["Layout"];
             if (pass != null)
@@ -109,8 +109,8 @@ namespace Garsania.Views.Care_Worker.Home
                     imgDown1.IsEnabled = false;
                     imgDown2.IsEnabled = false;
                     imgDown3.IsEnabled = false;
-                    // Copy tells the drag system that this target accepts the drop.
-                    e.AcceptedOperation = DataPackageOperation.Copy;
+                    // Handled tells the drag system that this target has taken the drop itself.
+                    e.Handled = true;
                 }
             }
         }

@@ -80,7 +80,7 @@ namespace Garsania.Views.Care_Worker.Home
         /// its grandparent Frame is the slot that takes the card's colour. Dropping a new card here
         /// re-enables every category, so only one card at a time stays greyed out for this slot.
         /// </summary>
-        private void OnDragOver(object sender, Xamarin.Forms.DragEventArgs e)
+        private void OnDragOver(object sender, Xamarin.Forms.DropEventArgs e)
         {
             // The drag package carries the source card's Image under the "Layout" key. If that
             // entry is not an Image, the whole drop is ignored.
@@ -303,9 +303,9 @@ namespace Garsania.Views.Care_Worker.Home
                     // shown in slot 1.
                     ShowImgPhraseSentenceController("1", imgDown1.Source);
                     image.Source = "square.png";
-                    // Copy is accepted only after a real card has been placed. Drops that are
-                    // ignored leave the default operation unchanged.
-                    e.AcceptedOperation = DataPackageOperation.Copy;
+                    // Marked handled only after a real card has been placed, so the platform
+                    // does not copy the picture itself. Ignored drops are left to that default.
+                    e.Handled = true;
 
                 }
             }
@@ -318,7 +318,7 @@ namespace Garsania.Views.Care_Worker.Home
         /// Handles a drop on slot 2. Only the verb cards are restored here, so the cards placed in
         /// slot 1 and the other categories stay greyed out.
         /// </summary>
-        private void OnDragOver2(object sender, Xamarin.Forms.DragEventArgs e)
+        private void OnDragOver2(object sender, Xamarin.Forms.DropEventArgs e)
         {
             Image image = e.Data.Properties["Layout"] as Image;
 
@@ -402,7 +402,7 @@ namespace Garsania.Views.Care_Worker.Home
                     // word can no longer be changed. Nothing shown here unlocks them again.
                     imgDown1.IsEnabled = false;
 
-                    e.AcceptedOperation = DataPackageOperation.Copy;
+                    e.Handled = true;
 
 
                 }
@@ -414,7 +414,7 @@ namespace Garsania.Views.Care_Worker.Home
         /// Handles a drop on slot 3. The number cards are always restored. The fruit cards are
         /// restored only when isSkipPress is set.
         /// </summary>
-        private void OnDragOver3(object sender, Xamarin.Forms.DragEventArgs e)
+        private void OnDragOver3(object sender, Xamarin.Forms.DropEventArgs e)
         {
             Image image = e.Data.Properties["Layout"] as Image;
 
@@ -562,7 +562,7 @@ namespace Garsania.Views.Care_Worker.Home
                     imgDown1.IsEnabled = false;
                     imgDown2.IsEnabled = false;
 
-                    e.AcceptedOperation = DataPackageOperation.Copy;
+                    e.Handled = true;
 
 
                 }
