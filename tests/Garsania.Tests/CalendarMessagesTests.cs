@@ -130,6 +130,23 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void AddUnavailability_ServerUnreachedUncoversTheCalendarAndSaveWorksAgain()
+        {
+            using (var session = FromHome("Calendar"))
+            {
+                session.Screen.Tap("add_blue.png");
+                session.Screen.Answer("Add unavailability");
+                session.Server.Stop();
+                session.Screen.Tap("Save");
+                session.Screen.Wait(2);
+                Assert.False(session.Screen.Find("Loading..."));
+                session.Screen.Tap("add_blue.png");
+                session.Screen.Answer("Add unavailability");
+                Assert.True(session.Screen.Item("Save").IsEnabled);
+            }
+        }
+
+        [Fact]
         public void UnavailabilityDetails_AGreyEntryOpensItsDayAndAFuturePeriodIsDeleted()
         {
             using (var session = FromHome("Calendar"))

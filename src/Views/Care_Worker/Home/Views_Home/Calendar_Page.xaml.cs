@@ -518,13 +518,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                             }
                         }
 
-                        // The Save button is reset only after a "102" or "109" result has been
-                        // handled. If anything throws, the button stays disabled with
-                        // "Saving....." until the page is rebuilt.
+                        // The Save button is reset after any response code; the catch below
+                        // resets it when anything throws.
                         btnSender.Text = AppResources.btn_Save;
                         btnSender.IsEnabled = true;
                     }
                     frame.IsVisible = false;
+                    overlay.IsVisible = false;
                     indicator.IsVisible = false;
                     loadingLabel.IsVisible = false;
                     btnSender = null;
@@ -537,6 +537,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
                     { "Exception Message ", ex.Message },
                     { "Exception Class ", "Calendar_Page/AddBtn_Clicked" }
                 });
+                overlay.IsVisible = false;
+                indicator.IsVisible = false;
+                loadingLabel.IsVisible = false;
+                ((Button)sender).Text = AppResources.btn_Save;
+                ((Button)sender).IsEnabled = true;
             }
         }
 
