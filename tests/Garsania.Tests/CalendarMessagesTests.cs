@@ -323,6 +323,23 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void Compose_ARefusedMessageKeepsWhatWasTyped()
+        {
+            using (var session = FromHome("Messages"))
+            {
+                session.Screen.Tap("Compose");
+                session.Screen.Pick("Select agency", "Harbor Office");
+                // A subject of blanks passes the page's check; the server refuses it.
+                session.Screen.Type("Subject", "  ");
+                session.Screen.Type("Type your message here", "Where do I park on Saturday?");
+                session.Screen.Tap("Send");
+                Assert.True(session.Screen.WaitFor("Unable to send the message."), session.Screen.Render());
+                session.Screen.Answer("OK");
+                Assert.True(session.Screen.Find("Where do I park on Saturday?"));
+            }
+        }
+
+        [Fact]
         public void Polls_TheAgencysOpenQuestionsAndAnAnsweredOptionShowsItsCheckMark()
         {
             using (var session = FromHome("Messages"))

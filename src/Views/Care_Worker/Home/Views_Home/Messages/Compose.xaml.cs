@@ -290,8 +290,6 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                         actIndicator2.IsRunning = false;
                         actIndicator2.IsVisible = false;
                         await DisplayAlert(AppResources.alert_message, AppResources.alert_compose_failed, AppResources.alert_ok);
-                        messageTitle.Text = "";
-                        messageDesc.Text = "";
                     }
                 }
             }
