@@ -360,6 +360,20 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void Polls_NoAgencyAlertsAndUncoversThePage()
+        {
+            using (var session = FromHome("Messages"))
+            {
+                session.Server.Store.Collection("homeAgencyLinks").RemoveAll(x => (int)x["caregiverId"] == 11);
+                session.Server.Store.Caregivers.Single(x => x.Id == 11).AgencyId = 0;
+                session.Screen.Tap("Poll");
+                Assert.True(session.Screen.WaitFor("No resources found."));
+                session.Screen.Answer("OK");
+                Assert.False(session.Screen.Find("Loading..."));
+            }
+        }
+
+        [Fact]
         public void Polls_OfflineAgencyChangeAlertsAndUncoversThePage()
         {
             using (var session = FromHome("Messages"))

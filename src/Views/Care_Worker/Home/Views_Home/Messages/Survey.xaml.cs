@@ -82,10 +82,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                         var respJSON = JsonConvert.DeserializeObject<JsonResponseAgencies>(await resource.Content.ReadAsStringAsync());
 
                         // Only response code "102" is taken as a result carrying agencies. Any
-                        // other code shows the same not-connected alert as a null list.
+                        // other code shows the same not-connected alert as a null or empty list.
                         if (respJSON.responseCode == "102")
                         {
-                            if (respJSON.list != null)
+                            if (respJSON.list != null && respJSON.list.Length > 0)
                             {
                                 agencyList = respJSON.list.ToList();
                                 agencyPicker.ItemsSource = agencyList;
@@ -97,12 +97,16 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                             }
                             else
                             {
+                                actIndicator.IsRunning = false;
+                                indicatorLayout.IsVisible = false;
                                 await DisplayAlert(AppResources.alert_alert, "No resources found. Your agency is not connected with LormeTor", AppResources.alert_ok);
                             }
 
                         }
                         else
                         {
+                            actIndicator.IsRunning = false;
+                            indicatorLayout.IsVisible = false;
                             await DisplayAlert(AppResources.alert_alert, "No resources found. Your agency is not connected with LormeTor", AppResources.alert_ok);
                         }
                     }
