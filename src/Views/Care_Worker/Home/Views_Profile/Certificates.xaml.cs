@@ -169,7 +169,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
                                         {
                                             validity = data2.validity,
                                             certificateId = data2.certificateId,
-                                            certification = data2.certification
+                                            certification = data2.certification,
+                                            url = data2.url
                                         });
                                     }
                                     // Assigned after filling; the collection is observable, so
@@ -325,14 +326,14 @@ namespace Garsania.Views.Care_Worker.Home.Views_Profile
             {
                 // Casting sender to Label throws if the handler is attached to any other view
                 // type; the catch tracks that instead of crashing.
-                var stackValue = ((Label)sender).BindingContext as CG_GetCertificates;
+                var stackValue = ((Label)sender).BindingContext as GetCGCertificates;
                 if (stackValue != null)
                 {
-                    if (!string.IsNullOrWhiteSpace(stackValue.documentUrl))
+                    if (!string.IsNullOrWhiteSpace(stackValue.url))
                     {
                         // Launcher hands the URL to the platform, which opens it outside the app;
                         // new Uri throws on a malformed URL and is caught below.
-                        await Launcher.OpenAsync(new Uri(stackValue.documentUrl));
+                        await Launcher.OpenAsync(new Uri(stackValue.url));
                     }
                 }
             }
