@@ -165,6 +165,13 @@ namespace Garsania.Tests
                 Assert.True(session.Screen.WaitFor("Please draw your signature."));
                 session.Screen.Answer("OK");
                 Garsania.Phone.ScreenCommands.Table["sign"].Run(session.Screen, "signature pad: blank");
+                // The picture is stored but the shift's signature post cannot reach the server: the page is free again to retry.
+                var signPage = session.CurrentPage;
+                session.Screen.Do(() => Garsania.Data.Constants.baseUrl = "http://127.0.0.1:1/api");
+                session.Screen.Tap("Save");
+                session.Screen.Wait(2);
+                Assert.False(session.Screen.OnUi(() => signPage.FindByName<ContentView>("indicatorLayout").IsVisible));
+                session.Screen.Do(() => Garsania.Phone.AppAddresses.PointAt(session.Server.BaseUrl));
                 session.Screen.Tap("Save");
                 Assert.True(session.Screen.WaitFor("Signature added successfully."));
                 session.Screen.Answer("OK");
