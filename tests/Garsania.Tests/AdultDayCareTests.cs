@@ -103,6 +103,25 @@ namespace Garsania.Tests
             }
         }
 
+        // A client marked absent while offline still shows as absent when the list loads online again.
+        [Fact]
+        public void ClientsList_AbsenceMarkedOfflineShowsOnline()
+        {
+            var db = LocalDB.DBConnection.DefaultManager;
+            try
+            {
+                using (var session = OpenTab("Clients List", store => db.Add_Fac_CL_Attendance(new LocalDB.Tables.Fac_Client_Attendance_Table { AppointmentId = "7013", IsAttend = "no", Reason = "Sick" }).Wait()))
+                {
+                    Assert.True(session.Screen.WaitFor("Mark present"));
+                }
+            }
+            finally
+            {
+                // The tests share the phone's data folder: the client back to present.
+                db.Add_Fac_CL_Attendance(new LocalDB.Tables.Fac_Client_Attendance_Table { AppointmentId = "7013", IsAttend = "yes" }).Wait();
+            }
+        }
+
         [Fact]
         public void Activities_TickedAnswersAreSavedForEveryClientAndShownAgain()
         {

@@ -173,6 +173,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                     client_Model.btn_MarkAbsent = AppResources.btn_MarkAbsent;
                                     //Customer is not attend by default so signature should not be available
                                     var response_Att = await dbOffline.Get_Fac_CL_Attendance(client_Model.appointmentId);
+                                    // A mark stored offline stands in for attendance the server has not got yet.
+                                    if (response_Att.Count > 0 && string.IsNullOrWhiteSpace(client_Model.isAttend))
+                                    {
+                                        client_Model.isAttend = response_Att[0].IsAttend;
+                                    }
 
                                     // Any isAttend value other than blank or "yes" counts as
                                     // absent, and the signature button is hidden for that client.
