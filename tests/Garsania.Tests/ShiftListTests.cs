@@ -206,5 +206,37 @@ namespace Garsania.Tests
                 readings.DeleteAsync(readings.Where(x => x.AppointmentId == "701").ToEnumerableAsync().Result.Single()).Wait();
             }
         }
+
+        [Fact]
+        public void ShiftList_SyncLostNetworkSaysSoAndLeavesTheWait()
+        {
+            // Shift 311 clocked in and out offline; the network is lost as its Sync is tapped.
+            var db = LocalDB.DBConnection.DefaultManager;
+            using (var session = Unlocked(() =>
+            {
+                PhoneSession.SavedCaregiver();
+                db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "311", FromDate = DateTime.Today.ToString("yyyy-MM-dd"), CareClientName = "George Miller" }).Wait();
+                db.AddClockIn(new LocalDB.Tables.ClockInTable { AppointmentId = "311", PatientId = "11", CheckInTime = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss.fff"), CheckedBy = "yes" }).Wait();
+                db.AddClockOutData(new LocalDB.Tables.ClockOut_Table { AppointmentId = "311", CaregiverUUID = "11", CheckOutTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), CheckedBy = "yes" }).Wait();
+            }, store => store.Shifts.Add(new Server.Shift { Id = 311, AgencyId = 1, ClientId = 103, CaregiverId = 11, StartTime = DateTime.Today, EndTime = DateTime.Now.AddHours(2), Status = "Scheduled" })))
+            {
+                Assert.True(session.Screen.WaitFor("George Miller"));
+                var api = Data.Constants.baseUrl;
+                Data.Constants.baseUrl = "http://127.0.0.1:1/api";
+                try
+                {
+                    session.Screen.Tap("Sync");
+                    Assert.True(session.Screen.WaitFor("Clock out failed, please try again later."));
+                    session.Screen.Answer("OK");
+                }
+                finally
+                {
+                    Data.Constants.baseUrl = api;
+                    db.AddNewAppointment(new LocalDB.Tables.AppointmentInfo { AppointmentId = "311" }).Wait();
+                }
+                Assert.False(session.Screen.Find("Please wait"));
+                Assert.True(session.Screen.Find("George Miller"));
+            }
+        }
     }
 }

@@ -33,8 +33,8 @@ namespace Garsania.Views.Care_Worker.Home
         /// Sends the clock-out records stored offline for one appointment (or facility shift, when
         /// flagFacility is true) to the server. index selects the entry in shiftDetails_List that
         /// is written back to the local store as completed after a successful sync. Any exception
-        /// from the local store, the network or JSON parsing is caught at the bottom and reported
-        /// to Segment instead of being thrown to the caller.
+        /// from the local store, the network or JSON parsing is caught at the bottom, reported to
+        /// Segment and shown to the worker instead of being thrown to the caller.
         /// </summary>
         private async Task SyncClockOutData(string aptId, bool flagFacility, int index)
         {
@@ -105,8 +105,7 @@ namespace Garsania.Views.Care_Worker.Home
                                 var response = await httpClient.PostAsync(Constants.baseUrl + uri, apiContent);
 
                                 // A non-success HTTP status throws here, which skips the remaining
-                                // records and lands in the outer catch, so no alert is shown for
-                                // it.
+                                // records and lands in the outer catch, which shows the failure.
                                 response.EnsureSuccessStatusCode();
 
                                 var jsonResponse = await response.Content.ReadAsStringAsync();
@@ -223,6 +222,10 @@ namespace Garsania.Views.Care_Worker.Home
                 // from Settings.
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties {
                     { "Exception ", ex.StackTrace},{"Exception Message ", ex.Message },{"Exception Class ", "Shift_Summarries"} });
+                // The page's own layout comes back in place of the progress bar, and the worker is
+                // told the clock-out did not go through.
+                Content = (View)content.Parent;
+                await DisplayAlert(AppResources.alert_message, "Clock out failed, please try again later.", AppResources.alert_ok);
             }
         }
     }
