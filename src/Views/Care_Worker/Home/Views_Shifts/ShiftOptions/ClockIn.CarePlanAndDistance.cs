@@ -44,10 +44,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     jR_GetCare = JsonConvert.DeserializeObject<JsonResponse_CarePlanModel >(resultStr);
                     string responseCode = jR_GetCare.responseCode;
                     Segment_Analytics.Segment_Webservice(Constants.getPlanofCareApt, responseCode, resultStr, "");
-                    // The check-in is recorded as soon as the care plan response is read, before
-                    // responseCode is checked, so it runs even when the plan is not found and the
-                    // page is popped. The network check picks the online service or the offline
-                    // record.
+                    // The check-in status is read and the button set from it as soon as the care
+                    // plan response is read, before responseCode is checked; nothing is recorded.
+                    // The network check picks the online service or the offline record.
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
                         await getClockedInFromSer();

@@ -56,9 +56,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 var s = jsonResult.ResponseCode;
                 Analytics.Client.Track(Settings.MobilePhone, "Response of WS " + Constants.checkFacilityCheckedIn, new Segment.Model.Properties { { "User Email", Settings.Email }, { "Response code", jsonResult.ResponseCode }, { "Response Message", jsonResult.ResponseMessage }, { "Response", json } });
 
-                // The button and its row are attached to the layout only after a successful
-                // response. If the request or parsing throws, the outer catch runs and nothing is
-                // added, so the page shows no clock-in button for this facility.
+                // The constructor has already attached the button and its row; they are attached
+                // again here after a successful response. If the request or parsing throws, the
+                // outer catch runs and the button stays where the constructor put it.
                 childStack.Children.Add(btnClockIn);
                 parent.Children.Add(childStack);
 
