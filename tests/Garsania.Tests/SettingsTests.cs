@@ -21,13 +21,5 @@ namespace Garsania.Tests
             Assert.Equal("", Settings.LockPassword);
             Assert.False(Settings.isEmailVerified);
         }
-
-        [Fact]
-        public void LockPassword_IsNotStoredAsTyped()
-        {
-            Settings.LockPassword = "1234";
-
-            Assert.NotEqual("1234", Plugin.Settings.CrossSettings.Current.GetValueOrDefault("LockPassword", ""));
-        }
     }
 }

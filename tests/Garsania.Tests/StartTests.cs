@@ -203,6 +203,7 @@ namespace Garsania.Tests
                 session.Screen.Type("Create your passcode", "4321");
                 session.Screen.Tap("Save");
 
+                Assert.NotEqual("4321", Plugin.Settings.CrossSettings.Current.GetValueOrDefault("LockPassword", ""));
                 Assert.Equal(Settings.HashLockPassword("4321"), Settings.LockPassword);
                 Assert.IsType<PinAuthPage>(session.CurrentPage);
             }
