@@ -130,6 +130,32 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void AddUnavailability_WholeDayTickedOnAnEarlierCalendarKeepsThePickedTimes()
+        {
+            using (var session = FromHome("Calendar"))
+            {
+                session.Screen.Tap("add_blue.png");
+                session.Screen.Answer("Add unavailability");
+                session.Screen.Tap("Mark whole day");
+                session.Screen.Back();
+                session.Screen.Wait(1);
+                session.Screen.Tap("Calendar");
+                session.Screen.Wait(2);
+                session.Screen.Tap("add_blue.png");
+                session.Screen.Answer("Add unavailability");
+                var today = "(" + DateTime.Today.ToString("yyyy-MM-dd") + ")";
+                var day = session.Server.Store.StartDate.AddDays(3).ToString("yyyy-MM-dd");
+                session.Screen.Date(today, day);
+                session.Screen.Time("(00:00)", "15:00");
+                session.Screen.Date(today, day);
+                session.Screen.Time("(00:00)", "18:00");
+                session.Screen.Tap("Save");
+                Assert.True(session.Screen.WaitFor("Unavailability added successfully."));
+                Assert.Contains(session.Server.Store.Collection("calendarUnavailability"), x => (string)x["start"] == "15:00" && (string)x["end"] == "18:00");
+            }
+        }
+
+        [Fact]
         public void AddUnavailability_ServerUnreachedUncoversTheCalendarAndSaveWorksAgain()
         {
             using (var session = FromHome("Calendar"))

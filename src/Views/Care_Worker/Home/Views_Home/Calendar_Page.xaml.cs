@@ -42,10 +42,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home
         public static string strEndTime = "";
         public static string strValueOfDate = "";
         /// <summary>
-        /// Static, so the whole-day choice is shared by every instance of this page and outlives
-        /// the page itself. It is set only by the checkbox handler.
+        /// The whole-day choice of this page's form, which starts unticked. It is set only by the
+        /// checkbox handler.
         /// </summary>
-        public static bool wholeDayMarked = false;
+        public bool wholeDayMarked = false;
         DateTime _selectedDate = DateTime.Now;
         AddElements addElements = new AddElements();
         bool fromPicker = false;
