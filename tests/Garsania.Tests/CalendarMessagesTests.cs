@@ -400,6 +400,26 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void Polls_OpenedOfflineAlertsAndUncoversThePage()
+        {
+            using (var session = FromHome("Messages"))
+            {
+                Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+                try
+                {
+                    session.Screen.Tap("Poll");
+                    Assert.True(session.Screen.WaitFor("Please check your internet connection"));
+                    session.Screen.Answer("Ok");
+                    Assert.False(session.Screen.Find("Loading..."));
+                }
+                finally
+                {
+                    Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+                }
+            }
+        }
+
+        [Fact]
         public void Polls_OfflineAgencyChangeAlertsAndUncoversThePage()
         {
             using (var session = FromHome("Messages"))

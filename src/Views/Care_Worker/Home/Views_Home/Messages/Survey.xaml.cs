@@ -113,6 +113,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
                 }
                 else
                 {
+                    actIndicator.IsRunning = false;
+                    indicatorLayout.IsVisible = false;
                     await DisplayAlert("Alert", "Please check your internet connection", "Ok");
                 }
             }
