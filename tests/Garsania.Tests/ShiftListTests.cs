@@ -75,6 +75,38 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void ShiftList_OptionsBackFromAPageSyncsOnce()
+        {
+            using (var session = Unlocked())
+            {
+                session.Screen.Tap("Helen Baker");
+                session.Screen.Tap("Client address");
+                session.Screen.Back();
+                Assert.True(session.Screen.WaitFor("Sync"));
+
+                session.Screen.Tap("Sync");
+                Assert.True(session.Screen.WaitFor("Data synced successfully."));
+                session.Screen.Answer("OK");
+                session.Screen.Wait(2);
+                Assert.Null(session.Screen.OpenDialog);
+
+                // Back again with no connection: the greyed Sync no longer starts a sync.
+                session.Screen.Tap("Client address");
+                Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+                try
+                {
+                    session.Screen.Back();
+                    Assert.True(session.Screen.WaitFor("Sync"));
+                    Assert.False(session.Screen.Item("Sync").CanTap);
+                }
+                finally
+                {
+                    Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+                }
+            }
+        }
+
+        [Fact]
         public void ShiftList_DriveStartedAndStoppedShowsTimeAndDistance()
         {
             using (var session = Unlocked())

@@ -166,8 +166,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                     // Not awaited, so the page shows at once while the check-in runs in the
                     // background. Failures are only logged inside the method.
                     CheckClockStatus();
-                    // The sync tap is attached only when online. The offline branch never attaches
-                    // it, so sync cannot start without a connection.
+                    // The sync tap is attached only when online, removed first so that coming back
+                    // to the page does not attach it twice. The offline branch removes it, so sync
+                    // cannot start without a connection.
+                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.GestureRecognizers.Add(syncDetailsShift);
                 }
                 else
@@ -179,6 +181,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                     sync_frame.BorderColor = Color.LightGray;
                     sync_Label.TextColor = Color.LightGray;
                     sync_Image.Source = "sync_disabled.png";
+                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     direction_frame.GestureRecognizers.Remove(tap_direction);
                     direction_frame.IsEnabled = false;
                     drive_frame.GestureRecognizers.Remove(ClickReadyDrive);
@@ -196,6 +199,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
                     CheckFacilityClockStatusOffline();
+                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.GestureRecognizers.Add(syncDetailsShift);
                 }
                 else
@@ -204,6 +208,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts
                     sync_frame.BorderColor = Color.LightGray;
                     sync_Label.TextColor = Color.LightGray;
                     sync_Image.Source = "sync_disabled.png";
+                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     direction_frame.GestureRecognizers.Remove(tap_direction);
                     direction_frame.IsEnabled = false;
                     drive_frame.GestureRecognizers.Remove(ClickReadyDrive);
