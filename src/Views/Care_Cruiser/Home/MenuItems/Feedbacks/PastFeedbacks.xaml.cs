@@ -102,11 +102,10 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems.Feedbacks
 
                             Grid grid = new Grid();
                             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-                            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-                            // The first two columns are equal star widths and the third is sized
-                            // to its content. The separator sits in the middle star column, so it
-                            // takes as much width as the name column.
                             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) });
+                            // The name and detail columns are equal star widths and the middle one
+                            // is sized to the separator, so long detail text wraps inside the card.
+                            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
                             StackLayout stackLayout = new StackLayout
                             {
