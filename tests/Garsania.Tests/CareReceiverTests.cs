@@ -131,6 +131,25 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void MyProfile_ConfirmWithNoPinKeepsTheMapOpen()
+        {
+            using (var session = Home())
+            {
+                var store = session.Server.Store;
+                store.Write(() => store.Collection("careReceiverProfiles").Add(new JObject { ["careReceiverId"] = 21, ["Address"] = "14 Oak Street", ["City"] = "Springfield", ["State"] = "" }));
+                session.Screen.Tap("Profile");
+                session.Screen.Tap("My profile");
+                Assert.True(session.Screen.WaitFor("14 Oak Street"));
+                session.Screen.Tap("Verify address");
+                var errors = session.Screen.Errors.Count;
+                session.Screen.Tap("Confirm Address");
+
+                Assert.Equal(errors, session.Screen.Errors.Count);
+                Assert.True(session.Screen.Find("Confirm Address"));
+            }
+        }
+
+        [Fact]
         public void Calendar_ColoursTheMonthsVisitsAndACompleteOneOpensTheRating()
         {
             using (var session = Home())

@@ -212,7 +212,7 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
             Pin pin = new Pin()
             {
                 Label = entry_firstName.Text + " " + entry_lastName.Text,
-                Address = entry_address_1.Text + " " + entry_address_2.Text + " " + entry_City.Text + " " + states[picker_state.SelectedIndex].value + " " + entry_zipCode.Text,
+                Address = entry_address_1.Text + " " + entry_address_2.Text + " " + entry_City.Text + " " + (picker_state.SelectedItem as State_Data)?.value + " " + entry_zipCode.Text,
                 Type = PinType.Place,
                 Position = position
             };
@@ -228,6 +228,11 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
         /// </summary>
         void OnMapConfirmAddressClicked(object sender, EventArgs e)
         {
+            // With no pin yet (geocoding failed or no state chosen) the map stays open for a tap.
+            if (locate_map.Pins.Count == 0)
+            {
+                return;
+            }
             Pin pin = locate_map.Pins[0];
             latitude = pin.Position.Latitude;
             longitude = pin.Position.Longitude;
