@@ -64,10 +64,17 @@ namespace Garsania.Views.Care_Cruiser.Home
                     string payload = JsonConvert.SerializeObject(jsonObj);
                     var httpClient = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getDefinedCarePlanTypes, new StringContent(jsonObj.ToString(), Encoding.UTF8, "application/json"));
                     var httpResponse = await httpClient.Content.ReadAsStringAsync();
-                    // Deserialized before the status is checked. An empty error body leaves
-                    // response null, which skips the analytics record so the status branches are
-                    // still reached; a non-JSON body throws into the catch.
-                    var response = JsonConvert.DeserializeObject<Res_CarePlanType>(httpResponse);
+                    // Deserialized before the status is checked. An empty or non-JSON error body
+                    // leaves response null, which skips the analytics record so the status
+                    // branches are still reached.
+                    Res_CarePlanType response = null;
+                    try
+                    {
+                        response = JsonConvert.DeserializeObject<Res_CarePlanType>(httpResponse);
+                    }
+                    catch (JsonException) when (!httpClient.IsSuccessStatusCode)
+                    {
+                    }
                     // Segment Analytics
                     if (response != null)
                         Utils.Segment_Analytics.Segment_Webservice(Cruiser_Constants.getDefinedCarePlanTypes, response.responseCode, httpResponse, payload);
