@@ -215,7 +215,16 @@ namespace Garsania.Views.Care_Cruiser.Home
                     string payload = JsonConvert.SerializeObject(jsonObj);
                     var httpClient = await client.PostAsync(Cruiser_Constants.baseURL + Cruiser_Constants.getCareClientAttachments, new StringContent(jsonObj.ToString(), Encoding.UTF8, "application/json"));
                     var httpResponse = await httpClient.Content.ReadAsStringAsync();
-                    var response = JsonConvert.DeserializeObject<JsonResponse_Doc>(httpResponse);
+                    // An empty or non-JSON error body leaves response null, so the status
+                    // branches below are still reached.
+                    JsonResponse_Doc response = null;
+                    try
+                    {
+                        response = JsonConvert.DeserializeObject<JsonResponse_Doc>(httpResponse);
+                    }
+                    catch (JsonException) when (!httpClient.IsSuccessStatusCode)
+                    {
+                    }
                     // Segment Analytics
                     if (response != null)
                         Utils.Segment_Analytics.Segment_Webservice(Cruiser_Constants.getCareClientAttachments, response.responseCode, httpResponse, payload);
