@@ -316,6 +316,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception e)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties { { "Exception ", e.StackTrace }, { "Exception Message ", e.Message }, { "Exception Class ", "CaregiverSign" } });
 
             }
