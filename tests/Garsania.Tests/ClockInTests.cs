@@ -200,6 +200,20 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void ClockIn_CarePlanUnreachableSaysSoAndGoesBack()
+        {
+            using (var session = Open(() => new Options_Screen(0)))
+            {
+                session.Screen.Do(() => Garsania.Data.Constants.baseUrl = "http://127.0.0.1:1/api");
+                session.Screen.Tap("Clock in");
+                Assert.True(session.Screen.WaitFor("The care plan could not be loaded, please try again later."));
+                session.Screen.Answer("OK");
+                session.Screen.Do(() => Garsania.Phone.AppAddresses.PointAt(session.Server.BaseUrl));
+                Assert.IsType<Options_Screen>(session.CurrentPage);
+            }
+        }
+
+        [Fact]
         public void ClockIn_TooEarlyIsRefused()
         {
             using (var session = Open(() => new Options_Screen(1)))

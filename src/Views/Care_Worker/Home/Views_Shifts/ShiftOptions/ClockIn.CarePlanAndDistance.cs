@@ -325,21 +325,24 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     jR_GetCare = null;
                     responseCode = null;
                 }
-                // The indicator is hidden only on the normal path; after an exception it stays
-                // visible, and the exception is only tracked, not shown.
+                // The indicator is hidden here on the normal path; the catch below hides it after
+                // an exception.
                 actIndicator2.IsVisible = false;
             }
             catch (Exception ex)
             {
                 // Every failure, including a non-success HTTP status from EnsureSuccessStatusCode,
-                // a JSON error or a bad cast while building the layout, ends here with only an
-                // analytics event; partly built UI stays on screen.
+                // a JSON error or a bad cast while building the layout, ends here: it is tracked,
+                // shown, and the page is left as when the plan is not found.
                 Segment.Analytics.Client.Track(Settings.MobilePhone, "Exception", new Segment.Model.Properties
                     {
                         { "Exception ", ex.StackTrace},
                         { "Exception Message ", ex.Message },
                         { "Exception Class ", "ClockIn"}
                     });
+                actIndicator2.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, "The care plan could not be loaded, please try again later.", AppResources.alert_ok);
+                await Navigation.PopAsync();
 
 
             }
