@@ -215,8 +215,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
         /// <summary>
         /// Enables clock-in when the box is ticked and no screening is required. When screening is
-        /// required, ticking it opens the Covid_19 page if symptoms are not yet done, and it does
-        /// not enable the button here. OnAppearing enables the button after the worker returns with
+        /// required, ticking it opens the Covid_19 page if symptoms are not yet done, and enables
+        /// the button once they are, as OnAppearing does when the worker returns with
         /// SymptomsCompleted set.
         /// </summary>
         private void ClockIn_Check_CheckedChanged(object sender, CheckedChangedEventArgs e)
@@ -245,6 +245,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                     Navigation.PushAsync(new Covid_19(indexValue));
                                 }
                             }
+                            btnClockIn.IsEnabled = Shift_Summaries.shiftDetails_List[indexValue].SymptomsCompleted;
                         }
                         else
                         {
