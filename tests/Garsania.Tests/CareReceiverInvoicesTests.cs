@@ -84,6 +84,29 @@ namespace Garsania.Tests
                 Assert.Contains("(Springfield, IL, 62701    200 Maple Avenue, )", first);
             }
         }
+
+        [Fact]
+        public void InvoicePdf_AnExpiredSessionSignsOutWithoutMakingThePdf()
+        {
+            using (var session = Home())
+            {
+                session.Screen.Tap("Invoices");
+                Assert.True(session.Screen.WaitFor("COMPLETE"));
+                var pdf = Path.Combine(PhoneSettings.DataFolder, "files", "Output.pdf");
+                if (File.Exists(pdf))
+                {
+                    File.Delete(pdf);
+                }
+                var store = session.Server.Store;
+                store.Write(() => store.Collection("startSessions").RemoveAll(x => (string)x["token"] == "session-carereceiver-21"));
+
+                session.Screen.Tap("PDF");
+                Assert.Contains("Your session is expired", session.Screen.OpenDialog);
+                session.Screen.Answer("Ok");
+                session.Screen.Wait(3);
+                Assert.False(File.Exists(pdf));
+            }
+        }
         // Taps the item on the row of the screen that shows this text (a row's own tappable view).
         static void TapInRow(PhoneSession session, string rowText, string kind)
         {

@@ -565,8 +565,8 @@ namespace Garsania.Views.Care_Cruiser.Home
                                 activityList.Add(j);
                             }
                         }
-                        // signaturesList is replaced on success only; when the request fails, the
-                        // signatures from the previous download are kept and printed.
+                        // signaturesList is replaced on success only; after a 404 the signatures
+                        // from the previous download are kept, but the PDF does not print them.
                         signaturesList = data.signatureList.OfType<Get_ClientsSignature>().ToList();
                         
                     }
@@ -584,7 +584,12 @@ namespace Garsania.Views.Care_Cruiser.Home
                                 await DisplayAlert("Messages", "Your session is expired, please login again", "Ok");
                                 Cruiser_Constants.SessionInvalidLogout();
                             }
-
+                            else
+                            {
+                                await DisplayAlert("Error", "Unable to download the invoice. Please try again.", "Ok");
+                            }
+                            overlay.IsVisible = false;
+                            return;
                         }
                     }
                     // Disposing here is redundant with the using block; disposing an HttpClient
@@ -592,8 +597,8 @@ namespace Garsania.Views.Care_Cruiser.Home
                     httpClientVar.Dispose();
                 }
 
-                // The PDF is built even when the care-log request failed or returned 404, using
-                // whatever activities and signatures the lists already hold.
+                // The PDF is built after a successful care log or a 404 (no care log for the
+                // period, so no activities); any other failure has returned above.
                 Print_Invoice printVar = new Print_Invoice();
                 await printVar.Print_InvoiceData(invoiceList[indexOfInvoice], activityList, signaturesList);
 
