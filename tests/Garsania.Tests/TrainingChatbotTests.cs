@@ -129,6 +129,25 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void Quiz_ARightAnswerThatIsNotSavedStaysOnItsQuestion()
+        {
+            using (var session = Academy())
+            {
+                session.Screen.Tap("Infection control");
+                Assert.True(session.Screen.WaitFor("Videos"));
+                Printed(() => session.Screen.Tap("Videos"));
+                session.Screen.Tap("Quiz");
+                Assert.True(session.Screen.WaitFor("How long should you wash your hands?"));
+                session.Server.Stop();
+
+                session.Screen.Tap("At least 20 seconds");
+                Assert.Contains("Data not saved", session.Screen.OpenDialog);
+                session.Screen.Answer("OK");
+                Assert.Equal(0, session.Screen.OnUi(() => session.CurrentPage.FindByName<CarouselView>("quizCarouselView").Position));
+            }
+        }
+
+        [Fact]
         public void Quiz_StaysLockedUntilTheVideoIsWatched()
         {
             using (var session = Academy())

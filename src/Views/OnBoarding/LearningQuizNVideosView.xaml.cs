@@ -341,9 +341,11 @@ namespace Garsania.Views.OnBoarding
                 {
                     indicatorLayout.IsVisible = true;
                     // The response is saved before the carousel moves on. SaveResponses catches
-                    // its own failures, so the quiz advances even when the save did not reach the
-                    // server.
-                    await SaveResponses(selectedItem);
+                    // and shows its own failures; the quiz then stays on this question.
+                    if (!await SaveResponses(selectedItem))
+                    {
+                        return;
+                    }
                     try
                     {
                         // This guard keeps CurrentQ from passing TotalQ. With 5 questions, the
@@ -441,7 +443,7 @@ namespace Garsania.Views.OnBoarding
                     fr.BackgroundColor = Color.White;
                 }
                 // Every tap is logged with the tapped option's text, whether it was right or
-                // wrong, after the answer has been handled.
+                // wrong, after the answer has been handled (a right one only once it is saved).
                 await AddQuizLogService(lbl.Text, selectedItem);
             }
             catch (Exception ex)
@@ -451,7 +453,7 @@ namespace Garsania.Views.OnBoarding
             }
         }
 
-        async Task SaveResponses(Quiz_GetQLists selectedItem)
+        async Task<bool> SaveResponses(Quiz_GetQLists selectedItem)
         {
             try
             {
@@ -480,6 +482,7 @@ namespace Garsania.Views.OnBoarding
                         // Setting this to null only clears the local parameter. The caller's item
                         // is left untouched.
                         selectedItem = null;
+                        return true;
                     }
                 }
                 else
@@ -492,7 +495,9 @@ namespace Garsania.Views.OnBoarding
             {
                 Segment_Analytics.Segment_Exception(ex.Message, ex.StackTrace, "SaveResponses", this.GetType().Name);
                 indicatorLayout.IsVisible = false;
+                await DisplayAlert(AppResources.alert_alert, AppResources.Alert_DataNotSaved, AppResources.alert_ok);
             }
+            return false;
         }
         public async void GetQuestions(string id, string category)
         {
