@@ -103,6 +103,21 @@ namespace Garsania.Tests
             }
         }
 
+        // A reason overlay that is cancelled offers every reason again when it opens next.
+        [Fact]
+        public void Tasks_CancelledReasonsAreAllOfferedAgain()
+        {
+            using (var session = OpenTab("Task"))
+            {
+                Assert.True(session.Screen.WaitFor("Check blood pressure"));
+                var no = session.Screen.Items().Where(x => x.Kind == "button").ElementAt(1);
+                session.Screen.TapItem(no);
+                session.Screen.Tap("Cancel");
+                session.Screen.TapItem(no);
+                Assert.True(session.Screen.Find("Client cancel facility shift"));
+            }
+        }
+
         // A client marked absent while offline still shows as absent when the list loads online again.
         [Fact]
         public void ClientsList_AbsenceMarkedOfflineShowsOnline()

@@ -241,6 +241,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
                 StackLayout stackP3 = (StackLayout)sblP3.Children[0];
                 Grid grd = (Grid)stackP3.Children[1];
                 strRadioList.Clear();
+                strRadioList.Add("Client cancel facility shift");
                 strRadioList.Add("Client refused");
                 strRadioList.Add("Done prior to shift started");
                 strRadioList.Add("Family assisted with task");
