@@ -118,6 +118,33 @@ namespace Garsania.Tests
             }
         }
 
+        // An answer changed from Yes to No and saved shows as No when the tab opens again.
+        [Fact]
+        public void Tasks_ChangedAnswerShowsAsChangedWhenTheTabOpensAgain()
+        {
+            using (var session = OpenTab("Task"))
+            {
+                foreach (var answer in new[] { 0, 1 })
+                {
+                    Assert.True(session.Screen.WaitFor("Check blood pressure"));
+                    session.Screen.TapItem(session.Screen.Items().Where(x => x.Kind == "button").ElementAt(answer));
+                    if (answer == 1)
+                    {
+                        session.Screen.Tap("Client refused");
+                        session.Screen.TapItem(session.Screen.Items().Last(x => x.Text == "Save"));
+                    }
+                    session.Screen.Tap("Save");
+                    Assert.True(session.Screen.WaitFor("Records saved successfully."));
+                    session.Screen.Answer("OK");
+                    session.Screen.Tap("Clients List");
+                    session.Screen.Tap("Task");
+                }
+                Assert.True(session.Screen.WaitFor("Check blood pressure"));
+                var no = session.Screen.Items().Where(x => x.Kind == "button").ElementAt(1);
+                Assert.Equal(Xamarin.Forms.Color.OrangeRed, session.Screen.OnUi(() => ((Xamarin.Forms.Button)no.Target).BackgroundColor));
+            }
+        }
+
         // A client marked absent while offline still shows as absent when the list loads online again.
         [Fact]
         public void ClientsList_AbsenceMarkedOfflineShowsOnline()

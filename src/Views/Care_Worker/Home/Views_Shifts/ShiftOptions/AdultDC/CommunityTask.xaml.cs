@@ -1205,6 +1205,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.AdultDC
         {
             try
             {
+                doneActivityName.Clear();
+                doneActivityStatus.Clear();
                 indicatorLayout.IsVisible = true;
                 actIndicator2.IsRunning = true;
                 actIndicator2.IsVisible = true;
