@@ -194,6 +194,7 @@ namespace Garsania.Views.Care_Worker.Home
             try
             {
                 string coronaSign1 = "";
+                string coronaSign2 = "";
                 // The signatures are read by the same appointment id as the symptoms below.
                 ObservableCollection<CoronaSignature> coronaSignature = await dbOffline.GetCoronaSignatureData(aptId);
                 List<CoronaSignature> signData = coronaSignature.ToList<CoronaSignature>();
@@ -202,8 +203,8 @@ namespace Garsania.Views.Care_Worker.Home
                 {
                     if (signData.Count > 0)
                     {
-                        // The last signature row wins here too. The caregiver signature is not
-                        // taken from this table; each symptoms row supplies its own.
+                        // The last signature row wins here too. A caregiver signature is in this
+                        // table only when it was kept offline; it is uploaded like the client's.
                         foreach (CoronaSignature coronaSign in signData)
                         {
                             string coronaImage = "";
@@ -218,6 +219,11 @@ namespace Garsania.Views.Care_Worker.Home
                             }
 
                             coronaSign1 = coronaImage;
+                            if (!string.IsNullOrWhiteSpace(coronaSign.CaregiverSignature))
+                            {
+                                string imgPath2 = await DependencyService.Get<IFileStore>().Get_SavedFileStream(coronaSign.CaregiverSignature);
+                                coronaSign2 = AppConstants.blobImgURI + imgPath2;
+                            }
                             circularProgressBar.Progress = 85;
                         }
                     }
@@ -238,10 +244,11 @@ namespace Garsania.Views.Care_Worker.Home
                         Views_Shifts.ShiftOptions.FacilityClients_Covid19.CoronaSymptomsModel req = new Views_Shifts.ShiftOptions.FacilityClients_Covid19.CoronaSymptomsModel();
                         req.list = listYesNoSelectedTask[indexValue].FacilityShift_CoronaSymptomsList.ToArray();
                         req.appointmentId = listYesNoSelectedTask[indexValue].AppointmentId;
-                        // The client signature comes from the signature table, while the caregiver
-                        // signature comes from the symptoms row itself.
+                        // The client signature comes from the signature table, and so does the
+                        // caregiver signature when it was kept offline; otherwise the symptoms row
+                        // supplies the caregiver signature itself.
                         req.clientSignature = coronaSign1;
-                        req.caregiverSignature = listYesNoSelectedTask[indexValue].CaregiverSignature;
+                        req.caregiverSignature = string.IsNullOrWhiteSpace(coronaSign2) ? listYesNoSelectedTask[indexValue].CaregiverSignature : coronaSign2;
                         req.caregiverUUID = listYesNoSelectedTask[indexValue].CaregiverUUID;
                         req.facilityId = listYesNoSelectedTask[indexValue].FacilityId;
                         req.isCoronaSymptoms = listYesNoSelectedTask[indexValue].IsCoronaSymptoms;

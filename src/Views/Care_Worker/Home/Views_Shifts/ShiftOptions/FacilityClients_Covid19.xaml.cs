@@ -535,13 +535,13 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         }
                     }
 
-                    // The caregiver signature is uploaded without a network check. Offline, the
-                    // upload failure is caught below, strCGSign keeps its previous value, and
-                    // saving still goes on.
+                    // Online, the caregiver signature is uploaded to the blob. Offline, it is kept
+                    // as a local file in this appointment's signature row, beside the client
+                    // signature, and the shift's sync uploads it.
                     using (var image = await cg_signaturePad.GetImageStreamAsync(SignatureImageFormat.Png))
                     {
                         //full.Image signature to url
-                        if (image != null)
+                        if (image != null && Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
                             // The indicator is shown only while an upload runs and is hidden again
                             // once it finishes.
@@ -558,6 +558,24 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                                 }
                             });
                             indicatorLayout.IsVisible = false;
+                        }
+                        else if (image != null)
+                        {
+                            // The row that already holds the client signature is kept and
+                            // extended; a new one is made when there is none.
+                            ObservableCollection<CoronaSignature> coronaSign = await dbOffline.GetCoronaSignatureData(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
+                            CoronaSignature cgSign = coronaSign.Count > 0 ? coronaSign[0] : new CoronaSignature { AppointmentID = Shift_Summaries.shiftDetails_List[indexValue].appointmentId, CGUUID = Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID };
+
+                            //Save the signature image offline and save its filepath in the db
+                            MemoryStream memoryStream = new MemoryStream();
+                            image.CopyTo(memoryStream);
+
+                            await DependencyService.Get<IFileStore>().Get_SavePath("FacilityCG_CoronaSignature_" + Shift_Summaries.shiftDetails_List[indexValue].appointmentId + ".png", memoryStream);
+
+                            cgSign.CaregiverSignature = "FacilityCG_CoronaSignature_" + Shift_Summaries.shiftDetails_List[indexValue].appointmentId + ".png";
+
+                            await dbOffline.AddCoronaSignature(cgSign);
+                            strCGSign = cgSign.CaregiverSignature;
                         }
                     }
                 }
