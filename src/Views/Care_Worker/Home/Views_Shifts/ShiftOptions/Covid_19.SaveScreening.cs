@@ -291,7 +291,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                         // catch below, and nothing is submitted.
                         foreach (CoronaSymptomsList x in coronaSymptomsList)
                         {
-                            if (x.symptoms.Equals("Fever") && !string.IsNullOrWhiteSpace(entry_feverUnit.Text))
+                            if (x.symptoms.Equals(AppResources.lbl_Fever) && !string.IsNullOrWhiteSpace(entry_feverUnit.Text))
                             {
                                 x.temperature = Double.Parse(entry_feverUnit.Text);
                             }

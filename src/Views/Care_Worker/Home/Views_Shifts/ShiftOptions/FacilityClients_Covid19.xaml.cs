@@ -645,12 +645,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     }
 
                     // The fever temperature is attached only to a list entry whose symptom is
-                    // exactly "Fever". If the entry is blank, the temperature is left unchanged.
+                    // the Fever label. If the entry is blank, the temperature is left unchanged.
                     if (coronaSymptomsList.Count > 0)
                     {
                         foreach (CoronaSymptomsList c in coronaSymptomsList)
                         {
-                            if (c.symptoms.Equals("Fever"))
+                            if (c.symptoms.Equals(Garsania.Resources.AppResources.lbl_Fever))
                             {
                                 if (!string.IsNullOrWhiteSpace(entry_feverUnit.Text))
                                 {
