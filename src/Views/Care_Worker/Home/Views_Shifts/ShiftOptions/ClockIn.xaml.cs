@@ -354,8 +354,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     await dbOffline.AddClockInReasonData(clockInReasonTable);
                     await ClockIn_Button("yes");
                     inputReason.Text = string.Empty;
-                    // The offline branch leaves parent hidden, unlike the online branch, which
-                    // sets parent.IsVisible back to true.
+                    // parent is never hidden behind the popup, so only the popup is closed here.
                     popupReasonView.IsVisible = false;
                     actIndicator2.IsVisible = false;
                 }
