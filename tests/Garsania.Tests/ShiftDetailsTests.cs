@@ -193,6 +193,20 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void PlanOfCare_UnreachableSaysSoAndGoesBack()
+        {
+            using (var session = OnShift(() => new ContentPage { Title = "Shift details" }))
+            {
+                session.Screen.Do(() => Garsania.Data.Constants.baseUrl = "http://127.0.0.1:1/api");
+                Push(session, new PlanofCare(0));
+                Assert.True(session.Screen.WaitFor("The care plan could not be loaded, please try again later."));
+                session.Screen.Answer("OK");
+                session.Screen.Do(() => Garsania.Phone.AppAddresses.PointAt(session.Server.BaseUrl));
+                Assert.IsNotType<PlanofCare>(session.CurrentPage);
+            }
+        }
+
+        [Fact]
         public void Medication_DoseGivenAndUndone()
         {
             using (var session = OnShift(() => new Medication_Form(0)))

@@ -109,7 +109,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 		}
 		/// <summary>
 		/// Shows a spinner in place of the page while loading, then puts the ScrollView with root
-		/// back when the request ends.
+		/// back when the request ends; a failed request says so and leaves the page.
 		/// </summary>
 		public async Task GetCarePlan()
 		{
@@ -134,7 +134,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
                         aptUrl = Constants.getFacilityPOCare;
 					HttpResponseMessage response = await client.PostAsync(Constants.baseUrl + aptUrl, parameters);
 					// A non-success HTTP status throws here and skips straight to the outer catch,
-					// which only logs, so the spinner stays on screen.
+					// which hides the spinner, says so and leaves the page.
 					response.EnsureSuccessStatusCode();
 					var content = await response.Content.ReadAsStringAsync();
 
@@ -396,6 +396,10 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 							{ "Exception Message " , ex.Message },
 							{ "Exception Class ", "PlanofCare" }
 						});
+				activityIndicator.IsRunning = false;
+				activityIndicator.IsVisible = false;
+				await DisplayAlert(AppResources.alert_message, "The care plan could not be loaded, please try again later.", AppResources.alert_ok);
+				await Navigation.PopAsync();
 			}
 		}
         /// <summary>
