@@ -1,5 +1,6 @@
 // Jobs of the care receiver: home, profile, visit calendar, today's visits, rating and signing a visit, documents, plan of care, approving tasks.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Garsania.Phone;
@@ -127,6 +128,26 @@ namespace Garsania.Tests
                 {
                     Environment.SetEnvironmentVariable("GARSANIA_LOCATION", null);
                 }
+            }
+        }
+
+        [Fact]
+        public void MyProfile_InSpanishASavedPositionIsSavedAgainUnchanged()
+        {
+            using (var session = Home())
+            {
+                var store = session.Server.Store;
+                store.Write(() => store.Collection("careReceiverProfiles").Add(new JObject { ["careReceiverId"] = 21, ["Address"] = "14 Oak Street", ["City"] = "Springfield", ["State"] = "IL", ["ZipCode"] = "62701", ["Latitude"] = "39.8101", ["Longitude"] = "-89.6502" }));
+                session.Screen.Do(() => CultureInfo.CurrentCulture = new CultureInfo("es-ES"));
+                session.Screen.Tap("Profile");
+                session.Screen.Tap("My profile");
+                Assert.True(session.Screen.WaitFor("14 Oak Street"));
+                session.Screen.Tap("Save");
+                session.Screen.Answer("Ok");
+
+                var saved = store.Collection("careReceiverProfiles").Single();
+                Assert.Equal("39.8101", (string)saved["Latitude"]);
+                Assert.Equal("-89.6502", (string)saved["Longitude"]);
             }
         }
 

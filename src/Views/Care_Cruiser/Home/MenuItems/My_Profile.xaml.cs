@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -125,11 +126,11 @@ namespace Garsania.Views.Care_Cruiser.Home.MenuItems
                             // as "not verified on the map" and asks the user to place a pin first.
                             if (!string.IsNullOrWhiteSpace(profile.Latitude))
                             {
-                                latitude = double.Parse(profile.Latitude);
+                                latitude = double.Parse(profile.Latitude, CultureInfo.InvariantCulture);
                             }
                             if (!string.IsNullOrWhiteSpace(profile.Longitude))
                             {
-                                longitude = double.Parse(profile.Longitude);
+                                longitude = double.Parse(profile.Longitude, CultureInfo.InvariantCulture);
                             }
                         }
                     }
