@@ -85,6 +85,7 @@ namespace Garsania.Tests
                 var db = LocalDB.DBConnection.DefaultManager;
                 await db.AddYesNoTask(new YesNoTask { AppointmentId = "305", QueId = "2593" });
                 await db.AddYesNoTask(new YesNoTask { AppointmentId = "305", QueId = "2594" });
+                Shift_Summaries.shiftDetails_List.Add(new ShiftDetailsModel { appointmentId = "305", caregiverUUID = "11", uuid = "102" });
                 Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
                 try
                 {
@@ -102,6 +103,7 @@ namespace Garsania.Tests
                 Assert.Equal("97", (await db.GetVitalsO2Sats("305")).Single().O2Sats);
                 var ticked = (await db.GetSelectedTasks("305")).Single().ListTaskYesNo;
                 Assert.Equal(new[] { "2594" }, ticked.Select(x => x.activityId));
+                Assert.Equal("102", (await db.GetSelectedTasks("305")).Single().ClientUUID);
             }
         }
 

@@ -188,6 +188,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 			// The double becomes text in the current culture, e.g. 1234 gives "1234"; the ?? never
 			// applies because concatenation does not yield null.
 			this.appointmentId = appointmentId + "" ?? "";
+			indexValue = Math.Max(0, Shift_Summaries.shiftDetails_List.FindIndex(x => x.appointmentId == this.appointmentId));
 			cgUUID = caregiverUUID ?? "";
 			getVitalsWS = Constants.getClientIndependentVitals;
 			addVitalsWS = Constants.addClientIndependentVitals;
@@ -254,8 +255,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions.Shift_Detail
 
 		private void OnCancel(object sender, System.EventArgs e) {
 			try {
-				// Pushes a new HomeWellness instead of popping; in the caregiverUUID constructor
-				// indexValue stays 0.
+				// Pushes a new HomeWellness instead of popping; the caregiverUUID constructor finds
+				// indexValue by the appointment id, or leaves 0 when the shift is not listed.
 				Navigation.PushAsync(new HomeWellness(indexValue));
 			}
 			catch (Exception ex) {
