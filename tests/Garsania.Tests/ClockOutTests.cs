@@ -253,6 +253,21 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void FacilityClientAbsence_OtherSavesTheTypedReason()
+        {
+            using (var session = Open(() => new ContentPage()))
+            {
+                session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Facility_Clients("701", 0)));
+                session.Screen.Tap("Mark absent");
+                session.Screen.TapItem(session.Screen.Items().First(x => x.Kind == "button" && x.Text == "Other"));
+                session.Screen.Type("Enter Here", "Family wedding");
+                session.Screen.Tap("Save");
+                Assert.True(session.Screen.WaitFor("Attendance saved successfully."));
+                Assert.Equal("Family wedding", (string)session.Server.Store.Collection("clockInFacilityAttendance").Single()["absentReason"]);
+            }
+        }
+
+        [Fact]
         public void FacilityClientSignature_DrawnAndRecordedIsSaved()
         {
             using (var session = Open(() => new ContentPage()))

@@ -26,6 +26,11 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
         //--------------------------------------------------------------------
         private async void Btn_MarkPresenceAbsence_Clicked(object sender, EventArgs e)
         {
+            // The text typed for "other" is read here, as it is often typed after the tap.
+            if (otherReason.IsVisible && !string.IsNullOrWhiteSpace(otherReason.Text))
+            {
+                absent_Reason = otherReason.Text;
+            }
             // The reason picker is hidden and the overlay shown before any work, which keeps the
             // user from changing the selection while the request is in flight.
             absentReason.IsVisible = false;

@@ -216,8 +216,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 					button.BorderColor = Color.Red;
 					button.TextColor = Color.Red;
 					absent_Reason = button.Text;
-					// For "other", the typed text replaces the button text as the reason, but only
-					// if text was already entered when the button was tapped.
+					// For "other", the typed text replaces the button text as the reason; text
+					// typed after the tap is read again when the reason is saved.
 					if (button.Text.ToLower().Equals("other"))
 					{
 						otherReason.IsVisible = true;
