@@ -342,6 +342,37 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void FacilityClientSignature_OfflineSaveFailureSaysNotUploaded()
+        {
+            using (var session = Open(() => new Options_Screen("701", 0)))
+            {
+                session.Screen.Tap("Sync");
+                Assert.True(session.Screen.WaitFor("Data synced successfully."));
+                session.Screen.Answer("OK");
+                // The phone cannot write the image: a folder holds its file name.
+                var blocked = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(DependencyService.Get<Garsania.Interfaces.IFileStore>().GetFilePath(), "FacClientSignature_7013.png"));
+                Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+                try
+                {
+                    session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Facility_Clients("701", 0)));
+                    var row = session.Screen.Items().First(x => x.Kind == "row" && x.Text.Contains("Robert Chen"));
+                    session.Screen.TapItem(session.Screen.Items().First(x => x.Number > row.Number && x.Text == "Signature"));
+                    session.Screen.Do(() => session.CurrentPage.FindByName<SignaturePad.Forms.SignaturePadView>("signaturePad").AddStroke(new[] { new Point(10, 50), new Point(80, 40) }));
+                    session.Screen.Tap("Save");
+                    Assert.True(session.Screen.WaitFor("Signature could not be uploaded. Please try again."));
+                    session.Screen.Answer("OK");
+                    Assert.False(session.Screen.Find("Please Record Below"));
+                    Assert.DoesNotContain(DBConnection.DefaultManager.GetFacCLSignatureData("7013").Result, x => string.IsNullOrEmpty(x.SignatureUrl));
+                }
+                finally
+                {
+                    Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
+                    blocked.Delete();
+                }
+            }
+        }
+
+        [Fact]
         public void OfflineShift_ClockedOutOfflineAfterAnOnlineClockIn()
         {
             // Helen clocks in online, then the network drops before the final clock-out: the clock-out is kept on the device

@@ -19,8 +19,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
 
         /// <summary>
         /// Saves the signature and optional voice note offline, then marks the selected client as
-        /// signed and refreshes the list. Any exception is swallowed, so a failure shows no alert
-        /// and can leave both overlays visible.
+        /// signed and refreshes the list. A failure hides both overlays and shows the not-uploaded
+        /// alert.
         /// </summary>
         private async Task Submit_Signature()
         {
@@ -41,8 +41,8 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     int zeroPoints = points.Count(p => p == Point.Zero);
                     bool hasNonZeroPoints = points.Length > 0;
 
-                    // A failure while copying or saving the image is swallowed, so the record is
-                    // still written below with SignatureUrl left unset.
+                    // A failure while copying or saving the image goes on to the outer catch, so no
+                    // record is written without its signature.
                     try
                     {
 
@@ -74,6 +74,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
                 finally
@@ -93,7 +94,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 catch (Exception)
                 {
                 }
-                // The record is written even when no image was saved.
+                // The record is written even when the pad gave no image.
                 await this.dbOffline.AddFacClientSignature(objClSignTable);
                 await this.GetShiftList();
                 // This success alert appears before the client list is checked, so the worker may
@@ -156,6 +157,9 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception)
             {
+                this.signOverlay.IsVisible = false;
+                this.overlay.IsVisible = false;
+                await this.DisplayAlert(AppResources.alert_message, AppResources.lblSignNotUploaded, AppResources.alert_ok);
             }
         }
     }
