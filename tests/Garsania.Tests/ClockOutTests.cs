@@ -357,6 +357,9 @@ namespace Garsania.Tests
                     session.Screen.Do(() => Application.Current.MainPage.Navigation.PushAsync(new Facility_Clients("701", 0)));
                     var row = session.Screen.Items().First(x => x.Kind == "row" && x.Text.Contains("Robert Chen"));
                     session.Screen.TapItem(session.Screen.Items().First(x => x.Number > row.Number && x.Text == "Signature"));
+                    session.Screen.Tap("Save");
+                    Assert.True(session.Screen.WaitFor("Please draw the client signature."));
+                    session.Screen.Answer("Ok");
                     session.Screen.Do(() => session.CurrentPage.FindByName<SignaturePad.Forms.SignaturePadView>("signaturePad").AddStroke(new[] { new Point(10, 50), new Point(80, 40) }));
                     session.Screen.Tap("Save");
                     Assert.True(session.Screen.WaitFor("Signature could not be uploaded. Please try again."));

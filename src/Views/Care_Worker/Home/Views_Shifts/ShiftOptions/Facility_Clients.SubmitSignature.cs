@@ -32,6 +32,12 @@ namespace Garsania.Views.Care_Worker.Home.Views_Shifts.ShiftOptions
                 objClSignTable.FacilityShiftId = this.facShiftId;
                 objClSignTable.LoginUUID = this.signatureSelectedItem.loginUUID;
                 var stream = await this.signaturePad.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Png);
+                // A blank pad with no recording has nothing to save, as on the online path.
+                if (stream == null && string.IsNullOrWhiteSpace(this.strAudioFileName))
+                {
+                    await this.DisplayAlert("Alert", "Please draw the client signature.", "Ok");
+                    return;
+                }
                 try
                 {
                     long length = (stream?.Length ?? 0L) / 1000;
