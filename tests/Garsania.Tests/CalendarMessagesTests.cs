@@ -441,6 +441,24 @@ namespace Garsania.Tests
             }
         }
 
+        [Fact]
+        public void Polls_ServerUnreachedAlertsOnAgencyChangeAndOnReopening()
+        {
+            using (var session = FromHome("Messages"))
+            {
+                session.Screen.Tap("Poll");
+                Assert.True(session.Screen.WaitFor("Would you take weekend shifts?"));
+                session.Server.Stop();
+                session.Screen.Pick("Select agency", "Harbor Care Services");
+                Assert.True(session.Screen.WaitFor("The server is not responding."));
+                session.Screen.Answer("OK");
+                Assert.False(session.Screen.Find("Loading..."));
+                session.Screen.Tap("Compose");
+                session.Screen.Tap("Poll");
+                Assert.True(session.Screen.WaitFor("The server is not responding."));
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
         {
             foreach (Element child in ((IElementController)element).LogicalChildren)

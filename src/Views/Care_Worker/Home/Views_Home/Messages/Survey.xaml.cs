@@ -122,6 +122,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
             {
                 actIndicator.IsRunning = false;
                 indicatorLayout.IsVisible = false;
+                await DisplayAlert(AppResources.alert_alert, AppResources.alert_webServiceDown, AppResources.alert_ok);
                 Analytics.Client.Track(Settings.MobilePhone, "Exception", new Properties {
                                             {"Exception ", ex.StackTrace }, {"Exception Message ", ex.Message }, {"Exception Class ", "Survey/getAgencies" }, {"Req Json", reqJSON.ToString() }
                                         });
@@ -374,6 +375,7 @@ namespace Garsania.Views.Care_Worker.Home.Views_Home.Messages
             {
                 actIndicator.IsRunning = false;
                 indicatorLayout.IsVisible = false;
+                DisplayAlert(AppResources.alert_alert, AppResources.alert_webServiceDown, AppResources.alert_ok);
                 Segment_Analytics.Segment_Exception(ex.Message, ex.StackTrace, "GetPollData", "Poll ");
             }
         }
