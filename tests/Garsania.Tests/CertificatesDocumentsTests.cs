@@ -65,6 +65,17 @@ namespace Garsania.Tests
         }
 
         [Fact]
+        public void Certificates_WithNoAgencyListed_StillOpensTheCertificatesPage()
+        {
+            using (var session = Open(() => new Caregiver_Profile(), store => store.Collection("homeAgencyLinks").RemoveAll(x => (int)x["caregiverId"] == 11)))
+            {
+                session.Screen.Tap("Certificates");
+                session.Screen.Wait(2);
+                Assert.IsType<Certificates>(session.CurrentPage);
+            }
+        }
+
+        [Fact]
         public void Certificates_UploadWithExpiry_IsSavedForReviewAndThePageCloses()
         {
             using (var session = Open(() => new Caregiver_Profile()))

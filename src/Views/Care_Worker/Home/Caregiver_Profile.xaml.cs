@@ -545,10 +545,9 @@ namespace Garsania.Views.Care_Worker.Home
         {
             try
             {
-                // HR-status "yes" opens the HR certificates page; every other or blank value opens
-                // the standard certificates page. An empty list or no selection throws here and
-                // the tap does nothing.
-                if (!string.IsNullOrWhiteSpace(listCg[agencyPicker.SelectedIndex].HrStatus))
+                // HR-status "yes" opens the HR certificates page; every other or blank value, an
+                // empty list or no selection opens the standard certificates page.
+                if (agencyPicker.SelectedIndex >= 0 && !string.IsNullOrWhiteSpace(listCg[agencyPicker.SelectedIndex].HrStatus))
                 {
                     if (listCg[agencyPicker.SelectedIndex].HrStatus.Equals("yes"))
                     {
